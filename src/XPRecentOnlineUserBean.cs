@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class XPRecentOnlineUserBean
+{
+    public RecentOnlineUserBean bean;
+
+    public bool isSelected = false;
+}
