@@ -1,6 +1,7 @@
 using System.Collections;
 using DG.Tweening;
 using UnityEngine;
+using Manila;
 
 /// <summary>
 /// At game end, pays each player's shares stock by stock, pulsing that stock's price and updating

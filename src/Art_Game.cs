@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using xlXmpp;
-using App.Client;
 using UnityEngine.SceneManagement;
 
 /// <summary>

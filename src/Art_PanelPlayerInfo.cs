@@ -174,7 +174,7 @@ public class Art_PanelPlayerInfo : MonoBehaviour
     /// <summary>
     /// 出价背景颜色刷新
     /// </summary>
-    public void UpdateBidPriceColor(bool isHighestPrice, bool isFixedPrice)
+    public void UpdateBidPriceColor(bool isHighestPrice, bool isFixedPrice = false)
     {
         Image priceImage = rootPrice.GetComponent<Image>();
 

@@ -11,61 +11,6 @@ using UnityEngine.UI;
 
 public partial class BearsPark_GameControl : AlvaraNormalGameControl
 {
-    public GameObject Prefab_Map;
-    public GameObject Prefab_Map_UI;
-
-    public Sprite[] resourceSprites;//1=牧草，2=水果，3=蜜蜂，4=木头，5=蘑菇，6=三叶草
-    public List<GameObject> Prefab_Cards;
-    public GameObject Prefab_Card_UI;
-    public Sprite[] cardSprites_UI;
-    public Sprite[] bjxHouseSprites_UI;
-    public Sprite[] xmHouseSprites_UI;
-    public Sprite[] gbxHouseSprites_UI;
-    public Sprite[] wwxHouseSprites_UI;
-    public GameObject Prefab_ScoreCard;
-    public GameObject Prefab_ScoreCard_UI;
-    public GameObject Prefab_GoldCard_UI;
-    public Sprite[] goldSprites_UI;
-
-    public GameObject Prefab_ChooseCard;
-    public GameObject Prefab_ChooseMap;
-
-    public Sprite[] numSprites;
-    public Sprite[] seatNumSprites;//座位号
-
-    public Transform transform_socre;
-    public List<Transform> transform_golds;
-
-    public List<BearsPark_PlayerControl> players;
-    public Transform transform_center;
-    public List<Transform> transform_playersMaps;
-
-    public AudioClip sound_rotateCard;
-    public AudioClip sound_sendResource;
-    List<BearsPark_CardBean> wcCardBeans;
-    List<BearsPark_CardBean> playgroundBeans;
-    List<BearsPark_CardBean> foodStreetBeans;
-    List<BearsPark_CardBean> riverBeans;
-    List<BearsPark_CardBean> houses_bjxBeans;
-    List<BearsPark_CardBean> houses_xmBeans;
-    List<BearsPark_CardBean> houses_gbxBeans;
-    List<BearsPark_CardBean> houses_wwxBeans;
-    List<BearsPark_CardBean> fenceBeans;
-    List<BearsPark_MapBean> maps1Beans;
-    List<BearsPark_MapBean> maps2Beans;
-    List<BearsPark_ScoreCardBean> scoreCardBeans;
-    List<List<BearsPark_GoldCardBean>> goldCardBeansList;
-    List<GameObject> scoreCards;
-    List<List<GameObject>> goldCards;
-    BearsPark_Master singleMaster;
-    int meSeat;//自己的座位
-    BearsPark_PlayerActionState actionType;//玩家操作状态
-    List<BearsPark_MapPiceControl> coverPices;
-    BearsPark_MapPiceControl coverFirstPice;
-    BearsPark_ActionBean actionBean_hold;
-    BearsPark_CardControl createCard_hold;
-    int watchSeat;
-    bool hasGameOver;
 
     //---------------------引导逻辑----------------------//
 

@@ -3,9 +3,7 @@ using UnityEngine;
 using DG.Tweening;
 using UnityEngine.UI;
 using System;
-using GmmCloudGameInterface;
 using UnityEngine.SceneManagement;
-using Gvoice;
 
 public partial class BearsPark_GameControl : AlvaraNormalGameControl
 {

@@ -247,6 +247,7 @@ public class CCS_GameBottomDlg : MonoBehaviour
             }
                 break;
             case 1:
+            {
                 if (CCS_Data.runMode == RunMode.Single)
                 {
                     this.SetBtnsVisible(false, this.btnMode);
@@ -259,6 +260,7 @@ public class CCS_GameBottomDlg : MonoBehaviour
                 CCS_TilesMgr tileMgr = goTileRoot.GetComponent<CCS_TilesMgr>();
                 tileMgr.ZoomOutCamera();
                 Invoke("CameraZoomOutOver", 0.3f);
+            }
                 break;
         }
         // This runs after the switch above, so in the tutorial the OK click both acts and advances

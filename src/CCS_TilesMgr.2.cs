@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using xlhttp;
 using DG.Tweening;
 
 public class CCS_TilesMgr : MonoBehaviour {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using xlXmpp;
 
 public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 {

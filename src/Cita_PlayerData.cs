@@ -8,6 +8,10 @@ using System.Collections.Generic;
 [System.Serializable]
 public class Cita_PlayerData  {
 
+	// Read-only properties rather than constants, so the player data still maps from JSON.
+	public static int CARD_SKILL_100 { get { return Cita_Skill.Card_TieJiangPu; } }	//铁匠铺技能
+	public static int CARD_SKILL_101 { get { return Cita_Skill.Card_ShiYanShi; } }	//实验室技能
+
 	public string		nickName;                     //昵称
 	public int			userid;                       //用户id
 	public string		iconUrl;                      //头像

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Threading;
-using Zentara.CityTravel;
-using Shop.Buffer;
 using System.Linq;
 
 // 游戏本地机器人裁判,（模拟Servlet）

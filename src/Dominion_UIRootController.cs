@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using DG.Tweening;
 using LitJson;
-using StateEnum;
 
 public class Dominion_UIRootController : MonoBehaviour {
 

@@ -1,4 +1,3 @@
-using Kingdoms.Config;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using Kingdoms.Config;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

@@ -262,7 +262,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
             for (int i = 0; i < transform.childCount; i++)
             {
                 Transform childTransform = transform.GetChild(i);
-                PanelPlayer roomMemberItem = childTransform.GetComponent<PanelPlayer>();
+                Manila.PanelPlayer roomMemberItem = childTransform.GetComponent<Manila.PanelPlayer>();
                 // The receiver is the player panel whose info carries the target user id. Panels
                 // with no info are skipped.
                 if (roomMemberItem.GetPlayerInfoData()!=null

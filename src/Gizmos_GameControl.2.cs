@@ -7,88 +7,6 @@ using DG.Tweening;
 public partial class Gizmos_GameControl : AlvaraBaseGameControl
 {
 
-    public GameObject Prefab_DeskCard;
-    public GameObject Prefab_Card;
-    public GameObject Prefab_Ball;
-
-    public List<Sprite> cardBackSprites;//桌牌卡背
-    public List<Sprite> blackCardSprites;//黑色卡牌图
-    public List<Sprite> blueCardSprites;
-    public List<Sprite> yellowCardSprites;
-    public List<Sprite> redCardSprites;
-    public Sprite fullColorCardSprite;
-    public Sprite startCardSprite;
-    public List<Sprite> ballSprites;//球图
-    public List<Sprite> cardTypeSprites_append;//4色追加卡图
-    public List<Sprite> cardTypeSprites_exchange;//4色兑换卡图
-    public List<Sprite> cardTypeSprites_order;//4色预约卡图
-    public List<Sprite> cardTypeSprites_choose;//4色任选卡图
-    public List<Sprite> cardTypeSprites_build;//建设
-    public List<Sprite> cardSkillSprites;//卡牌技能图
-    public List<Sprite> numSprites;
-    public Sprite btn_leftArrow;
-    public Sprite btn_rightArrow;
-
-    public List<Gizmos_PlayerControl> playerControls;//玩家视图，玩家信息和能力展示部分
-
-    //banner
-    public GameObject buff_forbidSearch;
-    public GameObject buff_forbidOrder;
-    public GameObject buff_buildOrderCardMinus1Ball;
-    public GameObject buff_buildSearchCardMinus1Ball;
-    public GameObject buff_buildCard2Minus1Ball;
-    public GameObject buff_freeBuildCard1Num;
-    public GameObject flag_chooseNum;
-    public GameObject flag_orderNum;
-    public GameObject flag_searchNum;
-
-    public Gizmos_SearchCardsControl searchCardsControl;//搜索视图
-    public Gizmos_ShowCardsBoardControl showCardsBoardControl;//其他玩家预约卡和抢购卡看版
-    public Gizmos_ShowPlayerSillControl showPlayerSillControl;//其他玩家技能面板
-    public Gizmos_PayBallsControl payBallsControl;//支付球的面板
-    public GameObject Btn_FinishAction;
-
-    public Transform transform_skillBox;
-    public Button btn_skillBox;
-    public List<Transform> transform_skills;
-    bool skillBoxOpen;//技能盒是否打开
-
-    //桌牌技能盒
-    public Transform transform_deskCard1;
-    public Transform transform_deskCard2;
-    public Transform transform_deskCard3;
-    public Transform transform_wantCards;
-
-    //音效
-    public AudioClip sound_blackBall;
-    public AudioClip sound_blueBall;
-    public AudioClip sound_yellowBall;
-    public AudioClip sound_redBall;
-    public AudioClip sound_initCards;
-    public AudioClip sound_openView;
-
-    List<GameObject> cards1;
-    List<GameObject> cards2;
-    List<GameObject> cards3;
-    List<GameObject> cards1_show;
-    List<GameObject> cards2_show;
-    List<GameObject> cards3_show;
-
-    List<GameObject> showBalls;
-    List<int> boxBallsData;
-    List<GameObject> wantedCards;
-
-    [HideInInspector]
-    public bool isNeedPullBall;//退球状态
-    [HideInInspector]
-    public List<int> pullBalls;//退球面板
-
-    int nowSearchCardFrom;//正在搜索的牌堆
-    bool isFirstAct;
-    bool isBooming;
-    bool hasGameOver;//玩家是否拥有游戏结束状态
-    int invokeShowNum;//延时展示牌堆计数器
-
     private void ShowGuideGameOver()
     {
         List<Gizmos_PlayerBean> pListTmp = new List<Gizmos_PlayerBean>();
@@ -423,7 +341,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
     }
 
     //判断是否能免支付兑换一张卡，有则执行兑换操作并发送服务器
-    private bool JudgePlayerDerectBuildCard(Gizmos_CardBean theCard, Gizmos_PlayerBean thePlayer, int cardFrom, int chooseIndex, bool isSearch)
+    private bool JudgePlayerDerectBuildCard(Gizmos_CardBean theCard, Gizmos_PlayerBean thePlayer, int cardFrom, int chooseIndex, bool isSearch = false)
     {
         int payColorTmp = theCard.payColor;
         //取出玩家技能，判断颜色之间是否能直接转换（无视耗球数）,填充到两个列表中
@@ -1129,25 +1047,4 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             SendMsg(jsonTmp);
         }
     }
-}
-
-//服务器数据类型
-public class Gizmos_RecoverDataBean
-{
-    public int startSeat;
-    public List<Gizmos_CardBean> cards1;
-    public List<Gizmos_CardBean> cards2;
-    public List<Gizmos_CardBean> cards3;
-    public List<Gizmos_CardBean> cards1_show;
-    public List<Gizmos_CardBean> cards2_show;
-    public List<Gizmos_CardBean> cards3_show;
-    public List<int> boxBalls;
-    public List<int> showBalls;
-    public bool isNeedPullBall;
-    public bool isFirstAct;
-    public List<Gizmos_PlayerBean> playersData;
-    public int currentSeatNum;
-    public int currentActionState;
-    public int leftTime;
-    public int nowSearchCardFrom;
 }

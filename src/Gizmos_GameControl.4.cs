@@ -10,7 +10,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 	/// Brings a flag and its counter to aimNum. The current count is the index of the shown sprite
 	/// in numSprites, so aimNum must be a valid index there. The counter digit shows only above 1.
 	/// </summary>
-	private void RefreshFlagAndTextNum(GameObject aimFlag, Image aimText, int aimNum, int flagType)
+	private void RefreshFlagAndTextNum(GameObject aimFlag, Image aimText, int aimNum, int flagType = 1)
 	{
 		int num = this.numSprites.IndexOf(aimText.sprite);
 		if (aimNum == num)

@@ -5,7 +5,6 @@ using LitJson;
 using System.Linq;
 using System;
 using DG.Tweening;
-using xlXmpp;
 public partial class Gizmos_GameControl : AlvaraBaseGameControl
 {
     //根据类型、索引获取对应卡牌Bean

@@ -3,7 +3,6 @@ using LitJson;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using xlXmpp;
 
 /// <summary>
 /// Gizmos游戏管理类

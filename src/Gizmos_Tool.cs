@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using xlXmpp;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -579,7 +579,7 @@ public class HallDlg : MonoBehaviour
                 }
                 break;
             case GameType.Duel:
-                if (Duel_Game.runMode == Duel_RunMode.Single)
+                if (Duel_Game.runMode == RunMode.Single)
                 {
                     return true;
                 }

@@ -375,7 +375,7 @@ public class LLGame : MonoBehaviour
     /// <summary>
     /// 刷新玩家壳牌状态
     /// </summary>
-    public void RefreshAllPlayerGameUI(List<int> scoreuserids)
+    public void RefreshAllPlayerGameUI(List<int> scoreuserids = null)
     {
         // Seat objects are named by index, so seat i matches allPlayerData[i]; a null scoreuserids
         // skips the score effect for everyone.

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Manila;
-using Manila.GameInfo;
+using static Manila.GameInfo;
 
 /// <summary>
 /// 新手指导

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using SG;
-using mqq.app;
 using System.Text;
 using UnityEngine.Networking;
 

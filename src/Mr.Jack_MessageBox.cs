@@ -45,7 +45,7 @@ public class MrJack_MessageBox : MonoBehaviour
                 {
                     if (_instance == null)
                     {
-                        var go = MrJack_PanelMainUIController.Instance.AddUI(MrJack_PanelMainUIController.UILayer.L_PopupWindow, "MessageBox");
+                        var go = MrJack_PanelMainUIController.Instance.AddUI(MrJack_PanelMainUIController.UILayer.L_PopupWindow, "MessageBox", 1);
                         _instance = go.GetComponent<MrJack_MessageBox>();
                     }
                 }

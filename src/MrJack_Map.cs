@@ -227,9 +227,9 @@ public class MrJack_Map : MonoBehaviour
         Text roomIdText = roomInfo.Find("RoomId").GetComponent<Text>();
         roomIdText.text = "房间号：" + roomId;
 
-        RoomData data = NetManager.Instance().userData.curRoomData;
+        RoomData roomData = NetManager.Instance().userData.curRoomData;
         Text roomTitleText = roomInfo.Find("RoomTitle").GetComponent<Text>();
-        roomTitleText.text = "房间名称：" + data.title;
+        roomTitleText.text = "房间名称：" + roomData.title;
     }
 
     private void Update()
@@ -624,10 +624,10 @@ public class MrJack_Map : MonoBehaviour
                     MrJack_UICardListController.Instance._innocentCardList.transform.Find(
                         "CardList/" + holmesChoose.ToString() + "/back");
 
-                MrJack_InnocentCardBack innocentCardBack =
+                MrJack_InnocentCardBack holmesCardBack =
                     holmesChooseCard.GetComponent<MrJack_InnocentCardBack>();
 
-                innocentCardBack.ReceiveChooseInnocentMessage(userid);
+                holmesCardBack.ReceiveChooseInnocentMessage(userid);
 
                 StartCoroutine(DelayRemoveChooseInnocentCard(holmesChoose));
 

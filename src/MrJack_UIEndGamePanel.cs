@@ -1,4 +1,3 @@
-using MrJack;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,4 +1,3 @@
-using GameData;
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine;

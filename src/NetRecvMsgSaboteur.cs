@@ -184,7 +184,7 @@ public class NetRecvMsgSaboteur : NetRecvMsgBase
         JsonData jsonData = JsonMapper.ToObject(msg.body);
         // These fields are JSON strings nested inside the body, so each one is parsed a second
         // time.
-        Saboteur_GameData.Instance().PlayerDataList = JsonMapper.ToObject<List<PlayerData>>((string)jsonData["playerdatalist"]);
+        Saboteur_GameData.Instance().PlayerDataList = JsonMapper.ToObject<List<Saboteur.PlayerData>>((string)jsonData["playerdatalist"]);
         Saboteur_GameData.Instance().mapInfo = JsonMapper.ToObject<Dictionary<string, int>>((string)jsonData["mapinfo"]);
         Saboteur_GameData.Instance().playerScoresList = JsonMapper.ToObject<List<PlayerScores>>((string)jsonData["playerscoreslist"]);
         Saboteur_GameData.Instance().cardStackCount = (int)jsonData["cardstackcount"];
@@ -347,7 +347,7 @@ public class NetRecvMsgSaboteur : NetRecvMsgBase
     {
         Debug.Log("<color=#ff0000ff>断线重连</color>");
         JsonData jsonData = JsonMapper.ToObject(msg.body);
-        Saboteur_GameData.Instance().PlayerDataList = JsonMapper.ToObject<List<PlayerData>>((string)jsonData["playerdatalist"]);
+        Saboteur_GameData.Instance().PlayerDataList = JsonMapper.ToObject<List<Saboteur.PlayerData>>((string)jsonData["playerdatalist"]);
         Saboteur_GameData.Instance().mapInfo = JsonMapper.ToObject<Dictionary<string, int>>((string)jsonData["mapinfo"]);
         Saboteur_GameData.Instance().playerScoresList = JsonMapper.ToObject<List<PlayerScores>>((string)jsonData["playerscoreslist"]);
         Saboteur_GameData.Instance().cardStackCount = (int)jsonData["cardstackcount"];

@@ -24,6 +24,16 @@ public class NetRecvMsgUno : NetRecvMsgBase
         public int curMsgCode;
     }
 
+    /// <summary>
+    /// The stage a recovered game stands at: the code of the last message of the turn.
+    /// </summary>
+    public enum Uno_Status
+    {
+        UNOSTATUS_ARRANGE_COLOR = 304,
+        UNOSTATUS_DRAW_TIMEOUT = 306,
+        UNOSTATUS_COLOR_CAST_TIMEOUT = 310
+    }
+
     public NetRecvMsgUno()
     {
     }

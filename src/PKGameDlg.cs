@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using SoulGames.EasyTouch;
 using DG.Tweening;
 using LitJson;
 using System;

@@ -3,7 +3,6 @@ using System.Collections;
 using LitJson;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using GameSocketData;
 
 
 /// <summary>

@@ -35,7 +35,7 @@ public class Spice_PanelActionCard : MonoBehaviour {
 		Show (actionType, tableTraderCardData.ID, placeIndex);
 	}
 	
-	public void Show(int actionType, int cardid, int placeIndex) {
+	public void Show(int actionType, int cardid, int placeIndex = 0) {
 		this.cardid = cardid;
 		this.actionType = actionType;
 		this.placeIndex = placeIndex;

@@ -4,17 +4,9 @@ using Bricks;
 using UnityEngine;
 using UnityEngine.UI;
 using CatanIsland;
-using BearsPark;
-using Duel;
-using Citadels;
-using Art;
 using Manila;
 using UnityEngine.SceneManagement;
-using Uno;
-using CCS;
 using Saboteur;
-using SpiceRoad;
-using Gizmos;
 
 /// <summary>
 /// Hub-screen singleton that opens the shared dialogs and, on game start, routes either to a
@@ -326,28 +318,28 @@ public class UIRootManager : MonoBehaviour
             Spice_Game.gameScenceFine = true;
             break;
             case GameType.Stones:
-            Stones.GameRuleSetting.instance().mode = Stones.GameMode.Guide;
+            Stones.GameRuleSetting.instance().mode = GameMode.Guide;
             break;
             case GameType.Bricks:
-            Bricks.GameSettingControl.Instance().mode = Bricks.GameMode.Guide;
+            Bricks.GameSettingControl.Instance().mode = GameMode.Guide;
             break;
             case GameType.CatanIsland:
-            CatanIsland.GameSettingControl.Instance().mode = CatanIsland.GameMode.Guide;
+            CatanIsland.GameSettingControl.Instance().mode = GameMode.Guide;
             break; 
             case GameType.BearsPark:
-            BearsPark_GameSettingControl.Instance().mode = BearsPark.GameMode.Guide;
+            BearsPark_GameSettingControl.Instance().mode = GameMode.Guide;
             break;
             case GameType.Uno:
-            Uno_GameController.runMode = Uno.RunMode.Tutorial;
+            Uno_GameController.runMode = RunMode.Tutorial;
             break;
             case GameType.Carcassonne:
-            CCS_Data.runMode = CCS.RunMode.Tutorial;
+            CCS_Data.runMode = RunMode.Tutorial;
             break;
             case GameType.Saboteur:
-            Saboteur.Saboteur_GameData.Instance().runMode = Saboteur.RunMode.Tutorial;
+            Saboteur.Saboteur_GameData.Instance().runMode = RunMode.Tutorial;
             break;
             case GameType.Gizmos:
-            AlvaraBaseGameControl.mode = Cod.RunMode.Tutorial;
+            AlvaraBaseGameControl.mode = RunMode.Tutorial;
             break;
             default:
             break;

@@ -7,7 +7,6 @@ using LitJson;
 using UnityEngine.Networking;
 using System;
 using Fabric.Answers;
-using SelreZo;
 
 public class WebManager
 {
@@ -1147,7 +1146,7 @@ public class WebManager
                 {
                     if ((int)jsData[CommonDefine.maxnum] == 1)
                     {
-                        Santorini.GameSettingControl.Instance().mode = Santorini.GameMode.AI;
+                        Santorini.GameSettingControl.Instance().mode = GameMode.AI;
                         RoomData roomData = NetManager.Instance().userData.curRoomData;
                         ParseRoomData(jsData, roomData);
                         NetManager.Instance().watchModeWhenJoin = false;
@@ -1155,7 +1154,7 @@ public class WebManager
                     }
                     else
                     {
-                        Santorini.GameSettingControl.Instance().mode = Santorini.GameMode.Online;
+                        Santorini.GameSettingControl.Instance().mode = GameMode.Online;
                         ShowRooms(jsData, jsonData);
                     }
                 }

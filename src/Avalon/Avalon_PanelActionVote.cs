@@ -14,13 +14,13 @@ namespace Avalon
 		{
 			transform.Find("ImagePanel/ButtonSuccess").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendACTIONVOTE((uint)ACTION_RESULT.ACTION_SUCCESS);
+				NetManager.Instance().netSendMsg.avalon.SendACTIONVOTE((int)ACTION_RESULT.ACTION_SUCCESS);
 				Destroy(gameObject);
 			});
 
 			transform.Find("ImagePanel/ButtonFail").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendACTIONVOTE((uint)ACTION_RESULT.ACTION_FAIL);
+				NetManager.Instance().netSendMsg.avalon.SendACTIONVOTE((int)ACTION_RESULT.ACTION_FAIL);
 				Destroy(gameObject);
 			});
 		}

@@ -13,13 +13,13 @@ namespace Avalon
 		{
 			transform.Find("ImagePanel/ButtonAgree").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendSPEAKTURN((uint)SPEAKTURN_REQ.REQ_AGREE);
+				NetManager.Instance().netSendMsg.avalon.SendSPEAKTURN((int)SPEAKTURN_REQ.REQ_AGREE);
 				Destroy(gameObject);
 			});
 
 			transform.Find("ImagePanel/ButtonDisagree").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendSPEAKTURN((uint)SPEAKTURN_REQ.REQ_UNAGREE);
+				NetManager.Instance().netSendMsg.avalon.SendSPEAKTURN((int)SPEAKTURN_REQ.REQ_UNAGREE);
 				Destroy(gameObject);
 			});
 		}

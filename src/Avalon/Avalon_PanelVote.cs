@@ -15,13 +15,13 @@ namespace Avalon
 		{
 			transform.Find("ImagePanel/ButtonAgree").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendTEAMVOTE((uint)VOTE_RESULT.VOTE_AGREE);
+				NetManager.Instance().netSendMsg.avalon.SendTEAMVOTE((int)VOTE_RESULT.VOTE_AGREE);
 				Destroy(gameObject);
 			});
 
 			transform.Find("ImagePanel/ButtonDisagree").GetComponent<Button>().onClick.AddListener(() =>
 			{
-				NetManager.Instance().netSendMsg.avalon.SendTEAMVOTE((uint)VOTE_RESULT.VOTE_REJECT);
+				NetManager.Instance().netSendMsg.avalon.SendTEAMVOTE((int)VOTE_RESULT.VOTE_REJECT);
 				Destroy(gameObject);
 			});
 

@@ -83,7 +83,7 @@ namespace Avalon
 			{
 				// At any other time, tapping the avatar opens the gift dialog for this seat's
 				// member.
-				Avalon.CommonFunc.ShowGiftDlg("/Canvas/GameRoot", NetManager.Instance().userData.roomMemberDataList[transform.GetSiblingIndex()].userid);
+				CommonFunc.ShowGiftDlg("/Canvas/GameRoot", NetManager.Instance().userData.roomMemberDataList[transform.GetSiblingIndex()].userid);
 			}
 		}
 

@@ -1,4 +1,4 @@
-using GameInfo;
+using static Manila.GameInfo;
 using LitJson;
 using System;
 using System.Collections;

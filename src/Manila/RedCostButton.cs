@@ -34,6 +34,38 @@ namespace Manila
         public const int ID_JADE_4 = 23;
 
         /// <summary>
+        /// The same spots by place: the board's navigators, pirates, ports, wrecks and insurance,
+        /// then the seats of the four ships (goods 1 is the jade ship, the only one with four).
+        /// </summary>
+        public enum ID_Chance
+        {
+            PORTS_NAVIGATOR_1 = ID_NAVIGATOR_SMALL,
+            PORTS_NAVIGATOR_2 = ID_NAVIGATOR_BIG,
+            PORTS_PIRATE_1 = ID_PIRATE1,
+            PORTS_PIRATE_2 = ID_PIRATE2,
+            PORTS_PORT_1 = ID_SEA_PORT_A,
+            PORTS_PORT_2 = ID_SEA_PORT_B,
+            PORTS_PORT_3 = ID_SEA_PORT_C,
+            PORTS_WRECK_1 = ID_WRECK_A,
+            PORTS_WRECK_2 = ID_WRECK_B,
+            PORTS_WRECK_3 = ID_WRECK_C,
+            PORTS_INSURANCE = ID_INSURANCE,
+            SHIP_GOODS_1_1 = ID_JADE_1,
+            SHIP_GOODS_1_2 = ID_JADE_2,
+            SHIP_GOODS_1_3 = ID_JADE_3,
+            SHIP_GOODS_1_4 = ID_JADE_4,
+            SHIP_GOODS_2_1 = ID_NUTMEG_1,
+            SHIP_GOODS_2_2 = ID_NUTMEG_2,
+            SHIP_GOODS_2_3 = ID_NUTMEG_3,
+            SHIP_GOODS_3_1 = ID_SILK_1,
+            SHIP_GOODS_3_2 = ID_SILK_2,
+            SHIP_GOODS_3_3 = ID_SILK_3,
+            SHIP_GOODS_4_1 = ID_GINSENG_1,
+            SHIP_GOODS_4_2 = ID_GINSENG_2,
+            SHIP_GOODS_4_3 = ID_GINSENG_3
+        }
+
+        /// <summary>
         /// One of the ID_* values above; it is the position number passed to
         /// Send_PutPartnerComplete and GetFreePartner.
         /// </summary>

@@ -6,7 +6,6 @@ using DG.Tweening;
 using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
-using xllib;
 
 namespace Saboteur
 {

@@ -1,5 +1,4 @@
 using System;
-using API;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using cstomapi;
 using System;
 using UnityEngine.EventSystems;
-using DigitalRubyShared;
 using UnityEngine.SceneManagement;
 
 namespace Stones

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using xlXmpp;
 using LitJson;
 using DG.Tweening;
-using AdvancedInputFieldPlugin;
 using UnityEngine.SceneManagement;
 
 namespace Stones

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using CardSpace;
 using System;
 using UnityEngine.UI;
 using LitJson;

@@ -4,7 +4,6 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using tk;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

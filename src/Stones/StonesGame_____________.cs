@@ -4,7 +4,6 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using xlXmpp;
 
 namespace Stones
 {

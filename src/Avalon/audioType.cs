@@ -1,0 +1,11 @@
+namespace Avalon
+{
+    /// <summary>
+    /// 语音类型
+    /// </summary>
+    public enum audioType
+    {
+        LoyalWin,
+        LackeyWin
+    }
+}

@@ -1,0 +1,40 @@
+/// <summary>
+/// The cards by code. The names are the card prefabs' names, so Enum.GetName(typeof(CardKind),
+/// code) gives the prefab of a card code.
+/// </summary>
+public enum CardKind
+{
+    Cellar = 101,
+    Chapel = 102,
+    Moat = 103,
+    Harbinger = 104,
+    Merchant = 105,
+    Vassal = 106,
+    Village = 107,
+    Workshop = 108,
+    Bureaucrat = 109,
+    Gardens = 110,
+    Militia = 111,
+    Moneylender = 112,
+    Poacher = 113,
+    Remodel = 114,
+    Smithy = 115,
+    ThroneRoom = 116,
+    Bandit = 117,
+    CouncilRoom = 118,
+    Festival = 119,
+    Laboratory = 120,
+    Library = 121,
+    Market = 122,
+    Mine = 123,
+    Sentry = 124,
+    Witch = 125,
+    Artisan = 126,
+    Copper = 127,
+    Silver = 128,
+    Gold = 129,
+    Estate = 130,
+    Duchy = 131,
+    Province = 132,
+    Curse = 133
+}

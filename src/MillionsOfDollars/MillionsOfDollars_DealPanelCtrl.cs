@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace MillionsOfDollars
+{
+    /// <summary>
+    /// The panel opened over another seat during the Act state: give that player dollars or
+    /// threaten them. clickIndex is the seat it was opened on.
+    /// </summary>
+    public class MillionsOfDollars_DealPanelCtrl : MonoBehaviour
+    {
+        public int clickIndex;
+
+        /// <summary>
+        /// 交易：给clickIndex号玩家dealNum万
+        /// </summary>
+        public void OnClick_Deal(int dealNum)
+        {
+            MillionsOfDollars_GameRootControl.Instance().gvoiceCtrl.PlayClickAudio(clickAudioType.BtnPopWindowClick);
+            NetManager.Instance().netSendMsg.millionsOfDollars.DEAL_SEND(clickIndex, dealNum);
+            gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// 威胁clickIndex号玩家
+        /// </summary>
+        public void OnClick_Threaten()
+        {
+            MillionsOfDollars_GameRootControl.Instance().gvoiceCtrl.PlayClickAudio(clickAudioType.BtnPopWindowClick);
+            NetManager.Instance().netSendMsg.millionsOfDollars.THREATEN_SEND(clickIndex);
+            gameObject.SetActive(false);
+        }
+
+        public void OnClick_Close()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}

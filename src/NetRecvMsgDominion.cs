@@ -1,0 +1,362 @@
+using LitJson;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Room messages of Dominion (codes 700 to 799). Messages run one at a time: each handler ends by
+/// calling MessageEndCallback, which starts the next queued one.
+/// </summary>
+public class NetRecvMsgDominion : NetRecvMsgBase
+{
+    private Queue<MessageBaseBean> messageQueue = new Queue<MessageBaseBean>();
+
+    //消息是否正在执行中，执行完毕后需要调用回调MessageEndCallback
+    private bool bmessageIsExecutting;
+
+    public NetRecvMsgDominion() : base() { }
+
+    public override void RecvMessageInGame(string message, MessageBaseBean msg)
+    {
+        //只处理该游戏相关的消息
+        if (msg.code < 700 || msg.code > 799)
+        {
+            return;
+        }
+        //游戏正在处理消息时，将消息放入队列
+        if (bmessageIsExecutting)
+        {
+            messageQueue.Enqueue(msg);
+        }
+        else
+        {
+            ExecuteMessage(msg);
+        }
+    }
+
+    public void Reset()
+    {
+        messageQueue.Clear();
+        bmessageIsExecutting = false;
+    }
+
+    //消息执行完毕后的回调
+    public void MessageEndCallback()
+    {
+        bmessageIsExecutting = false;
+        if (messageQueue.Count != 0)
+        {
+            MessageBaseBean msg = messageQueue.Dequeue();
+            ExecuteMessage(msg);
+        }
+    }
+
+    //消息由消息队列转向执行
+    private void ExecuteMessage(MessageBaseBean msg)
+    {
+        bmessageIsExecutting = true;
+        switch (msg.code)
+        {
+            case 700: Recv_START(msg, false); break;   //开始
+            case 702: Recv_DAPAI(msg); break;          //打牌
+            case 703: Recv_MAIPAI(msg); break;         //买牌
+            case 706: Recv_ZiDongDaChuQianBi(msg); break; //自动打出钱币
+            case 712: Recv_OVERTURN(msg); break;       //回合结束
+            case 799: Recv_GAMEOVER(msg); break;       //游戏结束
+            // Unhandled codes still release the queue so that later messages run.
+            default: MessageEndCallback(); break;
+        }
+    }
+
+    /// <summary>
+    /// Takes the table from a message body: the supply piles, the players' piles and the state of
+    /// the turn. Keys that are absent leave the data as it was.
+    /// </summary>
+    private void RefreshAllGameData(JsonData data)
+    {
+        Dominion_Data d = Dominion_Data.Instance();
+        if (data.Keys.Contains("actioncards")) d.actioncards = JsonMapper.ToObject<List<int>>(data["actioncards"].ToJson());
+        if (data.Keys.Contains("actioncardsnum")) d.actioncardsnum = JsonMapper.ToObject<List<int>>(data["actioncardsnum"].ToJson());
+        if (data.Keys.Contains("goldcards")) d.goldcards = JsonMapper.ToObject<List<int>>(data["goldcards"].ToJson());
+        if (data.Keys.Contains("goldcardsnum")) d.goldcardsnum = JsonMapper.ToObject<List<int>>(data["goldcardsnum"].ToJson());
+        if (data.Keys.Contains("pointcards")) d.pointcards = JsonMapper.ToObject<List<int>>(data["pointcards"].ToJson());
+        if (data.Keys.Contains("pointcardsnum")) d.pointcardsnum = JsonMapper.ToObject<List<int>>(data["pointcardsnum"].ToJson());
+        if (data.Keys.Contains("players")) d.allPlayerData = JsonMapper.ToObject<List<PlayerData>>(data["players"].ToJson());
+        if (data.Keys.Contains("nowactionuserid")) d.NowActionUserid = (int)data["nowactionuserid"];
+        if (data.Keys.Contains("actionnum")) d.actionNum = (int)data["actionnum"];
+        if (data.Keys.Contains("buynum")) d.buyNum = (int)data["buynum"];
+        if (data.Keys.Contains("goldnum")) d.goldNum = (int)data["goldnum"];
+        d.isEndAction = false;
+        d.TimeoutFlag = false;
+        // Only the player whose turn it is acts, and only when seated (not watching or replaying).
+        d.isOpenInteraction = NetManager.Instance().CheckIsSelf(d.NowActionUserid)
+            && (Dominion_Data.runMode == Dominion_RunMode.Play || Dominion_Data.runMode == Dominion_RunMode.AI);
+    }
+
+    //初始化
+    private void Recv_START(MessageBaseBean msg, bool isRecoverGame)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        RefreshAllGameData(data);
+        Dominion_Data.Instance().isRecoverGame = isRecoverGame;
+
+        GameObject canvas = GameObject.Find("Canvas");
+        Dominion_GameProcedure procedure = canvas != null ? canvas.GetComponent<Dominion_GameProcedure>() : null;
+        bool isPlayVideo = Dominion_Data.runMode == Dominion_RunMode.PlayVideo;
+        // A reconnect rebuilds the table at once and calls nothing back, so its message ends
+        // here; without the scene, InitUI rebuilds it from the data when the scene is up.
+        if (isRecoverGame)
+        {
+            if (procedure != null)
+            {
+                procedure.Recv_InitGameData(null, true, isPlayVideo);
+            }
+            MessageEndCallback();
+            return;
+        }
+        // Before the scene is up the data waits for Dominion_GameProcedure.InitUI, which then
+        // deals and ends the message.
+        if (procedure == null)
+        {
+            return;
+        }
+        procedure.Recv_InitGameData(MessageEndCallback, false, isPlayVideo);
+    }
+
+    private Dominion_Animation GetAnimation()
+    {
+        GameObject canvas = GameObject.Find("Canvas");
+        return canvas != null ? canvas.GetComponent<Dominion_Animation>() : null;
+    }
+
+    /// <summary>
+    /// After a play or a buy: the new table, the pile counts, the scores, and the buttons of the
+    /// player whose turn it is.
+    /// </summary>
+    private void RefreshTable(JsonData data, Dominion_Animation anim)
+    {
+        RefreshAllGameData(data);
+        anim.RefreshGameCardsNum();
+        Dominion_UIRootController uiRoot = anim.transUIRoot.GetComponent<Dominion_UIRootController>();
+        uiRoot.UI_RefreshPlayerData();
+        if (Dominion_Data.Instance().isOpenInteraction)
+        {
+            anim.handCtrl.HandCardStatus = HandCardStatus.DaPai;
+            uiRoot.ShowActionButton(Dominion_Data.Instance().NowActionPlayerData);
+        }
+    }
+
+    //打牌：自己的牌从手牌打出，别人的从其座位打出
+    private void Recv_DAPAI(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        Dominion_Animation anim = GetAnimation();
+        if (anim == null)
+        {
+            RefreshAllGameData(data);
+            MessageEndCallback();
+            return;
+        }
+        int userid = (int)data["userid"];
+        int cardcode = (int)data["cardcode"];
+        Action end = () =>
+        {
+            RefreshTable(data, anim);
+            MessageEndCallback();
+        };
+        if (NetManager.Instance().CheckIsSelf(userid) && Dominion_Data.runMode != Dominion_RunMode.Watch)
+        {
+            anim.DaPai(cardcode, end, Dominion_Data.Instance().isjiachenplay);
+        }
+        else
+        {
+            anim.DaPaiWatch(cardcode, userid, end);
+        }
+    }
+
+    //买牌：买到的牌从供应区飞到弃牌堆
+    private void Recv_MAIPAI(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        Dominion_Animation anim = GetAnimation();
+        if (anim == null)
+        {
+            RefreshAllGameData(data);
+            MessageEndCallback();
+            return;
+        }
+        int cardcode = (int)data["cardcode"];
+        Transform pile = anim.GetCardTrans(cardcode);
+        if (pile == null)
+        {
+            RefreshTable(data, anim);
+            MessageEndCallback();
+            return;
+        }
+        anim.LinearMoveCard(pile, anim.transAbandonRoot, false, true, 0.5f, () =>
+        {
+            RefreshTable(data, anim);
+            anim.ChangeAbandonCardWithUserid((int)data["userid"]);
+            MessageEndCallback();
+        });
+    }
+
+    //自动打出手中的钱币
+    private void Recv_ZiDongDaChuQianBi(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        Dominion_Animation anim = GetAnimation();
+        if (anim == null)
+        {
+            RefreshAllGameData(data);
+            MessageEndCallback();
+            return;
+        }
+        if (NetManager.Instance().CheckIsSelf((int)data["userid"]) && Dominion_Data.runMode != Dominion_RunMode.Watch)
+        {
+            anim.PlayAllCoins(() =>
+            {
+                RefreshTable(data, anim);
+                MessageEndCallback();
+            });
+            return;
+        }
+        RefreshTable(data, anim);
+        MessageEndCallback();
+    }
+
+    //回合结束，轮到下一个玩家
+    private void Recv_OVERTURN(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        RefreshAllGameData(data);
+        // A spectator follows the player picked for the next turn.
+        if (Dominion_Data.runMode == Dominion_RunMode.Watch)
+        {
+            Dominion_Data.Instance().watchUserid = Dominion_Data.Instance().nextwatchUserid;
+        }
+        GameObject canvas = GameObject.Find("Canvas");
+        if (canvas != null)
+        {
+            Dominion_Animation anim = canvas.GetComponent<Dominion_Animation>();
+            Dominion_UIRootController uiRoot = anim.transUIRoot.GetComponent<Dominion_UIRootController>();
+            uiRoot.ChangeTurn(Dominion_Data.Instance().NowActionUserid);
+            uiRoot.UI_RefreshPlayerData();
+            anim.handCtrl.HandCardStatus = Dominion_Data.Instance().isOpenInteraction ? HandCardStatus.DaPai : HandCardStatus.OutTurn;
+            uiRoot.ShowActionButton(Dominion_Data.Instance().NowActionPlayerData);
+        }
+        MessageEndCallback();
+    }
+
+    //游戏结束
+    private void Recv_GAMEOVER(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        messageQueue.Clear();
+        bmessageIsExecutting = false;
+
+        string userID = NetManager.Instance().userData.userid.ToString();
+        if (Dominion_Data.runMode == Dominion_RunMode.Watch || Dominion_Data.runMode == Dominion_RunMode.PlayVideo)
+        {
+            userID = Dominion_Data.Instance().watchUserid.ToString();
+        }
+        List<int> userSortList = JsonMapper.ToObject<List<int>>(data["usersort"].ToJson());
+        if (userSortList.Count > 0 && userSortList[0].ToString() == userID)
+        {
+            Dominion_AudioManager.Instance().PlayVectoryMusic();
+        }
+        else
+        {
+            Dominion_AudioManager.Instance().PlayFailureMusic();
+        }
+
+        GameObject canvas = GameObject.Find("Canvas");
+        if (canvas == null)
+        {
+            return;
+        }
+        Transform gameEnd = canvas.transform.Find("GameEnd");
+        gameEnd.gameObject.SetActive(true);
+        gameEnd.GetComponent<Dominion_GameEndController>().RefreshScore(data);
+    }
+
+    public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
+    {
+        Reset();
+        bmessageIsExecutting = true;
+        Recv_START(msg, true);
+    }
+
+    public override void RefreshMembersInRoom()
+    {
+        GameObject canvas = GameObject.Find("Canvas");
+        if (canvas == null)
+        {
+            return;
+        }
+        Dominion_GameProcedure procedure = canvas.GetComponent<Dominion_GameProcedure>();
+        if (procedure != null)
+        {
+            procedure.RefreshAllMembersOffLine();
+        }
+    }
+
+    public override void ReceiveGift(ReceiveGiftData receiveGiftData)
+    {
+        if (receiveGiftData == null)
+        {
+            return;
+        }
+        GameObject uiRoot = GameObject.Find("Canvas/UIRoot");
+        if (uiRoot == null)
+        {
+            return;
+        }
+        Dominion_UIRootController uiRootCtrl = uiRoot.GetComponent<Dominion_UIRootController>();
+        // A gift from the local user plays the send animation; gifts from others play the receive
+        // one.
+        if (receiveGiftData.userid == NetManager.Instance().userData.userid)
+        {
+            uiRootCtrl.StartDominionSendGiftAnim(receiveGiftData);
+        }
+        else
+        {
+            uiRootCtrl.PlayDominionGiftAnim(receiveGiftData);
+        }
+    }
+
+    public override void GameSceneLoadComplete()
+    {
+    }
+
+    #region 录像相关
+    public static void ResetBeforeLoadDominion(Dominion_RunMode runMode)
+    {
+        Dominion_Data.runMode = runMode;
+    }
+
+    /// <summary>
+    /// The replay wait after each message, in seconds: longest for the start, while the table is
+    /// dealt, and 0 for an empty message.
+    /// </summary>
+    public float GetReplayMessageDelayTime(string msg)
+    {
+        float delayTime = 0f;
+        if (string.IsNullOrEmpty(msg)) { return delayTime; }
+        MessageBaseBean msgObj = JsonMapper.ToObject<MessageBaseBean>(msg);
+        switch (msgObj.code)
+        {
+            case 700://开始
+                delayTime = 5f;
+                break;
+            case 799://结束
+                delayTime = 0f;
+                break;
+            default:
+                delayTime = 1.5f;
+                break;
+        }
+        return delayTime;
+    }
+    #endregion
+}

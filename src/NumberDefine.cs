@@ -1,0 +1,5 @@
+public class NumberDefine
+{
+    //iPhoneX导航栏高度
+    public const int phoneXNavigationBarOffset = 148;
+}

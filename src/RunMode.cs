@@ -1,0 +1,14 @@
+//运行模式，引导，单机，联机，观战，回放
+public enum RunMode
+{
+    None,
+    Online,
+    Watch,
+    Replay,
+    Tutorial,
+    Single,
+    Offline,
+    Local,
+    Normal,
+    Test,
+}

@@ -1,0 +1,107 @@
+// Stand-in for the game server: the console program (--http PORT --xmpp PORT) and its commands.
+using System;
+using System.Linq;
+using System.Threading;
+
+namespace GameServer
+{
+    public static class Program
+    {
+        const string Help =
+            "commands:\n" +
+            "  push ROOMID JSON    send JSON as a room message body to everyone in the room\n" +
+            "  louder USERID JSON  send JSON on that user's loudspeaker channel\n" +
+            "  end ROOMID          the game in that room is over: the room waits again\n" +
+            "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
+            "  rooms | users | help | quit";
+
+        public static int Main(string[] args)
+        {
+            int httpPort = 8080, xmppPort = 5222;
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--http")
+                    httpPort = int.Parse(args[i + 1]);
+                else if (args[i] == "--xmpp")
+                    xmppPort = int.Parse(args[i + 1]);
+                else
+                {
+                    Console.Error.WriteLine("usage: GameServer [--http PORT] [--xmpp PORT]");
+                    return 2;
+                }
+            }
+
+            Server server = new Server();
+            server.Start(httpPort, xmppPort);
+            Console.WriteLine($"point the client's http_proxy at http://127.0.0.1:{server.HttpPort}");
+            Console.WriteLine(Help);
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0)
+                    continue;
+                if (line == "quit" || line == "exit")
+                {
+                    server.Stop();
+                    return 0;
+                }
+                try
+                {
+                    Console.WriteLine(Run(server, line));
+                }
+                catch (Exception e) when (e is FormatException || e is OverflowException)
+                {
+                    Console.WriteLine("bad number: " + line);
+                }
+            }
+            // standard input closed (run in the background): keep serving
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+
+        static string Run(Server server, string line)
+        {
+            string[] p = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            switch (p[0])
+            {
+                case "push":
+                    if (p.Length < 3)
+                        return "push ROOMID JSON";
+                    return server.Push(int.Parse(p[1]), p[2]) ? "pushed" : "no room " + p[1];
+                case "louder":
+                    if (p.Length < 3)
+                        return "louder USERID JSON";
+                    return server.Louder(int.Parse(p[1]), p[2]) ? "sent" : "user " + p[1] + " has no loudspeaker channel";
+                case "end":
+                    if (p.Length < 2)
+                        return "end ROOMID";
+                    return server.EndGame(int.Parse(p[1])) ? "ended" : "no room " + p[1];
+                case "adduser":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 3)
+                        return "adduser ACCOUNT PASSWORD [NICKNAME]";
+                    if (server.FindUser(a[1]) != null)
+                        return "account " + a[1] + " exists";
+                    User u = server.AddUser(a[1], a[2], a.Length > 3 ? a[3] : a[1]);
+                    return $"user {u.Id} {u.Account} {u.Nickname}";
+                }
+                case "rooms":
+                    lock (server.Sync)
+                    {
+                        return server.Rooms.Count == 0 ? "no rooms" : string.Join("\n", server.Rooms.Select(r =>
+                            $"room {r.Id} {GameInfo.NameOf(r.GameId)} \"{r.Title}\" {(r.Status == 1 ? "playing" : "waiting")} {r.NowNum}/{r.MaxNum}" +
+                            $"{(r.Ai ? " AI" : "")}{(r.Matched ? " matched" : "")} owner {r.OwnerId}: " +
+                            string.Join(", ", r.Members.Select(m => $"{m.Nickname}({m.UserId}){(m.Seat >= 0 ? "@" + m.Seat : " watching")}" +
+                                $"{(m.Ready ? " ready" : "")}{(m.Online ? "" : " offline")}"))));
+                    }
+                case "users":
+                    return string.Join("\n", server.Users.Select(u => $"user {u.Id} {u.Account} {u.Nickname} gold {u.Gold}"));
+                default:
+                    return Help;
+            }
+        }
+    }
+}
