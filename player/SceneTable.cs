@@ -9,7 +9,9 @@ namespace Player
 {
     public static class SceneTable
     {
-        // scene -> lines "PATH: Component Component ..."; a path starting with '!' is built inactive
+        // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
+        // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
+        // the line's object unless it starts with '/')
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -22,7 +24,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -169,11 +171,27 @@ namespace Player
                 string path = line.Substring(0, colon).Trim();
                 bool active = !path.StartsWith("!");
                 GameObject go = Make(path.TrimStart('!'));
+                Component last = null;
                 foreach (string name in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                    if (go.GetComponent(FindType(name)) == null) go.AddComponent(FindType(name));
+                {
+                    int eq = name.IndexOf('=');
+                    if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
+                    Type type = FindType(name);
+                    last = go.GetComponent(type) ?? go.AddComponent(type);
+                }
                 if (!active) inactive.Add(go);
             }
             foreach (GameObject go in inactive) go.SetActive(false);
+        }
+
+        static void Wire(Component component, string field, string path, GameObject from)
+        {
+            var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+            if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
+            if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
+            else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
+            else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
         }
 
         static GameObject Make(string path)
