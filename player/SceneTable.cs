@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/')
+        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -32,13 +32,20 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/BottomPanel/3: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/4: Button",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/MaskEn: NotificationAnimation",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
+                "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "/Canvas/UIRoot/PopWindow: ",
+                "!/Canvas/Personal: ",
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -146,6 +153,7 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/PKGameItem"] = "PKGameItem",
         };
 
         public static void Register()
@@ -186,8 +194,23 @@ namespace Player
 
         static void Wire(Component component, string field, string path, GameObject from)
         {
-            var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            object owner = component;
+            // field.member=VALUE sets a plain value inside a serialized field (e.g. a list's prefabSource.prefabName)
+            string[] names = field.Split('.');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                var outer = owner.GetType().GetField(names[i], flags);
+                if (outer == null) throw new ArgumentException(owner.GetType().Name + " has no field " + names[i]);
+                owner = outer.GetValue(owner);
+            }
+            var info = owner.GetType().GetField(names[names.Length - 1], flags);
+            if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
+            {
+                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
             if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);

@@ -20,7 +20,17 @@ namespace Tests
             // a closed port stands for no server at all
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
             if (withServer) StartServer();
+            NewSession();
             Player.Commands.Boot();
+        }
+
+        // the lobby's plain singletons (user, room, channels) live as long as the process: each game starts as a fresh install
+        static void NewSession()
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            NetManager.Instance().ResetAllClient();
+            typeof(NetManager).GetField("instance", flags).SetValue(null, null);
+            typeof(WebManager).GetField("instance", flags).SetValue(null, null);
         }
 
         public void StartServer()
@@ -34,6 +44,42 @@ namespace Tests
         public void Wait(float seconds) => Player.Commands.Wait(seconds);
 
         public GameObject Find(string path) => EngineHost.Resolve(path, true);
+
+        /// <summary>Runs one of the player's command lines (call, click, type, key, wait, show) and returns what it prints.</summary>
+        public string Run(string line) => Player.Program.Run(line);
+
+        /// <summary>Runs frames until done holds (checked every tenth of a second of game time); false when it never does.</summary>
+        public bool WaitFor(Func<bool> done, float seconds = 5)
+        {
+            for (float waited = 0; waited < seconds; waited += 0.1f)
+            {
+                if (done()) return true;
+                Wait(0.1f);
+            }
+            return done();
+        }
+
+        /// <summary>A second player in a process of its own, on this game's server.</summary>
+        public PlayerProcess StartPlayer() => new PlayerProcess(Server.HttpPort);
+
+        /// <summary>
+        /// How a guest logs in on the Login scene: the Personal tab opens the login dialog (LoginDlg), account and
+        /// password are typed, Login is pressed; the answer comes within the wait.
+        /// </summary>
+        public static string[] LoginCommands(string account, string password) => new[] {
+            "call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4",
+            "type /Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account " + account,
+            "type /Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password " + password,
+            "call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_Login",
+            "wait 1",
+        };
+
+        /// <summary>Waits for the Login scene and logs the user in there (see LoginCommands).</summary>
+        public void Login(string account, string password)
+        {
+            WaitFor(() => Scene == "Login");
+            foreach (string line in LoginCommands(account, password)) Run(line);
+        }
 
         public void Dispose()
         {

@@ -245,9 +245,14 @@ namespace UnityEngine
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
+                        // "Name[N]" (host paths only) is the Nth (from 0) of the children of that name
+                        string name = parts[i];
+                        int nth = 0, open = name.LastIndexOf('[');
+                        if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out nth)) name = name.Substring(0, open);
+                        else nth = 0;
                         Transform next = null;
                         foreach (Transform c in cur.m_Children)
-                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf)) { next = c; break; }
+                            if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
                         cur = next;
                     }
                     if (cur != null) return cur.gameObject;

@@ -117,12 +117,20 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
         {
-            if (!includeInactive && !activeInHierarchy && !m_IsAsset) return null;
-            foreach (GameObject go in Life.Walk(this, includeInactive))
-                foreach (Component c in go.m_Components)
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+            // the object searched from counts whatever its state; below it, inactive objects are skipped
+            foreach (GameObject go in Life.Walk(this, true))
+                if (go == this || includeInactive || go.activeSelfUnder(this))
+                    foreach (Component c in go.m_Components)
+                        if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             if (m_Placeholder) return Life.AddForPlaceholder(this, type);
             return null;
+        }
+
+        bool activeSelfUnder(GameObject top)
+        {
+            for (Transform t = transform; t != null && t.gameObject != top; t = t.parent)
+                if (!t.gameObject.m_ActiveSelf) return false;
+            return true;
         }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
