@@ -24,9 +24,22 @@ namespace Player
 
         public static GameObject Find(string path)
         {
-            GameObject go = EngineHost.Resolve(path, true);
+            GameObject go = path.IndexOf('[') < 0 ? EngineHost.Resolve(path, true) : FindNth(path);
             if (go == null) throw new ArgumentException("no object at " + path);
             return go;
+        }
+
+        // "PARENT/NAME[N]": the Nth (from 0) of the children named NAME, for clones that share one name
+        static GameObject FindNth(string path)
+        {
+            int open = path.LastIndexOf('['), slash = path.LastIndexOf('/', open);
+            GameObject parent = Find(path.Substring(0, slash));
+            string name = path.Substring(slash + 1, open - slash - 1);
+            int n = int.Parse(path.Substring(open + 1, path.IndexOf(']', open) - open - 1));
+            Transform found = parent.transform.Cast<Transform>().Where(t => t.name == name).Skip(n).FirstOrDefault();
+            string rest = path.Substring(path.IndexOf(']', open) + 1);
+            if (found == null) return null;
+            return rest.Length == 0 ? found.gameObject : EngineHost.Resolve(EngineHost.PathOf(found.gameObject) + rest, true);
         }
 
         /// <summary>What a button wired in the scene does: calls Method on the component of the object at PATH.</summary>
@@ -59,6 +72,13 @@ namespace Player
         {
             GameObject go = Find(path);
             EngineHost.Build(() => EngineHost.Click(go));
+        }
+
+        /// <summary>A pointer drag of the object by (dx, dy) screen units: begin-drag, drag, end-drag.</summary>
+        public static void Drag(string path, float dx, float dy)
+        {
+            GameObject go = Find(path);
+            EngineHost.Build(() => EngineHost.Drag(go, new Vector2(dx, dy)));
         }
 
         public static void Type(string path, string text)

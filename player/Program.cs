@@ -31,6 +31,10 @@ namespace Player
                             string[] pathText = rest.Split(new[] { ' ' }, 2);
                             Commands.Type(pathText[0], pathText.Length > 1 ? pathText[1] : "");
                             break;
+                        case "drag":
+                            string[] pathDelta = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                            Commands.Drag(pathDelta[0], float.Parse(pathDelta[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(pathDelta[2], System.Globalization.CultureInfo.InvariantCulture));
+                            break;
                         case "key": Commands.Key(rest); break;
                         case "wait": Commands.Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); break;
                         case "show": Console.WriteLine(Commands.Show(rest.Length > 0 ? rest : null)); break;

@@ -8,7 +8,8 @@ public enum RunMode
     Tutorial,
     Single,
     Offline,
-    Local,
     Normal,
     Test,
+    // Uno's card and colour dialogs name single play Local
+    Local = Single,
 }

@@ -38,6 +38,13 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
+            foreach (GameObject root in s_Roots)
+                foreach (GameObject g in Walk(root, true))
+                {
+                    g.m_Destroyed = true;
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
+                }
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();

@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class UnoTests
+    {
+        const string Hand = "/Canvas/CardsBtm/prefab_cardBtm(Clone)";
+        const string Controller = "/Canvas/GameController";
+
+        // as the Hall's AI button and the first-entry tutorial do: the mode, then the scene through Switch
+        static Uno_GameController Start(Game game, RunMode mode)
+        {
+            Uno_GameController.runMode = mode;
+            SwitchScene.nextSceneName = "Uno";
+            EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+            game.Wait(0.5f);
+            Assert.Equal("Uno", game.Scene);
+            return Uno_GameController.Instance();
+        }
+
+        static List<int> MyHand(Uno_GameController ctl) => ctl.GetPlayerList()[0].cardIDList;
+
+        static int Slot(Game game, int cardID)
+        {
+            Transform cards = game.Find("/Canvas/CardsBtm").transform;
+            for (int i = 0; i < cards.childCount; i++)
+                if (cards.GetChild(i).gameObject.activeSelf && cards.GetChild(i).GetComponent<Uno_CardInHand>().GetCardID() == cardID) return i;
+            return -1;
+        }
+
+        static void Play(Game game, int cardID) => Player.Commands.Drag(Hand + "[" + Slot(game, cardID) + "]", 0, 1000);
+
+        static bool Shown(Game game, string path) => game.Find(path) != null && game.Find(path).activeInHierarchy;
+
+        static void WaitForMyTurn(Game game, Uno_GameController ctl)
+        {
+            for (int i = 0; i < 60 && !(ctl.IsLocalPlayerTurn() && Shown(game, Controller + "/btnDraw")); i++) game.Wait(0.5f);
+            Assert.True(ctl.IsLocalPlayerTurn());
+        }
+
+        [Fact]
+        public void SinglePlayerAgainstThreeComputersRefusesAnOffColourCardAndPlaysAMatchingOne()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                Uno_GameController ctl = Start(game, RunMode.Single);
+                Assert.True(Shown(game, "/Canvas/ChoosePlayerNum"));
+                Player.Commands.Call("/Canvas/ChoosePlayerNum", "Uno_ChoosePlayerNumDlg.OnClick_Choose", "4");
+                Assert.Equal(4, ctl.GetPlayerList().Count);
+                WaitForMyTurn(game, ctl);
+
+                var hand = MyHand(ctl);
+                int count = hand.Count;
+                int refused = hand.FirstOrDefault(c => !ctl.gameData.CouldCastCard(c), -1);
+                if (refused >= 0)
+                {
+                    Play(game, refused);
+                    Assert.Equal(count, hand.Count);
+                }
+                int playable = hand.FirstOrDefault(c => ctl.gameData.CouldCastCard(c) && c < Uno_Data.CARDID_GENERAL, -1);
+                if (playable < 0)
+                {
+                    // nothing to play: draw, then pass the drawn card
+                    Player.Commands.Call(Controller, "Uno_GameController.OnClick_Draw");
+                    game.Wait(1);
+                    Assert.Equal(count + 1, hand.Count);
+                    if (Shown(game, Controller + "/btnJump")) Player.Commands.Call(Controller, "Uno_GameController.OnClick_JumpAfterDraw");
+                    Assert.False(ctl.IsLocalPlayerTurn());
+                    return;
+                }
+                Play(game, playable);
+                Assert.Equal(count - 1, hand.Count);
+                Assert.Equal(playable, ctl.curRevealCardID);
+                game.Wait(0.5f);
+                Assert.Equal(Uno_Data.GetCardColor(playable), ctl.onlyColor);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void TutorialWalksItsTenStepsToTheWinAndRefusesWhatItDoesNotTeach()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                Uno_GameController ctl = Start(game, RunMode.Tutorial);
+                Assert.True(Shown(game, "/Canvas/Tutorial/ImageAskSkip"));
+                Player.Commands.Call("/Canvas/Tutorial", "Uno_Tutorial.OnClick_Start");
+                Uno_Tutorial tutorial = game.Find("/Canvas/Tutorial").GetComponent<Uno_Tutorial>();
+                var hand = MyHand(ctl);
+                // the card each step asks for, from the tutorial's fixed deal
+                int[] asked = { 3, 20, 23, 24, 25, 52, 53, -1, 43, 44 };
+                for (int step = 0; step < asked.Length; step++)
+                {
+                    for (int i = 0; i < 40 && !(tutorial.GetStep() == step && ctl.IsLocalPlayerTurn() && Shown(game, "/Canvas/Tutorial/Guide")); i++) game.Wait(0.25f);
+                    Assert.True(step == tutorial.GetStep(), step + " " + tutorial.GetStep() + string.Join("\n", EngineHost.Exceptions) + Player.Commands.Show());
+                    if (step == 7)
+                    {
+                        Player.Commands.Call(Controller, "Uno_GameController.OnClick_Draw");
+                        game.Wait(1);
+                        // passing the drawn card is not what the tutorial teaches
+                        Player.Commands.Call(Controller, "Uno_GameController.OnClick_JumpAfterDraw");
+                        Assert.Contains("请打出黄色卡牌1", Player.Commands.Show("/Canvas/ChooseColor"));
+                        Play(game, 40);
+                    }
+                    else
+                    {
+                        if (step == 8) Player.Commands.Call(Controller, "Uno_GameController.OnClick_Uno");
+                        Assert.Contains(asked[step], hand);
+                        Play(game, asked[step]);
+                        Assert.DoesNotContain(asked[step], hand);
+                    }
+                    game.Wait(0.5f);
+                    if (asked[step] >= Uno_Data.CARDID_GENERAL)
+                    {
+                        for (int i = 0; i < 20 && !Shown(game, "/Canvas/ChooseColor"); i++) game.Wait(0.25f);
+                        Assert.True(Shown(game, "/Canvas/ChooseColor"));
+                        Player.Commands.Call("/Canvas/ChooseColor", "Uno_ChooseColorDlg.OnClick_Choose", "0");
+                        Assert.Contains("请选择红色", Player.Commands.Show("/Canvas/ChooseColor"));
+                        Player.Commands.Call("/Canvas/ChooseColor", "Uno_ChooseColorDlg.OnClick_Choose", "2");
+                        Assert.Equal((int)Uno_Data.CardType.eRed, ctl.onlyColor);
+                    }
+                }
+                game.Wait(1);
+                Assert.Empty(hand);
+                Assert.Contains("恭喜你获得了胜利！", Player.Commands.Show("/Canvas/GameEnd"));
+                Assert.False(Shown(game, "/Canvas/GameEnd/ButtonAgain"));
+
+                Player.Commands.Call("/Canvas/GameEnd", "Uno_GameEndDlg.OnClick_Restart");
+                game.Wait(0.5f);
+                Assert.Equal("Uno", game.Scene);
+                Assert.True(Shown(game, "/Canvas/Tutorial/ImageAskSkip"));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void TutorialSkipReturnsToTheHall()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                Start(game, RunMode.Tutorial);
+                Player.Commands.Call("/Canvas/Tutorial", "Uno_Tutorial.OnClick_Jump");
+                game.Wait(0.2f);
+                Assert.Equal("Hall", game.Scene);
+            }
+        }
+    }
+}
