@@ -117,9 +117,17 @@ namespace Player
             },
             ["Citadels"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Canvas/PanelPlayers/PanelPlayer0: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer1: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer2: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer3: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer4: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer5: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer6: Cita_PanelPlayer AsyncImageDownload",
+                "/SpriteManager: Cita_SpriteManager",
                 "/RobotGameJudge: Cita_RobotGameJudge",
                 "/GameGuide: Cita_GameGuide",
-                "/Game: Cita_Game",
+                "/Game: Cita_Game panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
             },
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -146,10 +154,19 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/UI/GameOver"] = "GameOverDlg",
+        };
+
+        // "Class.field" -> how many elements a serialized array that no scene line fills holds
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["Cita_SpriteManager.heroSprites"] = 9,
+            ["Cita_SpriteManager.cardSprites"] = 30,
         };
 
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths) EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
@@ -188,10 +205,32 @@ namespace Player
         {
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            if (info.FieldType.IsArray)
+            {
+                // field=PATH,PATH,... : one element a path
+                string[] paths = path.Split(',');
+                Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
+                info.SetValue(component, array);
+                return;
+            }
+            if (info.FieldType.IsGenericType && info.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // the same for a list
+                var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
+                foreach (string each in path.Split(',')) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
+                info.SetValue(component, list);
+                return;
+            }
+            info.SetValue(component, Target(info.FieldType, path, from));
+        }
+
+        static object Target(Type type, string path, GameObject from)
+        {
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
-            if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
-            else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
-            else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
+            if (type == typeof(GameObject)) return target;
+            if (type == typeof(Transform)) return target.transform;
+            return target.GetComponent(type) ?? target.AddComponent(type);
         }
 
         static GameObject Make(string path)

@@ -225,6 +225,8 @@ namespace UnityEngine
                 if (next == null)
                 {
                     if (!create || !PlaceholderChildren || part == "..") return null;
+                    // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
+                    if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;

@@ -108,6 +108,12 @@ namespace UnityEngine
 
         public static AsyncOperation UnloadUnusedAssets() { AsyncOperation op = new AsyncOperation(); op.Finish(); return op; }
 
+        internal static bool IsPrefabName(string name)
+        {
+            foreach (string path in s_Makers.Keys) if (Last(path) == name) return true;
+            return false;
+        }
+
         static string Last(string path) { int i = path.LastIndexOf('/'); return i >= 0 ? path.Substring(i + 1) : path; }
 
         static Object Make(string path, Type type)
