@@ -131,6 +131,27 @@ namespace Player
             },
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
+                // a counter digit sits in a box inside its flag, behind the flag's highlight (child 0)
+                "!/Root/buff_buildCard2Minus1Ball/Light: Image",
+                "/Root/buff_buildCard2Minus1Ball/Count/Num: Image",
+                "!/Root/buff_buildOrderCardMinus1Ball/Light: Image",
+                "/Root/buff_buildOrderCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_buildSearchCardMinus1Ball/Light: Image",
+                "/Root/buff_buildSearchCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_freeBuildCard1Num/Light: Image",
+                "/Root/buff_freeBuildCard1Num/Count/Num: Image",
+                "!/Root/flag_chooseNum/Light: Image",
+                "/Root/flag_chooseNum/Count/Num: Image",
+                "!/Root/flag_orderNum/Light: Image",
+                "/Root/flag_orderNum/Count/Num: Image",
+                "!/Root/flag_searchNum/Light: Image",
+                "/Root/flag_searchNum/Count/Num: Image",
+                "/Root: Gizmos_GameControl image_buildCard2Minus1Ball=buff_buildCard2Minus1Ball/Count/Num image_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball/Count/Num"
+                    + " image_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball/Count/Num image_freeBuildCard1Num=buff_freeBuildCard1Num/Count/Num"
+                    + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
+                    + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
+                    + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
             },
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -188,6 +209,19 @@ namespace Player
         {
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            if (info.FieldType.IsGenericType && info.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // field=PATH,PATH... fills a list, one object a path
+                Type element = info.FieldType.GetGenericArguments()[0];
+                var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
+                foreach (string one in path.Split(','))
+                {
+                    GameObject item = one.StartsWith("/") ? Make(one) : Make(EngineHost.PathOf(from) + "/" + one);
+                    list.Add(element == typeof(GameObject) ? (object)item : element == typeof(Transform) ? item.transform : item.GetComponent(element) ?? item.AddComponent(element));
+                }
+                info.SetValue(component, list);
+                return;
+            }
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
             if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);

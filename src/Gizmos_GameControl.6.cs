@@ -148,7 +148,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 	}
 
 	/// <summary>
-	/// A card's skill goes off once per turn. A choose card (type 4) gives a random ball when the
+	/// A card's skill goes off once per turn. An order card (type 3) answers to a filing; a choose card (type 4) gives a random ball when the
 	/// ball taken has one of its colours; a build card (type 5) answers to the card just built,
 	/// nowCardBean, by its colour, by having been reserved (isOrder) or by being of level 2.
 	/// callback runs after the card has been shown.
@@ -159,7 +159,22 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 		bool isBoom = false;
 		int addScore = 0;
 
-		if(cardBean.type == 4 && cardBean.chooseBallSkillToRandomColors != null) {
+		if(cardBean.type == 3 && cardBean.orderCardSkillBean != null) {
+			Gizmos_OrderCardSkillBean skill = cardBean.orderCardSkillBean;
+			if(skill.choose1Ball) {
+				playerBean.enableChooseBallNum += 1;
+			}
+			if(skill.random1Ball) {
+				playerBean.randomBallNum += 1;
+			}
+			if(skill.random3Ball) {
+				playerBean.randomBallNum += 3;
+			}
+			if(skill.add1Score) {
+				addScore += 1;
+			}
+			isBoom = skill.choose1Ball || skill.random1Ball || skill.random3Ball;
+		} else if(cardBean.type == 4 && cardBean.chooseBallSkillToRandomColors != null) {
 			if(cardBean.chooseBallSkillToRandomColors.Contains(ballColor)) {
 				playerBean.randomBallNum += 1;
 				isBoom = true;
