@@ -13,6 +13,8 @@ namespace GameServer
         public string PasswordMd5;
         public string Nickname;
         public string IconUrl = "";
+        // the skin every account wears from the start (the games draw a player with the first worn skin)
+        public string SkinUrl = "http://cdn.example/game/skin/base.png";
         public string Phone = "";
         public string Title = "";
         public string InvitationCode = "";
@@ -215,7 +217,7 @@ namespace GameServer
                 ["invitationcode"] = u.InvitationCode,
                 ["isgameopen"] = true,
                 ["gamedatas"] = gamedatas,
-                ["goods"] = new JsonArray(),
+                ["goods"] = new JsonArray(u.SkinUrl),
                 ["isvip"] = false,
                 ["cangetsysgift"] = false,
             };
