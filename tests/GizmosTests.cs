@@ -49,12 +49,12 @@ namespace Tests
                 WaitForMyTurn(game, gc);
                 int robotBefore = Stock(robot), balls = me.BallNum;
 
-                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)#0", "Gizmos_BallControl.Btn_Click");
+                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)[0]", "Gizmos_BallControl.Btn_Click");
                 game.Wait(2);
                 Assert.True(me.BallNum > balls);
                 // one ball a turn: a second one is refused
                 balls = me.BallNum;
-                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)#1", "Gizmos_BallControl.Btn_Click");
+                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)[1]", "Gizmos_BallControl.Btn_Click");
                 game.Wait(2);
                 Assert.Equal(balls, me.BallNum);
 
