@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/')
+        // the line's object unless it starts with '/'); a GameObject[] field takes PATH,PATH...; an int field a number
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -86,6 +86,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/UIMain: MrJack_PanelMainUIController",
                 "/MrJack_Map: MrJack_Map",
+                "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure Dominion_UIRootController",
@@ -105,7 +106,21 @@ namespace Player
             },
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: LLGame",
+                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
+                "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
+                "/Canvas/GameRoot/PlayerRoot/0: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/1: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/2: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/3: LLPlayer",
+                "/LLAudioManager: LLAudioManager AudioSource",
+                "/LLCards/Guard: Image CanvasGroup BoxCollider2D LLCard cardCode=1",
+                "/LLCards/Priest: Image CanvasGroup BoxCollider2D LLCard cardCode=2",
+                "/LLCards/Baron: Image CanvasGroup BoxCollider2D LLCard cardCode=3",
+                "/LLCards/Handmaid: Image CanvasGroup BoxCollider2D LLCard cardCode=4",
+                "/LLCards/Prince: Image CanvasGroup BoxCollider2D LLCard cardCode=5",
+                "/LLCards/King: Image CanvasGroup BoxCollider2D LLCard cardCode=6",
+                "/LLCards/Countess: Image CanvasGroup BoxCollider2D LLCard cardCode=7",
+                "/LLCards/Princess: Image CanvasGroup BoxCollider2D LLCard cardCode=8",
             },
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
@@ -188,6 +203,8 @@ namespace Player
         {
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            if (info.FieldType == typeof(int)) { info.SetValue(component, int.Parse(path)); return; }
+            if (info.FieldType == typeof(GameObject[])) { info.SetValue(component, path.Split(',').Select(p => p.StartsWith("/") ? Make(p) : Make(EngineHost.PathOf(from) + "/" + p)).ToArray()); return; }
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
             if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);

@@ -35,6 +35,19 @@ namespace Tests
 
         public GameObject Find(string path) => EngineHost.Resolve(path, true);
 
+        /// <summary>Logs a new account in on the Login scene and enters that game's Hall, as a game item's click does.</summary>
+        public GameServer.User EnterHall(int gameId, string account = "tester")
+        {
+            GameServer.User user = Server.AddUser(account, "pw", account);
+            Wait(1);
+            Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", account, "pw", "0");
+            Wait(1);
+            NetManager.Instance().userData.DescribeData.gameLaunchId = gameId;
+            EngineHost.Build(() => UIRootManager.Instance.NormalStart());
+            Wait(1);
+            return user;
+        }
+
         public void Dispose()
         {
             EngineHost.Reset();
