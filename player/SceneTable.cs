@@ -161,6 +161,7 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/UI/GameOver"] = "GameOverDlg",
         };
 
         public static void Register()
@@ -170,6 +171,8 @@ namespace Player
                 string[] lines = scene.Value;
                 EngineHost.RegisterScene(scene.Key, () => Build(lines));
             }
+            // the game-over panel is made from its prefab when the game ends; scenes don't hold one
+            EngineHost.NotInScenes.Add("GameOver");
             foreach (KeyValuePair<string, string> prefab in Prefabs)
             {
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;

@@ -35,6 +35,12 @@ namespace Tests
 
         public GameObject Find(string path) => EngineHost.Resolve(path, true);
 
+        /// <summary>Runs frames until that scene is up (at most `seconds` of game time).</summary>
+        public void WaitForScene(string name, float seconds = 10)
+        {
+            for (float t = 0; t < seconds && Scene != name; t += 0.5f) Wait(0.5f);
+        }
+
         /// <summary>Logs a new account in on the Login scene and enters that game's Hall, as a game item's click does.</summary>
         public GameServer.User EnterHall(int gameId, string account = "tester")
         {

@@ -34,6 +34,9 @@ namespace UnityEngine
         /// (never inside a scene builder, where they answer null as in Unity).</summary>
         public static bool MakePlaceholders { get => Life.s_MakePlaceholders; set => Life.s_MakePlaceholders = value; }
 
+        /// <summary>Names of objects no scene holds (the code makes them itself, e.g. from a prefab): looking them up answers null.</summary>
+        public static readonly HashSet<string> NotInScenes = new HashSet<string>();
+
         /// <summary>Print exceptions caught from game code to standard error even while the game has turned logging off.</summary>
         public static bool PrintExceptions { get; set; } = true;
 

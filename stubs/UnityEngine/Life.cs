@@ -224,7 +224,7 @@ namespace UnityEngine
                 Transform next = part == ".." ? cur.m_Parent : ChildNamed(cur, part);
                 if (next == null)
                 {
-                    if (!create || !PlaceholderChildren || part == "..") return null;
+                    if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;
