@@ -11,7 +11,8 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE
+        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE;
+        // an array or list field takes PATH,PATH...
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -93,6 +94,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/UIMain: MrJack_PanelMainUIController",
                 "/MrJack_Map: MrJack_Map",
+                "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure Dominion_UIRootController",
@@ -112,7 +114,21 @@ namespace Player
             },
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: LLGame",
+                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
+                "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
+                "/Canvas/GameRoot/PlayerRoot/0: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/1: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/2: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/3: LLPlayer",
+                "/LLAudioManager: LLAudioManager AudioSource",
+                "/LLCards/Guard: Image CanvasGroup BoxCollider2D LLCard cardCode=1",
+                "/LLCards/Priest: Image CanvasGroup BoxCollider2D LLCard cardCode=2",
+                "/LLCards/Baron: Image CanvasGroup BoxCollider2D LLCard cardCode=3",
+                "/LLCards/Handmaid: Image CanvasGroup BoxCollider2D LLCard cardCode=4",
+                "/LLCards/Prince: Image CanvasGroup BoxCollider2D LLCard cardCode=5",
+                "/LLCards/King: Image CanvasGroup BoxCollider2D LLCard cardCode=6",
+                "/LLCards/Countess: Image CanvasGroup BoxCollider2D LLCard cardCode=7",
+                "/LLCards/Princess: Image CanvasGroup BoxCollider2D LLCard cardCode=8",
             },
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
@@ -214,6 +230,8 @@ namespace Player
                 string[] lines = scene.Value;
                 EngineHost.RegisterScene(scene.Key, () => Build(lines));
             }
+            // the game-over panel is made from its prefab when the game ends; scenes don't hold one
+            EngineHost.NotInScenes.Add("GameOver");
             foreach (KeyValuePair<string, string> prefab in Prefabs)
             {
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;

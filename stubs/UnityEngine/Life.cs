@@ -231,7 +231,7 @@ namespace UnityEngine
                 Transform next = part == ".." ? cur.m_Parent : ChildNamed(cur, part);
                 if (next == null)
                 {
-                    if (!create || !PlaceholderChildren || part == "..") return null;
+                    if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
                     // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
                     if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
