@@ -148,8 +148,17 @@ namespace Player
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
         };
 
+        // serialized arrays and lists the scenes hold with a set count ("Class.field" -> count)
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["Art_PanelTable.objectBidPos"] = 3,
+            ["Art_Game.panelPlayers"] = 5,
+        };
+
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths)
+                EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;

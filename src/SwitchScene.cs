@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Bridge scene between the lobby and a game: runs beforeLoadAction, prepares the room message
-/// handler for the game, loads nextSceneName and, once that scene has started, runs
+/// Bridge scene between the lobby and a game: runs beforeLoadAction, loads nextSceneName and,
+/// once that scene has started, prepares the room message handler for the game and runs
 /// completeAction.
 /// </summary>
 public class SwitchScene : MonoBehaviour
@@ -50,9 +50,6 @@ public class SwitchScene : MonoBehaviour
             action();
         }
 
-        // 创建对应游戏的消息处理
-        NetManager.Instance().netRecvMsg.Init();
-
         // 切换场景后由一个不随场景销毁的空对象调用completeAction
         GameObject waiter = new GameObject("SwitchScene");
         DontDestroyOnLoad(waiter);
@@ -71,6 +68,12 @@ public class SwitchScene : MonoBehaviour
             yield return null;
         }
         while (SceneManager.GetActiveScene().name == SceneName.Switch);
+
+        // 场景开始后再创建对应游戏的消息处理（它在场景里找游戏对象）
+        if (SceneManager.GetActiveScene().name == loadingSceneName)
+        {
+            NetManager.Instance().netRecvMsg.Init();
+        }
 
         if (SceneManager.GetActiveScene().name == loadingSceneName && completeAction != null)
         {
