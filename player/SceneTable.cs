@@ -92,8 +92,27 @@ namespace Player
             },
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
-                "/Game: Duel_Game",
+                "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "!/Canvas/GameGuide: Duel_Guide",
+                "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
+                "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
+                "!/Canvas/PanelConfirmWonderFoundation: Duel_PanelConfirmWonderFoundation",
+                "!/Canvas/PanelSelectWonderCard: Duel_PanelSelectWonderCard",
+                "!/Canvas/PanelSeeOrBuildWonderCard: Duel_PanelSeeOrBuildWonderCard",
+                "!/Canvas/PanelBuildDevelopCard: Duel_PanelBuildDevelopCard",
+                "!/Canvas/PanelSelectNewEraPlayerStart: Duel_PanelSelectNewEraPlayerStart",
+                "!/Canvas/PanelSeeOrBuildEraCards: Duel_PanelSeeOrBuildEraCards",
+                "!/Canvas/PanelGameOver: Duel_PanelGameOver",
+                "!/Canvas/PanelAdmitGameDefeat: Duel_PanelAdmitGameDefeat",
+                "!/Canvas/PanelGameActionHint: Duel_PanelGameActionHint",
+                "/Game: Duel_Game panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
+                    "panelSelectWonderCard=/Canvas/PanelSelectWonderCard panelBuildEraCard=/Canvas/PanelBuildEraCard " +
+                    "panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard panelBuildDevelopCard=/Canvas/PanelBuildDevelopCard " +
+                    "panelSelectNewEraPlayerStart=/Canvas/PanelSelectNewEraPlayerStart panelSeeOrBuildEraCards=/Canvas/PanelSeeOrBuildEraCards " +
+                    "panelGameOver=/Canvas/PanelGameOver panelAdmitGameDefeat=/Canvas/PanelAdmitGameDefeat panelGameActionHint=/Canvas/PanelGameActionHint",
             },
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
