@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/')
+        // the line's object unless it starts with '/'; a list of objects gets the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -146,8 +146,17 @@ namespace Player
             },
             ["Saboteur"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: Saboteur.Saboteur_GameRootControl",
-            },
+                "!/Prefabs: ",
+            }.Concat(Enumerable.Range(5, 27).Concat(Enumerable.Range(109, 26)).Select(id => "/Prefabs/card" + id + ": Saboteur.Saboteur_Card Button CanvasGroup"))
+            .Concat(Enumerable.Range(0, 8).Select(i => "/Canvas/GameRoot/PlayerRoot/Player" + i + ": AsyncImageDownload Saboteur.Saboteur_PlayerItem"))
+            .Concat(Enumerable.Range(0, 45).Select(i => "/Canvas/GameRoot/MazeRoot/Pos" + i + ": Saboteur.Saboteur_PosAchor"))
+            .Concat(new[] {
+                "!/Canvas/GameRoot/MazeConfirm: Saboteur.Saboteur_MazeConfirm",
+                "!/Canvas/GameRoot/RepairConfirm: Saboteur.Saboteur_RepairConfirm",
+                "!/Canvas/GameRoot/GameGuide: Saboteur.Saboteur_GameGuide",
+                "/Canvas/GameRoot: Saboteur.Saboteur_GVoiceControl Saboteur.Saboteur_GameRootControl playerRoot=PlayerRoot mazeRoot=MazeRoot " +
+                    "handCardRoot=HandCardRoot mazeConfirm=MazeConfirm repairConfirm=RepairConfirm gameGuide=GameGuide cardPrefabs=/Prefabs",
+            }).ToArray(),
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
             },
@@ -217,7 +226,8 @@ namespace Player
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
-            if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
+            if (info.FieldType == typeof(List<GameObject>)) info.SetValue(component, target.transform.Cast<Transform>().Select(t => t.gameObject).ToList());
+            else if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
             else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
         }

@@ -12,11 +12,38 @@ namespace Saboteur
         public RunMode runMode = RunMode.Online;
         public int bigRound;//大回合
         public int gameRound;//回合
-        public int myIndex;//我的位置
+        /// <summary>
+        /// 我的位置：自己在玩家列表中的序号（引导中自己的id是-1，观战时没有位置为-1）
+        /// </summary>
+        public int myIndex
+        {
+            get
+            {
+                int myId = runMode == RunMode.Tutorial ? -1 : NetManager.Instance().userData.userid;
+                return PlayerDataList.FindIndex(d => d.userid == myId);
+            }
+        }
         public int cardStackCount;//牌堆剩余
         public List<PlayerData> PlayerDataList = new List<PlayerData>();
         public List<PlayerScores> playerScoresList = new List<PlayerScores>();
-        public List<int> myHandCardList = new List<int>();//我的手牌
+        /// <summary>
+        /// 我的手牌：自己那一项的手牌
+        /// </summary>
+        public List<int> myHandCardList
+        {
+            get
+            {
+                int index = myIndex;
+                return index >= 0 && PlayerDataList[index].handCardList != null ? PlayerDataList[index].handCardList : new List<int>();
+            }
+            set
+            {
+                if (myIndex >= 0)
+                {
+                    PlayerDataList[myIndex].handCardList = value;
+                }
+            }
+        }
         /// <summary>
         /// 地图：位置 -> 卡牌id
         /// </summary>
