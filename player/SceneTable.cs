@@ -12,7 +12,7 @@ namespace Player
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
         // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE;
-        // an array or list field takes PATH,PATH...
+        // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -101,8 +101,27 @@ namespace Player
             },
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
-                "/Game: Duel_Game",
+                "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "!/Canvas/GameGuide: Duel_Guide",
+                "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
+                "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
+                "!/Canvas/PanelConfirmWonderFoundation: Duel_PanelConfirmWonderFoundation",
+                "!/Canvas/PanelSelectWonderCard: Duel_PanelSelectWonderCard",
+                "!/Canvas/PanelSeeOrBuildWonderCard: Duel_PanelSeeOrBuildWonderCard",
+                "!/Canvas/PanelBuildDevelopCard: Duel_PanelBuildDevelopCard",
+                "!/Canvas/PanelSelectNewEraPlayerStart: Duel_PanelSelectNewEraPlayerStart",
+                "!/Canvas/PanelSeeOrBuildEraCards: Duel_PanelSeeOrBuildEraCards",
+                "!/Canvas/PanelGameOver: Duel_PanelGameOver",
+                "!/Canvas/PanelAdmitGameDefeat: Duel_PanelAdmitGameDefeat",
+                "!/Canvas/PanelGameActionHint: Duel_PanelGameActionHint",
+                "/Game: Duel_Game panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
+                    "panelSelectWonderCard=/Canvas/PanelSelectWonderCard panelBuildEraCard=/Canvas/PanelBuildEraCard " +
+                    "panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard panelBuildDevelopCard=/Canvas/PanelBuildDevelopCard " +
+                    "panelSelectNewEraPlayerStart=/Canvas/PanelSelectNewEraPlayerStart panelSeeOrBuildEraCards=/Canvas/PanelSeeOrBuildEraCards " +
+                    "panelGameOver=/Canvas/PanelGameOver panelAdmitGameDefeat=/Canvas/PanelAdmitGameDefeat panelGameActionHint=/Canvas/PanelGameActionHint",
             },
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -171,8 +190,17 @@ namespace Player
             },
             ["Saboteur"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: Saboteur.Saboteur_GameRootControl",
-            },
+                "!/Prefabs: ",
+            }.Concat(Enumerable.Range(5, 27).Concat(Enumerable.Range(109, 26)).Select(id => "/Prefabs/card" + id + ": Saboteur.Saboteur_Card Button CanvasGroup"))
+            .Concat(Enumerable.Range(0, 8).Select(i => "/Canvas/GameRoot/PlayerRoot/Player" + i + ": AsyncImageDownload Saboteur.Saboteur_PlayerItem"))
+            .Concat(Enumerable.Range(0, 45).Select(i => "/Canvas/GameRoot/MazeRoot/Pos" + i + ": Saboteur.Saboteur_PosAchor"))
+            .Concat(new[] {
+                "!/Canvas/GameRoot/MazeConfirm: Saboteur.Saboteur_MazeConfirm",
+                "!/Canvas/GameRoot/RepairConfirm: Saboteur.Saboteur_RepairConfirm",
+                "!/Canvas/GameRoot/GameGuide: Saboteur.Saboteur_GameGuide",
+                "/Canvas/GameRoot: Saboteur.Saboteur_GVoiceControl Saboteur.Saboteur_GameRootControl playerRoot=PlayerRoot mazeRoot=MazeRoot " +
+                    "handCardRoot=HandCardRoot mazeConfirm=MazeConfirm repairConfirm=RepairConfirm gameGuide=GameGuide cardPrefabs=/Prefabs/*",
+            }).ToArray(),
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
                 // a counter digit sits in a box inside its flag, behind the flag's highlight (child 0)
@@ -220,6 +248,8 @@ namespace Player
         {
             ["Cita_SpriteManager.heroSprites"] = 9,
             ["Cita_SpriteManager.cardSprites"] = 30,
+            ["Art_PanelTable.objectBidPos"] = 3,
+            ["Art_Game.panelPlayers"] = 5,
         };
 
         public static void Register()
@@ -278,7 +308,7 @@ namespace Player
             if (info.FieldType.IsArray)
             {
                 // field=PATH,PATH,... : one element a path
-                string[] paths = path.Split(',');
+                string[] paths = Paths(path, from);
                 Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
                 for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
                 info.SetValue(owner, array);
@@ -288,7 +318,7 @@ namespace Player
             {
                 // the same for a list
                 var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
-                foreach (string each in path.Split(',')) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
+                foreach (string each in Paths(path, from)) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
                 info.SetValue(owner, list);
                 return;
             }
@@ -298,6 +328,14 @@ namespace Player
                 return;
             }
             info.SetValue(owner, Target(info.FieldType, path, from));
+        }
+
+        static string[] Paths(string path, GameObject from)
+        {
+            if (!path.EndsWith("/*")) return path.Split(',');
+            string parent = path.Substring(0, path.Length - 2);
+            return Make(parent.StartsWith("/") ? parent : EngineHost.PathOf(from) + "/" + parent).transform.Cast<Transform>()
+                .Select(child => EngineHost.PathOf(child.gameObject)).ToArray();
         }
 
         static object Target(Type type, string path, GameObject from)
