@@ -64,9 +64,27 @@ namespace Player
             },
             ["Manila"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "!/Canvas/PanelGuideNotice: MNL_PanelGameGuideNotice",
                 "/Main Camera: Camera MNL_GameCamera",
-                "/Game: MNL_MainGame",
-            },
+                "/GameGuide: MNL_GameGuide",
+                // the four goods hold their ship seats (goods 0 jade, 1 nutmeg, 2 silk, 3 ginseng)
+                "/Game/Goods/stock0: Goods id=0 coinnum=36",
+                "/Game/Goods/stock1: Goods id=1 coinnum=24",
+                "/Game/Goods/stock2: Goods id=2 coinnum=30",
+                "/Game/Goods/stock3: Goods id=3 coinnum=18",
+            }.Concat(Enumerable.Range(0, 24).Select(i => "/Game/" + (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1))
+                + "/seat" + i + ": CircleCollider2D RedCostButton ID=" + i + " cost=" + new[] { 2, 5, 5, 5, 4, 3, 2, 2, 3, 4, 0, 2, 3, 4, 3, 4, 5, 1, 2, 3, 3, 4, 5, 5 }[i]))
+            .Concat(Enumerable.Range(0, 3).Select(i => "/Game/Ships/ship" + i + ": SpriteRenderer BoxCollider2D AudioSource Ship id=" + i))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i + ": PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Game/panelGameOver/playerRankInfo" + i + ": PanelPlayerRankInfo AsyncImageDownload"))
+            .Concat(new[] {
+                "/Game/Pirates: BoxCollider2D Pirates redCostButton_Pirate1=/Game/Board/seat2 redCostButton_Pirate2=/Game/Board/seat3",
+                "/Game: MNL_MainGame pirates=Pirates ships=Ships/ship0,Ships/ship1,Ships/ship2 ports=SeaPort/portA,SeaPort/portB,SeaPort/portC,Wreck/wreckA,Wreck/wreckB,Wreck/wreckC"
+                    + " goods=Goods/stock0,Goods/stock1,Goods/stock2,Goods/stock3 panelPlayers=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i))
+                    + " redCostButtons=" + string.Join(",", Enumerable.Range(0, 24).Select(i => (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1)) + "/seat" + i)),
+                "/Game/dicesRock: DicesRock dices=dice0,dice1,dice2,dice3",
+                "/Game/panelGameOver: PanelGameOver playerRankInfo=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "playerRankInfo" + i)),
+            }).ToArray(),
             ["Stones"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/Root: StonesGame",
@@ -148,8 +166,25 @@ namespace Player
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
         };
 
+        // "Class.field" -> how many elements a serialized array that no scene line fills holds
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
+            ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
+            ["PanelNavigatorMoveShip.textPoint"] = 3, ["PanelNavigatorMoveShip.textCurrentPoint"] = 3,
+            ["PanelNavigatorMoveShip.objectTextArrivePort"] = 3, ["PanelNavigatorMoveShip.objectPoint"] = 3,
+            ["PanelNavigatorMoveShip.shipIcon"] = 3, ["PanelPirateBoardAction.pirateBoardShip"] = 3,
+            ["PanelPirateRobberyAction.imageSeaport"] = 3, ["PanelPirateRobberyAction.imageWreck"] = 3,
+            ["PanelPirateRobberyAction.gameObjectShip"] = 3, ["PanelPirateRobberyAction.shipIcon"] = 3,
+            ["PanelPutPartnerToShip.imagePosition"] = 4, ["PirateBoardShip.imagePosition"] = 4,
+            ["PanelUserInfo.textStockNums"] = 4,
+            ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
+            ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
+        };
+
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths) EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
@@ -178,6 +213,9 @@ namespace Player
                     if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
                     Type type = FindType(name);
                     last = go.GetComponent(type) ?? go.AddComponent(type);
+                    // a sprite renderer of the scene shows its (blank) art
+                    if (last is SpriteRenderer renderer && renderer.sprite == null)
+                        renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
                 }
                 if (!active) inactive.Add(go);
             }
@@ -188,10 +226,25 @@ namespace Player
         {
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            if (info.FieldType.IsPrimitive) { info.SetValue(component, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture)); return; }
+            if (info.FieldType.IsArray)
+            {
+                // field=PATH,PATH,... : one element a path
+                string[] paths = path.Split(',');
+                Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
+                info.SetValue(component, array);
+                return;
+            }
+            info.SetValue(component, Target(info.FieldType, path, from));
+        }
+
+        static object Target(Type type, string path, GameObject from)
+        {
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
-            if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
-            else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
-            else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
+            if (type == typeof(GameObject)) return target;
+            if (type == typeof(Transform)) return target.transform;
+            return target.GetComponent(type) ?? target.AddComponent(type);
         }
 
         static GameObject Make(string path)

@@ -24,11 +24,15 @@ namespace Manila
                 textSteps[i].text = "0";
             }
             gameObject.SetActive(true);
+            if (MNL_MainGame.mode != RunMode.Tutorial)
+                Invoke("Dismiss", timeout);
         }
 
         public void Dismiss()
         {
             gameObject.SetActive(false);
+            if (MNL_MainGame.mode != RunMode.Tutorial)
+                CancelInvoke("Dismiss");
         }
 
         //增加第 index 艘船的起始位置
@@ -58,6 +62,14 @@ namespace Manila
             if (GetTotalStep() != TOTAL_STEP)
             {
                 CommonFunc.ShowMessage("三艘船的起始位置之和须为" + TOTAL_STEP, 0f, null);
+                return;
+            }
+            // 新手教程做特殊处理
+            if (MNL_MainGame.mode == RunMode.Tutorial)
+            {
+                MNL_MainGame.Instance().OnRecvSetShipPointComplete(0, steps);
+                MNL_GameGuide.Instance().OnStepFinish();
+                Dismiss();
                 return;
             }
             NetManager.Instance().netSendMsg.manila.Send_SetShipPointComplete(steps);

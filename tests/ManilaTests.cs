@@ -1,0 +1,92 @@
+using System.Linq;
+using Manila;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class ManilaTests
+    {
+        static void Call(string path, string method, params string[] args) => Player.Commands.Call(path, method, args);
+
+        static string Text(Game game, string path) => game.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+        /// <summary>Logs in and starts Manila from the game list the first time: the lobby runs its tutorial.</summary>
+        static void StartTutorial(Game game)
+        {
+            game.Server.AddUser("alice", "pw", "Alice");
+            game.Wait(3);
+            Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "alice", "pw", "0");
+            game.Wait(2);
+            // what the game list's start button does for Manila
+            NetManager.Instance().userData.DescribeData.gameLaunchId = (int)GameType.Manila;
+            EngineHost.Build(() => WebSendMessage.Instance().SendCheckUserInRoomService());
+            game.Wait(3);
+            Assert.Equal("Manila", game.Scene);
+            Assert.Equal(RunMode.Tutorial, MNL_MainGame.mode);
+        }
+
+        [Fact]
+        public void TutorialPlaysARoundFromTheBidToTheRanking()
+        {
+            using (var game = new Game())
+            {
+                StartTutorial(game);
+                Assert.True(game.Find("/Canvas/PanelGuideNotice").activeSelf);
+                Call("/Canvas/PanelGuideNotice", "MNL_PanelGameGuideNotice.BtnConfirm");
+                game.Wait(1);
+                Assert.Equal("Alice", MNL_MainGame.players[0].nickname);
+
+                // the harbour master's bid opens at 11, goes down no lower than the 10 bid, and must beat it
+                Call("/Game/panelBidDirector", "PanelBidDirector.OnClickDec");
+                Call("/Game/panelBidDirector", "PanelBidDirector.OnClickDec");
+                Assert.Equal("10", Text(game, "/Game/panelBidDirector/textPrice"));
+                Call("/Game/panelBidDirector", "PanelBidDirector.Confirm");
+                Assert.True(game.Find("/Game/panelBidDirector").activeSelf);
+                Call("/Game/panelBidDirector", "PanelBidDirector.OnClickInc");
+                Call("/Game/panelBidDirector", "PanelBidDirector.Confirm");
+                game.Wait(2);
+                Assert.Equal("29", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+
+                // only the first share is offered: another one is refused; at price 0 it costs 5
+                Call("/Game/panelBuyStock", "PanelBuyStock.Onclick", "1");
+                Call("/Game/panelBuyStock", "PanelBuyStock.Confirm");
+                Assert.True(game.Find("/Game/panelBuyStock").activeSelf);
+                Call("/Game/panelBuyStock", "PanelBuyStock.Onclick", "0");
+                Call("/Game/panelBuyStock", "PanelBuyStock.Confirm");
+                game.Wait(2);
+                Assert.Equal("24", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+
+                foreach (string goods in new[] { "0", "1", "2" }) Call("/Game/panelSelectStock", "PanelSelectStock.Onclick", goods);
+                Call("/Game/panelSelectStock", "PanelSelectStock.Confirm");
+                game.Wait(1);
+                Assert.Equal(new[] { 0, 1, 2 }, MNL_MainGame.Instance().ships.Select(s => s.GetGoods().id));
+
+                // the ships' start points must add up to 9
+                Call("/Game/panelShipSetPoint", "PanelShipSetPoint.BtnAddStep", "0");
+                Call("/Game/panelShipSetPoint", "PanelShipSetPoint.Confirm");
+                Assert.True(game.Find("/Game/panelShipSetPoint").activeSelf);
+                foreach (string ship in new[] { "0", "0", "0", "0", "1", "1", "1", "2" }) Call("/Game/panelShipSetPoint", "PanelShipSetPoint.BtnAddStep", ship);
+                Call("/Game/panelShipSetPoint", "PanelShipSetPoint.Confirm");
+                game.Wait(4);
+
+                Player.Commands.Click("/Game/Pirates");
+                game.Wait(1);
+                Assert.Equal("海盗船长", Text(game, "/Game/panelPayCoinHint/textPositionName"));
+                Call("/Game/panelPayCoinHint", "PanelPayCoinHint.Confirm");
+                game.Wait(24);
+
+                // the pirate captain boards the ship at 13 and sends it to port
+                Assert.True(game.Find("/Game/panelPirateRobberyAction").activeSelf);
+                Call("/Game/panelPirateRobberyAction", "PanelPirateRobberyAction.Confirm");
+                game.Wait(40);
+
+                Assert.True(game.Find("/Game/panelGameOver").activeSelf);
+                Assert.Equal("Alice", Text(game, "/Game/panelGameOver/playerRankInfo0/TextNickname"));
+                Assert.Equal("94", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
+                Assert.Equal("65", Text(game, "/Game/panelGameOver/playerRankInfo1/TextGoldNum"));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_")));
+            }
+        }
+    }
+}
