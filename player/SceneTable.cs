@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE;
+        // the line's object unless it starts with '/', or the Resources prefab at PATH for @PATH); a field holding no object (field.member=VALUE too) gets VALUE;
         // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
@@ -25,7 +25,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -252,12 +252,15 @@ namespace Player
             },
         };
 
-        // Resources prefabs whose components run without anybody asking for them
+        // Resources prefabs whose components run without anybody asking for them ("Component ...; CHILD: Component ...")
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/UI/Register"] = "RegisterDlg phoneNumber=NavigationBar/InputField/InputFieldMobileNum codeInput=NavigationBar/InputField/VerificationCode" +
+                "; NavigationBar/InputField/InputFieldNickname: InputField; NavigationBar/InputField/InputFieldPwd: InputField" +
+                "; NavigationBar/InputField/InputFieldPwdAg: InputField; NavigationBar/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
         };
 
@@ -307,20 +310,26 @@ namespace Player
                 string path = line.Substring(0, colon).Trim();
                 bool active = !path.StartsWith("!");
                 GameObject go = Make(path.TrimStart('!'));
-                Component last = null;
-                foreach (string name in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    int eq = name.IndexOf('=');
-                    if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
-                    Type type = FindType(name);
-                    last = go.GetComponent(type) ?? go.AddComponent(type);
-                    // a sprite renderer of the scene shows its (blank) art
-                    if (last is SpriteRenderer renderer && renderer.sprite == null)
-                        renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-                }
+                Fill(go, line.Substring(colon + 1));
                 if (!active) inactive.Add(go);
             }
             foreach (GameObject go in inactive) go.SetActive(false);
+        }
+
+        // "Component field=PATH Component ..." on one object
+        static void Fill(GameObject go, string components)
+        {
+            Component last = null;
+            foreach (string name in components.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = name.IndexOf('=');
+                if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
+                Type type = FindType(name);
+                last = go.GetComponent(type) ?? go.AddComponent(type);
+                // a sprite renderer of the scene shows its (blank) art
+                if (last is SpriteRenderer renderer && renderer.sprite == null)
+                    renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            }
         }
 
         static void Wire(Component component, string field, string path, GameObject from)
@@ -366,16 +375,34 @@ namespace Player
         {
             if (!path.EndsWith("/*")) return path.Split(',');
             string parent = path.Substring(0, path.Length - 2);
-            return Make(parent.StartsWith("/") ? parent : EngineHost.PathOf(from) + "/" + parent).transform.Cast<Transform>()
-                .Select(child => EngineHost.PathOf(child.gameObject)).ToArray();
+            return Make(parent, from).transform.Cast<Transform>().Select(child => parent + "/" + child.name).ToArray();
         }
 
         static object Target(Type type, string path, GameObject from)
         {
-            GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
+            // @PATH is the Resources prefab at PATH
+            GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
             if (type == typeof(GameObject)) return target;
             if (type == typeof(Transform)) return target.transform;
             return target.GetComponent(type) ?? target.AddComponent(type);
+        }
+
+        // PATH from the scene's roots when it starts with '/', else under the object
+        static GameObject Make(string path, GameObject from)
+        {
+            if (path.StartsWith("/")) return Make(path);
+            Transform parent = from.transform;
+            foreach (string part in path.Split('/'))
+            {
+                Transform found = parent.Find(part);
+                if (found == null)
+                {
+                    found = new GameObject(part).transform;
+                    found.SetParent(parent, false);
+                }
+                parent = found;
+            }
+            return parent.gameObject;
         }
 
         static GameObject Make(string path)
@@ -398,7 +425,14 @@ namespace Player
         static UnityEngine.Object MakePrefab(string name, string components)
         {
             GameObject prefab = new GameObject(name);
-            foreach (string type in components.Split(' ')) prefab.AddComponent(FindType(type));
+            string[] parts = components.Split(';');
+            Fill(prefab, parts[0]);
+            // "; CHILD/PATH: Component ..." builds a child of the prefab
+            foreach (string child in parts.Skip(1))
+            {
+                int colon = child.IndexOf(':');
+                Fill(Make(child.Substring(0, colon).Trim(), prefab), child.Substring(colon + 1));
+            }
             return prefab;
         }
 
