@@ -1,0 +1,77 @@
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class AccountTests
+    {
+        const string Register = "/Canvas/UIRoot/ReUseUI/Register";
+        const string Fields = Register + "/NavigationBar/InputField/";
+
+        static string Message(Game game) => game.Find("/Canvas/messageBox")?.GetComponent<Text>().text;
+
+        static void OpenLoginPanel(Game game)
+        {
+            game.WaitFor(() => game.Scene == "Login");
+            game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4");
+            game.Wait(0.5f);
+        }
+
+        [Fact]
+        public void RegisterWithTheSmsCodeThenTheNewAccountIsLoggedIn()
+        {
+            using (var game = new Game())
+            {
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_Register");
+                game.Wait(0.5f);
+                game.Run("type " + Fields + "InputFieldMobileNum 13800000001");
+                game.Run("call " + Register + " RegisterDlg.SendCode");
+                game.Wait(1);
+                game.Run("type " + Fields + "VerificationCode " + game.Server.SmsCode("13800000001"));
+                game.Run("type " + Fields + "InputFieldNickname newbie");
+                game.Run("type " + Fields + "InputFieldPwd abc123");
+                game.Run("type " + Fields + "InputFieldPwdAg abc124");
+                game.Run("call " + Register + " RegisterDlg.OnClick_Register");
+                game.Wait(0.5f);
+                Assert.Equal("密码不一致", Message(game));
+
+                game.Run("type " + Fields + "InputFieldPwdAg abc123");
+                game.Run("call " + Register + " RegisterDlg.OnClick_Register");
+                game.Wait(2);
+                Assert.Equal("newbie", NetManager.Instance().userData.nickname);
+                Assert.Contains("newbie", game.Run("show /Canvas/UIRoot/MainPanel/UpPanel/PK/txtName"));
+                Assert.Equal("13800000001", UnityEngine.PlayerPrefs.GetString("account"));
+            }
+        }
+    
+        [Fact]
+        public void FindPasswordSetsANewOneThatLogsInWhereTheOldIsRefused()
+        {
+            const string FindPwd = "/Canvas/UIRoot/PopWindow/FindPwd", Fields = FindPwd + "/ImageBG/InputField/";
+            using (var game = new Game())
+            {
+                game.Server.AddUser("13800000002", "old111", "forgetful");
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_ForgetPassword");
+                game.Wait(0.5f);
+                game.Run("type " + Fields + "InputFieldMobileNum 13800000002");
+                game.Run("call " + FindPwd + " FindPwdDlg.SendCode");
+                game.Wait(1);
+                game.Run("type " + Fields + "VerificationCode " + game.Server.SmsCode("13800000002"));
+                game.Run("type " + Fields + "InputFieldPwd new222");
+                game.Run("call " + FindPwd + " FindPwdDlg.OnClick_Confirm");
+                game.Wait(0.5f);
+                Assert.Equal("密码不能为空", Message(game));
+
+                game.Run("type " + Fields + "InputFieldPwdAg new222");
+                game.Run("call " + FindPwd + " FindPwdDlg.OnClick_Confirm");
+                game.Wait(2);
+                foreach (string line in Game.LoginCommands("13800000002", "old111")) game.Run(line);
+                Assert.Equal(-1, NetManager.Instance().userData.userid);
+                foreach (string line in Game.LoginCommands("13800000002", "new222")) game.Run(line);
+                Assert.Equal("forgetful", NetManager.Instance().userData.nickname);
+            }
+        }
+    }
+}
