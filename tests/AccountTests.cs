@@ -73,5 +73,35 @@ namespace Tests
                 Assert.Equal("forgetful", NetManager.Instance().userData.nickname);
             }
         }
+    
+        [Fact]
+        public void SettingsSavePushAcrossARestartAndLogOutClearsTheSavedAccount()
+        {
+            const string Setup = "/Canvas/UIRoot/ReUseUI/SetupDlg";
+            using (var game = new Game())
+            {
+                game.Server.AddUser("13800000004", "pw4444", "settler");
+                game.Login("13800000004", "pw4444");
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4");
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Personal MainUI_PersonalDlg.Onclick_Setting");
+                game.Wait(0.5f);
+                game.Run("call " + Setup + " SetupDlg.OnClick_Push");
+                game.Run("call " + Setup + " SetupDlg.OnClick_QuitTip");
+                game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Cancel");
+                game.Wait(0.5f);
+                Assert.Equal("13800000004", UnityEngine.PlayerPrefs.GetString("account"));
+
+                game.Run("call " + Setup + " SetupDlg.OnClick_QuitTip");
+                game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                game.Wait(0.5f);
+                Assert.Equal(-1, NetManager.Instance().userData.userid);
+                Assert.False(UnityEngine.PlayerPrefs.HasKey("account"));
+
+                Player.Commands.Boot();
+                game.WaitFor(() => game.Scene == "Login");
+                Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("push"));
+                Assert.False(NetManager.Instance().userData.pushSetting);
+            }
+        }
     }
 }
