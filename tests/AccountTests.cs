@@ -103,5 +103,52 @@ namespace Tests
                 Assert.False(NetManager.Instance().userData.pushSetting);
             }
         }
+    
+        [Fact]
+        public void AGuestBrowsesAndAnAccountButtonOpensTheLoginPanel()
+        {
+            using (var game = new Game())
+            {
+                game.WaitFor(() => game.Scene == "Login");
+                Assert.Equal(-1, NetManager.Instance().userData.userid);
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 2");
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/PK PKGameDlg.OnClick_Competition");
+                Assert.False(game.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK").activeSelf);
+                Assert.True(game.Find("/Canvas/UIRoot/ReUseUI/Login").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void QQAndWeChatSignInAnswerThatThisVersionHasNone()
+        {
+            using (var game = new Game())
+            {
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_QQLogin");
+                Assert.Equal("电脑版本暂不支持QQ登陆！", Message(game));
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_WechatLogin");
+                Assert.Equal("电脑版本暂不支持微信登陆！", Message(game));
+                Assert.Equal(-1, NetManager.Instance().userData.userid);
+            }
+        }
+
+        [Fact]
+        public void AFirstThirdPartyLoginAsksANicknameThenLogsIn()
+        {
+            const string Nickname = "/Canvas/UIRoot/PopWindow/Nickname";
+            using (var game = new Game())
+            {
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_Login 2 qq-openid-1 123456 1");
+                game.Wait(1);
+                game.Run("call " + Nickname + " SetNicknameDlg.OnClick_SetNickname");
+                Assert.Equal("请设置昵称", Message(game));
+                game.Find(Nickname).GetComponent<SetNicknameDlg>().nicknameInputF.text = "qqer";
+                game.Run("call " + Nickname + " SetNicknameDlg.OnClick_SetNickname");
+                game.Wait(2);
+                Assert.Equal("qqer", NetManager.Instance().userData.nickname);
+                Assert.Equal("qq-openid-1", game.Server.FindUser("qq-openid-1").Account);
+            }
+        }
     }
 }

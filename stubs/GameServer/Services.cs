@@ -38,7 +38,7 @@ namespace GameServer
     static class Services
     {
         // WebStatus numbers of src/WebStatus.cs
-        const int Failed = 0, Success = 1, ServerError = 2;
+        const int Failed = 0, Success = 1, ServerError = 2, UserUnRegist = 3;
 
         public static string Handle(Server server, HttpRequest req, out int status)
         {
@@ -69,6 +69,7 @@ namespace GameServer
         public static string Ok(JsonNode data = null) => Answer(Success, "", data);
         public static string Fail(string msg) => Answer(Failed, msg);
         public static string Error(string msg, JsonNode data = null) => Answer(ServerError, msg, data);
+        public static string Unregistered(string msg) => Answer(UserUnRegist, msg);
 
         /// <summary>BoardGame answer: plain JSON data.</summary>
         public static string Plain(JsonNode data) => new JsonObject { ["status"] = Success, ["msg"] = "", ["data"] = data }.ToJsonString(Server.JsonOptions);
@@ -610,12 +611,18 @@ namespace GameServer
         {
             string account = Services.Str(q, "username");
             int loginType = Services.Int(q, "logintype", 1);
-            if (loginType != 1)
+            if (loginType != 1 && !ThirdParty(loginType))
             {
-                Log($"login: {account}: login type {loginType} (guest/QQ/WeChat) is not available");
+                Log($"login: {account}: login type {loginType} (guest) is not available");
                 return Services.Fail("暂不支持该登录方式，请使用手机号登录");
             }
             User u = users.Values.FirstOrDefault(x => x.Account == account);
+            if (u == null && ThirdParty(loginType))
+            {
+                // a QQ/WeChat account the platform has not seen yet: the client asks a nickname and registers it
+                Log($"login: {account}: new {(loginType == 2 ? "QQ" : "WeChat")} account");
+                return Services.Unregistered("请设置昵称");
+            }
             if (u == null)
             {
                 Log($"login: {account}: no such account");
@@ -630,17 +637,21 @@ namespace GameServer
             return Services.Ok(UserJson(u));
         }
 
+        // login types 2 and 3: QQ and WeChat (the client sends the platform's open id as account)
+        static bool ThirdParty(int loginType) => loginType == 2 || loginType == 3;
+
         string Register(JsonObject q)
         {
             string account = Services.Str(q, "username");
             int loginType = Services.Int(q, "logintype", 1);
-            if (loginType != 1)
+            if (loginType != 1 && !ThirdParty(loginType))
                 return Services.Fail("暂不支持该登录方式，请使用手机号注册");
             if (account.Length == 0)
                 return Services.Fail("账号不能为空");
             if (users.Values.Any(x => x.Account == account))
                 return Services.Fail("该手机号已注册");
-            if (!checkedPhones.Contains(account))
+            // a QQ/WeChat account is its open id, checked by that platform, not by an SMS code
+            if (loginType == 1 && !checkedPhones.Contains(account))
                 return Services.Fail("请先验证手机号");
             checkedPhones.Remove(account);
             User u = CreateUser(account, Services.Str(q, "password"), Services.Str(q, "nickname"));

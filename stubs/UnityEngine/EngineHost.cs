@@ -196,6 +196,7 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Application.Reset();
+            Application.s_PersistentDataPath = null;
             PlayerPrefs.Reload();
             Random.InitState(12345);
             Debug.unityLogger.logEnabled = true;

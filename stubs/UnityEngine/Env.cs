@@ -88,7 +88,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string s_PersistentDataPath;
+        internal static string s_PersistentDataPath;
         internal static readonly List<string> s_OpenedUrls = new List<string>();
         internal static bool s_QuitRequested;
 
