@@ -90,6 +90,8 @@ namespace Player
         public static void Key(string name)
         {
             EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+            // down in one frame, up in the next
+            EngineHost.Step();
             EngineHost.Step();
         }
 

@@ -1,3 +1,4 @@
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -148,6 +149,58 @@ namespace Tests
                 game.Wait(2);
                 Assert.Equal("qqer", NetManager.Instance().userData.nickname);
                 Assert.Equal("qq-openid-1", game.Server.FindUser("qq-openid-1").Account);
+            }
+        }
+    
+        [Fact]
+        public void ANewerReleaseIsOfferedAndUpdateNowOpensItsDownload()
+        {
+            using (var game = new Game())
+            {
+                game.Server.Release = new System.Text.Json.Nodes.JsonObject { ["version"] = "1.1", ["updateinfo"] = "新版本", ["downloadurl"] = "", ["ismust"] = 0, ["size"] = 0 };
+                game.WaitFor(() => game.Scene == "Login");
+                game.Wait(0.5f);
+                Assert.Contains("新版本", game.Run("show /Canvas/UIRoot/PopWindow/Update"));
+                game.Run("call /Canvas/UIRoot/PopWindow/Update UpdateDlg.OnClick_UpdateNow");
+                Assert.Equal("未获取到应用下载地址，请前往应用市场下载", Message(game));
+                game.Run("call /Canvas/UIRoot/PopWindow/Update UpdateDlg.OnClick_UpdateLater");
+                Assert.False(game.Find("/Canvas/UIRoot/PopWindow/Update").activeSelf);
+
+                game.Server.Release["downloadurl"] = "http://download.example/app";
+                Player.Commands.Boot();
+                game.WaitFor(() => game.Scene == "Login");
+                game.Wait(0.5f);
+                game.Run("call /Canvas/UIRoot/PopWindow/Update UpdateDlg.OnClick_UpdateNow");
+                Assert.Contains("http://download.example/app", EngineHost.OpenedUrls);
+            }
+        }
+
+        [Fact]
+        public void EscapeWalksBackThroughPanelsThenAsksToQuitAndFocusIsReported()
+        {
+            using (var game = new Game())
+            {
+                GameServer.User user = game.Server.AddUser("13800000005", "pw5555", "escaper");
+                game.Login("13800000005", "pw5555");
+                EngineHost.SendApplicationFocus(false);
+                game.Wait(0.5f);
+                Assert.False(user.Active);
+                EngineHost.SendApplicationFocus(true);
+                game.Wait(0.5f);
+                Assert.True(user.Active);
+
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4");
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Personal MainUI_PersonalDlg.Onclick_Setting");
+                game.Wait(0.5f);
+                game.Run("key Escape");
+                game.Wait(0.5f);
+                Assert.Null(game.Find("/Canvas/UIRoot/ReUseUI/SetupDlg"));
+                game.Run("key Escape");
+                Assert.Contains("确定要退出应用吗？", game.Run("show /Canvas/UIRoot/PopWindow/ConfirmDlg"));
+                game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                game.Wait(0.5f);
+                Assert.True(EngineHost.QuitRequested);
+                Assert.False(user.Active);
             }
         }
     }

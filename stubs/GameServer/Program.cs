@@ -12,6 +12,7 @@ namespace GameServer
             "  push ROOMID JSON    send JSON as a room message body to everyone in the room\n" +
             "  louder USERID JSON  send JSON on that user's loudspeaker channel\n" +
             "  end ROOMID          the game in that room is over: the room waits again\n" +
+            "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
             "  rooms | users | help | quit";
 
@@ -78,6 +79,14 @@ namespace GameServer
                     if (p.Length < 2)
                         return "end ROOMID";
                     return server.EndGame(int.Parse(p[1])) ? "ended" : "no room " + p[1];
+                case "release":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 2)
+                        return "release VERSION [DOWNLOADURL]";
+                    server.Release = new System.Text.Json.Nodes.JsonObject { ["version"] = a[1], ["updateinfo"] = "版本 " + a[1], ["downloadurl"] = a.Length > 2 ? a[2] : "", ["ismust"] = 0, ["size"] = 0 };
+                    return "clients older than " + a[1] + " are told of it";
+                }
                 case "adduser":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

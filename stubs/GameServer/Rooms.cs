@@ -19,6 +19,8 @@ namespace GameServer
         public string Title = "";
         public string InvitationCode = "";
         public int Sex;
+        // whether the app is in front (ChangeActiveService)
+        public bool Active = true;
         public int Gold = 1000;
         public int Stone;
         public int Meili;

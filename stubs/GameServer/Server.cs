@@ -23,6 +23,9 @@ namespace GameServer
         /// <summary>Where the server tells what happens (Console.Out by default; TextWriter.Null to silence it).</summary>
         public TextWriter Out = Console.Out;
 
+        /// <summary>The release offered to older clients (update_info: version, updateinfo, downloadurl, ismust, size); none by default.</summary>
+        public JsonObject Release;
+
         /// <summary>Every line the server prints.</summary>
         public event Action<string> Logged;
 

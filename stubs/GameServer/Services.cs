@@ -271,7 +271,7 @@ namespace GameServer
                 switch (service)
                 {
                     case "GetSysConfigService":
-                        return Services.Ok(SysConfig());
+                        return Services.Ok(SysConfig(Services.Int(q, "version")));
                     case "LoginService":
                         return Login(q);
                     case "RegisterService":
@@ -289,6 +289,12 @@ namespace GameServer
                         return Services.Ok();
                     }
                     case "ChangeActiveService":
+                        if (me != null)
+                        {
+                            me.Active = Services.Int(q, "actived") == 1;
+                            Log($"user {me.Nickname}({me.Id}) is {(me.Active ? "back" : "away")}");
+                        }
+                        return Services.Ok();
                     case "UpdateLocationService":
                     case "UpdateInviteStateService":
                     case "BindInvitationCodeService":
@@ -573,7 +579,10 @@ namespace GameServer
             new JsonObject { ["id"] = 1, ["title"] = "鲜花", ["info"] = "魅力+1", ["iconurl"] = "", ["meili"] = 1, ["stone"] = 0, ["gold"] = 10 },
             new JsonObject { ["id"] = 2, ["title"] = "蛋糕", ["info"] = "魅力+5", ["iconurl"] = "", ["meili"] = 5, ["stone"] = 0, ["gold"] = 50 });
 
-        JsonObject SysConfig()
+        // "1.2.3" -> 10203, as the client numbers its version
+        static int VersionNumber(string version) => int.Parse(string.Concat(version.Split('.').Select(part => part.PadLeft(2, '0'))));
+
+        JsonObject SysConfig(int clientVersion)
         {
             return new JsonObject
             {
@@ -603,7 +612,8 @@ namespace GameServer
                 ["welcome_pic_url"] = "",
                 ["welcome_pic_delay"] = "0",
                 ["record_share_key"] = "",
-                ["update_info"] = null,
+                // a client older than the release the server offers is told of it
+                ["update_info"] = Release != null && clientVersion < VersionNumber((string)Release["version"]) ? Release.DeepClone() : null,
             };
         }
 
