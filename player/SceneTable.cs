@@ -25,7 +25,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update prefabSetup=@Prefabs/UI/SetupDlg prefabBindPhoneSetPwd=@Prefabs/UI/BindPhoneSetPwdDlg",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -258,6 +258,10 @@ namespace Player
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg",
+            ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
+                "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
+            ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",
             ["Prefabs/UI/Update"] = "UpdateDlg; ImageBG/Btn/ButtonLater: Button; BtnClose: Button",
             ["Prefabs/UI/FindPwd"] = "FindPwdDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode" +
                 "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",

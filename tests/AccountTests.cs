@@ -76,7 +76,7 @@ namespace Tests
         }
     
         [Fact]
-        public void SettingsSavePushAcrossARestartAndLogOutClearsTheSavedAccount()
+        public void SettingsSavePushAcrossARestartChangeThePasswordAndLogOutClearsTheSavedAccount()
         {
             const string Setup = "/Canvas/UIRoot/ReUseUI/SetupDlg";
             using (var game = new Game())
@@ -87,6 +87,18 @@ namespace Tests
                 game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Personal MainUI_PersonalDlg.Onclick_Setting");
                 game.Wait(0.5f);
                 game.Run("call " + Setup + " SetupDlg.OnClick_Push");
+                const string Change = "/Canvas/UIRoot/PopWindow/ChangePasswordDlg", Fields = Change + "/ImageBG/InputField/";
+                game.Run("call " + Setup + " SetupDlg.OnClick_ChangePassword");
+                game.Run("type " + Fields + "InputFieldOldPwd pw4444");
+                game.Run("type " + Fields + "InputFieldPwd pw5555");
+                game.Run("type " + Fields + "InputFieldPwdAg pw5556");
+                game.Run("call " + Change + " ChangePasswordDlg.OnClick_Confirm");
+                Assert.Equal("密码不一致", Message(game));
+                game.Run("type " + Fields + "InputFieldPwdAg pw5555");
+                game.Run("call " + Change + " ChangePasswordDlg.OnClick_Confirm");
+                game.Wait(1);
+                Assert.Equal("密码修改成功", Message(game));
+                Assert.Equal("pw5555", UnityEngine.PlayerPrefs.GetString("password"));
                 game.Run("call " + Setup + " SetupDlg.OnClick_QuitTip");
                 game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Cancel");
                 game.Wait(0.5f);
