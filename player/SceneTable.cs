@@ -49,9 +49,21 @@ namespace Player
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/Hall: HallDlg",
+                "/Canvas/Hall: HallDlg scrollView=ScrollView",
+                "/Canvas/Hall/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RoomItem SG.InitOnStart DragScrollView",
+                "/Canvas/Hall/Top/ImageBG/ImageTrump/NotificationHall: NotificationAnimation",
+                "!/Canvas/Hall/AskInputPwd: ",
+                "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
+                "!/Canvas/Hall/AskReturnGame: ",
                 "/Canvas/HallBottom: HallBottomDlg",
                 "!/Canvas/Room: RoomDlg",
+                "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
+                "!/Canvas/CreateRoom: CreateRoomDlg",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
+                "!/Canvas/Personal: PersonalDlg",
+                "!/Canvas/OtherPlayer: ",
+                "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
             },
             ["Shop"] = new[] {
@@ -154,6 +166,7 @@ namespace Player
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/RoomItem"] = "RoomItem",
         };
 
         public static void Register()

@@ -39,6 +39,14 @@ namespace Tests
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Server.HttpPort);
         }
 
+        /// <summary>The app is closed and started again on the same phone (its saved PlayerPrefs stay).</summary>
+        public void Restart()
+        {
+            EngineHost.Reset();
+            NewSession();
+            Player.Commands.Boot();
+        }
+
         public string Scene => SceneManager.GetActiveScene().name;
 
         public void Wait(float seconds) => Player.Commands.Wait(seconds);

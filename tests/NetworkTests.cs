@@ -1,38 +1,110 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+    /// <summary>The lobby's network jobs: login, the loudspeaker channel, the game list, halls, rooms and the room channel.</summary>
     public class NetworkTests
     {
+        const string PKList = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[{0}]\"";
+        const string RoomList = "/Canvas/Hall/ScrollView/m_Content";
+
+        static UserData Me => NetManager.Instance().userData;
+
+        // the PK list cell of that game (the list is the server's catalogue, the same for every player)
+        static string GameCell(GameType game) => string.Format(PKList, Me.fightList.FindIndex(g => g.gameLaunchId == (int)game));
+
+        static void EnterHall(Game game, GameType type)
+        {
+            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+            string said = game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
+            Assert.True(game.WaitFor(() => game.Scene == "Hall"), said + game.Run("show /Canvas"));
+        }
+
+        static void CreateRoom(PlayerProcess player, string cell, string title, string password = "")
+        {
+            player.Call(cell, "PKGameItem.OnClick_Start");
+            Assert.True(player.WaitFor("/Canvas/Hall", "ImageTitle"));
+            player.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+            player.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", title);
+            if (password.Length > 0) player.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd", password);
+            player.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+            Assert.True(player.WaitFor("/Canvas/Room/ImageTop/Title", title));
+        }
+
         [Fact]
-        public void LoginRefusesAWrongPasswordThenLogsInAndOpensTheLoudspeakerChannel()
+        public void BootReadsTheConfigAndLogsInAgainWithTheSavedCredentials()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Login("alice", "pw1");
+                Assert.Equal("Alice", Me.nickname);
+
+                game.Restart();
+                Assert.Equal(-1, Me.userid);
+                Assert.True(game.WaitFor(() => game.Scene == "Login"));
+                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+                Assert.Equal("Alice", Me.nickname);
+                Assert.Contains("\"Alice\"", game.Run("show /Canvas/UIRoot/MainPanel/UpPanel/PK/txtName"));
+            }
+        }
+
+        [Fact]
+        public void LoginRefusesAWrongPasswordThenLogsInAndTheLoudspeakerReachesThePKPage()
         {
             using (var game = new Game())
             {
                 game.Server.AddUser("alice", "pw1", "Alice");
                 game.Login("alice", "bad");
-                Assert.Equal(-1, NetManager.Instance().userData.userid);
+                Assert.Equal(-1, Me.userid);
                 Assert.Contains("密码错误", game.Run("show /Canvas/messageBox"));
 
                 game.Login("alice", "pw1");
-                Assert.Equal("Alice", NetManager.Instance().userData.nickname);
+                Assert.Contains("\"Alice\"", game.Run("show /Canvas/UIRoot/MainPanel/UpPanel/PK/txtName"));
                 Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
-                Assert.Contains("Alice", game.Run("show /Canvas/UIRoot/MainPanel/UpPanel/PK/txtName"));
+
+                game.Server.Louder(Me.userid, "{\"data\":\"{\\\"nickname\\\":\\\"Bob\\\",\\\"msg\\\":\\\"hello\\\"}\"}");
+                Assert.True(game.WaitFor(() => NetManager.Instance().netLoudspeaker.louderRecords.Contains("[Bob]hello")));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi").Contains("[Bob]hello"), 30));
             }
         }
 
         [Fact]
-        public void ASecondPlayerProcessLogsInOnTheSameServer()
+        public void TwoPlayersMeetInARoomStartTheGameAndTheServerReachesIt()
         {
             using (var game = new Game())
             {
+                game.Server.AddUser("alice", "pw1", "Alice");
                 game.Server.AddUser("bob", "pw2", "Bob");
                 using (PlayerProcess bob = game.StartPlayer())
                 {
                     bob.Login("bob", "pw2");
-                    Assert.True(bob.WaitFor("/Canvas/UIRoot/MainPanel/UpPanel/PK/txtName", "Bob"));
+                    game.Login("alice", "pw1");
+                    Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                    CreateRoom(bob, GameCell(GameType.MrJack), "杰克房");
+
+                    // Alice picks the game: its hall lists Bob's room; she joins it
+                    EnterHall(game, GameType.MrJack);
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("杰克房")));
+                    game.WaitFor(() => Time.time > 2.5f);   // the hall refuses clicks faster than that
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("Bob")));
+                    Assert.Contains("Alice", game.Run("show /Canvas/Room/PlayerInfoRoot"));
+                    Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "Alice"));
+
+                    // both ready: the server starts, Switch loads the game for both
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                    Assert.True(bob.WaitFor("/MrJack_Map/bg_border/RoomInfo", "杰克房"));
+
+                    // the server's game part: a pushed message reaches MrJack's handler
+                    int roomId = Me.curRoomData.roomid;
+                    Assert.True(game.Server.Push(roomId, "{\"code\":200,\"fromserver\":true,\"body\":\"{\\\"canoperate\\\":1}\"}"));
+                    Assert.True(game.WaitFor(() => MrJack_GameDefaultManager.Instance.Canoperate == 1));
                 }
             }
         }

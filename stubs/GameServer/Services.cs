@@ -597,7 +597,7 @@ namespace GameServer
                 ["gift_sys_gold_count"] = "0",
                 ["gift_sys_gamecard_count"] = "0",
                 ["is_game_open"] = true,
-                ["louder_default_message"] = "",
+                ["louder_default_message"] = "欢迎来到桌游大厅",
                 ["official_website"] = "",
                 ["welcome_pic_url"] = "",
                 ["welcome_pic_delay"] = "0",

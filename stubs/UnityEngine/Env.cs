@@ -133,6 +133,8 @@ namespace UnityEngine
             s_OpenedUrls.Clear();
             s_QuitRequested = false;
             logMessageReceivedThreaded = null;
+            // read again: a host that starts another install sets UNITY_PERSISTENT_DATA_PATH first
+            s_PersistentDataPath = null;
         }
     }
 

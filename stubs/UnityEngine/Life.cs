@@ -38,6 +38,14 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            // what the last run made is gone (equals null), so singletons that kept it make themselves anew
+            foreach (GameObject root in s_Roots)
+                foreach (GameObject g in Walk(root, true))
+                {
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
+                    g.m_Destroyed = true;
+                }
+            foreach (MonoBehaviour mb in s_Behaviours) mb.m_Destroyed = true;
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
