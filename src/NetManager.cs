@@ -77,6 +77,17 @@ public class NetManager
     /// </summary>
     private void OnRoomJoined(XMPPRoom joinedRoom)
     {
+        if (watchModeWhenJoin)
+        {
+            // 房间已在游戏中：以观战进入游戏场景，再向服务器请求当前游戏数据
+            watchModeWhenJoin = false;
+            JoinVoiceRoom();
+            SwitchScene.nextSceneName = ((GameType)userData.gameid).ToString();
+            SwitchScene.beforeLoadAction = netRecvMsg.ResetBeforeLoadGameScene;
+            SwitchScene.completeAction = RecoverGame;
+            SceneManager.LoadScene(SceneName.Switch);
+            return;
+        }
         if (SceneManager.GetActiveScene().name == SceneName.Hall)
         {
             GameObject hallObj = GameObject.Find("/Canvas/Hall");

@@ -108,5 +108,49 @@ namespace Tests
                 }
             }
         }
+
+        static void Join(PlayerProcess player, string cell)
+        {
+            player.Call(cell, "PKGameItem.OnClick_Start");
+            Assert.True(player.WaitFor(RoomList, "RoomItem"));
+            player.Wait(2.5f);   // the hall refuses clicks faster than that
+            player.Call(RoomList + "/RoomItem", "RoomItem.OnClick_EnterRoom");
+            Assert.True(player.WaitFor("/Canvas/Room/PlayerInfoRoot", "TextName"));
+        }
+
+        [Fact]
+        public void JoiningARoomAlreadyInGameWatchesItAndAsksTheServerForTheGame()
+        {
+            using (var game = new Game())
+            {
+                foreach (string name in new[] { "alice", "bob", "carol" }) game.Server.AddUser(name, "pw", name);
+                var said = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                game.Server.RoomMessage += (room, userId, text) => said.Enqueue(userId + " " + text);
+                using (PlayerProcess bob = game.StartPlayer())
+                using (PlayerProcess carol = game.StartPlayer())
+                {
+                    bob.Login("bob", "pw");
+                    carol.Login("carol", "pw");
+                    game.Login("alice", "pw");
+                    Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                    CreateRoom(bob, GameCell(GameType.Dominion), "领地");
+                    Join(carol, GameCell(GameType.Dominion));
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    carol.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(carol.WaitFor(null, "Dominion_AudioManager"));
+
+                    EnterHall(game, GameType.Dominion);
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("已开始")));
+                    game.WaitFor(() => Time.time > 2.5f);
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Scene == "Dominion"));
+                    Assert.True(game.WaitFor(() => said.Any(m => m.StartsWith(Me.userid + " ") && m.Contains("710"))));
+
+                    // the server's answer (a DataSync for this user) sets the game's watch mode
+                    game.Server.Push(Me.curRoomData.roomid, "{\"code\":100,\"fromserver\":true,\"body\":\"{\\\"userid\\\":" + Me.userid + "}\"}");
+                    Assert.True(game.WaitFor(() => Dominion_Data.runMode == Dominion_RunMode.Watch));
+                }
+            }
+        }
     }
 }

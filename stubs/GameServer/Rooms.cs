@@ -287,7 +287,8 @@ namespace GameServer
                 Log($"room {r.Id}: {u.Nickname}({u.Id}) joins {(m.Seat >= 0 ? "seat " + m.Seat : "as spectator")}");
             }
             m.Online = true;
-            m.PendingEntry = r.Status == 1;
+            // a player back to a running game gets Start again; a spectator enters it by itself (watch mode)
+            m.PendingEntry = r.Status == 1 && m.Seat >= 0;
             if (flush)
                 BroadcastFlush(r);
             return m;
