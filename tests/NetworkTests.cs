@@ -152,5 +152,50 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void ARoomRefusesAWrongPasswordAndStartsOnlyWhenEveryoneIsReady()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Server.AddUser("bob", "pw2", "Bob");
+                using (PlayerProcess bob = game.StartPlayer())
+                {
+                    bob.Login("bob", "pw2");
+                    game.Login("alice", "pw1");
+                    Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                    CreateRoom(bob, GameCell(GameType.MrJack), "密室", "123");
+                    EnterHall(game, GameType.MrJack);
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("密室")));
+                    game.WaitFor(() => Time.time > 2.5f);
+
+                    // a wrong password: refused, Alice stays in the hall
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    game.Run("type /Canvas/Hall/AskInputPwd/ImageBG/InputField 321");
+                    game.Run("call /Canvas/Hall HallDlg.OnClick_EnterPwdRoom");
+                    game.Wait(0.5f);
+                    Assert.Contains("密码错误", game.Run("show /Canvas/messageBox"));
+                    Assert.True(Me.curRoomData.roomid <= 0);
+
+                    // the right one: in
+                    game.Wait(2.5f);
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    game.Run("type /Canvas/Hall/AskInputPwd/ImageBG/InputField 123");
+                    game.Run("call /Canvas/Hall HallDlg.OnClick_EnterPwdRoom");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("Bob")));
+
+                    // only Alice ready: no start
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    game.Wait(1);
+                    Assert.Equal("Hall", game.Scene);
+                    Assert.Equal(0, game.Server.Rooms.Single().Status);
+                    Assert.Contains("ImageReady", game.Run("show /Canvas/Room/PlayerInfoRoot"));
+
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                }
+            }
+        }
     }
 }
