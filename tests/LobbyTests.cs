@@ -1,0 +1,134 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The lobby's jobs: entering games, halls, rooms, seats, spectators, AI rooms.</summary>
+    public class LobbyTests
+    {
+        const string PKList = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[{0}]\"";
+        const string Seats = "/Canvas/Room/PlayerInfoRoot";
+
+        static UserData Me => NetManager.Instance().userData;
+
+        static string GameCell(GameType game) => string.Format(PKList, Me.fightList.FindIndex(g => g.gameLaunchId == (int)game));
+
+        static void EnterHall(Game game, GameType type)
+        {
+            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+            game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
+            Assert.True(game.WaitFor(() => game.Scene == "Hall"));
+        }
+
+        // Alice in-process, Bob in a player process, both logged in; Bob's room of MrJack waits in the hall
+        static PlayerProcess AliceAndBobsRoom(Game game)
+        {
+            game.Server.AddUser("alice", "pw1", "Alice");
+            game.Server.AddUser("bob", "pw2", "Bob");
+            PlayerProcess bob = game.StartPlayer();
+            bob.Login("bob", "pw2");
+            game.Login("alice", "pw1");
+            EnterHall(game, GameType.MrJack);
+            bob.Call(GameCell(GameType.MrJack), "PKGameItem.OnClick_Start");
+            Assert.True(bob.WaitFor("/Canvas/Hall", "ImageTitle"));
+            bob.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+            bob.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "鲍勃房");
+            bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+            Assert.True(bob.WaitFor(Seats, "Bob"));
+            return bob;
+        }
+
+        [Fact]
+        public void FastJoinFindsNoRoomThenSeatsThePlayerInAWaitingOne()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Login("alice", "pw1");
+                EnterHall(game, GameType.MrJack);
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                game.Wait(0.5f);
+                Assert.Contains("暂时没有可加入的房间", game.Run("show /Canvas/messageBox"));
+                Assert.True(Me.curRoomData.roomid <= 0);
+            }
+            using (var game = new Game())
+            using (PlayerProcess bob = AliceAndBobsRoom(game))
+            {
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+                Assert.Contains("Alice", game.Run("show " + Seats));
+                Assert.Equal("鲍勃房", Me.curRoomData.title);
+            }
+        }
+
+        [Fact]
+        public void StandingUpMakesASpectatorWhoCannotGetReadyAndLeavingEmptiesTheRoom()
+        {
+            using (var game = new Game())
+            using (PlayerProcess bob = AliceAndBobsRoom(game))
+            {
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Seat");   // Alice stands up
+                Assert.True(bob.WaitFor(Seats, "Bob") && game.WaitFor(() => !game.Run("show " + Seats).Contains("Alice")));
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                Assert.Contains("未上座，无法准备", game.Run("show /Canvas/messageBox"));
+
+                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Watch");
+                Assert.True(bob.WaitFor("/Canvas/Room/Watch", "Alice"));
+
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Hall/ScrollView").Contains("鲍勃房")));
+                Assert.True(Me.curRoomData.roomid <= 0);
+                Assert.Single(game.Server.Rooms.Single().Members);
+            }
+        }
+
+        [Fact]
+        public void PlayingAgainstTheAIGetsARobotRoomAndStartsAtOnce()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Login("alice", "pw1");
+                EnterHall(game, GameType.MrJack);
+                game.Run("call /Canvas/Hall HallDlg.OnClick_AIGame");
+                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                GameServer.Room room = game.Server.Rooms.Single();
+                Assert.True(room.Ai);
+                Assert.Equal(1, room.Status);
+                Assert.Contains(room.Members, m => m.Robot);
+            }
+        }
+
+        [Fact]
+        public void TheFirstEntryIntoAGameRunsItsTutorialAndTheNextGoesToItsHall()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Login("alice", "pw1");
+                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                game.Run("call " + GameCell(GameType.Duel) + " PKGameItem.OnClick_Start");
+                // the tutorial scene is loaded through Switch in tutorial mode (what the guide does next is Duel's)
+                var scenes = new System.Collections.Generic.List<string>();
+                RunMode modeInDuel = RunMode.Online;
+                for (int frame = 0; frame < 90 && !scenes.Contains("Duel"); frame++)
+                {
+                    game.Wait(1f / 30);
+                    if (scenes.LastOrDefault() != game.Scene) scenes.Add(game.Scene);
+                    if (game.Scene == "Duel") modeInDuel = Duel_Game.runMode;
+                }
+                Assert.True(scenes.Contains("Duel"), string.Join(",", scenes));
+                Assert.Equal(RunMode.Tutorial, modeInDuel);
+                Assert.Equal(1, PlayerPrefs.GetInt("Duel", 0));
+
+                game.Restart();
+                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+                EnterHall(game, GameType.Duel);
+            }
+        }
+    }
+}
