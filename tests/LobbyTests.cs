@@ -115,13 +115,15 @@ namespace Tests
                 // the tutorial scene is loaded through Switch in tutorial mode (what the guide does next is Duel's)
                 var scenes = new System.Collections.Generic.List<string>();
                 RunMode modeInDuel = RunMode.Online;
-                for (int frame = 0; frame < 90 && !scenes.Contains("Duel"); frame++)
+                var clock = System.Diagnostics.Stopwatch.StartNew();
+                while (clock.ElapsedMilliseconds < 5000 && !scenes.Contains("Duel"))
                 {
-                    game.Wait(1f / 30);
+                    System.Threading.Thread.Sleep(2);
+                    EngineHost.Step();   // frame by frame: the guide may leave the scene soon
                     if (scenes.LastOrDefault() != game.Scene) scenes.Add(game.Scene);
                     if (game.Scene == "Duel") modeInDuel = Duel_Game.runMode;
                 }
-                Assert.True(scenes.Contains("Duel"), string.Join(",", scenes));
+                Assert.Equal(new[] { "Switch", "Duel" }, scenes.SkipWhile(n => n != "Switch").Take(2));
                 Assert.Equal(RunMode.Tutorial, modeInDuel);
                 Assert.Equal(1, PlayerPrefs.GetInt("Duel", 0));
 
