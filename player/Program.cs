@@ -42,6 +42,10 @@ namespace Player
                         string text = rest.Substring(Math.Min(rest.Length, rest.StartsWith("\"") ? path.Length + 3 : path.Length)).TrimStart();
                         Commands.Type(path, text);
                         return null;
+                    case "drag":
+                        string[] pathDelta = Words(rest);
+                        Commands.Drag(pathDelta[0], float.Parse(pathDelta[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(pathDelta[2], System.Globalization.CultureInfo.InvariantCulture));
+                        return null;
                     case "key": Commands.Key(rest); return null;
                     case "wait": Commands.Wait(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return null;
                     case "show": return Commands.Show(rest.Length > 0 ? Unquote(rest) : null);

@@ -38,14 +38,13 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            // what the last run made is gone (equals null), so singletons that kept it make themselves anew
+            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
             foreach (GameObject root in s_Roots)
                 foreach (GameObject g in Walk(root, true))
                 {
-                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
                     g.m_Destroyed = true;
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
                 }
-            foreach (MonoBehaviour mb in s_Behaviours) mb.m_Destroyed = true;
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -232,7 +231,9 @@ namespace UnityEngine
                 Transform next = part == ".." ? cur.m_Parent : ChildNamed(cur, part);
                 if (next == null)
                 {
-                    if (!create || !PlaceholderChildren || part == "..") return null;
+                    if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
+                    // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
+                    if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;
