@@ -29,17 +29,24 @@ namespace Player
             return go;
         }
 
-        // "PARENT/NAME[N]": the Nth (from 0) of the children named NAME, for clones that share one name
+        // "/ROOT/NAME[N]/...": the Nth (from 0) of the children named NAME, for clones that share one name
         static GameObject FindNth(string path)
         {
-            int open = path.LastIndexOf('['), slash = path.LastIndexOf('/', open);
-            GameObject parent = Find(path.Substring(0, slash));
-            string name = path.Substring(slash + 1, open - slash - 1);
-            int n = int.Parse(path.Substring(open + 1, path.IndexOf(']', open) - open - 1));
-            Transform found = parent.transform.Cast<Transform>().Where(t => t.name == name).Skip(n).FirstOrDefault();
-            string rest = path.Substring(path.IndexOf(']', open) + 1);
-            if (found == null) return null;
-            return rest.Length == 0 ? found.gameObject : EngineHost.Resolve(EngineHost.PathOf(found.gameObject) + rest, true);
+            string[] parts = path.Trim('/').Split('/');
+            GameObject go = EngineHost.Resolve("/" + parts[0], true);
+            for (int i = 1; i < parts.Length && go != null; i++)
+            {
+                string name = parts[i];
+                int n = 0, open = name.IndexOf('[');
+                if (open >= 0)
+                {
+                    n = int.Parse(name.Substring(open + 1, name.IndexOf(']') - open - 1));
+                    name = name.Substring(0, open);
+                }
+                Transform found = go.transform.Cast<Transform>().Where(t => t.name == name).Skip(n).FirstOrDefault();
+                go = found != null ? found.gameObject : null;
+            }
+            return go;
         }
 
         /// <summary>What a button wired in the scene does: calls Method on the component of the object at PATH.</summary>

@@ -8,8 +8,8 @@ public enum RunMode
     Tutorial,
     Single,
     Offline,
-    Normal,
     Test,
-    // Uno's card and colour dialogs name single play Local
+    // single play against the computer, as Uno's card dialogs (Local) and Carcassonne's dialogs (Normal) name it
     Local = Single,
+    Normal = Single,
 }
