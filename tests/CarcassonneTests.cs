@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,6 +8,8 @@ namespace Tests
 {
     public class CarcassonneTests
     {
+        const string Bottom = "/Canvas/GameBottom";
+
         // the player's path of an object, NAME[N] where clones share a name
         static string Path(Transform t)
         {
@@ -20,44 +23,170 @@ namespace Tests
             return path;
         }
 
+        // as HallDlg.OnClick_AIGame does (CarcassonneBeforeLoad, then RootGameStart once loaded); deck, when given, is the
+        // count of each tile kind the deck is dealt from
+        static CCS_TilesMgr StartSingle(Game game, int[] deck = null)
+        {
+            NetManager.Instance().userData.gameid = (int)GameType.Carcassonne;
+            NetManager.Instance().userData.userid = 7;
+            NetManager.Instance().userData.nickname = "me";
+            SwitchScene.nextSceneName = "Carcassonne";
+            SwitchScene.beforeLoadAction = () =>
+            {
+                CCS_Data.runMode = RunMode.Single;
+                CCS_Data.Instance().netControllClickable = true;
+                if (deck != null) CCS_Data.Instance().tileInfoMgr.tileCountArray = deck;
+            };
+            SwitchScene.completeAction = () => ((NetRecvMsgCarcassonne)NetManager.Instance().netRecvMsg.gameRecvMsg).RootGameStart();
+            EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+            game.Wait(0.5f);
+            Assert.Equal("Carcassonne", game.Scene);
+            return game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+        }
+
+        static int[] Deck(int kind, int count)
+        {
+            int[] deck = new int[24];
+            deck[kind] = count;
+            return deck;
+        }
+
+        static Transform BackTile(CCS_TilesMgr mgr, int x, int y) => mgr.GetBackTile(x, y)?.transform;
+
+        static Transform[] Borders(CCS_TilesMgr mgr) =>
+            mgr.NewTile.transform.Cast<Transform>().Where(t => t.name == "flagBorder_Prefab(Clone)").ToArray();
+
+        static void WaitForMyTurn(Game game)
+        {
+            for (int i = 0; i < 40 && !CCS_Data.Instance().netControllClickable; i++) game.Wait(0.25f);
+            Assert.True(CCS_Data.Instance().netControllClickable);
+        }
+
+        // places the drawn tile on the spot, confirms it, and claims the flag spot of the given type when one is offered
+        static void PlayTurn(Game game, Transform spot, CCS_FlagPosType flagType)
+        {
+            Player.Commands.Click(Path(spot));
+            Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
+            game.Wait(0.4f);
+            var mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+            Transform border = Borders(mgr).FirstOrDefault(b => b.GetComponent<CCS_FlagBorderController>().flagData.tileFlagData.flagPosInfo.type == (int)flagType);
+            if (border != null)
+            {
+                Player.Commands.Click(Path(border));
+                Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
+            }
+            game.Wait(0.4f);
+        }
+
         [Fact]
-        public void Explore()
+        public void SinglePlayerPlacesATileAndAFlagThenTheComputerPlaysAndClicksOutOfTurnAreIgnored()
         {
             using (var game = new Game(withServer: false))
             {
-                var log = new System.Text.StringBuilder();
-                // HallDlg.OnClick_AIGame for Carcassonne
-                NetManager.Instance().userData.gameid = (int)GameType.Carcassonne;
-                SwitchScene.nextSceneName = "Carcassonne";
-                SwitchScene.beforeLoadAction = () => { CCS_Data.runMode = RunMode.Single; CCS_Data.Instance().netControllClickable = true; };
-                SwitchScene.completeAction = () => ((NetRecvMsgCarcassonne)NetManager.Instance().netRecvMsg.gameRecvMsg).RootGameStart();
-                EngineHost.Build(() => SceneManager.LoadScene("Switch"));
-                game.Wait(1);
-                log.AppendLine(game.Scene);
-                var mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
-                var sw = System.Diagnostics.Stopwatch.StartNew();
-                for (int turn = 0; turn < 80 && !game.Find("/Canvas/GameEnd").activeSelf; turn++)
+                CCS_TilesMgr mgr = StartSingle(game);
+                Assert.Contains("人机对战", Player.Commands.Show("/Canvas/GameTop/ImageBg/Title"));
+                Assert.Equal(1, mgr.GetAllTileCount());
+                Assert.NotEmpty(mgr.GetBackTileList());
+                Assert.Contains("sprTiles" + mgr.GetCurTileID(), Player.Commands.Show(Bottom + "/ImageTile"));
+
+                Transform spot = mgr.GetBackTileList()[0].transform;
+                Player.Commands.Click(Path(spot));
+                Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
+                game.Wait(0.4f);
+                Transform border = Borders(mgr).FirstOrDefault();
+                if (border != null)
                 {
-                    for (int i = 0; i < 40 && !CCS_Data.Instance().netControllClickable; i++) game.Wait(0.25f);
-                    log.AppendLine("turn " + turn + " tile=" + mgr.GetCurTileID() + " index=" + mgr.GetCurTileIndex() + " backs=" + mgr.GetBackTileList().Count + " scores=" + string.Join(",", CCS_Data.Instance().playerList.Select(p => p.score)) + " over=" + CCS_Data.Instance().bGameOver);
-                    if (CCS_Data.Instance().bGameOver) { for (int i = 0; i < 60 && !game.Find("/Canvas/GameEnd").activeSelf; i++) game.Wait(0.5f); log.AppendLine("waited"); break; }
-                    Player.Commands.Click("/TileRoot/backTileModel(Clone)[0]");
+                    Player.Commands.Click(Path(border));
+                    Assert.NotNull(mgr.NewTile.GetComponent<CCS_TileController>().GetFlag());
+                    Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
                     game.Wait(0.1f);
-                    Player.Commands.Call("/Canvas/GameBottom", "CCS_GameBottomDlg.OnClick_OK");
-                    game.Wait(0.5f);
-                    var border = mgr.NewTile == null ? null : mgr.NewTile.transform.Cast<Transform>().FirstOrDefault(t => t.name == "flagBorder_Prefab(Clone)");
-                    if (border != null)
-                    {
-                        Player.Commands.Click(Path(border));
-                        log.AppendLine("  flag " + border.GetComponent<CCS_FlagBorderController>().flagData.tileFlagData.flagPosInfo.type);
-                        Player.Commands.Call("/Canvas/GameBottom", "CCS_GameBottomDlg.OnClick_OK");
-                    }
-                    game.Wait(1);
+                    Assert.Contains("6/7", Player.Commands.Show(Bottom + "/FlagLeftCount"));
                 }
-                log.AppendLine("secs " + sw.Elapsed.TotalSeconds);
-                log.AppendLine(Player.Commands.Show("/Canvas"));
-                log.AppendLine(string.Join("\n", EngineHost.Exceptions.Select(e => e.ToString())));
-                System.IO.File.WriteAllText("/tmp/w2/ccs0.txt", log.ToString());
+                // the computer's turn: a spot clicked now puts down nothing
+                Assert.False(CCS_Data.Instance().netControllClickable);
+                Player.Commands.Click(Path(mgr.GetBackTileList()[0].transform));
+                Assert.Equal(2, mgr.GetAllTileCount());
+
+                WaitForMyTurn(game);
+                Assert.Equal(3, mgr.GetAllTileCount());
+                Assert.Equal(3, mgr.GetCurTileIndex());
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void ACityClosedAboveTheStartTileScoresFourAndTheLastTileEndsTheGameWithTheEndDialog()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                // two tiles of kind 4 (a city on one edge): one for the player, one for the computer
+                CCS_TilesMgr mgr = StartSingle(game, Deck(4, 2));
+                Assert.Equal(4, mgr.GetCurTileID());
+                // the start tile's city faces up (0, 1); a city tile put there with its city down closes a two-tile city
+                PlayTurn(game, BackTile(mgr, 0, 1), CCS_FlagPosType.City);
+                game.Wait(2);
+                Assert.Equal(4, CCS_Data.Instance().curPlayer.score);
+                Assert.Contains("7/7", Player.Commands.Show(Bottom + "/FlagLeftCount"));
+
+                for (int i = 0; i < 40 && !game.Find("/Canvas/GameEnd").activeSelf; i++) game.Wait(0.5f);
+                Assert.True(CCS_Data.Instance().bGameOver);
+                string end = Player.Commands.Show("/Canvas/GameEnd");
+                Assert.Contains("TextName [Text \"me\"]", end);
+                Assert.Contains("聪明的电脑", end);
+                Assert.Contains(CCS_Data.Instance().curPlayer.score.ToString(), end);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+    
+
+        [Fact]
+        public void TutorialWalksItsStepsOnTheFixedFirstTileAndRefusesSpotsItDoesNotPointAt()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                // the first entry into the game: the lobby sets the tutorial mode, loads the scene and asks
+                NetManager.Instance().userData.gameid = (int)GameType.Carcassonne;
+                CCS_Data.runMode = RunMode.Tutorial;
+                SwitchScene.nextSceneName = "Carcassonne";
+                // UIRootManager.GuideSceneLoadComplete for Carcassonne
+                SwitchScene.completeAction = () => GameObject.Find("/Canvas").transform.Find("Tutorial").GetComponent<CCS_Tutorial>().ShowAskGuide();
+                EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+                game.Wait(0.5f);
+                Assert.True(game.Find("/Canvas/Tutorial/Ask").activeInHierarchy);
+
+                Player.Commands.Call("/Canvas/Tutorial", "CCS_Tutorial.OnClick_Start");
+                CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+                Assert.Equal(15, mgr.GetCurTileID());
+                Func<int, bool> shown = i => game.Find("/Canvas/Tutorial/StepProcess/" + i).activeSelf;
+                Assert.True(shown(1));
+                for (int step = 1; step <= 3; step++) Player.Commands.Call("/Canvas/Tutorial", "CCS_Tutorial.OnClick_Next");
+                Assert.True(shown(4) && shown(5));
+
+                // a spot off the row and column the tutorial points at takes no tile
+                Transform aside = mgr.GetBackTileList().Select(b => b.transform).First(b => { var c = b.GetComponent<CCS_BackTileController>(); return c.GetIndexX() != 0 && c.GetIndexY() != 1; });
+                Player.Commands.Click(Path(aside));
+                Assert.Equal(1, mgr.GetAllTileCount());
+
+                Player.Commands.Click(Path(BackTile(mgr, 0, 1)));
+                Assert.Equal(2, mgr.GetAllTileCount());
+                Assert.True(shown(6));
+                Player.Commands.Click(Path(mgr.NewTile.transform));
+                Assert.True(shown(7));
+                Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
+                game.Wait(0.4f);
+                Assert.True(shown(8));
+                Player.Commands.Click(Path(Borders(mgr)[0]));
+                Assert.NotNull(mgr.NewTile.GetComponent<CCS_TileController>().GetFlag());
+                Assert.True(shown(9));
+                Player.Commands.Call(Bottom, "CCS_GameBottomDlg.OnClick_OK");
+                game.Wait(0.4f);
+                Assert.True(shown(10));
+                for (int step = 9; step <= 12; step++) Player.Commands.Call("/Canvas/Tutorial", "CCS_Tutorial.OnClick_Next");
+                Assert.True(shown(14));
+                Player.Commands.Call("/Canvas/Tutorial", "CCS_Tutorial.OnClick_Next");
+                game.Wait(0.2f);
+                Assert.Equal("Hall", game.Scene);
+                Assert.Empty(EngineHost.Exceptions);
             }
         }
     }
