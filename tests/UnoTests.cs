@@ -149,5 +149,58 @@ namespace Tests
                 Assert.Equal("Hall", game.Scene);
             }
         }
+    
+
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        static string Members(int me) => "{\"playerlist\":[" + string.Join(",", new[] { me, -201, -202 }.Select((u, i) =>
+            "{\"userid\":" + u + ",\"nickname\":\"" + (u == me ? "甲" : "乙" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true,\"skinurl\":[\"\"]}")) + "]}";
+
+        [Fact]
+        public void OnlineTheServerDealsThePlayerPlaysAMatchingCardAndTheGameOverPanelShowsTheResult()
+        {
+            using (var game = new Game())
+            {
+                var sent = new List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                InRoom.LogIn(game, GameType.Uno);
+                int room = InRoom.Create(game, 3);
+                int me = InRoom.UserId;
+                game.Server.Push(room, Env(1, Members(me)));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
+                game.Wait(0.5f);
+                Uno_GameController ctl = Uno_GameController.Instance();
+                Assert.Equal(RunMode.Online, Uno_GameController.runMode);
+
+                // the deal: mine are blue 1..6 and red 5, the face-up card blue 9
+                game.Server.Push(room, Env(301, "[{\"userid\":" + me + ",\"cardList\":[1,2,3,4,5,6,31]},{\"userid\":-201,\"cardList\":[13,14,15,16,17,18,19]},{\"userid\":-202,\"cardList\":[39,40,41,42,43,44,45]},{\"userid\":-1,\"cardList\":[9]}]"));
+                game.Wait(6);
+                Assert.True(3 == ctl.GetPlayerList().Count, NetManager.Instance().userData.roomMemberDataList.Count + " " + string.Join("\n", EngineHost.Exceptions));
+                Assert.Equal(7, MyHand(ctl).Count);
+                Assert.Equal(9, ctl.curRevealCardID);
+                game.Server.Push(room, Env(302, "{\"userid\":" + me + "}"));
+                game.Wait(0.5f);
+                Assert.True(ctl.IsLocalPlayerTurn());
+
+                // red 5 does not go on blue 9: nothing is sent
+                Play(game, 31);
+                game.Wait(0.3f);
+                lock (sent) Assert.DoesNotContain(sent, m => m.Contains("303"));
+                Play(game, 3);
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("303")); }));
+                game.Server.Push(room, Env(304, "{\"userid\":" + me + ",\"cardid\":3,\"drawcardidlist\":\"[]\",\"unodrawcards\":\"\"}"));
+                game.Wait(1);
+                Assert.Equal(6, MyHand(ctl).Count);
+                Assert.Equal(3, ctl.curRevealCardID);
+
+                game.Server.Push(room, Env(125, "[{\"userid\":-201,\"nickname\":\"乙1\",\"sortnum\":1,\"score\":60},{\"userid\":" + me + ",\"nickname\":\"甲\",\"sortnum\":2,\"score\":0},{\"userid\":-202,\"nickname\":\"乙2\",\"sortnum\":3,\"score\":0}]"));
+                game.Wait(1);
+                string shown = Player.Commands.Show("/Canvas");
+                Assert.Contains("乙1", shown);
+                Assert.Contains("60", shown);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
