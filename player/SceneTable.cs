@@ -302,6 +302,7 @@ namespace Player
             ["PanelPirateRobberyAction.gameObjectShip"] = 3, ["PanelPirateRobberyAction.shipIcon"] = 3,
             ["PanelPutPartnerToShip.imagePosition"] = 4, ["PirateBoardShip.imagePosition"] = 4,
             ["PanelUserInfo.textStockNums"] = 4,
+            ["CCS_GameEndDlg.textAwards"] = 3,
             ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
             ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
         };

@@ -230,6 +230,7 @@ public class CCS_Data
             return;
         }
         CCS_TilesMgr tilesMgr = gameobjectTiles.GetComponent<CCS_TilesMgr>();
+        bool bPlayed = recordDataList.Count > 0;
 
         for (int i = 0; i < recordDataList.Count; i++)
         {
@@ -274,7 +275,11 @@ public class CCS_Data
         recordDataList.Clear();
 
         tilesMgr.RefreshFlagCount();
-        tilesMgr.MoveCamera();
+        //没有录像时还没有新地块，镜头不动
+        if (bPlayed)
+        {
+            tilesMgr.MoveCamera();
+        }
 
         if (recoverCurUserid > 0 && NetManager.Instance().netRecvMsg.gameRecvMsg is NetRecvMsgCarcassonne)
         {

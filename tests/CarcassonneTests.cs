@@ -189,5 +189,67 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+    
+
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineTheServerDealsTilesThePlayerPlacesAndClaimsACityAndTheEndDialogShowsTheScores()
+        {
+            using (var game = new Game())
+            {
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                InRoom.LogIn(game, GameType.Carcassonne);
+                int room = InRoom.Create(game, 2);
+                int me = InRoom.UserId, rival = -201;
+                game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":" + rival + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Online, CCS_Data.runMode);
+                CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+
+                // the server deals the player a city tile; the player closes the start tile's city with it and claims it
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + me + ",0,4\"}"));
+                game.Wait(0.5f);
+                Assert.True(CCS_Data.Instance().netControllClickable);
+                PlayTurn(game, BackTile(mgr, 0, 1), CCS_FlagPosType.City);
+                game.Wait(0.5f);
+                string placed;
+                lock (sent) placed = sent.LastOrDefault(m => m.Contains("203"));
+                Assert.NotNull(placed);
+                var roundData = (string)LitJson.JsonMapper.ToObject(placed)["roundData"];
+                Assert.StartsWith(me + ",4,0,1,", roundData);
+                Assert.False(roundData.EndsWith(",-1"));
+
+                // the server's round end: the city is scored for the player
+                game.Server.Push(room, Env(220, "{\"gameRound\":0,\"cardover\":false,\"roundData\":\"" + roundData + "\"}"));
+                game.Wait(2);
+                Assert.Equal(4, CCS_Data.Instance().playerList.First(p => p.userid == me).score);
+
+                // the rival's round: the player's clicks put down nothing
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + rival + ",1,20\"}"));
+                game.Wait(0.5f);
+                Assert.False(CCS_Data.Instance().netControllClickable);
+                Player.Commands.Click(Path(BackTile(mgr, -1, 0)));
+                Assert.Equal(2, mgr.GetAllTileCount());
+                game.Server.Push(room, Env(220, "{\"gameRound\":1,\"cardover\":true,\"roundData\":\"" + rival + ",20,-1,0,1,-1\"}"));
+                game.Wait(1);
+                Assert.Equal(3, mgr.GetAllTileCount());
+
+                // no more tiles: the client reports its end, the server answers with the scores
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + me + ",2,-1\"}"));
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("204"));
+                game.Server.Push(room, Env(214, "{\"count\":2,\"winner\":\"" + me + "\",\"data\":[{\"userid\":" + me + ",\"score\":4,\"gold\":10,\"exp\":5,\"standing\":3},{\"userid\":" + rival + ",\"score\":0,\"gold\":0,\"exp\":1,\"standing\":0}]}"));
+                game.Wait(2);
+                string end = Player.Commands.Show("/Canvas/GameEnd");
+                Assert.Contains("TextName [Text \"甲\"]", end);
+                Assert.Contains("TextName [Text \"乙\"]", end);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
