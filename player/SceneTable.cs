@@ -73,7 +73,7 @@ namespace Player
                 "!/Canvas/GameEnd/Scores/playerScore0: AsyncImageDownload",
                 "!/Canvas/GainScore: CCS_GainScoreDlg",
                 "!/Canvas/StartGameFailDlg: CCS_StartGameFailDlg",
-                "!/Canvas/Replay: ",
+                "!/Canvas/Replay: ReplayDlg",
                 "!/Canvas/Tutorial: CCS_Tutorial goAsk=Ask stepProcess=StepProcess",
                 "!/Canvas/Tutorial/StepProcess/0: ",
                 "!/Canvas/Tutorial/StepProcess/1: ",

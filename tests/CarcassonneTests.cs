@@ -251,5 +251,37 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+    
+
+        [Fact]
+        public void ReplayPlaysARecordedGameWithoutInput()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                // a record as the Hall's replay reads it: the room, the players, then the game's messages
+                NetManager.Instance().userData.gameid = (int)GameType.Carcassonne;
+                var list = NetManager.Instance().userData.replayNetMsgList;
+                list.Clear();
+                list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":60,\"status\":1,\"gameid\":1,\"gamemode\":0}");
+                list.Add(Env(1, "{\"playerlist\":[{\"userid\":11,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":12,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                list.Add(Env(221, "{\"roundCard\":\"11,0,4\"}"));
+                list.Add(Env(220, "{\"gameRound\":0,\"cardover\":false,\"roundData\":\"11,4,0,1,0,-1\"}"));
+                list.Add(Env(221, "{\"roundCard\":\"12,1,20\"}"));
+                list.Add(Env(220, "{\"gameRound\":1,\"cardover\":false,\"roundData\":\"12,20,-1,0,1,-1\"}"));
+                EngineHost.Build(CommonFunc.ReplayStart);
+                game.Wait(0.5f);
+                Assert.Equal("Carcassonne", game.Scene);
+                Assert.Equal(RunMode.Watch, CCS_Data.runMode);
+                Assert.True(game.Find("/Canvas/Replay").activeSelf);
+                CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+                Assert.False(CCS_Data.Instance().netControllClickable);
+                for (int i = 0; i < 60 && mgr.GetAllTileCount() < 3; i++) game.Wait(0.5f);
+                Assert.Equal(3, mgr.GetAllTileCount());
+                Assert.Equal(4, mgr.GetTile(0, 1).GetTileID());
+                Assert.Equal(20, mgr.GetTile(-1, 0).GetTileID());
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
