@@ -283,5 +283,33 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+    
+
+        [Fact]
+        public void WatchingARoomShowsTheServersRoundsAndTakesNoInput()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Carcassonne);
+                int room = InRoom.Create(game, 2);
+                // the seats hold two other players: this user watches
+                game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":-301,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":-302,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Watch, CCS_Data.runMode);
+                CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"-301,0,4\"}"));
+                game.Wait(0.5f);
+                Assert.False(CCS_Data.Instance().netControllClickable);
+                Player.Commands.Click(Path(BackTile(mgr, 0, 1)));
+                Assert.Equal(1, mgr.GetAllTileCount());
+                game.Server.Push(room, Env(220, "{\"gameRound\":0,\"cardover\":false,\"roundData\":\"-301,4,0,1,0,-1\"}"));
+                game.Wait(1);
+                Assert.Equal(4, mgr.GetTile(0, 1).GetTileID());
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
