@@ -202,5 +202,66 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+    
+
+        const string Deal = "[{\"userid\":-201,\"cardList\":[1,2,3,4,5,6,31]},{\"userid\":-202,\"cardList\":[13,14,15,16,17,18,19]},{\"userid\":-203,\"cardList\":[39,40,41,42,43,44,45]},{\"userid\":-1,\"cardList\":[9]}]";
+
+        static string Others() => "{\"playerlist\":[" + string.Join(",", new[] { -201, -202, -203 }.Select((u, i) =>
+            "{\"userid\":" + u + ",\"nickname\":\"乙" + i + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true,\"skinurl\":[\"\"]}")) + "]}";
+
+        [Fact]
+        public void WatchingShowsTheServersDealAndCastsAndTakesNoInput()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Uno);
+                int room = InRoom.Create(game, 3);
+                game.Server.Push(room, Env(1, Others()));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Watch, Uno_GameController.runMode);
+                Uno_GameController ctl = Uno_GameController.Instance();
+                game.Server.Push(room, Env(301, Deal));
+                game.Wait(6);
+                Assert.Equal(3, ctl.GetPlayerList().Count);
+                game.Server.Push(room, Env(302, "{\"userid\":-201}"));
+                game.Wait(0.5f);
+                // a watcher's draw does nothing
+                Player.Commands.Call(Controller, "Uno_GameController.OnClick_Draw");
+                game.Server.Push(room, Env(304, "{\"userid\":-201,\"cardid\":3,\"drawcardidlist\":\"[]\",\"unodrawcards\":\"\"}"));
+                game.Wait(1);
+                Assert.Equal(3, ctl.curRevealCardID);
+                Assert.Equal(6, ctl.GetPlayerList().First(p => p.userid == -201).cardIDList.Count);
+                Assert.All(ctl.GetPlayerList().Where(p => p.userid != -201), p => Assert.Equal(7, p.cardIDList.Count));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void ReplayPlaysARecordedGame()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                NetManager.Instance().userData.gameid = (int)GameType.Uno;
+                var list = NetManager.Instance().userData.replayNetMsgList;
+                list.Clear();
+                list.Add("{\"roomid\":5,\"nownum\":3,\"maxnum\":3,\"timeout\":20,\"status\":1,\"gameid\":16}");
+                list.Add(Env(1, Others()));
+                list.Add(Env(301, Deal));
+                list.Add(Env(302, "{\"userid\":-201}"));
+                list.Add(Env(304, "{\"userid\":-201,\"cardid\":3,\"drawcardidlist\":\"[]\",\"unodrawcards\":\"\"}"));
+                list.Add(Env(302, "{\"userid\":-202}"));
+                EngineHost.Build(CommonFunc.ReplayStart);
+                game.Wait(0.5f);
+                Assert.Equal("Uno", game.Scene);
+                Assert.Equal(RunMode.Replay, Uno_GameController.runMode);
+                Uno_GameController ctl = Uno_GameController.Instance();
+                for (int i = 0; i < 40 && ctl.curRevealCardID != 3; i++) game.Wait(0.5f);
+                Assert.Equal(3, ctl.curRevealCardID);
+                Assert.Equal(6, ctl.GetPlayerList().First(p => p.userid == -201).cardIDList.Count);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
