@@ -127,8 +127,13 @@ namespace Player
                 "/SpriteManager: Cita_SpriteManager",
                 "/RobotGameJudge: Cita_RobotGameJudge",
                 "/GameGuide: Cita_GameGuide",
-                "/Game: Cita_Game panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": ")).Concat(new[] {
+                "/Canvas/PanelTop: Cita_PanelTop",
+                "/Canvas/PanelVoice: Cita_PanelVoice",
+                "!/Canvas/PanelPreviewOrDestroyCard: Cita_PanelPreviewOrDestroyCard",
+                "/Game: Cita_Game panelTop=/Canvas/PanelTop panelVoice=/Canvas/PanelVoice panelPreviewOrDestroyCard=/Canvas/PanelPreviewOrDestroyCard" +
+                    " panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/GameController: Uno_GameController",
