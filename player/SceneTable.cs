@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/')
+        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -32,13 +32,20 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/BottomPanel/3: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/4: Button",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/MaskEn: NotificationAnimation",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
+                "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "/Canvas/UIRoot/PopWindow: ",
+                "!/Canvas/Personal: ",
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -136,7 +143,20 @@ namespace Player
             }).ToArray(),
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/GameController: Uno_GameController",
+                "/Canvas/Players/0: Uno_Player",
+                "/Canvas/Players/1: Uno_Player",
+                "/Canvas/Players/2: Uno_Player",
+                "/Canvas/Players/3: Uno_Player",
+                "/Canvas/Players/4: Uno_Player",
+                "/Canvas/Players/5: Uno_Player",
+                "/Canvas/CardsBtm: Uno_CardsBtmController",
+                "/Canvas/ChoosePlayerNum: Uno_ChoosePlayerNumDlg",
+                "!/Canvas/ChooseColor: Uno_ChooseColorDlg",
+                "!/Canvas/Doubt: Uno_DoubtDlg",
+                "!/Canvas/GameEnd: Uno_GameEndDlg",
+                "!/Canvas/Tutorial: Uno_Tutorial goAskSkip=ImageAskSkip goGuide=Guide",
+                "/AudioManager: Uno_AudioManager",
+                "/Canvas/GameController: Uno_GameController playerRoot=/Canvas/Players cardsBtmRoot=/Canvas/CardsBtm chooseColor=/Canvas/ChooseColor gameEnd=/Canvas/GameEnd choosePlayerNum=/Canvas/ChoosePlayerNum",
             },
             ["Saboteur"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
@@ -144,6 +164,27 @@ namespace Player
             },
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
+                // a counter digit sits in a box inside its flag, behind the flag's highlight (child 0)
+                "!/Root/buff_buildCard2Minus1Ball/Light: Image",
+                "/Root/buff_buildCard2Minus1Ball/Count/Num: Image",
+                "!/Root/buff_buildOrderCardMinus1Ball/Light: Image",
+                "/Root/buff_buildOrderCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_buildSearchCardMinus1Ball/Light: Image",
+                "/Root/buff_buildSearchCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_freeBuildCard1Num/Light: Image",
+                "/Root/buff_freeBuildCard1Num/Count/Num: Image",
+                "!/Root/flag_chooseNum/Light: Image",
+                "/Root/flag_chooseNum/Count/Num: Image",
+                "!/Root/flag_orderNum/Light: Image",
+                "/Root/flag_orderNum/Count/Num: Image",
+                "!/Root/flag_searchNum/Light: Image",
+                "/Root/flag_searchNum/Count/Num: Image",
+                "/Root: Gizmos_GameControl image_buildCard2Minus1Ball=buff_buildCard2Minus1Ball/Count/Num image_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball/Count/Num"
+                    + " image_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball/Count/Num image_freeBuildCard1Num=buff_freeBuildCard1Num/Count/Num"
+                    + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
+                    + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
+                    + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
             },
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -159,6 +200,7 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/PKGameItem"] = "PKGameItem",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
         };
 
@@ -208,15 +250,25 @@ namespace Player
 
         static void Wire(Component component, string field, string path, GameObject from)
         {
-            var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            object owner = component;
+            // field.member=VALUE sets a plain value inside a serialized field (e.g. a list's prefabSource.prefabName)
+            string[] names = field.Split('.');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                var outer = owner.GetType().GetField(names[i], flags);
+                if (outer == null) throw new ArgumentException(owner.GetType().Name + " has no field " + names[i]);
+                owner = outer.GetValue(owner);
+            }
+            var info = owner.GetType().GetField(names[names.Length - 1], flags);
+            if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
             if (info.FieldType.IsArray)
             {
                 // field=PATH,PATH,... : one element a path
                 string[] paths = path.Split(',');
                 Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
                 for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
-                info.SetValue(component, array);
+                info.SetValue(owner, array);
                 return;
             }
             if (info.FieldType.IsGenericType && info.FieldType.GetGenericTypeDefinition() == typeof(List<>))
@@ -224,10 +276,15 @@ namespace Player
                 // the same for a list
                 var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
                 foreach (string each in path.Split(',')) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
-                info.SetValue(component, list);
+                info.SetValue(owner, list);
                 return;
             }
-            info.SetValue(component, Target(info.FieldType, path, from));
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
+            {
+                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
+            info.SetValue(owner, Target(info.FieldType, path, from));
         }
 
         static object Target(Type type, string path, GameObject from)
