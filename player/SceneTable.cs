@@ -189,10 +189,30 @@ namespace Player
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Spice_SpriteManager",
-                "/PrefabsManager: Spice_PrefabsManager",
+                // the card prefabs (kept under an inactive holder): a card shows its spices in the images of its Region
+                "!/PrefabsManager/Prefabs: ",
+                "/PrefabsManager/Prefabs/tableTraderCard: Image Spice_TableTraderCard",
+                "/PrefabsManager/Prefabs/tableScoreCard: Image Spice_TableScoreCard",
+                "/PrefabsManager/Prefabs/handTraderCard: Image Spice_HandTraderCard",
+                "/PrefabsManager/Prefabs/playerHandTraderCard: Image Spice_PlayerTraderCard",
+                "/PrefabsManager: Spice_PrefabsManager tableTraderCard=Prefabs/tableTraderCard tableScoreCard=Prefabs/tableScoreCard" +
+                    " handTraderCard=Prefabs/handTraderCard playerHandTraderCard=Prefabs/playerHandTraderCard",
                 "/GameGuide: Spice_GameGuide",
-                "/Game: Spice_Game",
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": "))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i + ": Spice_PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard: Image Spice_PlayerTraderCard")))
+            .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i + ": Image Spice_TableTraderCard"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i + ": Image Spice_TableScoreCard"))
+            .Concat(new[] { "/PrefabsManager/Prefabs/tableTraderCard", "/PrefabsManager/Prefabs/tableScoreCard", "/PrefabsManager/Prefabs/handTraderCard", "/PrefabsManager/Prefabs/playerHandTraderCard" }
+                .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard")))
+                .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i))
+                .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i))
+                .SelectMany(card => Enumerable.Range(0, 9).Select(i => card + "/Region/" + i + ": Image")))
+            .Concat(new[] {
+                "/Canvas/PanelTable: Spice_PanelTable tableTraderCardList=" + string.Join(",", Enumerable.Range(0, 6).Select(i => "TraderCards/Card" + i)) +
+                    " tableScoreCardList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "ScoreCards/Card" + i)),
+                "/Game: Spice_Game panelTable=/Canvas/PanelTable panelPlayerList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
         };
 
         // Resources prefabs whose components run without anybody asking for them
@@ -209,6 +229,8 @@ namespace Player
         {
             ["Cita_SpriteManager.heroSprites"] = 9,
             ["Cita_SpriteManager.cardSprites"] = 30,
+            ["Spice_SpriteManager.traderCardDesign"] = 45,
+            ["Spice_SpriteManager.scoreCardDesign"] = 36,
         };
 
         public static void Register()

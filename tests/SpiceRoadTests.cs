@@ -1,0 +1,113 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class SpiceRoadTests
+    {
+        const int Me = 7;
+
+        // as the lobby does: the mode set, then the scene through Switch
+        static void Start(RunMode mode, System.Action complete = null)
+        {
+            NetManager.Instance().userData.gameid = (int)GameType.SpiceRoad;
+            NetManager.Instance().userData.userid = Me;
+            NetManager.Instance().userData.nickname = "me";
+            SwitchScene.nextSceneName = GameType.SpiceRoad.ToString();
+            SwitchScene.beforeLoadAction = () => { Spice_Game.SetRunMode(mode); Spice_Game.gameScenceFine = mode == RunMode.Tutorial; };
+            SwitchScene.completeAction = complete;
+            EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+            EngineHost.RunFor(3);
+        }
+
+        static string Text(string path) => EngineHost.Resolve(path, true).GetComponent<Text>().text;
+        static string Message() => EngineHost.Resolve("/Canvas/messageBox", true).GetComponentInChildren<Text>().text;
+        static bool Active(string path) { GameObject go = EngineHost.Resolve(path, true); return go != null && go.activeInHierarchy; }
+        static void Call(string path, string method, params string[] args) => Player.Commands.Call(path, method, args);
+
+        // the path of the hand card showing that trader card
+        static string HandCard(int cardid)
+        {
+            var cards = Spice_Game.Instance().GetPanelPlayerByUserid(Me).GetHandTraderCardList();
+            int k = cards.FindIndex(c => Spice_Game.Instance().GetPlayerDataByUserid(Me).traderCards[cards.IndexOf(c)] == cardid);
+            return "/Canvas/PanelPlayers/PanelPlayer0/Content/Center/Cards/handCardPos(Clone)[" + k + "]/handTraderCard(Clone)";
+        }
+
+        static int[] Spices(int userid)
+        {
+            Spice_SpiceGroup g = Spice_Game.Instance().GetPlayerDataByUserid(userid).spiceGroup;
+            return new[] { g.yellow_num, g.red_num, g.green_num, g.brown_num };
+        }
+
+        [Fact]
+        public void TutorialPlaysTradesUpgradesAndClaimsToTheFinalScores()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                Start(RunMode.Tutorial, () => Spice_GameGuide.Instance().StartGuide());
+                Assert.True(Active("/Canvas/PanelGuideNotice"));
+                Call("/Canvas/PanelGuideNotice", "Spice_PanelGameGuideNotice.BtnConfirm");
+                EngineHost.RunFor(2);
+                Call("/GameGuide", "Spice_GameGuide.OnClickNextStep", "1");
+                EngineHost.RunFor(2);
+
+                // step 2: the trader card 18 from the table, paying one spice on the card before it
+                Assert.True(Active("/GameGuide/Step_2"));
+                Call("/Canvas/PanelTable/TraderCards/Card1", "Spice_TableTraderCard.OnClickCard");
+                Call("/Game/panelActionCard", "Spice_PanelActionCard.OnClickOk");
+                EngineHost.RunFor(6);
+                Assert.Equal(new[] { 3, 0, 0, 0 }, Spices(Me));
+                Assert.Equal(new[] { 1, 2, 18 }, Spice_Game.Instance().GetPlayerDataByUserid(Me).traderCards);
+
+                // steps 3 and 4: trading with card 18, gathering with card 1
+                foreach (int card in new[] { 18, 1 })
+                {
+                    Call(HandCard(card), "Spice_HandTraderCard.OnClickCard");
+                    Call("/Game/panelActionCard", "Spice_PanelActionCard.OnClickOk");
+                    EngineHost.RunFor(6);
+                }
+                Assert.Equal(new[] { 3, 0, 1, 0 }, Spices(Me));
+
+                // step 6: the upgrade card; confirming before upgrading is refused with the hint
+                Call(HandCard(2), "Spice_HandTraderCard.OnClickCard");
+                EngineHost.RunFor(6);
+                Assert.True(Active("/Game/panelSpiceUpgrade"));
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickOk");
+                Assert.Equal("请将1黄升级为红，1绿升级为棕", Message());
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickSpiceButton", "3");
+                Assert.Equal("抱歉，棕色宝石不能升级", Message());
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickSpiceButton", "0");
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickSpiceButton", "2");
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickSpiceButton", "0");
+                Assert.Equal("抱歉，您的升级次数已满", Message());
+                Call("/Game/panelSpiceUpgrade", "Spice_PanelSpiceUpgrade.OnClickOk");
+                EngineHost.RunFor(6);
+                Assert.Equal(new[] { 2, 1, 0, 1 }, Spices(Me));
+
+                // step 7: the score card 51 for its spices; 8, 9: resting and the notes; 10: the score card 47
+                Assert.True(Active("/GameGuide/Step_7"));
+                Call("/Canvas/PanelTable/ScoreCards/Card0", "Spice_TableScoreCard.OnClickCard");
+                Call("/Game/panelActionCard", "Spice_PanelActionCard.OnClickOk");
+                EngineHost.RunFor(6);
+                Assert.Equal(new[] { 0, 0, 0, 0 }, Spices(Me));
+                Assert.Contains(51, Spice_Game.Instance().GetPlayerDataByUserid(Me).scoreCards);
+                Call("/GameGuide", "Spice_GameGuide.OnClickNextStep", "8");
+                EngineHost.RunFor(6);
+                Assert.Equal(new[] { 18, 1, 2 }, Spice_Game.Instance().GetPlayerDataByUserid(Me).traderCards);
+                Call("/GameGuide", "Spice_GameGuide.OnClickNextStep", "9");
+                EngineHost.RunFor(6);
+                Call("/Canvas/PanelTable/ScoreCards/Card0", "Spice_TableScoreCard.OnClickCard");
+                Call("/Game/panelActionCard", "Spice_PanelActionCard.OnClickOk");
+                EngineHost.RunFor(12);
+
+                Assert.Empty(EngineHost.Exceptions);
+                Assert.Equal("本局游戏共经历 25 轮", Text("/Canvas/GameOver/textRound"));
+                Assert.Equal(new[] { "me", "机器人1号" }, new[] { Text("/Canvas/GameOver/nickname0"), Text("/Canvas/GameOver/nickname1") });
+                Assert.Equal(new[] { "76分", "51分" }, new[] { Text("/Canvas/GameOver/score0"), Text("/Canvas/GameOver/score1") });
+            }
+        }
+    }
+}
