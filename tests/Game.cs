@@ -81,6 +81,25 @@ namespace Tests
             foreach (string line in LoginCommands(account, password)) Run(line);
         }
 
+        /// <summary>Runs frames until that scene is up (at most `seconds` of game time).</summary>
+        public void WaitForScene(string name, float seconds = 10)
+        {
+            for (float t = 0; t < seconds && Scene != name; t += 0.5f) Wait(0.5f);
+        }
+
+        /// <summary>Logs a new account in on the Login scene and enters that game's Hall, as a game item's click does.</summary>
+        public GameServer.User EnterHall(int gameId, string account = "tester")
+        {
+            GameServer.User user = Server.AddUser(account, "pw", account);
+            Wait(1);
+            Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", account, "pw", "0");
+            Wait(1);
+            NetManager.Instance().userData.DescribeData.gameLaunchId = gameId;
+            EngineHost.Build(() => UIRootManager.Instance.NormalStart());
+            Wait(1);
+            return user;
+        }
+
         public void Dispose()
         {
             EngineHost.Reset();
