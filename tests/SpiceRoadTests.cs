@@ -31,8 +31,9 @@ namespace Tests
         // the path of the hand card showing that trader card
         static string HandCard(int cardid)
         {
-            var cards = Spice_Game.Instance().GetPanelPlayerByUserid(Me).GetHandTraderCardList();
-            int k = cards.FindIndex(c => Spice_Game.Instance().GetPlayerDataByUserid(Me).traderCards[cards.IndexOf(c)] == cardid);
+            int me = Spice_Game.Instance().GetMasterUserid();
+            var cards = Spice_Game.Instance().GetPanelPlayerByUserid(me).GetHandTraderCardList();
+            int k = cards.FindIndex(c => Spice_Game.Instance().GetPlayerDataByUserid(me).traderCards[cards.IndexOf(c)] == cardid);
             return "/Canvas/PanelPlayers/PanelPlayer0/Content/Center/Cards/handCardPos(Clone)[" + k + "]/handTraderCard(Clone)";
         }
 
@@ -107,6 +108,73 @@ namespace Tests
                 Assert.Equal("本局游戏共经历 25 轮", Text("/Canvas/GameOver/textRound"));
                 Assert.Equal(new[] { "me", "机器人1号" }, new[] { Text("/Canvas/GameOver/nickname0"), Text("/Canvas/GameOver/nickname1") });
                 Assert.Equal(new[] { "76分", "51分" }, new[] { Text("/Canvas/GameOver/score0"), Text("/Canvas/GameOver/score1") });
+            }
+        }
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        static string Table(params int[] traders) =>
+            "{\"traderCards\":[" + string.Join(",", traders.Select(id => "{\"ID\":" + id + "}")) + "],\"scoreCards\":[51,47,48,49,50],\"goldCoinNum\":4,\"silverCoinNum\":4}";
+
+        [Fact]
+        public void RobotRoomFromTheHallChoosesRobotsAndPlaysTheServersGame()
+        {
+            using (var game = new Game())
+            {
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                InRoom.LogIn(game, GameType.SpiceRoad);
+                Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "SpiceRoad"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Single, Spice_Game.runMode);
+                int room; lock (game.Server.Sync) room = game.Server.Rooms.Last().Id;
+                int me = InRoom.UserId;
+
+                // the server asks how many robots: the player picks two
+                game.Server.Push(room, Env(310, "{\"selectRobotItems\":[{\"robotNum\":1},{\"robotNum\":2},{\"robotNum\":3}]}"));
+                game.Wait(1);
+                Assert.True(Active("/Game/panelSelectRobot"));
+                Call("/Game/panelSelectRobot", "Spice_PanelSelectRobot.OnClickedItem", "1");
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("311") && m.Contains("robotNum")); }));
+                game.Server.Push(room, Env(311, "{\"robotNum\":2}"));
+                game.Wait(1);
+                Assert.False(Active("/Game/panelSelectRobot"));
+
+                string players = "[{\"userid\":" + me + ",\"nickName\":\"甲\",\"seatNum\":0,\"actionNo\":0,\"spiceGroup\":{\"yellow_num\":3},\"traderCards\":[1,2]}," +
+                    "{\"userid\":0,\"nickName\":\"机关人1\",\"seatNum\":1,\"actionNo\":1,\"spiceGroup\":{\"yellow_num\":4},\"traderCards\":[1,2]}," +
+                    "{\"userid\":-1,\"nickName\":\"机关人2\",\"seatNum\":2,\"actionNo\":2,\"spiceGroup\":{\"yellow_num\":4,\"red_num\":1},\"traderCards\":[1,2]}]";
+                game.Server.Push(room, Env(301, "{\"playerDatas\":" + players + ",\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}"));
+                game.Wait(6);
+                game.Server.Push(room, Env(302, "{\"userid\":" + me + ",\"timeout\":45,\"roundnum\":1}"));
+                game.Wait(1);
+
+                // the third trader card costs two spices; with none left on the copy the pick is refused
+                Spice_Game.Instance().GetPlayerDataByUserid(me).spiceGroup.yellow_num = 1;
+                Call("/Canvas/PanelTable/TraderCards/Card2", "Spice_TableTraderCard.OnClickCard");
+                Assert.Equal("需要花费的礼物不够哦!", Message());
+                Spice_Game.Instance().GetPlayerDataByUserid(me).spiceGroup.yellow_num = 3;
+
+                // playing the gathering card 1
+                Call(HandCard(1), "Spice_HandTraderCard.OnClickCard");
+                Call("/Game/panelActionCard", "Spice_PanelActionCard.OnClickOk");
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("303") && m.Contains("cardid")); }));
+                game.Server.Push(room, Env(303, "{\"userid\":" + me + ",\"actionData\":{\"actionid\":0,\"cardid\":1,\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}}"));
+                game.Wait(6);
+                Assert.Equal(new[] { 5, 0, 0, 0 }, Spices(me));
+
+                // a robot takes the first trader card
+                game.Server.Push(room, Env(302, "{\"userid\":0,\"timeout\":45,\"roundnum\":1}"));
+                game.Server.Push(room, Env(303, "{\"userid\":0,\"actionData\":{\"actionid\":1,\"cardid\":31,\"tableData\":" + Table(18, 9, 29, 35, 40, 33) + "}}"));
+                game.Wait(6);
+                Assert.Contains(31, Spice_Game.Instance().GetPlayerDataByUserid(0).traderCards);
+
+                game.Server.Push(room, Env(125, "[{\"userid\":" + me + ",\"nickname\":\"甲\",\"score\":20,\"iswin\":1,\"seatnum\":0,\"addGold\":30}," +
+                    "{\"userid\":0,\"nickname\":\"机关人1\",\"score\":12,\"iswin\":0,\"seatnum\":1},{\"userid\":-1,\"nickname\":\"机关人2\",\"score\":9,\"iswin\":0,\"seatnum\":2}]"));
+                Assert.True(InRoom.WaitFor(game, () => Active("/Canvas/GameOver"), 10));
+                game.Wait(1);
+                Assert.Equal("甲", Text("/Canvas/GameOver/nickname0"));
+                Assert.Equal("20分", Text("/Canvas/GameOver/score0"));
+                Assert.Empty(EngineHost.Exceptions);
             }
         }
     }
