@@ -212,5 +212,72 @@ namespace Tests
                 Assert.False(warlord.isHeroAppear);
             }
         }
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineRoomPlaysTheServersTurnsAndItsScores()
+        {
+            using (var game = new Game())
+            {
+                var sent = new List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                System.Func<int, string, bool> wasSent = (code, part) => InRoom.WaitFor(game, () => { lock (sent) return sent.Select(m => LitJson.JsonMapper.ToObject(m)).Any(m => (int)m["code"] == code && ((string)m["body"]).Contains(part)); });
+                InRoom.LogIn(game, GameType.Citadels);
+                int room = InRoom.Create(game, 4);
+                int me = InRoom.UserId;
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":15}"));   // the room is full: the server starts it
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Citadels"));
+                game.Wait(1);
+                Assert.Equal(RunMode.Online, Cita_Game.runMode);
+
+                string players = string.Join(",", new[] { me, 21, 22, 23 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickName\":\"" + (id == me ? "甲" : "乙" + seat) + "\",\"seatNum\":" + seat + ",\"coin\":2,\"cards\":[" + (id == me ? "1,5,8,9" : "2,3,4,6") + "],\"skinUrlList\":[]}"));
+                game.Server.Push(room, Env(301, "{\"playerDatas\":[" + players + "],\"tableData\":{\"heroRoles\":[1,2,4,6,7,8],\"hideHeroRoles\":[3],\"showHeroRoles\":[5]}}"));
+                game.Wait(8);
+                game.Server.Push(room, Env(303, "{\"userid\":" + me + ",\"timeout\":45,\"isLast\":false}"));
+                game.Wait(1);
+                Call("/Game/panelSelectedHero", "Cita_PanelSelectedHero.OnClickedHero", "3");           // hidden: refused, nothing sent
+                Call("/Game/panelSelectedHero", "Cita_PanelSelectedHero.OnClickedHero", "6");
+                Assert.True(wasSent(304, "\"heroid\":6"));
+                game.Server.Push(room, Env(304, "{\"userid\":" + me + ",\"heroid\":6,\"isLast\":false}"));
+                foreach (var (id, hero) in new[] { (21, 1), (22, 4), (23, 8) })
+                    game.Server.Push(room, Env(304, "{\"userid\":" + id + ",\"heroid\":" + hero + ",\"isLast\":" + (id == 23 ? "true" : "false") + "}"));
+                game.Wait(4);
+                Assert.Equal(6, Cita_Game.Instance().GetPlayerDataByUserid(me).heroid);
+
+                // the merchant's turn: coins, a refused build, a build, the end of the turn
+                game.Server.Push(room, Env(305, "{\"heroid\":6,\"timeout\":45}"));
+                game.Wait(6);
+                Assert.True(Active("/Game/panelPlayerAction"));
+                Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedCoinOrCard");
+                Call("/Game/panelSelectCoinOrCardAction", "Cita_PanelSelectCoinOrCardAction.OnClickedCoin");
+                Assert.True(wasSent(307, "\"userid\":" + me));
+                game.Server.Push(room, Env(307, "{\"userid\":" + me + "}"));
+                game.Wait(3);
+                Assert.Equal(5, Cita_Game.Instance().GetPlayerDataByUserid(me).coin);  // 2, the merchant's 1, and 2 taken
+                Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedBuildCard");
+                Assert.Equal("请选择要建造的建筑！", Message());
+                Call("/Canvas/PanelPlayers/PanelPlayer0/Content/Cards", "Cita_UpdateSelfHandCard.OnSelectedCard", "3");   // card 9, cost 3
+                Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedBuildCard");
+                Assert.True(wasSent(310, "\"cardid\":9"));
+                game.Server.Push(room, Env(310, "{\"userid\":" + me + ",\"cardid\":9}"));
+                game.Wait(4);
+                Assert.Equal(new[] { 9 }, Cita_Game.Instance().GetPlayerDataByUserid(me).buildCards);
+                Assert.Equal(2, Cita_Game.Instance().GetPlayerDataByUserid(me).coin);
+                Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedActionStop");
+                game.Server.Push(room, Env(306, "{\"userid\":" + me + ",\"heroid\":6}"));
+                game.Wait(1);
+                Assert.False(Active("/Game/panelPlayerAction"));
+
+                game.Server.Push(room, Env(125, "{\"gameOver\":[" + string.Join(",", new[] { (me, 14, 1), (21, 11, 0), (22, 9, 0), (23, 6, 0) }.Select(r =>
+                    "{\"playerId\":" + r.Item1 + ",\"nickname\":\"" + (r.Item1 == me ? "甲" : "乙") + "\",\"iswin\":" + r.Item3 + ",\"scoreSet\":{\"totalScore\":" + r.Item2 + "}}")) + "]}"));
+                Assert.True(InRoom.WaitFor(game, () => Active("/Canvas/GameOver"), 10));
+                game.Wait(1);
+                Assert.Equal("14分", Text("/Canvas/GameOver/score0"));
+                Assert.Equal("甲", Text("/Canvas/GameOver/nickname0"));
+                lock (sent) Assert.Equal(new[] { 304, 307, 310, 306 }, sent.Select(m => (int)LitJson.JsonMapper.ToObject(m)["code"]).Where(c => c >= 300).Distinct());
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
