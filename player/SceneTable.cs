@@ -284,6 +284,8 @@ namespace Player
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
+            ["Prefabs/UI/LoadReplay"] = "LoadReplay",
+            ["Prefabs/UI/Replay"] = "ReplayDlg",
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds

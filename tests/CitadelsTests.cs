@@ -29,6 +29,12 @@ namespace Tests
         static bool Active(string path) { GameObject go = EngineHost.Resolve(path, true); return go != null && go.activeInHierarchy; }
         static void Call(string path, string method, params string[] args) => Player.Commands.Call(path, method, args);
 
+        static bool RunUntil(System.Func<bool> condition, float seconds)
+        {
+            for (float t = 0; t < seconds && !condition(); t += 0.5f) EngineHost.RunFor(0.5f);
+            return condition();
+        }
+
         [Fact]
         public void SinglePlayerPlaysRoundsAgainstTheRobotsToTheScores()
         {
@@ -276,6 +282,41 @@ namespace Tests
                 Assert.Equal("14分", Text("/Canvas/GameOver/score0"));
                 Assert.Equal("甲", Text("/Canvas/GameOver/nickname0"));
                 lock (sent) Assert.Equal(new[] { 304, 307, 310, 306 }, sent.Select(m => (int)LitJson.JsonMapper.ToObject(m)["code"]).Where(c => c >= 300).Distinct());
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+        [Fact]
+        public void ReplayOfARecordShowsTheMovesAndTheScores()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                string players = string.Join(",", new[] { 31, 32, 33, 34 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickName\":\"乙" + seat + "\",\"seatNum\":" + seat + ",\"coin\":2,\"cards\":[2,3,4,6],\"skinUrlList\":[]}"));
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":4,\"maxnum\":4,\"timeout\":45,\"status\":1,\"gameid\":15}",
+                    Env(101, "{\"roomid\":5,\"gameid\":15}"),
+                    Env(301, "{\"playerDatas\":[" + players + "],\"tableData\":{\"heroRoles\":[1,2,4,6,7,8],\"hideHeroRoles\":[3],\"showHeroRoles\":[5]}}"),
+                    Env(304, "{\"userid\":31,\"heroid\":2,\"isLast\":false}"),
+                    Env(304, "{\"userid\":32,\"heroid\":6,\"isLast\":false}"),
+                    Env(305, "{\"heroid\":2,\"timeout\":45}"),
+                    Env(307, "{\"userid\":31}"),
+                    Env(310, "{\"userid\":31,\"cardid\":2}"),
+                    Env(306, "{\"userid\":31,\"heroid\":2}"),
+                    Env(125, "{\"gameOver\":[{\"playerId\":31,\"nickname\":\"乙0\",\"iswin\":1,\"scoreSet\":{\"totalScore\":9}},{\"playerId\":32,\"nickname\":\"乙1\",\"iswin\":0,\"scoreSet\":{\"totalScore\":4}}]}"),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "citadels-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                NetManager.Instance().userData.userid = Me;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.Citadels, false));
+                game.Wait(1);
+                Assert.Equal("Citadels", game.Scene);
+                Assert.Equal(RunMode.Watch, Cita_Game.runMode);
+                Assert.True(RunUntil(() => Cita_Game.Instance().GetPlayerDataByUserid(31) != null && Cita_Game.Instance().GetPlayerDataByUserid(31).buildCards.Contains(2), 60));
+                Assert.Equal(2, Cita_Game.Instance().GetPlayerDataByUserid(31).coin);     // 2, 2 taken, 2 paid for the church
+                Assert.False(Active("/Game/panelPlayerAction"));                           // nobody plays in a replay
+                Assert.True(RunUntil(() => Active("/Canvas/GameOver"), 30));
+                EngineHost.RunFor(1);
+                Assert.Equal(new[] { "乙0", "9分" }, new[] { Text("/Canvas/GameOver/nickname0"), Text("/Canvas/GameOver/score0") });
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
