@@ -28,6 +28,12 @@ namespace Tests
         static bool Active(string path) { GameObject go = EngineHost.Resolve(path, true); return go != null && go.activeInHierarchy; }
         static void Call(string path, string method, params string[] args) => Player.Commands.Call(path, method, args);
 
+        static bool RunUntil(System.Func<bool> condition, float seconds)
+        {
+            for (float t = 0; t < seconds && !condition(); t += 0.5f) EngineHost.RunFor(0.5f);
+            return condition();
+        }
+
         // the path of the hand card showing that trader card
         static string HandCard(int cardid)
         {
@@ -174,6 +180,39 @@ namespace Tests
                 game.Wait(1);
                 Assert.Equal("甲", Text("/Canvas/GameOver/nickname0"));
                 Assert.Equal("20分", Text("/Canvas/GameOver/score0"));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+        [Fact]
+        public void ReplayOfARecordShowsThePlaysAndTheScores()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                string players = "[{\"userid\":41,\"nickName\":\"丙\",\"seatNum\":0,\"spiceGroup\":{\"yellow_num\":3},\"traderCards\":[1,2]}," +
+                    "{\"userid\":42,\"nickName\":\"丁\",\"seatNum\":1,\"actionNo\":1,\"spiceGroup\":{\"yellow_num\":4},\"traderCards\":[1,2]}]";
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":6,\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gameid\":19}",
+                    Env(101, "{\"roomid\":6,\"gameid\":19}"),
+                    Env(301, "{\"playerDatas\":" + players + ",\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}"),
+                    Env(302, "{\"userid\":41,\"timeout\":45,\"roundnum\":1}"),
+                    Env(303, "{\"userid\":41,\"actionData\":{\"actionid\":0,\"cardid\":1,\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}}"),
+                    Env(302, "{\"userid\":42,\"timeout\":45,\"roundnum\":1}"),
+                    Env(303, "{\"userid\":42,\"actionData\":{\"actionid\":1,\"cardid\":31,\"tableData\":" + Table(18, 9, 29, 35, 40, 33) + "}}"),
+                    Env(125, "[{\"userid\":41,\"nickname\":\"丙\",\"score\":13,\"iswin\":1,\"seatnum\":0},{\"userid\":42,\"nickname\":\"丁\",\"score\":8,\"iswin\":0,\"seatnum\":1}]"),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "spiceroad-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                NetManager.Instance().userData.userid = Me;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.SpiceRoad, false));
+                game.Wait(1);
+                Assert.Equal("SpiceRoad", game.Scene);
+                Assert.True(RunUntil(() => Spice_Game.Instance().GetPlayerDataByUserid(42) != null && Spice_Game.Instance().GetPlayerDataByUserid(42).traderCards.Contains(31), 60));
+                Assert.Equal(new[] { 5, 0, 0, 0 }, Spices(41));                        // card 1 gathered two yellow
+                Call("/Canvas/PanelTable/TraderCards/Card0", "Spice_TableTraderCard.OnClickCard");
+                Assert.False(Active("/Game/panelActionCard"));                           // nobody plays in a replay
+                Assert.True(RunUntil(() => Active("/Canvas/GameOver"), 30));
+                EngineHost.RunFor(1);
+                Assert.Equal(new[] { "丙", "13分" }, new[] { Text("/Canvas/GameOver/nickname0"), Text("/Canvas/GameOver/score0") });
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
