@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/')
+        // the line's object unless it starts with '/'), field=res:PATH to that resource, field=NUMBER a number field
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -73,7 +73,11 @@ namespace Player
             },
             ["Bricks"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Root: Bricks.GameControl",
+                "/Root: Bricks.GameControl Prefab_dish=res:Bricks/Dish",
+                "/Root/view_showBoard_Lines1: UIPlaceControl line=1",
+                "/Root/view_showBoard_Lines2: UIPlaceControl line=2",
+                "/Root/view_showBoard_Lines3: UIPlaceControl line=3",
+                "/Root/view_showBoard_Lines4: UIPlaceControl line=4",
             },
             ["CatanIsland"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -146,10 +150,22 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            // +PATH: a child object of the prefab
+            ["Bricks/Dish"] = "Bricks.DishControl +0/0 +0/1 +0/2 +0/3",
+        };
+
+        // serialized lists and arrays whose length the scene sets ("Class.field" -> length)
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
+            ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
+            ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
         };
 
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths)
+                EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
@@ -188,15 +204,16 @@ namespace Player
         {
             var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            if (info.FieldType == typeof(int)) { info.SetValue(component, int.Parse(path)); return; }
+            if (path.StartsWith("res:")) { info.SetValue(component, Resources.Load(path.Substring(4), info.FieldType)); return; }
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
             if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
             else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
         }
 
-        static GameObject Make(string path)
+        static GameObject Make(string path, Transform parent = null)
         {
-            Transform parent = null;
             foreach (string part in path.Trim('/').Split('/'))
             {
                 Transform found = parent != null ? parent.Find(part)
@@ -214,7 +231,9 @@ namespace Player
         static UnityEngine.Object MakePrefab(string name, string components)
         {
             GameObject prefab = new GameObject(name);
-            foreach (string type in components.Split(' ')) prefab.AddComponent(FindType(type));
+            foreach (string type in components.Split(' '))
+                if (type.StartsWith("+")) Make(type.Substring(1), prefab.transform);
+                else prefab.AddComponent(FindType(type));
             return prefab;
         }
 

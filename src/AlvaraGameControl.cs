@@ -22,9 +22,9 @@ public class AlvaraGameControl : AlvaraBaseControl
     public GameObject guideView;
     public string[] guideDatas;//引导页数据
     [HideInInspector]
-    public int guideIndex = -1;//引导页ID
+    public int guideIndex = 0;//引导页ID
     [HideInInspector]
-    public int guideStep = -1;//引导页步骤
+    public int guideStep = 0;//引导页步骤
 
     /// <summary>
     /// False until the table has been drawn from a start or sync message.

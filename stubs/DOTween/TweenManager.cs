@@ -1,5 +1,6 @@
 // Stand-in for DOTween (Demigiant, namespace DG.Tweening): tweens driven by the engine's clock, only the members the game calls.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using DG.Tweening.Core;
 
@@ -27,10 +28,12 @@ namespace DG.Tweening
 
         private static void EnsureDriver()
         {
-            if (driver != null)
+            if (driver != null && EngineHost.Roots.Contains(driver.gameObject))
             {
                 return;
             }
+            // a driver left by an engine reset runs no more: its tweens go with it
+            Clear(false);
             GameObject go = new GameObject("[DOTween]");
             Object.DontDestroyOnLoad(go);
             driver = go.AddComponent<DOTweenComponent>();

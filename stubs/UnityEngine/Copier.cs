@@ -128,7 +128,7 @@ namespace UnityEngine
 
         static int LengthFor(FieldInfo f, Type element)
         {
-            if (Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n)) return n;
+            if (Lengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out int n) || Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n)) return n;
             return element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? ArrayLength : AssetArrayLength;
         }
         const int MaxDepth = 2;

@@ -239,15 +239,18 @@ namespace UnityEngine
             if (path.StartsWith("/"))
             {
                 string[] parts = path.Substring(1).Split('/');
+                // NAME#N: the Nth (from 0) of the objects so named there
+                int rootSkip = Nth(ref parts[0]);
                 foreach (GameObject root in s_Roots.ToArray())
                 {
-                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf)) continue;
+                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf) || rootSkip-- > 0) continue;
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
                         Transform next = null;
+                        int skip = Nth(ref parts[i]);
                         foreach (Transform c in cur.m_Children)
-                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf)) { next = c; break; }
+                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf) && skip-- == 0) { next = c; break; }
                         cur = next;
                     }
                     if (cur != null) return cur.gameObject;
@@ -260,6 +263,14 @@ namespace UnityEngine
                     if (go.name == path || (path.IndexOf('/') >= 0 && ("/" + go.transform.Path).EndsWith(suffix, StringComparison.Ordinal)))
                         return go;
             return null;
+        }
+
+        static int Nth(ref string name)
+        {
+            int hash = name.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return 0;
+            name = name.Substring(0, hash);
+            return n;
         }
 
         internal static GameObject FindGameObject(string path)
