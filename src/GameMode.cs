@@ -5,9 +5,10 @@ public enum GameMode
     Guide,
     Single,
     History,
-    PvE,
     AI,
-    SinglePlay,
-    SinglePlayer,
-    Hint,
+    // 单机 under the names some games use for it
+    PvE = Single,
+    SinglePlay = Single,
+    SinglePlayer = Single,
+    Hint = Single,
 }
