@@ -76,5 +76,44 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
+    
+        [Fact]
+        public void GuideTakesTheShownGemsThenWinsTheSecondTableWithACardAndANoble()
+        {
+            using (var game = new Game())
+            {
+                var control = Start(game, GameMode.Guide);
+                game.Wait(1);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_click_guide");
+                var me = ((GameObject)Field(control, "me")).GetComponent<Stones.Player>();
+                // the guide shows white, blue, green in turn: red is refused
+                Player.Commands.Click(TableStone(18));
+                game.Wait(1);
+                Assert.Empty(me.actionBean.stones_click);
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Assert.Equal(3, me.actionBean.stones_click.Count);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(2);
+                Assert.Equal(3, me.bean.stones.allStoneNum());
+
+                // on through the pages to the second table
+                for (int i = 0; i < 7; i++) Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_click_guide");
+                game.Wait(1);
+                me = ((GameObject)Field(control, "me")).GetComponent<Stones.Player>();
+                Assert.Equal(11, me.bean.score);
+                Player.Commands.Click("/Canvas/Root/showCardsLayer/Prefab_card(Clone)#4");
+                game.Wait(2);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(4);
+                Assert.Equal(15, me.bean.score);
+                Assert.Equal("End", State(control));
+                Assert.True(game.Find("/Canvas/Root/view_gameOver").activeInHierarchy);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using LitJson;
 
 namespace Stones
 {
@@ -71,6 +72,39 @@ namespace Stones
                         white = need[0], blue = need[1], green = need[2], red = need[3], brown = need[4] });
                 }
             }
+            // 引导: the first table as dealt, then a table near the end where the user (seat 0) holds 11
+            // points, 4 white and 3 blue cards: the blue card of level 2 in slot 4 brings the white
+            // and blue noble and the win
+            guideStrings = new[] { GuideTable(false), GuideTable(true) };
+        }
+
+        string GuideTable(bool nearEnd)
+        {
+            List<CardBean> front = new List<CardBean>();
+            front.AddRange(level3CardDatas.GetRange(0, 4));
+            front.AddRange(nearEnd ? new List<CardBean> { level2CardDatas[1], level2CardDatas[6], level2CardDatas[7], level2CardDatas[8] } : level2CardDatas.GetRange(1, 4));
+            front.AddRange(level1CardDatas.GetRange(5, 4));
+            PlayerData user = new PlayerData { userid = 0, seatnum = 0 };
+            if (nearEnd)
+            {
+                user.score = 11;
+                foreach (int i in new[] { 20, 25, 30, 35 }) user.white.Add(level1CardDatas[i]);
+                foreach (int i in new[] { 21, 26, 31 }) user.blue.Add(level1CardDatas[i]);
+                user.chips = new StonesBean { green = 2, red = 2, brown = 3 };
+            }
+            SynData table = new SynData
+            {
+                game = new GameData
+                {
+                    cardList = new CardsData { levelOne = level1CardDatas.GetRange(10, 10), levelTwo = level2CardDatas.GetRange(10, 20), levelThree = level3CardDatas.GetRange(4, 16) },
+                    nobleList = nobleDatas.GetRange(0, player2Mode.noble),
+                    frontCard = front,
+                    chips = new StonesBean { white = 4, blue = 4, green = 4, red = 4, brown = 4, gold = 5 },
+                },
+                players = new List<PlayerData> { user, new PlayerData { userid = 10001, seatnum = 1, score = nearEnd ? 9 : 0 } },
+                player = new PlayerBean { userid = 0 },
+            };
+            return JsonMapper.ToJson(table);
         }
 
         public static DataResources instance()
