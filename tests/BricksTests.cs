@@ -48,7 +48,7 @@ namespace Tests
                 int me = (int)Field(control, "meSeat");
 
                 int dish = Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty);
-                Player.Commands.Call("/Dish(Clone)#" + dish, "Bricks.DishControl.Click");
+                Player.Commands.Call("/Dish(Clone)[" + dish + "]", "Bricks.DishControl.Click");
                 UIBrakeControl shown = ShownColour();
                 int colour = shown.color;
                 int taken = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<UIBrakeControl>()).Count(u => u.color == colour);
@@ -69,7 +69,7 @@ namespace Tests
                 Assert.True(Bean(control, 1 - me).playerData.roundData.linesNum.Any(l => l.num > 0) || Bean(control, 1 - me).playerData.wasteData.wasteBrakes.Count > 0);
 
                 // a line holding another colour refuses the tiles: nothing to submit
-                Player.Commands.Call("/Dish(Clone)#" + Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty && Player.Commands.Find("/Dish(Clone)#" + d).GetComponentsInChildren<Bricks.BrakeControl>().Any(b => b.brakeBean.tiling != colour)), "Bricks.DishControl.Click");
+                Player.Commands.Call("/Dish(Clone)[" + Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty && Player.Commands.Find("/Dish(Clone)[" + d + "]").GetComponentsInChildren<Bricks.BrakeControl>().Any(b => b.brakeBean.tiling != colour)) + "]", "Bricks.DishControl.Click");
                 UIBrakeControl other = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<UIBrakeControl>()).First(u => u.color != colour);
                 Player.Commands.Click(EngineHost.PathOf(other.gameObject));
                 Player.Commands.Click("/Root/view_showBoard_Lines2");
@@ -78,7 +78,7 @@ namespace Tests
             }
         }
 
-        static Bricks.DishControl Dish(int i) => Player.Commands.Find("/Dish(Clone)#" + i).GetComponent<Bricks.DishControl>();
+        static Bricks.DishControl Dish(int i) => Player.Commands.Find("/Dish(Clone)[" + i + "]").GetComponent<Bricks.DishControl>();
 
         [Fact]
         public void GuideWalksThroughAPickAndARoundScoreToTheGameOver()
@@ -87,10 +87,10 @@ namespace Tests
             {
                 var control = Start(game, GameMode.Guide);
                 // only the hinted dish, then only colour 2, then only line 1 move the guide on
-                Player.Commands.Call("/Dish(Clone)#0", "Bricks.DishControl.Click");
+                Player.Commands.Call("/Dish(Clone)[0]", "Bricks.DishControl.Click");
                 Assert.Equal("", string.Join("\n", EngineHost.Exceptions.Where(e => !e.StackTrace.Contains("PKGameDlg"))));
                 Assert.Equal("PlayerTurn", Field(control, "state").ToString());
-                Player.Commands.Call("/Dish(Clone)#3", "Bricks.DishControl.Click");
+                Player.Commands.Call("/Dish(Clone)[3]", "Bricks.DishControl.Click");
                 Player.Commands.Click(EngineHost.PathOf(ShownColour(2).gameObject));
                 Player.Commands.Click("/Root/view_showBoard_Lines2");
                 Assert.False(game.Find("/Root/btn_submit").GetComponent<Button>().interactable);

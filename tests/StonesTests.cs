@@ -40,7 +40,7 @@ namespace Tests
         static string TableStone(int index)
         {
             var stones = Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.Stone>().ToList();
-            return "/Canvas/Root/stonesLayer/Prefab_stone(Clone)#" + stones.FindLastIndex(s => s.index == index && !s.choosed);
+            return "/Canvas/Root/stonesLayer/Prefab_stone(Clone)[" + stones.FindLastIndex(s => s.index == index && !s.choosed) + "]";
         }
 
         [Fact]
@@ -105,7 +105,7 @@ namespace Tests
                 game.Wait(1);
                 me = ((GameObject)Field(control, "me")).GetComponent<Stones.Player>();
                 Assert.Equal(11, me.bean.score);
-                Player.Commands.Click("/Canvas/Root/showCardsLayer/Prefab_card(Clone)#4");
+                Player.Commands.Click("/Canvas/Root/showCardsLayer/Prefab_card(Clone)[4]");
                 game.Wait(2);
                 Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
                 game.Wait(4);

@@ -38,6 +38,13 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
+            foreach (GameObject root in s_Roots)
+                foreach (GameObject g in Walk(root, true))
+                {
+                    g.m_Destroyed = true;
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
+                }
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -224,7 +231,9 @@ namespace UnityEngine
                 Transform next = part == ".." ? cur.m_Parent : ChildNamed(cur, part);
                 if (next == null)
                 {
-                    if (!create || !PlaceholderChildren || part == "..") return null;
+                    if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
+                    // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
+                    if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;
@@ -239,7 +248,7 @@ namespace UnityEngine
             if (path.StartsWith("/"))
             {
                 string[] parts = path.Substring(1).Split('/');
-                // NAME#N: the Nth (from 0) of the objects so named there
+                // "Name[N]" (host paths only) is the Nth (from 0) of the roots or children of that name
                 int rootSkip = Nth(ref parts[0]);
                 foreach (GameObject root in s_Roots.ToArray())
                 {
@@ -247,10 +256,11 @@ namespace UnityEngine
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
+                        string name = parts[i];
+                        int nth = Nth(ref name);
                         Transform next = null;
-                        int skip = Nth(ref parts[i]);
                         foreach (Transform c in cur.m_Children)
-                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf) && skip-- == 0) { next = c; break; }
+                            if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
                         cur = next;
                     }
                     if (cur != null) return cur.gameObject;
@@ -267,9 +277,9 @@ namespace UnityEngine
 
         static int Nth(ref string name)
         {
-            int hash = name.LastIndexOf('#');
-            if (hash < 0 || !int.TryParse(name.Substring(hash + 1), out int n)) return 0;
-            name = name.Substring(0, hash);
+            int open = name.LastIndexOf('[');
+            if (open <= 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n)) return 0;
+            name = name.Substring(0, open);
             return n;
         }
 
