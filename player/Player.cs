@@ -33,6 +33,7 @@ namespace Player
         static GameObject FindNth(string path)
         {
             int open = path.LastIndexOf('['), slash = path.LastIndexOf('/', open);
+            if (slash <= 0) return EngineHost.Resolve(path, true);
             GameObject parent = Find(path.Substring(0, slash));
             string name = path.Substring(slash + 1, open - slash - 1);
             int n = int.Parse(path.Substring(open + 1, path.IndexOf(']', open) - open - 1));
