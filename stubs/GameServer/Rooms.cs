@@ -121,7 +121,7 @@ namespace GameServer
 
         public const int RobotUserId = 0;
 
-        int nextUserId = 10001;
+        int nextUserId = 100001;
         int nextRoomId = 1001;
         readonly Dictionary<int, User> users = new Dictionary<int, User>();
         readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
