@@ -109,5 +109,59 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
             }
         }
+    
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineGameDrawsTheServersRoundSendsTheChoiceAndShowsTheResult()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Bricks);
+                int room = InRoom.Create(game, 2);
+                int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                // the room as the lobby holds it once the second player sits and the server starts the game
+                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                EngineHost.Build(() =>
+                {
+                    NetRecvMsgBricks.ResetBeforeLoadBricks(GameMode.Online);
+                    SwitchScene.nextSceneName = GameType.Bricks.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Bricks"));
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<Bricks.GameControl>();
+
+                string trays = string.Join(",", Enumerable.Range(1, 5).Select(i => "{\"index\":" + i + ",\"tilingsNum\":4,\"tilings\":[" + (i - 1) + ",1,2,3]}"));
+                game.Server.Push(room, Env(201, "{\"trays\":[" + trays + "],\"table\":{\"index\":0,\"tilingsNum\":0,\"tilings\":[]},\"playerId\":" + me + "}"));
+                game.Server.Push(room, Env(213, "{\"playerId\":" + me + "}"));
+                Assert.True(InRoom.WaitFor(game, () => Field(control, "state").ToString() == "PlayerTurn"));
+
+                // dish 1 holds colours 0,1,2,3: the user takes colour 2 onto line 1
+                Player.Commands.Call("/Dish(Clone)[0]", "Bricks.DishControl.Click");
+                Player.Commands.Click(EngineHost.PathOf(ShownColour(2).gameObject));
+                Player.Commands.Click("/Root/view_showBoard_Lines0");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_sure");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("202") && m.Contains("choiceFrom") && m.Contains("\\\"choiceTiling\\\":2"));
+                game.Server.Push(room, Env(203, "{\"choiceFrom\":1,\"choiceTiling\":2,\"choiceLine\":1,\"playerId\":" + me + "}"));
+                game.Wait(3);
+                Assert.Equal(2, Bean(control, 0).playerData.roundData.linesNum[0].tiling);
+
+                // the other player's move as the server tells it: both tiles of colour 1 in dish 2 onto line 2
+                game.Server.Push(room, Env(213, "{\"playerId\":" + other + "}"));
+                game.Server.Push(room, Env(203, "{\"choiceFrom\":2,\"choiceTiling\":1,\"choiceLine\":2,\"playerId\":" + other + "}"));
+                game.Wait(6);
+                Assert.Equal(new[] { 1, 2 }, new[] { Bean(control, 1).playerData.roundData.linesNum[1].tiling, Bean(control, 1).playerData.roundData.linesNum[1].num });
+
+                game.Server.Push(room, Env(208, "{\"surrenderPlayerId\":0,\"winner\":[" + other + "],\"playerlist\":[{\"playerId\":" + other + ",\"playerScore\":12,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":" + me + ",\"playerScore\":3,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}"));
+                game.Wait(3);
+                Assert.True(game.Find("/Root/panel_gameOver").activeSelf);
+                Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
     }
 }
