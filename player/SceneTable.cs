@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/', or the Resources prefab at PATH for @PATH); a field holding no object (field.member=VALUE too) gets VALUE;
+        // the line's object unless it starts with '/', or the Resources asset at PATH for @PATH); a field holding no object (field.member=VALUE too) gets VALUE;
         // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
@@ -136,7 +136,11 @@ namespace Player
             },
             ["Bricks"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Root: Bricks.GameControl",
+                "/Root: Bricks.GameControl Prefab_dish=@Bricks/Dish",
+                "/Root/view_showBoard_Lines1: UIPlaceControl line=1",
+                "/Root/view_showBoard_Lines2: UIPlaceControl line=2",
+                "/Root/view_showBoard_Lines3: UIPlaceControl line=3",
+                "/Root/view_showBoard_Lines4: UIPlaceControl line=4",
             },
             ["CatanIsland"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -334,6 +338,7 @@ namespace Player
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
+            ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
@@ -357,6 +362,9 @@ namespace Player
             ["CCS_GameEndDlg.textAwards"] = 3,
             ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
             ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
+            ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
+            ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
+            ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
         };
 
         public static void Register()
@@ -455,7 +463,8 @@ namespace Player
 
         static object Target(Type type, string path, GameObject from)
         {
-            // @PATH is the Resources prefab at PATH
+            // @PATH is the Resources asset at PATH
+            if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
             GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
             if (type == typeof(GameObject)) return target;
             if (type == typeof(Transform)) return target.transform;

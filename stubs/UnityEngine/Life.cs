@@ -248,17 +248,16 @@ namespace UnityEngine
             if (path.StartsWith("/"))
             {
                 string[] parts = path.Substring(1).Split('/');
+                // "Name[N]" (host paths only) is the Nth (from 0) of the roots or children of that name
+                int rootSkip = Nth(ref parts[0]);
                 foreach (GameObject root in s_Roots.ToArray())
                 {
-                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf)) continue;
+                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf) || rootSkip-- > 0) continue;
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
-                        // "Name[N]" (host paths only) is the Nth (from 0) of the children of that name
                         string name = parts[i];
-                        int nth = 0, open = name.LastIndexOf('[');
-                        if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out nth)) name = name.Substring(0, open);
-                        else nth = 0;
+                        int nth = Nth(ref name);
                         Transform next = null;
                         foreach (Transform c in cur.m_Children)
                             if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
@@ -274,6 +273,14 @@ namespace UnityEngine
                     if (go.name == path || (path.IndexOf('/') >= 0 && ("/" + go.transform.Path).EndsWith(suffix, StringComparison.Ordinal)))
                         return go;
             return null;
+        }
+
+        static int Nth(ref string name)
+        {
+            int open = name.LastIndexOf('[');
+            if (open <= 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n)) return 0;
+            name = name.Substring(0, open);
+            return n;
         }
 
         internal static GameObject FindGameObject(string path)
