@@ -87,7 +87,13 @@ namespace Player
                 "/Root: CatanIsland.GameControl",
             },
             ["BearsPark"] = new[] {
-                "/Root: BearsPark_GameControl",
+                // four seats and their parks; a park holds its maps (child 0) and its cards (child 1)
+                "/Root/Maps/M0/0: ", "/Root/Maps/M0/1: ", "/Root/Maps/M1/0: ", "/Root/Maps/M1/1: ",
+                "/Root/Maps/M2/0: ", "/Root/Maps/M2/1: ", "/Root/Maps/M3/0: ", "/Root/Maps/M3/1: ",
+                "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
+                "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
+                "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3",
             },
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -177,8 +183,16 @@ namespace Player
             ["Prefabs/PKGameItem"] = "PKGameItem",
         };
 
+        // serialized lists and arrays whose length the scene sets ("Class.field" -> length)
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16,
+        };
+
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths)
+                EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
