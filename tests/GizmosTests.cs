@@ -67,6 +67,99 @@ namespace Tests
             }
         }
 
+        const string RoomList = "/Canvas/Hall/ScrollView/m_Content";
+
+        static string Push(int code, object body) =>
+            JsonMapper.ToJson(new AlvaraBaseMessageBean { code = code, fromserver = true, body = body as string ?? JsonMapper.ToJson(body) });
+
+        [Fact]
+        public void OnlineTheServersTurnsAndActionsArePlayedAndTheGameEnds()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Server.AddUser("bob", "pw2", "Bob");
+                var said = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                game.Server.RoomMessage += (room, userId, text) => said.Enqueue(text);
+                using (PlayerProcess bob = game.StartPlayer())
+                {
+                    // Bob opens a room (his first entry starts the tutorial: he leaves it)
+                    bob.Login("bob", "pw2");
+                    Assert.True(bob.WaitFor("\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content\"", "武学发明"));
+                    string bobCell = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[17]\"";
+                    bob.Call(bobCell, "PKGameItem.OnClick_Start");
+                    bob.Wait(3);
+                    bob.Call("/Root", "Gizmos_GameControl.Btn_Continue_Click");
+                    Assert.True(bob.WaitFor("/Canvas/Hall", "ImageTitle"));
+                    bob.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+                    bob.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "发明房");
+                    bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+                    Assert.True(bob.WaitFor("/Canvas/Room/ImageTop/Title", "发明房"));
+
+                    // Alice joins it from the Gizmos hall; both ready: the game starts for both
+                    game.Login("alice", "pw1");
+                    Assert.True(game.WaitFor(() => NetManager.Instance().userData.fightList.Count > 0));
+                    PlayerPrefs.SetInt("Gizmos", 1);
+                    int cell = NetManager.Instance().userData.fightList.FindIndex(g => g.gameLaunchId == (int)GameType.Gizmos);
+                    game.Run("call \"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[" + cell + "]\" PKGameItem.OnClick_Start");
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("发明房")));
+                    game.WaitFor(() => Time.time > 2.5f);
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("Bob")));
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "Gizmos"));
+                    Assert.Equal(RunMode.Online, AlvaraBaseGameControl.mode);
+                    var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+                    game.Wait(1);
+                    int me = gc.meSeat, other = 1 - me;
+                    Assert.Equal("Bob", gc.playerControls[other].label_nickname.text);
+
+                    // the server syncs the table (the room code 1 is the lobby's player list, so a
+                    // running table comes as a data sync) and asks Bob to act
+                    int roomId = NetManager.Instance().userData.curRoomData.roomid;
+                    var datas = new Gizmos_Datas();
+                    var table = new Gizmos_RecoverDataBean
+                    {
+                        playerId = NetManager.Instance().userData.userid, startSeat = other, currentSeatNum = other,
+                        cards1 = datas.cards1.GetRange(4, 30), cards2 = datas.cards2.GetRange(3, 30), cards3 = datas.cards3.GetRange(2, 30),
+                        cards1_show = datas.cards1.GetRange(0, 4), cards2_show = datas.cards2.GetRange(0, 3), cards3_show = datas.cards3.GetRange(0, 2),
+                        boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList(), showBalls = new List<int> { 1, 2, 3, 4, 1, 2 },
+                        playersData = new[] { 0, 1 }.Select(seat => { var b = new Gizmos_PlayerBean { seatNum = seat, playerId = gc.playerControls[seat].playerBean.playerId, nickname = gc.playerControls[seat].label_nickname.text }; b.BuildACard(datas.cardsStart[seat]); return b; }).ToList(),
+                    };
+                    game.Server.Push(roomId, Push(100, table));
+                    game.Server.Push(roomId, Push(3, other.ToString()));
+                    game.Wait(3);
+                    Assert.Contains("等待" + (other + 1) + "号玩家执行", game.Run("show /Root/toast"));
+                    // not her turn: her click on a ball is refused and nothing is sent
+                    game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
+                    game.Wait(1);
+                    Assert.DoesNotContain(said, t => t.Contains("\"code\":301"));
+
+                    // Bob takes ball 2 (the server's action), passes; Alice's turn: she takes ball 0
+                    int ball = gc.playerControls[other].playerBean.BallNum;
+                    game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = other, actionType = 1, chooseBallIndex = 2 }));
+                    game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = other, actionType = 7 }));
+                    game.Server.Push(roomId, Push(3, me.ToString()));
+                    game.Wait(3);
+                    Assert.Equal(ball + 1, gc.playerControls[other].playerBean.BallNum);
+                    Assert.Equal(1, gc.playerActionState);
+                    game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
+                    Assert.True(game.WaitFor(() => said.Any(t => t.Contains("\"code\":301"))));
+                    var sent = JsonMapper.ToObject<Gizmos_PlayerActionBean>(JsonMapper.ToObject<AlvaraBaseMessageBean>(said.First(t => t.Contains("\"code\":301"))).body);
+                    Assert.Equal(1, sent.actionType);
+                    Assert.Equal(me, sent.playerSeat);
+
+                    // the server ends the game: the results panel shows the winner first
+                    var players = new[] { other, me }.Select(seat => new Gizmos_PlayerBean { playerId = gc.playerControls[seat].playerBean.playerId, nickname = gc.playerControls[seat].label_nickname.text, score = 20 - seat, sortnum = seat == other ? 1 : 2, skinUrlList = new List<string> { "http://cdn.example/game/skin/base.png" } }).ToList();
+                    game.Server.Push(roomId, Push(125, new Gizmos_GameOverBean { players = players, useStep = 9, useTime = 60 }));
+                    game.Wait(3);
+                    Assert.NotNull(game.Find("/Root/Canvas/RootScale/GameOver").GetComponent<GameOverDlg>());
+                    Assert.False(gc.playerControls[other].flag_turn.activeSelf);
+                }
+            }
+        }
+
         [Fact]
         public void TwoRobotsPlayAGameToItsEnd()
         {
