@@ -83,6 +83,109 @@ namespace Tests
             }
         }
 
+        const string RoomList = "/Canvas/Hall/ScrollView/m_Content";
+        const string PK = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[5]\"";
+
+        static string Push(int code, object body) =>
+            JsonMapper.ToJson(new BearsPark_MessageBean { code = code, fromserver = true, body = body as string ?? JsonMapper.ToJson(body) });
+
+        static List<T> Copy<T>(IEnumerable<T> list) => JsonMapper.ToObject<List<T>>(JsonMapper.ToJson(list.ToList()));
+
+        [Fact]
+        public void OnlineTheServersTurnsAndActionsArePlayedAndTheGameEnds()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Server.AddUser("bob", "pw2", "Bob");
+                var said = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                game.Server.RoomMessage += (room, userId, text) => said.Enqueue(text);
+                using (PlayerProcess bob = game.StartPlayer())
+                {
+                    // Bob opens a room (his first entry starts the guide: he leaves it)
+                    bob.Login("bob", "pw2");
+                    Assert.True(bob.WaitFor("\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content\"", "熊熊家园"));
+                    bob.Call(PK, "PKGameItem.OnClick_Start");
+                    bob.Wait(3);
+                    bob.Call("/Root", "BearsPark_GameControl.Btn_Continue_Click");
+                    Assert.True(bob.WaitFor("/Canvas/Hall", "ImageTitle"));
+                    bob.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+                    bob.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "熊房");
+                    bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+                    Assert.True(bob.WaitFor("/Canvas/Room/ImageTop/Title", "熊房"));
+
+                    // Alice joins from the hall; both ready: the game starts
+                    game.Login("alice", "pw1");
+                    Assert.True(game.WaitFor(() => NetManager.Instance().userData.fightList.Count > 0));
+                    PlayerPrefs.SetInt("BearsPark", 1);
+                    game.Run("call " + PK + " PKGameItem.OnClick_Start");
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("熊房")));
+                    game.WaitFor(() => Time.time > 2.5f);
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("Bob")));
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
+                    Assert.Equal(GameMode.Online, BearsPark_GameSettingControl.Instance().mode);
+                    game.Wait(1);
+                    var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                    int me = Field<int>(gc, "meSeat"), other = 1 - me;
+                    BearsPark_PlayerBean robBean = gc.players.First(p => p.bean.seatNum == other).bean;
+                    Assert.Equal("Bob", robBean.nickname);
+
+                    // the server syncs the table (its code 1 is the lobby's player list) and asks Bob
+                    int roomId = NetManager.Instance().userData.curRoomData.roomid;
+                    var cards = BearsPark_GameDatas.cards;
+                    var table = new BearsPark_RecoverBean
+                    {
+                        playerId = NetManager.Instance().userData.userid, seatNum = me, currentSeatNum = other,
+                        gameBean = new BearsPark_GameBean
+                        {
+                            wcCards = Copy(cards.Where(c => c.type == 1)), playgrounds = Copy(cards.Where(c => c.type == 2)),
+                            foodStreets = Copy(cards.Where(c => c.type == 3)), rivers = Copy(cards.Where(c => c.type == 4)),
+                            houses_bjx = Copy(cards.Where(c => c.type == 5)), houses_xm = Copy(cards.Where(c => c.type == 6)),
+                            houses_gbx = Copy(cards.Where(c => c.type == 7)), houses_wwx = Copy(cards.Where(c => c.type == 8)),
+                            fences = Copy(BearsPark_GameDatas.cards_fence), maps1 = Copy(BearsPark_GameDatas.normalMapList.Take(6)),
+                            maps2 = Copy(BearsPark_GameDatas.normalMapList.Skip(6)), goldCardBeansList = Copy(BearsPark_GameDatas.goldList.Take(3)),
+                            scoreCards = new List<BearsPark_ScoreCardBean> { new BearsPark_ScoreCardBean { score = 1 } },
+                        },
+                        playerBeans = new[] { 0, 1 }.Select(seat => new BearsPark_PlayerBean { seatNum = seat, finishedMaps = Copy(BearsPark_GameDatas.StartMapList.Skip(seat).Take(1)) }).ToList(),
+                    };
+                    foreach (var p in table.playerBeans) p.finishedMaps[0].placeXy = new[] { 0, 0 };
+                    game.Server.Push(roomId, Push(100, table));
+                    game.Server.Push(roomId, Push(4, "{\"code\":1,\"seatNum\":" + other + "}"));
+                    game.Wait(2);
+                    // not her turn: a tier-1 card is not taken and nothing is sent
+                    game.Run("call /Root BearsPark_GameControl.Btn_Card1_Click");
+                    game.Run("call Prefab_ChooseCard(Clone) BearsPark_CardChooseControl.Btn_Click");
+                    game.Run("call Prefab_ChooseCard(Clone) BearsPark_CardChooseControl.Btn_ChooseBtn_Click");
+                    game.Run("call /Root BearsPark_GameControl.Btn_Cards_Close_Click");
+                    game.Wait(1);
+                    Assert.DoesNotContain(said, t => t.Contains("\"code\":301"));
+
+                    // Bob takes a tier-1 card (the server's action); then Alice takes one
+                    game.Server.Push(roomId, Push(5, new BearsPark_ActionBean { seatNum = other, actionType = 2, cardType = 2 }));
+                    game.Server.Push(roomId, Push(4, "{\"code\":1,\"seatNum\":" + me + "}"));
+                    game.Wait(3);
+                    Assert.Single(robBean.cards_playerground);
+                    game.Run("call /Root BearsPark_GameControl.Btn_Card1_Click");
+                    game.Run("call Prefab_ChooseCard(Clone) BearsPark_CardChooseControl.Btn_Click");
+                    game.Run("call Prefab_ChooseCard(Clone) BearsPark_CardChooseControl.Btn_ChooseBtn_Click");
+                    Assert.True(game.WaitFor(() => said.Any(t => t.Contains("\"code\":301"))));
+                    var sent = JsonMapper.ToObject<BearsPark_ActionBean>(JsonMapper.ToObject<BearsPark_MessageBean>(said.First(t => t.Contains("\"code\":301"))).body);
+                    Assert.Equal(2, sent.actionType);
+                    Assert.Equal(me, sent.seatNum);
+
+                    // the server ends the game: the results panel
+                    var over = new BearsPark_GameOverBean { useStep = 3, useTimeSeconds = 60, players = new List<BearsPark_GameOverPlayerBean> {
+                        new BearsPark_GameOverPlayerBean { playerId = robBean.playerId, nickname = "Bob", score = 9, sortnum = 1, isWin = 1, skinUrlList = new List<string> { "http://cdn.example/game/skin/base.png" } },
+                        new BearsPark_GameOverPlayerBean { playerId = NetManager.Instance().userData.userid, nickname = "Alice", score = 5, sortnum = 2, skinUrlList = new List<string> { "http://cdn.example/game/skin/base.png" } } } };
+                    game.Server.Push(roomId, Push(125, over));
+                    Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null));
+                }
+            }
+        }
+
         [Fact]
         public void TwoRobotsPlayAGameToItsEnd()
         {

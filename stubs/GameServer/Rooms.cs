@@ -30,6 +30,7 @@ namespace GameServer
         public int UserId;
         public string Nickname;
         public string IconUrl = "";
+        public string SkinUrl = "";
         public string Title = "";
         public int Seat = -1;
         public bool Ready;
@@ -274,7 +275,7 @@ namespace GameServer
 
         static Member NewMember(User u, int seat) => new Member
         {
-            UserId = u.Id, Nickname = u.Nickname, IconUrl = u.IconUrl, Title = u.Title, Seat = seat,
+            UserId = u.Id, Nickname = u.Nickname, IconUrl = u.IconUrl, SkinUrl = u.SkinUrl, Title = u.Title, Seat = seat,
         };
 
         /// <summary>Adds the user to the room (a free seat while waiting, else a spectator); a member already there stays.</summary>
@@ -344,7 +345,7 @@ namespace GameServer
                 {
                     ["userid"] = m.UserId, ["nickname"] = m.Nickname, ["iconurl"] = m.IconUrl, ["seatnum"] = m.Seat,
                     ["isready"] = m.Ready, ["isonline"] = m.Online, ["title"] = m.Title, ["isvip"] = false, ["isrobot"] = m.Robot,
-                    ["skinurl"] = new JsonArray(), ["level"] = 1, ["exp"] = 0, ["standings"] = 0,
+                    ["skinurl"] = m.SkinUrl == "" ? new JsonArray() : new JsonArray(m.SkinUrl), ["level"] = 1, ["exp"] = 0, ["standings"] = 0,
                 };
                 if (m.VoiceId >= 0)
                     p["memberid"] = m.VoiceId;
