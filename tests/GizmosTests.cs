@@ -72,6 +72,94 @@ namespace Tests
         static string Push(int code, object body) =>
             JsonMapper.ToJson(new AlvaraBaseMessageBean { code = code, fromserver = true, body = body as string ?? JsonMapper.ToJson(body) });
 
+        const string GizmosCell = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[17]\"";
+
+        static void EnterGizmosHall(PlayerProcess player, string account, string password)
+        {
+            player.Login(account, password);
+            Assert.True(player.WaitFor("\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content\"", "武学发明"));
+            player.Call(GizmosCell, "PKGameItem.OnClick_Start");
+            player.Wait(3);
+            player.Call("/Root", "Gizmos_GameControl.Btn_Continue_Click");
+            Assert.True(player.WaitFor("/Canvas/Hall", "ImageTitle"));
+        }
+
+        static void OpenRoom(PlayerProcess player, string account, string password)
+        {
+            EnterGizmosHall(player, account, password);
+            player.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+            player.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "发明房");
+            player.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+            Assert.True(player.WaitFor("/Canvas/Room/ImageTop/Title", "发明房"));
+        }
+
+        /// <summary>A running table as the server syncs it: rows dealt, six balls out, a start card each.</summary>
+        static Gizmos_RecoverDataBean Table(int userId, int turnSeat, Gizmos_GameControl gc)
+        {
+            var datas = new Gizmos_Datas();
+            return new Gizmos_RecoverDataBean
+            {
+                playerId = userId, startSeat = turnSeat, currentSeatNum = turnSeat,
+                cards1 = datas.cards1.GetRange(4, 30), cards2 = datas.cards2.GetRange(3, 30), cards3 = datas.cards3.GetRange(2, 30),
+                cards1_show = datas.cards1.GetRange(0, 4), cards2_show = datas.cards2.GetRange(0, 3), cards3_show = datas.cards3.GetRange(0, 2),
+                boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList(), showBalls = new List<int> { 1, 2, 3, 4, 1, 2 },
+                playersData = new[] { 0, 1 }.Select(seat => { var b = new Gizmos_PlayerBean { seatNum = seat, playerId = gc.playerControls[seat].playerBean.playerId, nickname = gc.playerControls[seat].label_nickname.text }; b.BuildACard(datas.cardsStart[seat]); return b; }).ToList(),
+            };
+        }
+
+        [Fact]
+        public void WatchingARunningRoomShowsTheServersMovesAndRefusesTheWatchersClicks()
+        {
+            using (var game = new Game())
+            {
+                foreach (string name in new[] { "alice", "bob", "carol" }) game.Server.AddUser(name, "pw", name);
+                using (PlayerProcess bob = game.StartPlayer())
+                using (PlayerProcess carol = game.StartPlayer())
+                {
+                    OpenRoom(bob, "bob", "pw");
+                    EnterGizmosHall(carol, "carol", "pw");
+                    Assert.True(carol.WaitFor(RoomList, "RoomItem"));
+                    carol.Wait(2.5f);
+                    carol.Call(RoomList + "/RoomItem", "RoomItem.OnClick_EnterRoom");
+                    Assert.True(carol.WaitFor("/Canvas/Room/PlayerInfoRoot", "TextName"));
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    carol.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(carol.WaitFor("/Root/Canvas/RootScale", "Player1"));
+
+                    // Alice enters the running room from the hall: she watches
+                    game.Login("alice", "pw");
+                    Assert.True(game.WaitFor(() => NetManager.Instance().userData.fightList.Count > 0));
+                    PlayerPrefs.SetInt("Gizmos", 1);
+                    int cell = NetManager.Instance().userData.fightList.FindIndex(g => g.gameLaunchId == (int)GameType.Gizmos);
+                    game.Run("call \"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[" + cell + "]\" PKGameItem.OnClick_Start");
+                    Assert.True(game.WaitFor(() => game.Run("show " + RoomList).Contains("发明房")));
+                    game.WaitFor(() => Time.time > 2.5f);
+                    game.Run("call " + RoomList + "/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Scene == "Gizmos"));
+                    game.Wait(1);
+                    var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+
+                    // the server's sync for her sets the watch mode; its turn and move are shown
+                    int roomId = NetManager.Instance().userData.curRoomData.roomid;
+                    game.Server.Push(roomId, Push(100, Table(NetManager.Instance().userData.userid, 0, gc)));
+                    game.Server.Push(roomId, Push(3, "0"));
+                    game.Wait(3);
+                    Assert.Equal(RunMode.Watch, AlvaraBaseGameControl.mode);
+                    Assert.Equal(-1, gc.meSeat);
+                    Assert.Contains("等待1号玩家执行", game.Run("show /Root/toast"));
+                    Assert.True(gc.btn_eixtGame.activeSelf);
+                    game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = 0, actionType = 1, chooseBallIndex = 0 }));
+                    game.Wait(2);
+                    Assert.Equal(1, gc.playerControls[0].playerBean.black);
+                    // a watcher cannot take a ball
+                    int balls = gc.playerControls[0].playerBean.BallNum + gc.playerControls[1].playerBean.BallNum;
+                    game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
+                    game.Wait(1);
+                    Assert.Equal(balls, gc.playerControls[0].playerBean.BallNum + gc.playerControls[1].playerBean.BallNum);
+                }
+            }
+        }
+
         [Fact]
         public void OnlineTheServersTurnsAndActionsArePlayedAndTheGameEnds()
         {
@@ -84,17 +172,7 @@ namespace Tests
                 using (PlayerProcess bob = game.StartPlayer())
                 {
                     // Bob opens a room (his first entry starts the tutorial: he leaves it)
-                    bob.Login("bob", "pw2");
-                    Assert.True(bob.WaitFor("\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content\"", "武学发明"));
-                    string bobCell = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[17]\"";
-                    bob.Call(bobCell, "PKGameItem.OnClick_Start");
-                    bob.Wait(3);
-                    bob.Call("/Root", "Gizmos_GameControl.Btn_Continue_Click");
-                    Assert.True(bob.WaitFor("/Canvas/Hall", "ImageTitle"));
-                    bob.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
-                    bob.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "发明房");
-                    bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
-                    Assert.True(bob.WaitFor("/Canvas/Room/ImageTop/Title", "发明房"));
+                    OpenRoom(bob, "bob", "pw2");
 
                     // Alice joins it from the Gizmos hall; both ready: the game starts for both
                     game.Login("alice", "pw1");
@@ -118,15 +196,7 @@ namespace Tests
                     // the server syncs the table (the room code 1 is the lobby's player list, so a
                     // running table comes as a data sync) and asks Bob to act
                     int roomId = NetManager.Instance().userData.curRoomData.roomid;
-                    var datas = new Gizmos_Datas();
-                    var table = new Gizmos_RecoverDataBean
-                    {
-                        playerId = NetManager.Instance().userData.userid, startSeat = other, currentSeatNum = other,
-                        cards1 = datas.cards1.GetRange(4, 30), cards2 = datas.cards2.GetRange(3, 30), cards3 = datas.cards3.GetRange(2, 30),
-                        cards1_show = datas.cards1.GetRange(0, 4), cards2_show = datas.cards2.GetRange(0, 3), cards3_show = datas.cards3.GetRange(0, 2),
-                        boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList(), showBalls = new List<int> { 1, 2, 3, 4, 1, 2 },
-                        playersData = new[] { 0, 1 }.Select(seat => { var b = new Gizmos_PlayerBean { seatNum = seat, playerId = gc.playerControls[seat].playerBean.playerId, nickname = gc.playerControls[seat].label_nickname.text }; b.BuildACard(datas.cardsStart[seat]); return b; }).ToList(),
-                    };
+                    var table = Table(NetManager.Instance().userData.userid, other, gc);
                     game.Server.Push(roomId, Push(100, table));
                     game.Server.Push(roomId, Push(3, other.ToString()));
                     game.Wait(3);
