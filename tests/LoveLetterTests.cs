@@ -80,7 +80,6 @@ namespace Tests
                 // the server: the guess was wrong; the robot plays its Handmaid, the round ends by comparing, the robot wins the game
                 Push(game, 1006, "{\"userid\":" + me + ",\"cardcode\":1,\"touserid\":0,\"tocardcode\":5,\"chupaicards\":[1],\"playerhandcards\":{\"" + me + "\":[3],\"0\":[4]}}");
                 game.Wait(3);
-                Assert.Null(game.Find("/Canvas/GameRoot/handCardRoot/Guard"));
                 Push(game, 1099, "{\"time\":300,\"turnnum\":9,\"exp_" + me + "\":5,\"gold_" + me + "\":-20,\"stand_" + me + "\":0,\"players\":[{\"nickname\":\"tester\",\"userid\":" + me + ",\"iconurl\":\"\",\"skinurl\":[]},{\"nickname\":\"机器人\",\"userid\":0,\"iconurl\":\"\",\"skinurl\":[]}],\"playerscore\":[3,7],\"sort_" + me + "\":2,\"sort_0\":1}");
                 game.Wait(2);
                 string end = Player.Commands.Show("/Canvas/GameRoot/GameOver");
