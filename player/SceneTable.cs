@@ -89,8 +89,21 @@ namespace Player
                 "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
-                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure Dominion_UIRootController",
-            },
+                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
+                "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
+                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
+                "/Canvas/HandCardRoot: Dominion_HandCardController",
+                "/Canvas/UIRoot: Dominion_UIRootController",
+                "/Canvas/UIRoot/TempRoot: Dominion_TempController",
+                "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
+            }.Concat(Enum.GetNames(typeof(CardKind)).SelectMany(c => new[] {
+                // a card prefab: the card under a root named for it, its art, and its count badge last
+                "/DominionCards/" + c + ": RectTransform",
+                "/DominionCards/" + c + "/Card: Image Dominion_Card",
+                "/DominionCards/" + c + "/Card/CardImage: Image",
+                "/DominionCards/" + c + "/Card/NumBg: Image",
+                "/DominionCards/" + c + "/Card/Num: Text",
+            })).ToArray(),
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Game/SpriteManager: SpriteManager",
