@@ -20,6 +20,8 @@ namespace Tests
             // a closed port stands for no server at all
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
             if (withServer) StartServer();
+            // each game starts as a fresh start of the app: no login, no room left from the test before
+            typeof(NetManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Player.Commands.Boot();
         }
 
@@ -36,9 +38,12 @@ namespace Tests
         public GameObject Find(string path) => EngineHost.Resolve(path, true);
 
         /// <summary>Runs frames until that scene is up (at most `seconds` of game time).</summary>
-        public void WaitForScene(string name, float seconds = 10)
+        public void WaitForScene(string name, float seconds = 10) => WaitFor(() => Scene == name, seconds);
+
+        /// <summary>Runs frames until the condition holds (at most `seconds` of game time).</summary>
+        public void WaitFor(Func<bool> condition, float seconds = 10)
         {
-            for (float t = 0; t < seconds && Scene != name; t += 0.5f) Wait(0.5f);
+            for (float t = 0; t < seconds && !condition(); t += 0.5f) Wait(0.5f);
         }
 
         /// <summary>Logs a new account in on the Login scene and enters that game's Hall, as a game item's click does.</summary>

@@ -81,7 +81,7 @@ namespace Tests
                 Push(game, 1006, "{\"userid\":" + me + ",\"cardcode\":1,\"touserid\":0,\"tocardcode\":5,\"chupaicards\":[1],\"playerhandcards\":{\"" + me + "\":[3],\"0\":[4]}}");
                 game.Wait(3);
                 Push(game, 1099, "{\"time\":300,\"turnnum\":9,\"exp_" + me + "\":5,\"gold_" + me + "\":-20,\"stand_" + me + "\":0,\"players\":[{\"nickname\":\"tester\",\"userid\":" + me + ",\"iconurl\":\"\",\"skinurl\":[]},{\"nickname\":\"机器人\",\"userid\":0,\"iconurl\":\"\",\"skinurl\":[]}],\"playerscore\":[3,7],\"sort_" + me + "\":2,\"sort_0\":1}");
-                game.Wait(2);
+                game.WaitFor(() => game.Find("/Canvas/GameRoot/GameOver") != null);
                 string end = Player.Commands.Show("/Canvas/GameRoot/GameOver");
                 Assert.Contains("nickname0 [Text \"机器人\"]", end);
                 Assert.Contains("score0 [Text \"7分\"]", end);

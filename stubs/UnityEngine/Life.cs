@@ -38,6 +38,8 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            // what the old run made is gone (a singleton holding one sees it destroyed, as after a restart)
+            foreach (GameObject root in s_Roots) MarkDestroyed(root.transform);
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -47,6 +49,14 @@ namespace UnityEngine
             s_BuiltDuringLoad.Clear();
             AssetBuildDepth = 0;
             LoadDepth = 0;
+        }
+
+        static void MarkDestroyed(Transform t)
+        {
+            if (t == null) return;
+            foreach (Component c in t.gameObject.m_Components) if (!(c is null)) c.m_Destroyed = true;
+            t.gameObject.m_Destroyed = true;
+            foreach (Transform child in t.m_Children) MarkDestroyed(child);
         }
 
         // ---- reflection calls -------------------------------------------------------------------
