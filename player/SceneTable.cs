@@ -93,17 +93,21 @@ namespace Player
                 "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
                     " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
                 "/Canvas/HandCardRoot: Dominion_HandCardController",
-                "/Canvas/UIRoot: Dominion_UIRootController",
+                // of the UI root's child list only the third, the action buttons, is read
+                "/Canvas/UIRoot: Dominion_UIRootController childTransforms=Players,Infos,Actions",
+            }.Concat(Enum.GetNames(typeof(Buttons)).Select(b => "!/Canvas/UIRoot/Actions/" + b + ": Image Button")).Concat(new[] {
+                "/Canvas/UIRoot/Players: AsyncImageDownload",
                 "/Canvas/UIRoot/TempRoot: Dominion_TempController",
                 "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
             }.Concat(Enum.GetNames(typeof(CardKind)).SelectMany(c => new[] {
-                // a card prefab: the card under a root named for it, its art, and its count badge last
-                "/DominionCards/" + c + ": RectTransform",
-                "/DominionCards/" + c + "/Card: Image Dominion_Card",
-                "/DominionCards/" + c + "/Card/CardImage: Image",
-                "/DominionCards/" + c + "/Card/NumBg: Image",
-                "/DominionCards/" + c + "/Card/Num: Text",
-            })).ToArray(),
+                // a card prefab: the card (face, then back) under a root named for it; the face's art, and its count badge last
+                "/DominionCards/" + c + ": RectTransform CanvasGroup",
+                "/DominionCards/" + c + "/front: Image Dominion_Card",
+                "/DominionCards/" + c + "/back: Image",
+                "/DominionCards/" + c + "/front/CardImage: Image",
+                "/DominionCards/" + c + "/front/NumBg: Image",
+                "/DominionCards/" + c + "/front/Num: Text",
+            }))).ToArray(),
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Game/SpriteManager: SpriteManager",
@@ -221,6 +225,7 @@ namespace Player
             if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
             if (info.FieldType == typeof(int)) { info.SetValue(component, int.Parse(path)); return; }
             if (info.FieldType == typeof(GameObject[])) { info.SetValue(component, path.Split(',').Select(p => p.StartsWith("/") ? Make(p) : Make(EngineHost.PathOf(from) + "/" + p)).ToArray()); return; }
+            if (info.FieldType == typeof(Transform[])) { info.SetValue(component, path.Split(',').Select(p => (p.StartsWith("/") ? Make(p) : Make(EngineHost.PathOf(from) + "/" + p)).transform).ToArray()); return; }
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
             if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
             else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);

@@ -44,7 +44,7 @@ public class Dominion_Card : MonoBehaviour, IPointerClickHandler, IBeginDragHand
     /// <summary>
     /// 卡牌原来的父节点，放大查看后回到这里
     /// </summary>
-    [HideInInspector]
+    [System.NonSerialized]
     public Transform parent;
     [HideInInspector]
     public Sequence seq;

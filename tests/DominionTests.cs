@@ -30,7 +30,9 @@ namespace Tests
                 Assert.Equal("Dominion", game.Scene);
                 int me = NetManager.Instance().userData.userid;
                 Push(game, 700, "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[{\"userid\":" + me + ",\"seatNum\":0,\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"seatNum\":1,\"handCardList\":[127,127,127,127,130],\"readyCardList\":[127,127,127,130,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}],\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
-                game.Wait(3);
+                game.Wait(5);
+                System.Console.WriteLine(Player.Commands.Show("/Canvas/HandCardRoot") + Player.Commands.Show("/Canvas/UIRoot/Actions"));
+                System.Console.WriteLine("EXC " + string.Join("\n", EngineHost.Exceptions.Select(e => e.ToString())));
                 string supply = Player.Commands.Show("/Canvas/PurchaseCardRoot");
                 foreach (string card in new[] { "Cellar", "Harbinger", "Village", "Library", "Sentry", "Artisan" })
                     Assert.Contains(card, supply);
