@@ -117,6 +117,8 @@ namespace Player
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
+                "!/Game/panelBidLandDialog: Art_PanelBidLandDialog",
+                "/Game/panelBidLandDialog/scrollPrice: InfinityGridLayoutGroup",
                 "/Game: Art_Game",
             },
             ["Santorini"] = new[] {

@@ -192,6 +192,8 @@ namespace UnityEngine
             }
             if (v == null && typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract)
                 f.SetValue(owner, Activator.CreateInstance(ft, true));
+            // a serialized curve is never null in a loaded scene
+            if (v == null && ft == typeof(AnimationCurve)) f.SetValue(owner, new AnimationCurve());
         }
 
         internal static Object Make(Type type, Component owner, string name, int depth)
