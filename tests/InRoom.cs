@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
 namespace Tests
 {
-    /// <summary>The lobby's way into a game room: an account logs in, picks the game in the Hall and creates a room there.</summary>
+    /// <summary>The lobby's way into a game room: an account logs in, picks the game on the main panel and plays in a room.</summary>
     static class InRoom
     {
         public static int UserId;
@@ -21,23 +22,43 @@ namespace Tests
             game.Wait(1);
         }
 
-        /// <summary>Runs frames until the condition holds (at most that many seconds of game time).</summary>
+        /// <summary>Creates a room in the Hall (the Hall's own request) and returns its id once the room channel has it.</summary>
+        public static int Create(Game game, int maxNum)
+        {
+            WebSendMessage.Instance().SendCreateRoomService("房间", 0, -1, 0, maxNum, 60, string.Empty);
+            game.Wait(1);
+            lock (game.Server.Sync) return game.Server.Rooms.Last().Id;
+        }
+
+        /// <summary>Runs frames until the condition holds (at most that many seconds of game time); messages on their way get a moment between frames.</summary>
         public static bool WaitFor(Game game, System.Func<bool> condition, float seconds = 5)
         {
-            for (float t = 0; t < seconds; t += 0.2f)
+            for (int frame = 0; frame < seconds * 30; frame++)
             {
                 if (condition()) return true;
-                game.Wait(0.2f);
+                System.Threading.Thread.Sleep(1);
+                EngineHost.Step();
             }
             return condition();
         }
 
-        /// <summary>Creates a room in the Hall (maxNum seats, the Hall's own request) and waits until the room channel has it.</summary>
-        public static int Create(Game game, int maxNum, int roundTime = 60)
+        /// <summary>The room messages the player sends from now on.</summary>
+        public static List<string> Record(Game game)
         {
-            WebSendMessage.Instance().SendCreateRoomService("房间", 0, -1, 0, maxNum, roundTime, string.Empty);
-            game.Wait(1);
-            lock (game.Server.Sync) return game.Server.Rooms.Last().Id;
+            var sent = new List<string>();
+            game.Server.RoomMessage += (room, user, text) => { lock (sent) sent.Add(text); };
+            return sent;
         }
+
+        public static string[] Codes(List<string> sent, int code)
+        {
+            lock (sent) return sent.Where(s => s.Contains("\"code\":" + code + ",")).ToArray();
+        }
+
+        /// <summary>A server message shaped as the game reads it: the body is JSON text inside the envelope.</summary>
+        public static string Env(int code, string body) =>
+            LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        public static string Message() => Player.Commands.Show("/Canvas/messageBox");
     }
 }
