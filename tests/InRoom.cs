@@ -26,17 +26,19 @@ namespace Tests
         public static int Create(Game game, int maxNum)
         {
             WebSendMessage.Instance().SendCreateRoomService("房间", 0, -1, 0, maxNum, 60, string.Empty);
-            game.Wait(1);
+            NetManager.Instance().room = null;
+            WaitFor(game, () => NetManager.Instance().room != null && game.Find("/Canvas/Room")?.activeSelf == true);
             lock (game.Server.Sync) return game.Server.Rooms.Last().Id;
         }
 
         /// <summary>Runs frames until the condition holds (at most that many seconds of game time); messages on their way get a moment between frames.</summary>
         public static bool WaitFor(Game game, System.Func<bool> condition, float seconds = 5)
         {
-            for (int frame = 0; frame < seconds * 30; frame++)
+            var real = System.Diagnostics.Stopwatch.StartNew();
+            for (int frame = 0; frame < seconds * 30 || real.ElapsedMilliseconds < 3000; frame++)
             {
                 if (condition()) return true;
-                System.Threading.Thread.Sleep(1);
+                System.Threading.Thread.Sleep(2);
                 EngineHost.Step();
             }
             return condition();

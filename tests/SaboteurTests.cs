@@ -1,54 +1,119 @@
-using System;
+using System.Collections.Generic;
+using LitJson;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
     public class SaboteurTests
     {
-        readonly ITestOutputHelper output;
-        public SaboteurTests(ITestOutputHelper output) { this.output = output; }
+        public static Xunit.Abstractions.ITestOutputHelper Out;
+        public SaboteurTests(Xunit.Abstractions.ITestOutputHelper o) { Out = o; }
+        const string Root = "/Canvas/GameRoot";
 
-        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+        static bool Active(Game game, string path) => game.Find(path)?.activeSelf == true;
+
+        /// <summary>The server's game start for three seats: me (a gold digger), 乙 (a saboteur with a broken pick) and 丙.</summary>
+        static string Start(int me, string myTools = "[]")
+        {
+            string players = "[{\"userid\":" + me + ",\"nickName\":\"甲\",\"role\":0,\"brokenToolList\":" + myTools + ",\"handCardList\":[5,22,25,31,21,6],\"peekList\":[]}," +
+                "{\"userid\":-101,\"nickName\":\"乙\",\"role\":1,\"brokenToolList\":[1],\"handCardList\":[],\"peekList\":[]}," +
+                "{\"userid\":-102,\"nickName\":\"丙\",\"role\":0,\"brokenToolList\":[],\"handCardList\":[],\"peekList\":[]}]";
+            return InRoom.Env(1900, new JsonData {
+                ["playerdatalist"] = players, ["mapinfo"] = "{\"0\":1,\"2\":1,\"4\":1,\"42\":2}",
+                ["playerscoreslist"] = "[{\"playerId\":" + me + ",\"score\":0},{\"playerId\":-101,\"score\":0},{\"playerId\":-102,\"score\":0}]",
+                ["cardstackcount"] = 40, ["biground"] = 1, ["treasureshownlist"] = "[0,0,0]" }.ToJson());
+        }
+
+        static string MyTurn(int me) => InRoom.Env(1901, new JsonData { ["userid"] = me, ["playerindex"] = 0, ["availabledict"] = "{\"5\":[[37,1,1],[41,1,0]],\"6\":[]}" }.ToJson());
+
+        /// <summary>A room of three seats started by the server; the deal and the role cards played out.</summary>
+        static int RoomAtMyFirstTurn(Game game, string myTools = "[]")
+        {
+            game.Server.Logged += l => Out.WriteLine("LOG " + l);
+            InRoom.LogIn(game, GameType.Saboteur);
+            int room = InRoom.Create(game, 3);
+            game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":17}"));
+            bool inScene = InRoom.WaitFor(game, () => game.Scene == "Saboteur");
+            if (!inScene) { Out.WriteLine(game.Scene + " room " + room); foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e); }
+            Assert.True(inScene);
+            game.Wait(0.5f);
+            game.Server.Push(room, Start(InRoom.UserId, myTools));
+            game.Server.Push(room, MyTurn(InRoom.UserId));
+            bool ok = InRoom.WaitFor(game, () => game.Find(Root + "/HandCardRoot/card5")?.GetComponent<UnityEngine.UI.Button>().interactable == true, 25);
+            if (!ok) { Out.WriteLine(Player.Commands.Show()); foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e); }
+            Assert.True(ok);
+            return room;
+        }
 
         [Fact]
-        public void Scratch()
+        public void OnlineRoomPlacesAPathCardAndEndsOnTheGameOverDialog()
         {
             using (var game = new Game())
             {
-                game.Server.Logged += s => output.WriteLine("SERVER " + s);
-                game.Server.RoomMessage += (r, u, m) => output.WriteLine("SENT " + m);
-                InRoom.LogIn(game, GameType.Saboteur);
-                output.WriteLine(game.Scene);
-                int room = InRoom.Create(game, 3);
-                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":17}"));
-                InRoom.WaitFor(game, () => game.Scene == "Saboteur");
-                game.Wait(0.5f);
-                int me = InRoom.UserId;
-                string players = "[{\"userid\":" + me + ",\"nickName\":\"甲\",\"role\":0,\"brokenToolList\":[],\"handCardList\":[5,22,25,31,21,6],\"peekList\":[]}," +
-                    "{\"userid\":-101,\"nickName\":\"乙\",\"role\":1,\"brokenToolList\":[1],\"handCardList\":[],\"peekList\":[]}," +
-                    "{\"userid\":-102,\"nickName\":\"丙\",\"role\":0,\"brokenToolList\":[],\"handCardList\":[],\"peekList\":[]}]";
-                var start = new LitJson.JsonData { ["playerdatalist"] = players, ["mapinfo"] = "{\"0\":1,\"2\":1,\"4\":1,\"42\":2}", ["playerscoreslist"] = "[{\"playerId\":" + me + ",\"score\":0},{\"playerId\":-101,\"score\":0},{\"playerId\":-102,\"score\":0}]",
-                    ["cardstackcount"] = 40, ["biground"] = 1, ["treasureshownlist"] = "[0,0,0]" };
-                game.Server.Push(room, Env(1900, start.ToJson()));
-                game.Wait(12);
-                var turn = new LitJson.JsonData { ["userid"] = me, ["playerindex"] = 0, ["availabledict"] = "{\"5\":[[37,1,1],[41,1,0]],\"6\":[]}" };
-                game.Server.Push(room, Env(1901, turn.ToJson()));
-                game.Wait(1);
-                EngineHost.Click(game.Find("/Canvas/GameRoot/HandCardRoot/card5"));
-                game.Wait(0.2f);
-                EngineHost.Click(game.Find("/Canvas/GameRoot/MazeRoot/Pos37"));
-                game.Wait(0.2f);
-                output.WriteLine(Player.Commands.Show("/Canvas/GameRoot/MazeConfirm"));
-                EngineHost.Click(game.Find("/Canvas/GameRoot/MazeConfirm/buttonConfirm"));
-                game.Wait(1);
-                var act = new LitJson.JsonData { ["userid"] = me, ["playerindex"] = 0, ["round"] = 1, ["cardstackcount"] = 39, ["handcardlist"] = "[22,25,31,21,6,7]", ["getcardid"] = 7,
-                    ["action"] = 1, ["cardid"] = 5, ["posindex"] = 37, ["cardindex"] = 0, ["rotate"] = 0 };
-                game.Server.Push(room, Env(1903, act.ToJson()));
-                game.Wait(4);
-                output.WriteLine(Player.Commands.Show("/Canvas/GameRoot"));
-                foreach (var e in EngineHost.Exceptions) output.WriteLine(e.ToString());
+                var sent = InRoom.Record(game);
+                int room = RoomAtMyFirstTurn(game), me = InRoom.UserId;
+                string seats = Player.Commands.Show(Root + "/PlayerRoot");
+                Assert.Contains("TextName [Text \"乙\"]", seats);
+                Assert.Contains("ImageRole [Image roles0]", seats);          // my own role shows, the others are hidden
+                Assert.Contains("ImageTag0 [Image brokenTags0]", seats);     // 乙's broken pick
+                Assert.DoesNotContain("Player3", seats);
+
+                // a path card with nowhere to go lights no place
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card6"));
+                Assert.False(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card5"));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos41/ImageAvaliable"));
+                EngineHost.Click(game.Find(Root + "/MazeRoot/Pos37"));
+                EngineHost.Click(game.Find(Root + "/MazeConfirm/buttonConfirm"));
+                game.Wait(0.3f);
+                Assert.Contains("{\\\"action\\\":1,\\\"playerindex\\\":0,\\\"posindex\\\":37,\\\"cardindex\\\":0,\\\"rotate\\\":0", Assert.Single(InRoom.Codes(sent, 1902)));
+                Assert.False(game.Find(Root + "/HandCardRoot/card22").GetComponent<UnityEngine.UI.Button>().interactable);
+
+                game.Server.Push(room, InRoom.Env(1903, new JsonData { ["userid"] = me, ["playerindex"] = 0, ["round"] = 1, ["cardstackcount"] = 39,
+                    ["handcardlist"] = "[22,25,31,21,6,7]", ["getcardid"] = 7, ["action"] = 1, ["cardid"] = 5, ["posindex"] = 37, ["cardindex"] = 0, ["rotate"] = 0 }.ToJson()));
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/HandCardRoot/card7") != null, 8));
+                Assert.Contains("ImageCard [Image tileCards5]", Player.Commands.Show(Root + "/MazeRoot/Pos37"));
+                Assert.Contains("ImageCardCountOne [Image numbers9]", Player.Commands.Show(Root));
+
+                // the gold share, then the game over
+                game.Server.Push(room, InRoom.Env(1905, new JsonData { ["playerscores"] = "[3,0,2]",
+                    ["playerscoreslist"] = "[{\"playerId\":" + me + ",\"score\":3},{\"playerId\":-101,\"score\":0},{\"playerId\":-102,\"score\":2}]" }.ToJson()));
+                game.Server.Push(room, InRoom.Env(125, "[{\"userid\":" + me + ",\"nickname\":\"甲\",\"score\":3,\"iswin\":1},{\"userid\":-101,\"nickname\":\"乙\",\"score\":0},{\"userid\":-102,\"nickname\":\"丙\",\"score\":2,\"iswin\":1}]"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/GameOver") != null, 8));
+                string end = Player.Commands.Show(Root);
+                Assert.Contains("ImageRole [Image roles1]", end);              // every role shown at the share
+                Out.WriteLine(end);
+            }
+        }
+
+        [Fact]
+        public void BrokenToolsBarPathCardsAndRepairsGoOnlyToMatchingBrokenTools()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                RoomAtMyFirstTurn(game, "[1]");
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card5"));
+                foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e);
+                Out.WriteLine(Player.Commands.Show("/Canvas"));
+                Assert.Contains("工具被破坏不能打出地图卡", InRoom.Message());
+                Assert.False(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));
+
+                // repair card 25 mends tool 1: my seat and 乙's are offered, 丙's is not
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card25"));
+                Assert.True(Active(game, Root + "/PlayerRoot/Player0/ImageFrame"));
+                Assert.True(Active(game, Root + "/PlayerRoot/Player1/ImageFrame"));
+                Assert.False(Active(game, Root + "/PlayerRoot/Player2/ImageFrame"));
+                // break card 22 breaks tool 1: only 丙 still has it
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card22"));
+                Assert.False(Active(game, Root + "/PlayerRoot/Player1/ImageFrame"));
+                Assert.True(Active(game, Root + "/PlayerRoot/Player2/ImageFrame"));
+                EngineHost.Click(game.Find(Root + "/PlayerRoot/Player2"));
+                game.Wait(0.3f);
+                Assert.Contains("\\\"action\\\":4", Assert.Single(InRoom.Codes(sent, 1902)));
             }
         }
     }

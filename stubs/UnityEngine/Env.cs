@@ -132,6 +132,7 @@ namespace UnityEngine
         {
             s_OpenedUrls.Clear();
             s_QuitRequested = false;
+            s_PersistentDataPath = null;   // read again: a new run may name another folder
             logMessageReceivedThreaded = null;
         }
     }
