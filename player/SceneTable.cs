@@ -11,7 +11,8 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/'; a list of objects gets the children of PATH)
+        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE;
+        // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -32,13 +33,20 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/BottomPanel/3: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/4: Button",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/MaskEn: NotificationAnimation",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
+                "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "/Canvas/UIRoot/PopWindow: ",
+                "!/Canvas/Personal: ",
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -64,9 +72,27 @@ namespace Player
             },
             ["Manila"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "!/Canvas/PanelGuideNotice: MNL_PanelGameGuideNotice",
                 "/Main Camera: Camera MNL_GameCamera",
-                "/Game: MNL_MainGame",
-            },
+                "/GameGuide: MNL_GameGuide",
+                // the four goods hold their ship seats (goods 0 jade, 1 nutmeg, 2 silk, 3 ginseng)
+                "/Game/Goods/stock0: Goods id=0 coinnum=36",
+                "/Game/Goods/stock1: Goods id=1 coinnum=24",
+                "/Game/Goods/stock2: Goods id=2 coinnum=30",
+                "/Game/Goods/stock3: Goods id=3 coinnum=18",
+            }.Concat(Enumerable.Range(0, 24).Select(i => "/Game/" + (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1))
+                + "/seat" + i + ": CircleCollider2D RedCostButton ID=" + i + " cost=" + new[] { 2, 5, 5, 5, 4, 3, 2, 2, 3, 4, 0, 2, 3, 4, 3, 4, 5, 1, 2, 3, 3, 4, 5, 5 }[i]))
+            .Concat(Enumerable.Range(0, 3).Select(i => "/Game/Ships/ship" + i + ": SpriteRenderer BoxCollider2D AudioSource Ship id=" + i))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i + ": PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Game/panelGameOver/playerRankInfo" + i + ": PanelPlayerRankInfo AsyncImageDownload"))
+            .Concat(new[] {
+                "/Game/Pirates: BoxCollider2D Pirates redCostButton_Pirate1=/Game/Board/seat2 redCostButton_Pirate2=/Game/Board/seat3",
+                "/Game: MNL_MainGame pirates=Pirates ships=Ships/ship0,Ships/ship1,Ships/ship2 ports=SeaPort/portA,SeaPort/portB,SeaPort/portC,Wreck/wreckA,Wreck/wreckB,Wreck/wreckC"
+                    + " goods=Goods/stock0,Goods/stock1,Goods/stock2,Goods/stock3 panelPlayers=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i))
+                    + " redCostButtons=" + string.Join(",", Enumerable.Range(0, 24).Select(i => (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1)) + "/seat" + i)),
+                "/Game/dicesRock: DicesRock dices=dice0,dice1,dice2,dice3",
+                "/Game/panelGameOver: PanelGameOver playerRankInfo=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "playerRankInfo" + i)),
+            }).ToArray(),
             ["Stones"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/Root: StonesGame",
@@ -86,6 +112,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/UIMain: MrJack_PanelMainUIController",
                 "/MrJack_Map: MrJack_Map",
+                "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure Dominion_UIRootController",
@@ -126,7 +153,21 @@ namespace Player
             },
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: LLGame",
+                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
+                "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
+                "/Canvas/GameRoot/PlayerRoot/0: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/1: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/2: LLPlayer",
+                "/Canvas/GameRoot/PlayerRoot/3: LLPlayer",
+                "/LLAudioManager: LLAudioManager AudioSource",
+                "/LLCards/Guard: Image CanvasGroup BoxCollider2D LLCard cardCode=1",
+                "/LLCards/Priest: Image CanvasGroup BoxCollider2D LLCard cardCode=2",
+                "/LLCards/Baron: Image CanvasGroup BoxCollider2D LLCard cardCode=3",
+                "/LLCards/Handmaid: Image CanvasGroup BoxCollider2D LLCard cardCode=4",
+                "/LLCards/Prince: Image CanvasGroup BoxCollider2D LLCard cardCode=5",
+                "/LLCards/King: Image CanvasGroup BoxCollider2D LLCard cardCode=6",
+                "/LLCards/Countess: Image CanvasGroup BoxCollider2D LLCard cardCode=7",
+                "/LLCards/Princess: Image CanvasGroup BoxCollider2D LLCard cardCode=8",
             },
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
@@ -138,13 +179,34 @@ namespace Player
             },
             ["Citadels"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Canvas/PanelPlayers/PanelPlayer0: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer1: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer2: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer3: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer4: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer5: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer6: Cita_PanelPlayer AsyncImageDownload",
+                "/SpriteManager: Cita_SpriteManager",
                 "/RobotGameJudge: Cita_RobotGameJudge",
                 "/GameGuide: Cita_GameGuide",
-                "/Game: Cita_Game",
+                "/Game: Cita_Game panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
             },
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/GameController: Uno_GameController",
+                "/Canvas/Players/0: Uno_Player",
+                "/Canvas/Players/1: Uno_Player",
+                "/Canvas/Players/2: Uno_Player",
+                "/Canvas/Players/3: Uno_Player",
+                "/Canvas/Players/4: Uno_Player",
+                "/Canvas/Players/5: Uno_Player",
+                "/Canvas/CardsBtm: Uno_CardsBtmController",
+                "/Canvas/ChoosePlayerNum: Uno_ChoosePlayerNumDlg",
+                "!/Canvas/ChooseColor: Uno_ChooseColorDlg",
+                "!/Canvas/Doubt: Uno_DoubtDlg",
+                "!/Canvas/GameEnd: Uno_GameEndDlg",
+                "!/Canvas/Tutorial: Uno_Tutorial goAskSkip=ImageAskSkip goGuide=Guide",
+                "/AudioManager: Uno_AudioManager",
+                "/Canvas/GameController: Uno_GameController playerRoot=/Canvas/Players cardsBtmRoot=/Canvas/CardsBtm chooseColor=/Canvas/ChooseColor gameEnd=/Canvas/GameEnd choosePlayerNum=/Canvas/ChoosePlayerNum",
             },
             ["Saboteur"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
@@ -157,10 +219,31 @@ namespace Player
                 "!/Canvas/GameRoot/RepairConfirm: Saboteur.Saboteur_RepairConfirm",
                 "!/Canvas/GameRoot/GameGuide: Saboteur.Saboteur_GameGuide",
                 "/Canvas/GameRoot: Saboteur.Saboteur_GVoiceControl Saboteur.Saboteur_GameRootControl playerRoot=PlayerRoot mazeRoot=MazeRoot " +
-                    "handCardRoot=HandCardRoot mazeConfirm=MazeConfirm repairConfirm=RepairConfirm gameGuide=GameGuide cardPrefabs=/Prefabs",
+                    "handCardRoot=HandCardRoot mazeConfirm=MazeConfirm repairConfirm=RepairConfirm gameGuide=GameGuide cardPrefabs=/Prefabs/*",
             }).ToArray(),
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
+                // a counter digit sits in a box inside its flag, behind the flag's highlight (child 0)
+                "!/Root/buff_buildCard2Minus1Ball/Light: Image",
+                "/Root/buff_buildCard2Minus1Ball/Count/Num: Image",
+                "!/Root/buff_buildOrderCardMinus1Ball/Light: Image",
+                "/Root/buff_buildOrderCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_buildSearchCardMinus1Ball/Light: Image",
+                "/Root/buff_buildSearchCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_freeBuildCard1Num/Light: Image",
+                "/Root/buff_freeBuildCard1Num/Count/Num: Image",
+                "!/Root/flag_chooseNum/Light: Image",
+                "/Root/flag_chooseNum/Count/Num: Image",
+                "!/Root/flag_orderNum/Light: Image",
+                "/Root/flag_orderNum/Count/Num: Image",
+                "!/Root/flag_searchNum/Light: Image",
+                "/Root/flag_searchNum/Count/Num: Image",
+                "/Root: Gizmos_GameControl image_buildCard2Minus1Ball=buff_buildCard2Minus1Ball/Count/Num image_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball/Count/Num"
+                    + " image_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball/Count/Num image_freeBuildCard1Num=buff_freeBuildCard1Num/Count/Num"
+                    + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
+                    + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
+                    + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
             },
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -176,24 +259,40 @@ namespace Player
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/UI/GameOver"] = "GameOverDlg",
         };
 
-        // serialized arrays and lists the scenes hold with a set count ("Class.field" -> count)
+        // "Class.field" -> how many elements a serialized array that no scene line fills holds
         public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
         {
+            ["Cita_SpriteManager.heroSprites"] = 9,
+            ["Cita_SpriteManager.cardSprites"] = 30,
             ["Art_PanelTable.objectBidPos"] = 3,
             ["Art_Game.panelPlayers"] = 5,
+            ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
+            ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
+            ["PanelNavigatorMoveShip.textPoint"] = 3, ["PanelNavigatorMoveShip.textCurrentPoint"] = 3,
+            ["PanelNavigatorMoveShip.objectTextArrivePort"] = 3, ["PanelNavigatorMoveShip.objectPoint"] = 3,
+            ["PanelNavigatorMoveShip.shipIcon"] = 3, ["PanelPirateBoardAction.pirateBoardShip"] = 3,
+            ["PanelPirateRobberyAction.imageSeaport"] = 3, ["PanelPirateRobberyAction.imageWreck"] = 3,
+            ["PanelPirateRobberyAction.gameObjectShip"] = 3, ["PanelPirateRobberyAction.shipIcon"] = 3,
+            ["PanelPutPartnerToShip.imagePosition"] = 4, ["PirateBoardShip.imagePosition"] = 4,
+            ["PanelUserInfo.textStockNums"] = 4,
+            ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
+            ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
         };
 
         public static void Register()
         {
-            foreach (KeyValuePair<string, int> length in Lengths)
-                EngineHost.SetPlaceholderLength(length.Key, length.Value);
+            foreach (KeyValuePair<string, int> length in Lengths) EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
                 EngineHost.RegisterScene(scene.Key, () => Build(lines));
             }
+            // the game-over panel is made from its prefab when the game ends; scenes don't hold one
+            EngineHost.NotInScenes.Add("GameOver");
             foreach (KeyValuePair<string, string> prefab in Prefabs)
             {
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;
@@ -217,6 +316,9 @@ namespace Player
                     if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
                     Type type = FindType(name);
                     last = go.GetComponent(type) ?? go.AddComponent(type);
+                    // a sprite renderer of the scene shows its (blank) art
+                    if (last is SpriteRenderer renderer && renderer.sprite == null)
+                        renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
                 }
                 if (!active) inactive.Add(go);
             }
@@ -225,13 +327,57 @@ namespace Player
 
         static void Wire(Component component, string field, string path, GameObject from)
         {
-            var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            object owner = component;
+            // field.member=VALUE sets a plain value inside a serialized field (e.g. a list's prefabSource.prefabName)
+            string[] names = field.Split('.');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                var outer = owner.GetType().GetField(names[i], flags);
+                if (outer == null) throw new ArgumentException(owner.GetType().Name + " has no field " + names[i]);
+                owner = outer.GetValue(owner);
+            }
+            var info = owner.GetType().GetField(names[names.Length - 1], flags);
+            if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
+            if (info.FieldType.IsArray)
+            {
+                // field=PATH,PATH,... : one element a path
+                string[] paths = Paths(path, from);
+                Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
+                info.SetValue(owner, array);
+                return;
+            }
+            if (info.FieldType.IsGenericType && info.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // the same for a list
+                var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
+                foreach (string each in Paths(path, from)) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
+                info.SetValue(owner, list);
+                return;
+            }
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
+            {
+                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
+            info.SetValue(owner, Target(info.FieldType, path, from));
+        }
+
+        static string[] Paths(string path, GameObject from)
+        {
+            if (!path.EndsWith("/*")) return path.Split(',');
+            string parent = path.Substring(0, path.Length - 2);
+            return Make(parent.StartsWith("/") ? parent : EngineHost.PathOf(from) + "/" + parent).transform.Cast<Transform>()
+                .Select(child => EngineHost.PathOf(child.gameObject)).ToArray();
+        }
+
+        static object Target(Type type, string path, GameObject from)
+        {
             GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
-            if (info.FieldType == typeof(List<GameObject>)) info.SetValue(component, target.transform.Cast<Transform>().Select(t => t.gameObject).ToList());
-            else if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
-            else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
-            else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
+            if (type == typeof(GameObject)) return target;
+            if (type == typeof(Transform)) return target.transform;
+            return target.GetComponent(type) ?? target.AddComponent(type);
         }
 
         static GameObject Make(string path)
