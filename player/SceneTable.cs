@@ -121,6 +121,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
+                "/Game/AudioManager: Duel_AudioManager",
                 "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
                 "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
                 "!/Canvas/GameGuide: Duel_Guide",

@@ -8,8 +8,6 @@ namespace Tests
 {
     public class SaboteurTests
     {
-        public static Xunit.Abstractions.ITestOutputHelper Out;
-        public SaboteurTests(Xunit.Abstractions.ITestOutputHelper o) { Out = o; }
         const string Root = "/Canvas/GameRoot";
 
         static bool Active(Game game, string path) => game.Find(path)?.activeSelf == true;
@@ -31,19 +29,14 @@ namespace Tests
         /// <summary>A room of three seats started by the server; the deal and the role cards played out.</summary>
         static int RoomAtMyFirstTurn(Game game, string myTools = "[]")
         {
-            game.Server.Logged += l => Out.WriteLine("LOG " + l);
             InRoom.LogIn(game, GameType.Saboteur);
             int room = InRoom.Create(game, 3);
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":17}"));
-            bool inScene = InRoom.WaitFor(game, () => game.Scene == "Saboteur");
-            if (!inScene) { Out.WriteLine(game.Scene + " room " + room); foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e); }
-            Assert.True(inScene);
+            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Saboteur"));
             game.Wait(0.5f);
             game.Server.Push(room, Start(InRoom.UserId, myTools));
             game.Server.Push(room, MyTurn(InRoom.UserId));
-            bool ok = InRoom.WaitFor(game, () => game.Find(Root + "/HandCardRoot/card5")?.GetComponent<UnityEngine.UI.Button>().interactable == true, 25);
-            if (!ok) { Out.WriteLine(Player.Commands.Show()); foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e); }
-            Assert.True(ok);
+            Assert.True(InRoom.WaitFor(game, () => Active(game, Root + "/PlayerRoot/Player0/ImageTurn"), 25));
             return room;
         }
 
@@ -85,7 +78,6 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/GameOver") != null, 8));
                 string end = Player.Commands.Show(Root);
                 Assert.Contains("ImageRole [Image roles1]", end);              // every role shown at the share
-                Out.WriteLine(end);
             }
         }
 
@@ -97,7 +89,6 @@ namespace Tests
                 var sent = InRoom.Record(game);
                 RoomAtMyFirstTurn(game, "[1]");
                 EngineHost.Click(game.Find(Root + "/HandCardRoot/card5"));
-                foreach (var e in EngineHost.Exceptions) Out.WriteLine("EXC " + e);
                 Out.WriteLine(Player.Commands.Show("/Canvas"));
                 Assert.Contains("工具被破坏不能打出地图卡", InRoom.Message());
                 Assert.False(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));

@@ -289,7 +289,7 @@ namespace UnityEngine
                 root = new GameObject(parts[0], false, null) { m_Placeholder = true };
             }
             Transform t = FindChild(root.transform, string.Join("/", parts, 1, parts.Length - 1), true);
-            return t.gameObject;
+            return t == null ? null : t.gameObject;
         }
 
         internal static GameObject FindWithTag(string tag)
