@@ -89,7 +89,6 @@ namespace Tests
                 var sent = InRoom.Record(game);
                 RoomAtMyFirstTurn(game, "[1]");
                 EngineHost.Click(game.Find(Root + "/HandCardRoot/card5"));
-                Out.WriteLine(Player.Commands.Show("/Canvas"));
                 Assert.Contains("工具被破坏不能打出地图卡", InRoom.Message());
                 Assert.False(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));
 
