@@ -147,8 +147,9 @@ namespace Player
                 "/SpriteManager: Art_SpriteManager",
                 "!/Game/panelBidLandDialog: Art_PanelBidLandDialog",
                 "/Game/panelBidLandDialog/scrollPrice: InfinityGridLayoutGroup",
-                "/Game: Art_Game",
-            },
+            }.Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
+                "/Game: Art_Game panelPlayers=Players/*",
+            }).ToArray(),
             ["Santorini"] = new[] {
                 "/Root: Santorini.GameControl",
             },
@@ -270,7 +271,6 @@ namespace Player
             ["Cita_SpriteManager.heroSprites"] = 9,
             ["Cita_SpriteManager.cardSprites"] = 30,
             ["Art_PanelTable.objectBidPos"] = 3,
-            ["Art_Game.panelPlayers"] = 5,
             ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
             ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
             ["PanelNavigatorMoveShip.textPoint"] = 3, ["PanelNavigatorMoveShip.textCurrentPoint"] = 3,
