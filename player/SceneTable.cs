@@ -11,7 +11,7 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/'); a field holding no object (field.member=VALUE too) gets VALUE;
+        // the line's object unless it starts with '/', or the Resources asset at PATH for @PATH); a field holding no object (field.member=VALUE too) gets VALUE;
         // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
@@ -25,7 +25,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update prefabSetup=@Prefabs/UI/SetupDlg prefabBindPhoneSetPwd=@Prefabs/UI/BindPhoneSetPwdDlg",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -50,9 +50,21 @@ namespace Player
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/Hall: HallDlg",
+                "/Canvas/Hall: HallDlg scrollView=ScrollView",
+                "/Canvas/Hall/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RoomItem SG.InitOnStart DragScrollView",
+                "/Canvas/Hall/Top/ImageBG/ImageTrump/NotificationHall: NotificationAnimation",
+                "!/Canvas/Hall/AskInputPwd: ",
+                "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
+                "!/Canvas/Hall/AskReturnGame: ",
                 "/Canvas/HallBottom: HallBottomDlg",
                 "!/Canvas/Room: RoomDlg",
+                "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
+                "!/Canvas/CreateRoom: CreateRoomDlg",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
+                "!/Canvas/Personal: PersonalDlg",
+                "!/Canvas/OtherPlayer: ",
+                "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
             },
             ["Shop"] = new[] {
@@ -65,9 +77,34 @@ namespace Player
             ["Carcassonne"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Canvas/GameTop: CCS_GameTopDlg",
+                "/Canvas/GameTop/ImageBg/Title: Text",
                 "/Canvas/GameBottom: CCS_GameBottomDlg",
+                "!/Canvas/TileLibrary: CCS_GameTileLibraryDlg",
+                "!/Canvas/GameEnd: CCS_GameEndDlg playerScore0=Scores/playerScore0",
+                "/Canvas/GameEnd/Scores: ContentSizeFitter",
+                "!/Canvas/GameEnd/Scores/playerScore0: AsyncImageDownload",
+                "!/Canvas/GainScore: CCS_GainScoreDlg",
+                "!/Canvas/StartGameFailDlg: CCS_StartGameFailDlg",
+                "!/Canvas/Replay: ReplayDlg",
+                "!/Canvas/Tutorial: CCS_Tutorial goAsk=Ask stepProcess=StepProcess",
+                "!/Canvas/Tutorial/StepProcess/0: ",
+                "!/Canvas/Tutorial/StepProcess/1: ",
+                "!/Canvas/Tutorial/StepProcess/2: ",
+                "!/Canvas/Tutorial/StepProcess/3: ",
+                "!/Canvas/Tutorial/StepProcess/4: ",
+                "!/Canvas/Tutorial/StepProcess/5: ",
+                "!/Canvas/Tutorial/StepProcess/6: ",
+                "!/Canvas/Tutorial/StepProcess/7: ",
+                "!/Canvas/Tutorial/StepProcess/8: ",
+                "!/Canvas/Tutorial/StepProcess/9: ",
+                "!/Canvas/Tutorial/StepProcess/10: ",
+                "!/Canvas/Tutorial/StepProcess/11: ",
+                "!/Canvas/Tutorial/StepProcess/12: ",
+                "!/Canvas/Tutorial/StepProcess/13: ",
+                "!/Canvas/Tutorial/StepProcess/14: ",
                 "/Main Camera: Camera CCS_CameraController",
                 "/AudioManager: CCS_AudioManager",
+                "/TileRoot/Background: SpriteRenderer",
                 "/TileRoot: CCS_TilesMgr",
             },
             ["Manila"] = new[] {
@@ -99,14 +136,24 @@ namespace Player
             },
             ["Bricks"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Root: Bricks.GameControl",
+                "/Root: Bricks.GameControl Prefab_dish=@Bricks/Dish",
+                "/Root/view_showBoard_Lines1: UIPlaceControl line=1",
+                "/Root/view_showBoard_Lines2: UIPlaceControl line=2",
+                "/Root/view_showBoard_Lines3: UIPlaceControl line=3",
+                "/Root/view_showBoard_Lines4: UIPlaceControl line=4",
             },
             ["CatanIsland"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Root: CatanIsland.GameControl",
             },
             ["BearsPark"] = new[] {
-                "/Root: BearsPark_GameControl",
+                // four seats and their parks; a park holds its maps (child 0) and its cards (child 1)
+                "/Root/Maps/M0/0: ", "/Root/Maps/M0/1: ", "/Root/Maps/M1/0: ", "/Root/Maps/M1/1: ",
+                "/Root/Maps/M2/0: ", "/Root/Maps/M2/1: ", "/Root/Maps/M3/0: ", "/Root/Maps/M3/1: ",
+                "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
+                "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
+                "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3",
             },
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -191,8 +238,13 @@ namespace Player
                 "/SpriteManager: Cita_SpriteManager",
                 "/RobotGameJudge: Cita_RobotGameJudge",
                 "/GameGuide: Cita_GameGuide",
-                "/Game: Cita_Game panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": ")).Concat(new[] {
+                "/Canvas/PanelTop: Cita_PanelTop",
+                "/Canvas/PanelVoice: Cita_PanelVoice",
+                "!/Canvas/PanelPreviewOrDestroyCard: Cita_PanelPreviewOrDestroyCard",
+                "/Game: Cita_Game panelTop=/Canvas/PanelTop panelVoice=/Canvas/PanelVoice panelPreviewOrDestroyCard=/Canvas/PanelPreviewOrDestroyCard" +
+                    " panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Canvas/Players/0: Uno_Player",
@@ -250,19 +302,53 @@ namespace Player
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Spice_SpriteManager",
-                "/PrefabsManager: Spice_PrefabsManager",
+                // the card prefabs (kept under an inactive holder): a card shows its spices in the images of its Region
+                "!/PrefabsManager/Prefabs: ",
+                "/PrefabsManager/Prefabs/tableTraderCard: Image Spice_TableTraderCard",
+                "/PrefabsManager/Prefabs/tableScoreCard: Image Spice_TableScoreCard",
+                "/PrefabsManager/Prefabs/handTraderCard: Image Spice_HandTraderCard",
+                "/PrefabsManager/Prefabs/playerHandTraderCard: Image Spice_PlayerTraderCard",
+                "/PrefabsManager: Spice_PrefabsManager tableTraderCard=Prefabs/tableTraderCard tableScoreCard=Prefabs/tableScoreCard" +
+                    " handTraderCard=Prefabs/handTraderCard playerHandTraderCard=Prefabs/playerHandTraderCard",
                 "/GameGuide: Spice_GameGuide",
-                "/Game: Spice_Game",
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": "))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i + ": Spice_PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard: Image Spice_PlayerTraderCard")))
+            .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i + ": Image Spice_TableTraderCard"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i + ": Image Spice_TableScoreCard"))
+            .Concat(new[] { "/PrefabsManager/Prefabs/tableTraderCard", "/PrefabsManager/Prefabs/tableScoreCard", "/PrefabsManager/Prefabs/handTraderCard", "/PrefabsManager/Prefabs/playerHandTraderCard" }
+                .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard")))
+                .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i))
+                .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i))
+                .SelectMany(card => Enumerable.Range(0, 9).Select(i => card + "/Region/" + i + ": Image")))
+            .Concat(new[] {
+                "/Canvas/PanelTable: Spice_PanelTable tableTraderCardList=" + string.Join(",", Enumerable.Range(0, 6).Select(i => "TraderCards/Card" + i)) +
+                    " tableScoreCardList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "ScoreCards/Card" + i)),
+                "/Game: Spice_Game panelTable=/Canvas/PanelTable panelPlayerList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
         };
 
-        // Resources prefabs whose components run without anybody asking for them
+        // Resources prefabs whose components run without anybody asking for them ("Component ...; CHILD: Component ...")
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg",
+            ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
+                "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
+            ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",
+            ["Prefabs/UI/Update"] = "UpdateDlg; ImageBG/Btn/ButtonLater: Button; BtnClose: Button",
+            ["Prefabs/UI/FindPwd"] = "FindPwdDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode" +
+                "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
+            ["Prefabs/UI/Register"] = "RegisterDlg phoneNumber=NavigationBar/InputField/InputFieldMobileNum codeInput=NavigationBar/InputField/VerificationCode" +
+                "; NavigationBar/InputField/InputFieldNickname: InputField; NavigationBar/InputField/InputFieldPwd: InputField" +
+                "; NavigationBar/InputField/InputFieldPwdAg: InputField; NavigationBar/InputField/InputFieldInvitationCode: InputField",
+            ["Prefabs/RoomItem"] = "RoomItem",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
+            ["Prefabs/UI/LoadReplay"] = "LoadReplay",
+            ["Prefabs/UI/Replay"] = "ReplayDlg",
+            ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
@@ -270,6 +356,8 @@ namespace Player
         {
             ["Cita_SpriteManager.heroSprites"] = 9,
             ["Cita_SpriteManager.cardSprites"] = 30,
+            ["Spice_SpriteManager.traderCardDesign"] = 45,
+            ["Spice_SpriteManager.scoreCardDesign"] = 36,
             ["Art_PanelTable.objectBidPos"] = 3,
             ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
             ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
@@ -280,8 +368,18 @@ namespace Player
             ["PanelPirateRobberyAction.gameObjectShip"] = 3, ["PanelPirateRobberyAction.shipIcon"] = 3,
             ["PanelPutPartnerToShip.imagePosition"] = 4, ["PirateBoardShip.imagePosition"] = 4,
             ["PanelUserInfo.textStockNums"] = 4,
+            ["CCS_GameEndDlg.textAwards"] = 3,
             ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
             ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
+            ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
+            ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
+            ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
+        };
+
+        // serialized lists and arrays whose length the scene sets ("Class.field" -> length)
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16,
         };
 
         public static void Register()
@@ -310,20 +408,26 @@ namespace Player
                 string path = line.Substring(0, colon).Trim();
                 bool active = !path.StartsWith("!");
                 GameObject go = Make(path.TrimStart('!'));
-                Component last = null;
-                foreach (string name in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    int eq = name.IndexOf('=');
-                    if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
-                    Type type = FindType(name);
-                    last = go.GetComponent(type) ?? go.AddComponent(type);
-                    // a sprite renderer of the scene shows its (blank) art
-                    if (last is SpriteRenderer renderer && renderer.sprite == null)
-                        renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-                }
+                Fill(go, line.Substring(colon + 1));
                 if (!active) inactive.Add(go);
             }
             foreach (GameObject go in inactive) go.SetActive(false);
+        }
+
+        // "Component field=PATH Component ..." on one object
+        static void Fill(GameObject go, string components)
+        {
+            Component last = null;
+            foreach (string name in components.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = name.IndexOf('=');
+                if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
+                Type type = FindType(name);
+                last = go.GetComponent(type) ?? go.AddComponent(type);
+                // a sprite renderer of the scene shows its (blank) art
+                if (last is SpriteRenderer renderer && renderer.sprite == null)
+                    renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            }
         }
 
         static void Wire(Component component, string field, string path, GameObject from)
@@ -369,16 +473,35 @@ namespace Player
         {
             if (!path.EndsWith("/*")) return path.Split(',');
             string parent = path.Substring(0, path.Length - 2);
-            return Make(parent.StartsWith("/") ? parent : EngineHost.PathOf(from) + "/" + parent).transform.Cast<Transform>()
-                .Select(child => EngineHost.PathOf(child.gameObject)).ToArray();
+            return Make(parent, from).transform.Cast<Transform>().Select(child => parent + "/" + child.name).ToArray();
         }
 
         static object Target(Type type, string path, GameObject from)
         {
-            GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
+            // @PATH is the Resources asset at PATH
+            if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
+            GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
             if (type == typeof(GameObject)) return target;
             if (type == typeof(Transform)) return target.transform;
             return target.GetComponent(type) ?? target.AddComponent(type);
+        }
+
+        // PATH from the scene's roots when it starts with '/', else under the object
+        static GameObject Make(string path, GameObject from)
+        {
+            if (path.StartsWith("/")) return Make(path);
+            Transform parent = from.transform;
+            foreach (string part in path.Split('/'))
+            {
+                Transform found = parent.Find(part);
+                if (found == null)
+                {
+                    found = new GameObject(part).transform;
+                    found.SetParent(parent, false);
+                }
+                parent = found;
+            }
+            return parent.gameObject;
         }
 
         static GameObject Make(string path)
@@ -401,7 +524,14 @@ namespace Player
         static UnityEngine.Object MakePrefab(string name, string components)
         {
             GameObject prefab = new GameObject(name);
-            foreach (string type in components.Split(' ')) prefab.AddComponent(FindType(type));
+            string[] parts = components.Split(';');
+            Fill(prefab, parts[0]);
+            // "; CHILD/PATH: Component ..." builds a child of the prefab
+            foreach (string child in parts.Skip(1))
+            {
+                int colon = child.IndexOf(':');
+                Fill(Make(child.Substring(0, colon).Trim(), prefab), child.Substring(colon + 1));
+            }
             return prefab;
         }
 

@@ -1,0 +1,167 @@
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class BricksTests
+    {
+        static object Field(object o, string name) =>
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+        // as the Hall's AI button and tutorial start it: the mode fields, then the Switch scene
+        static Bricks.GameControl Start(Game game, GameMode mode)
+        {
+            game.Wait(0.5f);
+            EngineHost.Build(() =>
+            {
+                NetManager.Instance().userData.gameid = (int)GameType.Bricks;
+                Bricks.GameSettingControl.Instance().mode = mode;
+                Bricks.GameSettingControl.Instance().playerNum = 2;
+                SwitchScene.nextSceneName = GameType.Bricks.ToString();
+                SceneManager.LoadScene("Switch");
+            });
+            game.Wait(0.5f);
+            Assert.Equal("Bricks", game.Scene);
+            return game.Find("/Root").GetComponent<Bricks.GameControl>();
+        }
+
+        static Bricks.PlayerBean Bean(Bricks.GameControl control, int seat) =>
+            ((System.Collections.Generic.List<GameObject>)Field(control, "players")).Select(p => p.GetComponent<Bricks.PlayerControl>().playerBean).First(b => b.seatnum == seat);
+
+        static UIBrakeControl ShownColour(int colour = -1) =>
+            EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<UIBrakeControl>()).First(u => colour < 0 || u.color == colour);
+
+        [Fact]
+        public void SingleGameTakesTilesFromADishPutsThemOnALineAndTheBotAnswers()
+        {
+            using (var game = new Game())
+            {
+                var control = Start(game, GameMode.Single);
+                game.Wait(3.5f);
+                // seat 0 opens the first round; the user's seat is drawn
+                for (int i = 0; i < 20 && Field(control, "state").ToString() != "PlayerTurn"; i++) game.Wait(1);
+                Assert.Equal("PlayerTurn", Field(control, "state").ToString());
+                int me = (int)Field(control, "meSeat");
+
+                int dish = Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty);
+                Player.Commands.Call("/Dish(Clone)[" + dish + "]", "Bricks.DishControl.Click");
+                UIBrakeControl shown = ShownColour();
+                int colour = shown.color;
+                int taken = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<UIBrakeControl>()).Count(u => u.color == colour);
+                Player.Commands.Click(EngineHost.PathOf(shown.gameObject));
+                // the first line holds one tile: with more taken it still may take them, the rest fall to the floor
+                Player.Commands.Click("/Root/view_showBoard_Lines2");
+                Assert.True(game.Find("/Root/btn_submit").GetComponent<Button>().interactable);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_sure");
+                for (int i = 0; i < 20 && Field(control, "state").ToString() != "PlayerTurn"; i++) game.Wait(1);
+
+                Bricks.BrakeBean line = Bean(control, me).playerData.roundData.linesNum[2];
+                Assert.Equal(colour, line.tiling);
+                Assert.Equal(System.Math.Min(taken, 3), line.num);
+                Assert.Equal(System.Math.Max(0, taken - 3), Bean(control, me).playerData.wasteData.wasteBrakes.Count);
+                Assert.True(Dish(dish).isEmpty);
+                // the bot took its tiles and the turn came back
+                Assert.Equal("PlayerTurn", Field(control, "state").ToString());
+                Assert.True(Bean(control, 1 - me).playerData.roundData.linesNum.Any(l => l.num > 0) || Bean(control, 1 - me).playerData.wasteData.wasteBrakes.Count > 0);
+
+                // a line holding another colour refuses the tiles: nothing to submit
+                Player.Commands.Call("/Dish(Clone)[" + Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty && Player.Commands.Find("/Dish(Clone)[" + d + "]").GetComponentsInChildren<Bricks.BrakeControl>().Any(b => b.brakeBean.tiling != colour)) + "]", "Bricks.DishControl.Click");
+                UIBrakeControl other = EngineHost.Roots.SelectMany(r => r.GetComponentsInChildren<UIBrakeControl>()).First(u => u.color != colour);
+                Player.Commands.Click(EngineHost.PathOf(other.gameObject));
+                Player.Commands.Click("/Root/view_showBoard_Lines2");
+                Assert.False(game.Find("/Root/btn_submit").GetComponent<Button>().interactable);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
+
+        static Bricks.DishControl Dish(int i) => Player.Commands.Find("/Dish(Clone)[" + i + "]").GetComponent<Bricks.DishControl>();
+
+        [Fact]
+        public void GuideWalksThroughAPickAndARoundScoreToTheGameOver()
+        {
+            using (var game = new Game())
+            {
+                var control = Start(game, GameMode.Guide);
+                // only the hinted dish, then only colour 2, then only line 1 move the guide on
+                Player.Commands.Call("/Dish(Clone)[0]", "Bricks.DishControl.Click");
+                Assert.Equal("", string.Join("\n", EngineHost.Exceptions.Where(e => !e.StackTrace.Contains("PKGameDlg"))));
+                Assert.Equal("PlayerTurn", Field(control, "state").ToString());
+                Player.Commands.Call("/Dish(Clone)[3]", "Bricks.DishControl.Click");
+                Player.Commands.Click(EngineHost.PathOf(ShownColour(2).gameObject));
+                Player.Commands.Click("/Root/view_showBoard_Lines2");
+                Assert.False(game.Find("/Root/btn_submit").GetComponent<Button>().interactable);
+                Player.Commands.Click("/Root/view_showBoard_Lines1");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_sure");
+                game.Wait(4);
+                Assert.Equal(2, Bean(control, 0).playerData.roundData.linesNum[1].num);
+
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_guideContinue_click");
+                game.Wait(8);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_guideContinue_click");
+                game.Wait(8);
+                for (int i = 0; i < 30 && !game.Find("/Root/panel_gameOver").activeSelf; i++) game.Wait(1);
+                Assert.True(game.Find("/Root/panel_gameOver").activeSelf);
+                Assert.EndsWith(" 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
+    
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineGameDrawsTheServersRoundSendsTheChoiceAndShowsTheResult()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Bricks);
+                int room = InRoom.Create(game, 2);
+                int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                // the room as the lobby holds it once the second player sits and the server starts the game
+                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                EngineHost.Build(() =>
+                {
+                    NetRecvMsgBricks.ResetBeforeLoadBricks(GameMode.Online);
+                    SwitchScene.nextSceneName = GameType.Bricks.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Bricks"));
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<Bricks.GameControl>();
+
+                string trays = string.Join(",", Enumerable.Range(1, 5).Select(i => "{\"index\":" + i + ",\"tilingsNum\":4,\"tilings\":[" + (i - 1) + ",1,2,3]}"));
+                game.Server.Push(room, Env(201, "{\"trays\":[" + trays + "],\"table\":{\"index\":0,\"tilingsNum\":0,\"tilings\":[]},\"playerId\":" + me + "}"));
+                game.Server.Push(room, Env(213, "{\"playerId\":" + me + "}"));
+                Assert.True(InRoom.WaitFor(game, () => Field(control, "state").ToString() == "PlayerTurn"));
+
+                // dish 1 holds colours 0,1,2,3: the user takes colour 2 onto line 1
+                Player.Commands.Call("/Dish(Clone)[0]", "Bricks.DishControl.Click");
+                Player.Commands.Click(EngineHost.PathOf(ShownColour(2).gameObject));
+                Player.Commands.Click("/Root/view_showBoard_Lines0");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_sure");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("202") && m.Contains("choiceFrom") && m.Contains("\\\"choiceTiling\\\":2"));
+                game.Server.Push(room, Env(203, "{\"choiceFrom\":1,\"choiceTiling\":2,\"choiceLine\":1,\"playerId\":" + me + "}"));
+                game.Wait(3);
+                Assert.Equal(2, Bean(control, 0).playerData.roundData.linesNum[0].tiling);
+
+                // the other player's move as the server tells it: both tiles of colour 1 in dish 2 onto line 2
+                game.Server.Push(room, Env(213, "{\"playerId\":" + other + "}"));
+                game.Server.Push(room, Env(203, "{\"choiceFrom\":2,\"choiceTiling\":1,\"choiceLine\":2,\"playerId\":" + other + "}"));
+                game.Wait(6);
+                Assert.Equal(new[] { 1, 2 }, new[] { Bean(control, 1).playerData.roundData.linesNum[1].tiling, Bean(control, 1).playerData.roundData.linesNum[1].num });
+
+                game.Server.Push(room, Env(208, "{\"surrenderPlayerId\":0,\"winner\":[" + other + "],\"playerlist\":[{\"playerId\":" + other + ",\"playerScore\":12,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":" + me + ",\"playerScore\":3,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}"));
+                game.Wait(3);
+                Assert.True(game.Find("/Root/panel_gameOver").activeSelf);
+                Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
+    }
+}
