@@ -185,6 +185,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
+                "/Game/AudioManager: Duel_AudioManager",
                 "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
                 "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
                 "!/Canvas/GameGuide: Duel_Guide",
@@ -208,8 +209,11 @@ namespace Player
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
-                "/Game: Art_Game",
-            },
+                "!/Game/panelBidLandDialog: Art_PanelBidLandDialog",
+                "/Game/panelBidLandDialog/scrollPrice: InfinityGridLayoutGroup",
+            }.Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
+                "/Game: Art_Game panelPlayers=Players/*",
+            }).ToArray(),
             ["Santorini"] = new[] {
                 "/Root: Santorini.GameControl",
             },
@@ -372,7 +376,6 @@ namespace Player
             ["Spice_SpriteManager.traderCardDesign"] = 45,
             ["Spice_SpriteManager.scoreCardDesign"] = 36,
             ["Art_PanelTable.objectBidPos"] = 3,
-            ["Art_Game.panelPlayers"] = 5,
             ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
             ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
             ["PanelNavigatorMoveShip.textPoint"] = 3, ["PanelNavigatorMoveShip.textCurrentPoint"] = 3,
