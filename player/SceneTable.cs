@@ -127,8 +127,23 @@ namespace Player
             },
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: Avalon.Avalon_GameRootControl",
-            },
+                // the panels' prefabs
+                "/Prefabs/panelVote: Avalon.Avalon_PanelVote",
+                "/Prefabs/panelVoteResult: Avalon.Avalon_PanelVoteResult",
+                "/Prefabs/panelActionVote: Avalon.Avalon_PanelActionVote",
+                "/Prefabs/panelActionVoteResult: Avalon.Avalon_PanelActionVoteResult",
+                "/Prefabs/panelSpeakTurn: Avalon.Avalon_PanelSpeakTurn",
+                "/Prefabs/panelAssassinResult: RectTransform",
+                "/Canvas/GameRoot: CanvasGroup AudioSource AudioSource Avalon.Avalon_GVoiceControl Avalon.Avalon_GameRootControl playerRoot=playerRoot bottom=bottom"
+                    + " panelVote=/Prefabs/panelVote panelVoteResult=/Prefabs/panelVoteResult panelActionVote=/Prefabs/panelActionVote"
+                    + " panelActionVoteResult=/Prefabs/panelActionVoteResult panelSpeakTurn=/Prefabs/panelSpeakTurn panelAssassinResult=/Prefabs/panelAssassinResult",
+                "/Canvas/GameRoot/playerRoot: Avalon.Avalon_PlayerRootControl",
+                "!/Canvas/GameRoot/bottom/ButtonConfirm: Image Button",
+            }.Concat(Enumerable.Range(0, 9).SelectMany(i => new[] {
+                "!/Canvas/GameRoot/playerRoot/seat" + i + ": Avalon.Avalon_PlayerItemControl",
+                "/Canvas/GameRoot/playerRoot/seat" + i + "/ButtonSkin: Image Button AsyncImageDownload",
+                "!/Canvas/GameRoot/playerRoot/seat" + i + "/ImageChoose: Image",
+            })).ToArray(),
             ["MillionsOfDollars"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/GameRoot: MillionsOfDollars.MillionsOfDollars_GameRootControl",
@@ -207,12 +222,15 @@ namespace Player
                 bool active = !path.StartsWith("!");
                 GameObject go = Make(path.TrimStart('!'));
                 Component last = null;
+                var named = new List<Type>();
                 foreach (string name in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
                 {
                     int eq = name.IndexOf('=');
                     if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
                     Type type = FindType(name);
-                    last = go.GetComponent(type) ?? go.AddComponent(type);
+                    // a class named twice on a line is on the object twice
+                    last = (named.Contains(type) ? null : go.GetComponent(type)) ?? go.AddComponent(type);
+                    named.Add(type);
                     // a sprite renderer of the scene shows its (blank) art
                     if (last is SpriteRenderer renderer && renderer.sprite == null)
                         renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));

@@ -9,22 +9,6 @@ using Avalon;
 /// </summary>
 public class NetRecvMsgAvalon : NetRecvMsgBase
 {
-    // 服务器下发的消息号
-    const int START = 1300;                 //游戏开始 身份
-    const int SPEAK_START = 1301;           //轮到玩家发言
-    const int TEAMMAKE_START = 1303;        //队长开始组队
-    const int TEAMVOTE_START = 1305;        //组队投票开始
-    const int TEAMVOTE_RESULT = 1307;       //组队投票结果
-    const int ACTIONVOTE_START = 1308;      //任务投票开始
-    const int ACTIONVOTE_RESULT = 1310;     //任务结果
-    const int SPEAKTURN_START = 1311;       //询问发言顺序
-    const int KILLMEILIN_START = 1315;      //刺客刺杀梅林
-    const int KILLMEILIN_RESULT = 1317;     //刺杀结果
-    const int RECOVER = 1322;               //断线重连数据
-    const int TIMENUM = 1390;               //倒计时
-    const int STOPTIME = 1392;              //结束倒计时
-    const int GAME_OVER = 1399;             //游戏结束
-
     // 消息队列,当接收到服务器下发的消息的，将消息存入队列
     // 每个消息处理结束之时，执行MessageEndCallback出队
     Queue<MessageBaseBean> messageQueue = new Queue<MessageBaseBean>();
@@ -39,14 +23,9 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         {
             return;
         }
-        if (msg.code == TIMENUM)
+        if (msg.code == MsgCode_Avalon.TIMENUM)
         {
             Recv_TIMENUM(msg);
-            return;
-        }
-        if (msg.code == STOPTIME)
-        {
-            Avalon_GameRootControl.Instance().StartCountDown(0, NetManager.Instance().userData.userid);
             return;
         }
         if (bmessageIsExecutting)
@@ -81,19 +60,22 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         JsonData data = JsonMapper.ToObject(msg.body);
         switch (msg.code)
         {
-            case START: Recv_START(data); break;
-            case RECOVER: Recv_START(data); break;
-            case SPEAK_START: Recv_SPEAK_START(data); break;
-            case TEAMMAKE_START: Recv_TEAMMAKE_START(data); break;
-            case TEAMVOTE_START: Recv_TEAMVOTE_START(data); break;
-            case TEAMVOTE_RESULT: Recv_TEAMVOTE_RESULT(data); break;
-            case ACTIONVOTE_START: Recv_ACTIONVOTE_START(data); break;
-            case ACTIONVOTE_RESULT: Recv_ACTIONVOTE_RESULT(data); break;
-            case SPEAKTURN_START: Recv_SPEAKTURN_START(data); break;
-            case KILLMEILIN_START: Recv_KILLMEILIN_START(data); break;
-            case KILLMEILIN_RESULT: Recv_KILLMEILIN_RESULT(data); break;
-            case GAME_OVER: Recv_GAME_OVER(data); break;
-            // Unknown codes still finish through the callback, so the queue keeps draining.
+            case MsgCode_Avalon.START: Recv_START(data); break;
+            case MsgCode_Avalon.GAMEINFO: Recv_GAMEINFO(data); break;
+            case MsgCode_Avalon.STARTSPEAK: Recv_STARTSPEAK(data); break;
+            case MsgCode_Avalon.STARTTEAMMAKE: Recv_STARTTEAMMAKE(data); break;
+            case MsgCode_Avalon.STARTTEAMVOTE: Recv_STARTTEAMVOTE(data); break;
+            case MsgCode_Avalon.TEAMVOTERESULT: Recv_TEAMVOTERESULT(data); break;
+            case MsgCode_Avalon.STARTACTIONVOTE: Recv_STARTACTIONVOTE(data); break;
+            case MsgCode_Avalon.ACTIONVOTERESULT: Recv_ACTIONVOTERESULT(data); break;
+            case MsgCode_Avalon.ACTIONRESULT: Recv_ACTIONRESULT(data); break;
+            case MsgCode_Avalon.STARTNEXTACTION: Recv_STARTNEXTACTION(data); break;
+            case MsgCode_Avalon.GAMEMSG: Recv_GAMEMSG(data); break;
+            case MsgCode_Avalon.KILLMEILIN: Recv_KILLMEILIN(data); break;
+            case MsgCode_Avalon.KILLMEILINRESULT: Recv_KILLMEILINRESULT(data); break;
+            case MsgCode_Avalon.GAME_OVER: Recv_GAME_OVER(data); break;
+            // Unknown codes (the echoes of the players' own sends among them) still finish
+            // through the callback, so the queue keeps draining.
             default: MessageEndCallback(); break;
         }
     }
@@ -101,6 +83,14 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
     bool IsMe(int index)
     {
         return Avalon_Data.Instance().runMode == RunMode.Online && index == Avalon_Data.Instance().myIndex;
+    }
+
+    /// <summary>
+    /// The team maker is known by user id (makerId), the seats by their index in the room list.
+    /// </summary>
+    int MakerIndex()
+    {
+        return NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(Avalon_Data.Instance().makerId);
     }
 
     // 开始：身份
@@ -111,44 +101,64 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         avalonData.myIndex = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(NetManager.Instance().userData.userid);
         avalonData.playerroles = JsonMapper.ToObject<List<int>>(data["playerroles"].ToJson());
         avalonData.myRole = avalonData.myIndex >= 0 && avalonData.myIndex < avalonData.playerroles.Count ? avalonData.playerroles[avalonData.myIndex] : 0;
-        if (data.Keys.Contains("round")) avalonData.round = (int)data["round"];
-        if (data.Keys.Contains("state")) avalonData.state = (int)data["state"];
+        avalonData.round = 1;
+        avalonData.state = (int)Avalon_Data.GameStatus.Comfirm;
+        avalonData.actionresults.Clear();
 
         Avalon_GameRootControl root = Avalon_GameRootControl.Instance();
+        root.playerRoot.GetComponent<Avalon_PlayerRootControl>().Init();
         root.InitMainUI(avalonData.playerCount);
         root.ConfirmRoles(avalonData.playerroles, avalonData.myRole, avalonData.myIndex);
         MessageEndCallback();
     }
 
+    // 断线重连：整桌数据
+    void Recv_GAMEINFO(JsonData data)
+    {
+        Recv_START(data);
+        Avalon_Data avalonData = Avalon_Data.Instance();
+        avalonData.round = (int)data["round"];
+        avalonData.state = (int)data["state"];
+        avalonData.makerId = (int)data["makerId"];
+        avalonData.actionresults = JsonMapper.ToObject<List<ActionResult>>(data["actionresults"].ToJson());
+        Avalon_GameRootControl.Instance().ShowMakerIcon();
+        Avalon_GameRootControl.Instance().ShowActionResult();
+    }
+
     // 轮到玩家发言
-    void Recv_SPEAK_START(JsonData data)
+    void Recv_STARTSPEAK(JsonData data)
     {
         int index = (int)data["index"];
         Avalon_Data.Instance().state = (int)Avalon_Data.GameStatus.Speak;
         Avalon_GameRootControl root = Avalon_GameRootControl.Instance();
         root.ShowPlayerSpeakIcon(index);
-        root.ActiveInput(IsMe(index));
+        root.ChangeTitle(string.Format("{0}号玩家正在发言", index + 1));
         MessageEndCallback();
     }
 
     // 队长组队
-    void Recv_TEAMMAKE_START(JsonData data)
+    void Recv_STARTTEAMMAKE(JsonData data)
     {
         Avalon_Data avalonData = Avalon_Data.Instance();
-        avalonData.makerId = (int)data["makerindex"];
+        avalonData.makerId = (int)data["makerId"];
         avalonData.round = (int)data["round"];
         avalonData.state = (int)Avalon_Data.GameStatus.ChooseTeamMember;
         Avalon_GameRootControl root = Avalon_GameRootControl.Instance();
+        root.ShowPlayerSpeakIcon(-1);
         root.ShowMakerIcon();
-        if (IsMe(avalonData.makerId))
+        if (avalonData.runMode == RunMode.Online && avalonData.makerId == NetManager.Instance().userData.userid)
         {
             root.LeaderChooseMember();
+        }
+        else
+        {
+            root.ChangeTitle(string.Format("{0}号玩家正在组队", MakerIndex() + 1));
         }
         MessageEndCallback();
     }
 
-    // 组队投票
-    void Recv_TEAMVOTE_START(JsonData data)
+    // 组队投票：所有玩家投票
+    void Recv_STARTTEAMVOTE(JsonData data)
     {
         Avalon_Data.Instance().state = (int)Avalon_Data.GameStatus.Vote;
         List<int> members = JsonMapper.ToObject<List<int>>(data["teammembers"].ToJson());
@@ -159,17 +169,17 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         MessageEndCallback();
     }
 
-    void Recv_TEAMVOTE_RESULT(JsonData data)
+    void Recv_TEAMVOTERESULT(JsonData data)
     {
         int result = (int)data["result"];
         List<int> members = JsonMapper.ToObject<List<int>>(data["teammembers"].ToJson());
         List<int> agreeList = JsonMapper.ToObject<List<int>>(data["agreelist"].ToJson());
         List<int> disagreeList = JsonMapper.ToObject<List<int>>(data["disagreelist"].ToJson());
-        Avalon_GameRootControl.Instance().ShowPanelVoteResult(result, Avalon_Data.Instance().makerId, members, agreeList, disagreeList, MessageEndCallback);
+        Avalon_GameRootControl.Instance().ShowPanelVoteResult(result, MakerIndex(), members, agreeList, disagreeList, MessageEndCallback);
     }
 
     // 任务投票：只有队员投票
-    void Recv_ACTIONVOTE_START(JsonData data)
+    void Recv_STARTACTIONVOTE(JsonData data)
     {
         Avalon_Data.Instance().state = (int)Avalon_Data.GameStatus.Task;
         List<int> members = JsonMapper.ToObject<List<int>>(data["teammembers"].ToJson());
@@ -180,28 +190,26 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         MessageEndCallback();
     }
 
-    void Recv_ACTIONVOTE_RESULT(JsonData data)
+    // 任务投票结果：只有票数，不显示谁投了什么
+    void Recv_ACTIONVOTERESULT(JsonData data)
     {
         Avalon_Data avalonData = Avalon_Data.Instance();
         avalonData.state = (int)Avalon_Data.GameStatus.TaskEnd;
-        ActionResult actionResult = new ActionResult();
-        actionResult.round = avalonData.round;
-        actionResult.issucess = (int)data["result"];
-        actionResult.makerIndex = avalonData.makerId;
-        actionResult.agreeCount = (int)data["agreecount"];
-        actionResult.disagreeCount = (int)data["disagreecount"];
-        actionResult.membersIndex = JsonMapper.ToObject<List<int>>(data["teammembers"].ToJson());
+        ActionResult actionResult = JsonMapper.ToObject<ActionResult>(data.ToJson());
         avalonData.actionresults.Add(actionResult);
-        Avalon_GameRootControl.Instance().ShowActionVoteResult(actionResult.issucess, actionResult.makerIndex, actionResult.membersIndex,
-            actionResult.agreeCount, actionResult.disagreeCount, () =>
-            {
-                Avalon_GameRootControl.Instance().ShowActionResult();
-                MessageEndCallback();
-            });
+        Avalon_GameRootControl.Instance().ShowActionVoteResult(actionResult.issucess, actionResult.makerIndex, new List<int>(actionResult.membersIndex),
+            actionResult.agreeCount, actionResult.disagreeCount, MessageEndCallback);
     }
 
-    // 询问队长发言顺序
-    void Recv_SPEAKTURN_START(JsonData data)
+    // 任务结果：任务栏着色
+    void Recv_ACTIONRESULT(JsonData data)
+    {
+        Avalon_GameRootControl.Instance().ShowActionResult();
+        MessageEndCallback();
+    }
+
+    // 开始下一轮：询问队长发言顺序
+    void Recv_STARTNEXTACTION(JsonData data)
     {
         if (IsMe((int)data["index"]))
         {
@@ -210,19 +218,26 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
         MessageEndCallback();
     }
 
-    // 刺客刺杀梅林
-    void Recv_KILLMEILIN_START(JsonData data)
+    void Recv_GAMEMSG(JsonData data)
+    {
+        Avalon_GameRootControl.Instance().ChangeTitle((string)data["msg"]);
+        MessageEndCallback();
+    }
+
+    // 刺客刺杀梅林：坏人开麦，刺客选人
+    void Recv_KILLMEILIN(JsonData data)
     {
         Avalon_GameRootControl root = Avalon_GameRootControl.Instance();
+        Avalon_Data.Instance().state = (int)Avalon_Data.GameStatus.Task;
         root.ChangeTitle("刺客正在刺杀梅林");
-        if (IsMe((int)data["index"]))
+        if (Avalon_Data.Instance().runMode == RunMode.Online)
         {
             root.KillMeiLin();
         }
         MessageEndCallback();
     }
 
-    void Recv_KILLMEILIN_RESULT(JsonData data)
+    void Recv_KILLMEILINRESULT(JsonData data)
     {
         bool isSuccess = (int)data["result"] == 1;
         Avalon_GameRootControl.Instance().ShowAssassinResult(isSuccess, (int)data["index"], (int)data["toindex"], MessageEndCallback);
@@ -232,10 +247,8 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
     {
         Avalon_Data.Instance().state = (int)Avalon_Data.GameStatus.Finish;
         messageQueue.Clear();
-        Avalon_GameRootControl.Instance().ShowGameResult(data, () =>
-        {
-            bmessageIsExecutting = false;
-        });
+        Avalon_GameRootControl.Instance().ShowGameResult(data, null);
+        MessageEndCallback();
     }
 
     void Recv_TIMENUM(MessageBaseBean msg)
@@ -250,7 +263,8 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
     }
 
     /// <summary>
-    /// A reconnect asks the server for the whole table again; it comes back as RECOVER.
+    /// A reconnect asks the server for the whole table again (GETGAMEINFO); it comes back as
+    /// GAMEINFO.
     /// </summary>
     public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
     {

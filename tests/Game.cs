@@ -20,6 +20,8 @@ namespace Tests
             // a closed port stands for no server at all
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:9");
             if (withServer) StartServer();
+            // a new session: nothing of the client's network state of an earlier game is left
+            typeof(NetManager).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             Player.Commands.Boot();
         }
 

@@ -85,7 +85,7 @@ namespace Tests
                 Assert.Equal("Alice", Text(game, "/Game/panelGameOver/playerRankInfo0/TextNickname"));
                 Assert.Equal("94", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
                 Assert.Equal("65", Text(game, "/Game/panelGameOver/playerRankInfo1/TextGoldNum"));
-                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_")));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
             }
         }
     }

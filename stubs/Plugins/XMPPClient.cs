@@ -270,7 +270,8 @@ namespace XMPP
 
         internal static void Ensure()
         {
-            if (instance != null)
+            // a dispatcher destroyed with the scenes (engine reset) is made again
+            if (instance)
                 return;
             GameObject go = new GameObject("XMPPDispatcher");
             DontDestroyOnLoad(go);

@@ -38,6 +38,13 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
+            // what the earlier run made is gone: references still held to it test as destroyed
+            foreach (GameObject root in s_Roots)
+                foreach (GameObject g in Walk(root, true))
+                {
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
+                    g.m_Destroyed = true;
+                }
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
