@@ -146,8 +146,15 @@ namespace Player
             })).ToArray(),
             ["MillionsOfDollars"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: MillionsOfDollars.MillionsOfDollars_GameRootControl",
-            },
+                "/Canvas/GameRoot: CanvasGroup AudioSource AudioSource AudioSource MillionsOfDollars.MillionsOfDollars_GVoiceControl"
+                    + " MillionsOfDollars.MillionsOfDollars_GameRootControl playerRoot=playerRoot deal=deal chooseRole=ChooseRole",
+                "/Canvas/GameRoot/playerRoot: MillionsOfDollars.MillionsOfDollars_PlayerRootControl",
+                "!/Canvas/GameRoot/deal: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
+                "!/Canvas/GameRoot/ChooseRole: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
+            }.Concat(Enumerable.Range(0, 8).SelectMany(i => new[] {
+                "!/Canvas/GameRoot/playerRoot/seat" + i + ": CanvasGroup MillionsOfDollars.MillionsOfDollars_PlayerItemControl",
+                "/Canvas/GameRoot/playerRoot/seat" + i + "/ButtonSkin: Image Button AsyncImageDownload",
+            })).ToArray(),
             ["Citadels"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/RobotGameJudge: Cita_RobotGameJudge",

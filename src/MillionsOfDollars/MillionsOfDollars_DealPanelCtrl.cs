@@ -4,7 +4,8 @@ namespace MillionsOfDollars
 {
     /// <summary>
     /// The panel opened over another seat during the Act state: give that player dollars or
-    /// threaten them. clickIndex is the seat it was opened on.
+    /// threaten them. clickIndex is the seat it was opened on. The role choice panel uses it too,
+    /// to send the chosen role.
     /// </summary>
     public class MillionsOfDollars_DealPanelCtrl : MonoBehaviour
     {
@@ -27,6 +28,16 @@ namespace MillionsOfDollars
         {
             MillionsOfDollars_GameRootControl.Instance().gvoiceCtrl.PlayClickAudio(clickAudioType.BtnPopWindowClick);
             NetManager.Instance().netSendMsg.millionsOfDollars.THREATEN_SEND(clickIndex);
+            gameObject.SetActive(false);
+        }
+
+        /// <summary>
+        /// 选角色：选择第role号角色上场
+        /// </summary>
+        public void OnClick_ChooseRole(int role)
+        {
+            MillionsOfDollars_GameRootControl.Instance().gvoiceCtrl.PlayClickAudio(clickAudioType.BtnChooseRole);
+            NetManager.Instance().netSendMsg.millionsOfDollars.CHOOSE_ROLE(role);
             gameObject.SetActive(false);
         }
 
