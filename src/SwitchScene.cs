@@ -50,9 +50,6 @@ public class SwitchScene : MonoBehaviour
             action();
         }
 
-        // 创建对应游戏的消息处理
-        NetManager.Instance().netRecvMsg.Init();
-
         // 切换场景后由一个不随场景销毁的空对象调用completeAction
         GameObject waiter = new GameObject("SwitchScene");
         DontDestroyOnLoad(waiter);
@@ -71,6 +68,9 @@ public class SwitchScene : MonoBehaviour
             yield return null;
         }
         while (SceneManager.GetActiveScene().name == SceneName.Switch);
+
+        // 创建对应游戏的消息处理：游戏场景已加载，处理者可找到场景里的游戏
+        NetManager.Instance().netRecvMsg.Init();
 
         if (SceneManager.GetActiveScene().name == loadingSceneName && completeAction != null)
         {

@@ -24,6 +24,8 @@ namespace Tests
             game.Wait(3);
             Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "alice", "pw", "0");
             game.Wait(2);
+            // not the first entry: no tutorial
+            PlayerPrefs.SetInt(gameType.ToString(), 1);
             NetManager.Instance().userData.DescribeData.gameLaunchId = (int)gameType;
             EngineHost.Build(() => WebSendMessage.Instance().SendCheckUserInRoomService());
             game.Wait(2);

@@ -18,6 +18,8 @@ namespace Tests
             game.Wait(3);
             Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "alice", "pw", "0");
             game.Wait(2);
+            // a first entry into Manila
+            PlayerPrefs.DeleteKey("Manila");
             // what the game list's start button does for Manila
             NetManager.Instance().userData.DescribeData.gameLaunchId = (int)GameType.Manila;
             EngineHost.Build(() => WebSendMessage.Instance().SendCheckUserInRoomService());
@@ -86,6 +88,54 @@ namespace Tests
                 Assert.Equal("94", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
                 Assert.Equal("65", Text(game, "/Game/panelGameOver/playerRankInfo1/TextGoldNum"));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
+            }
+        }
+
+        static string Stocks(params int[] nums) => "[" + string.Join(",", nums.Select((n, i) => "{\"num\":" + n + ",\"flag\":" + i + ",\"loannum\":0,\"price\":" + (i * 5) + "}")) + "]";
+
+        [Fact]
+        public void OnlineTheHarbourMasterBidsBuysAShareAndPlacesAPartner()
+        {
+            using (var game = new Game())
+            {
+                var table = new Table(game, GameType.Manila, 3);
+                Assert.Equal(RunMode.Online, MNL_MainGame.mode);
+                string players = string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                Assert.Equal("30", Text(game, "/Canvas/PlayerInfo/player1/textGoldNum"));
+
+                table.Push(8, "{\"seatnum\":0,\"price\":4}");
+                Call("/Game/panelBidDirector", "PanelBidDirector.OnClickInc");
+                Call("/Game/panelBidDirector", "PanelBidDirector.Confirm");
+                table.Push(10, "{\"seatnum\":0,\"price\":6}");
+                Assert.Equal("24", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+
+                // the second share is sold out: refused without a message to the server
+                table.Push(11, "{\"seatnum\":0,\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                Call("/Game/panelBuyStock", "PanelBuyStock.Onclick", "1");
+                Call("/Game/panelBuyStock", "PanelBuyStock.Confirm");
+                Assert.True(game.Find("/Game/panelBuyStock").activeSelf);
+                Call("/Game/panelBuyStock", "PanelBuyStock.Onclick", "2");
+                Call("/Game/panelBuyStock", "PanelBuyStock.Confirm");
+                table.Push(12, "{\"seatnum\":0,\"flag\":2,\"isskip\":false}");
+                Assert.Equal("14", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+
+                table.Push(17, "{\"seatnum\":0}");
+                Player.Commands.Click("/Game/Board/seat4");
+                Assert.Equal("码头A", Text(game, "/Game/panelPayCoinHint/textPositionName"));
+                Call("/Game/panelPayCoinHint", "PanelPayCoinHint.Confirm");
+                table.Push(18, "{\"seatnum\":0,\"isskip\":false,\"position\":4,\"costcoin\":4}");
+                game.Wait(2);
+                Assert.Equal("2", Text(game, "/Canvas/PlayerInfo/player0/textPartnerNum"));
+                Assert.Equal(new[] { "{\"price\":6,\"isskip\":false", "{\"flag\":2,\"isskip\":false", "{\"position\":4,\"costcoin\":4,\"isskip\":false" },
+                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => ((string)m["body"]).Split(",\"userid\"")[0]));
+
+                table.Push(29, "[" + string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"nickname\":\"" + (i == 0 ? "Alice" : "P" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i
+                    + ",\"money\":" + (50 - i * 10) + ",\"exp\":5,\"gold\":3,\"standings\":" + (i == 0 ? 1 : -1) + ",\"iscomplete\":false}")) + "]");
+                Assert.True(game.Find("/Game/panelGameOver").activeSelf);
+                Assert.Equal("50", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
+                Assert.Equal("P2", Text(game, "/Game/panelGameOver/playerRankInfo2/TextNickname"));
             }
         }
     }
