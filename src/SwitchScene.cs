@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Bridge scene between the lobby and a game: runs beforeLoadAction, prepares the room message
-/// handler for the game, loads nextSceneName and, once that scene has started, runs
+/// Bridge scene between the lobby and a game: runs beforeLoadAction, loads nextSceneName and,
+/// once that scene has started, prepares the room message handler for the game and runs
 /// completeAction.
 /// </summary>
 public class SwitchScene : MonoBehaviour
@@ -69,8 +69,11 @@ public class SwitchScene : MonoBehaviour
         }
         while (SceneManager.GetActiveScene().name == SceneName.Switch);
 
-        // 创建对应游戏的消息处理：游戏场景已加载，处理者可找到场景里的游戏
-        NetManager.Instance().netRecvMsg.Init();
+        // 场景开始后再创建对应游戏的消息处理（它在场景里找游戏对象）
+        if (SceneManager.GetActiveScene().name == loadingSceneName)
+        {
+            NetManager.Instance().netRecvMsg.Init();
+        }
 
         if (SceneManager.GetActiveScene().name == loadingSceneName && completeAction != null)
         {

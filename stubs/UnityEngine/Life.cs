@@ -38,12 +38,12 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            // what the earlier run made is gone: references still held to it test as destroyed
+            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
             foreach (GameObject root in s_Roots)
                 foreach (GameObject g in Walk(root, true))
                 {
-                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
                     g.m_Destroyed = true;
+                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
                 }
             s_Roots.Clear();
             s_Behaviours.Clear();
@@ -231,7 +231,9 @@ namespace UnityEngine
                 Transform next = part == ".." ? cur.m_Parent : ChildNamed(cur, part);
                 if (next == null)
                 {
-                    if (!create || !PlaceholderChildren || part == "..") return null;
+                    if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
+                    // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
+                    if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;
@@ -252,9 +254,14 @@ namespace UnityEngine
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
+                        // "Name[N]" (host paths only) is the Nth (from 0) of the children of that name
+                        string name = parts[i];
+                        int nth = 0, open = name.LastIndexOf('[');
+                        if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out nth)) name = name.Substring(0, open);
+                        else nth = 0;
                         Transform next = null;
                         foreach (Transform c in cur.m_Children)
-                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf)) { next = c; break; }
+                            if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
                         cur = next;
                     }
                     if (cur != null) return cur.gameObject;
