@@ -215,5 +215,26 @@ namespace Tests
                 Assert.False(user.Active);
             }
         }
+    
+        [Fact]
+        public void HallMusicAndSoundTogglesAreSavedAcrossARestart()
+        {
+            using (var game = new Game())
+            {
+                game.WaitFor(() => game.Scene == "Login");
+                PlayerPrefs.SetInt("Carcassonne", 1);   // its tutorial was seen
+                game.EnterHall((int)GameType.Carcassonne);
+                game.WaitFor(() => game.Scene == "Hall");
+                game.Run("call /Canvas/HallBottom HallBottomDlg.OnClick_Personal");
+                game.Run("call /Canvas/Personal PersonalDlg.OnClick_Music");
+                game.Run("call /Canvas/Personal PersonalDlg.OnClick_Audio");
+                Assert.False(NetManager.Instance().userData.musicSwitcher);
+
+                Player.Commands.Boot();
+                game.WaitFor(() => game.Scene == "Login");
+                Assert.Equal(0, PlayerPrefs.GetInt("music"));
+                Assert.Equal(0, PlayerPrefs.GetInt("audio"));
+            }
+        }
     }
 }
