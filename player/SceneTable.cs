@@ -373,7 +373,9 @@ namespace Player
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
-            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg",
+            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg prefabBindMoblie=@Prefabs/UI/BindMobileDlg prefabBindInvitor=@Prefabs/UI/BindInvitor",
+            ["Prefabs/UI/BindMobileDlg"] = "BindMobileDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode",
+            ["Prefabs/UI/BindInvitor"] = "BindInvitorDlg; ImageBG/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
                 "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
             ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",

@@ -81,8 +81,8 @@ namespace Tests
             const string Setup = "/Canvas/UIRoot/ReUseUI/SetupDlg";
             using (var game = new Game())
             {
-                game.Server.AddUser("13800000004", "pw4444", "settler");
-                game.Login("13800000004", "pw4444");
+                game.Server.AddUser("settler", "pw4444", "settler");
+                game.Login("settler", "pw4444");
                 game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4");
                 game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Personal MainUI_PersonalDlg.Onclick_Setting");
                 game.Wait(0.5f);
@@ -99,10 +99,32 @@ namespace Tests
                 game.Wait(1);
                 Assert.Equal("密码修改成功", Message(game));
                 Assert.Equal("pw5555", UnityEngine.PlayerPrefs.GetString("password"));
+
+                const string Bind = "/Canvas/UIRoot/PopWindow/BindMobileDlg";
+                game.Run("call " + Setup + " SetupDlg.OnClick_BindMoblie");
+                game.Run("type " + Bind + "/ImageBG/InputField/InputFieldMobileNum 13800000044");
+                game.Run("call " + Bind + " BindMobileDlg.SendCode");
+                game.Wait(1);
+                game.Run("type " + Bind + "/ImageBG/InputField/VerificationCode " + game.Server.SmsCode("13800000044"));
+                game.Run("call " + Bind + " BindMobileDlg.OnClick_Confirm");
+                game.Wait(1);
+                Assert.Equal("13800000044", game.Server.FindUser("settler").Phone);
+
+                const string Invitor = "/Canvas/UIRoot/PopWindow/BindInvitor";
+                game.Run("call " + Setup + " SetupDlg.OnClick_BindInvitor");
+                game.Wait(0.5f);
+                game.Run("type " + Invitor + "/ImageBG/InputField/InputFieldInvitationCode ABC123");
+                game.Run("call " + Invitor + " BindInvitorDlg.OnClick_Confirm");
+                game.Wait(0.5f);
+                game.Run("call " + Setup + " SetupDlg.OnClick_BindInvitor");
+                game.Wait(0.5f);
+                Assert.Equal("您的账号已经绑定邀请码：ABC123", Message(game));
+                game.Run("call " + Setup + " SetupDlg.OnClick_ClearCache");
+                Assert.Equal("缓存已清理", Message(game));
                 game.Run("call " + Setup + " SetupDlg.OnClick_QuitTip");
                 game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Cancel");
                 game.Wait(0.5f);
-                Assert.Equal("13800000004", UnityEngine.PlayerPrefs.GetString("account"));
+                Assert.Equal("settler", UnityEngine.PlayerPrefs.GetString("account"));
 
                 game.Run("call " + Setup + " SetupDlg.OnClick_QuitTip");
                 game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Confirm");

@@ -146,9 +146,9 @@ namespace GameServer
                 Account = account,
                 PasswordMd5 = passwordMd5,
                 Nickname = string.IsNullOrEmpty(nickname) ? account : nickname,
-                Phone = account,
+                // a phone account is bound to its number; a QQ/WeChat or named account has none yet
+                Phone = System.Text.RegularExpressions.Regex.IsMatch(account, "^1[0-9]{10}$") ? account : "",
             };
-            u.InvitationCode = "I" + u.Id;
             users[u.Id] = u;
             return u;
         }

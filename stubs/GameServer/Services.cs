@@ -297,7 +297,6 @@ namespace GameServer
                         return Services.Ok();
                     case "UpdateLocationService":
                     case "UpdateInviteStateService":
-                    case "BindInvitationCodeService":
                     case "RecommendGameReport":
                     case "AddGameRecordSupport":
                     case "AddGameRecordComment":
@@ -344,6 +343,9 @@ namespace GameServer
                     }
                     case "queryInvitationCodeService":
                         return Services.Ok(new JsonObject { ["invitationcode"] = me.InvitationCode });
+                    case "BindInvitationCodeService":
+                        me.InvitationCode = Services.Str(q, "invitationcode");
+                        return Services.Ok();
                     case "GetRedPointService":
                         return Services.Ok(new JsonObject { ["recommendrecordid"] = 0, ["friendmessageid"] = 0 });
                     case "StoneToGoldExchangeService":
@@ -666,6 +668,8 @@ namespace GameServer
             checkedPhones.Remove(account);
             User u = CreateUser(account, Services.Str(q, "password"), Services.Str(q, "nickname"));
             u.Sex = Services.Int(q, "sex");
+            // the code of the player who invited this one
+            u.InvitationCode = Services.Str(q, "invitationcode");
             Log($"register: {u.Nickname}({u.Id}) account {account}");
             return Services.Ok();
         }
