@@ -59,6 +59,7 @@ namespace Player
                 "/Canvas/HallBottom: HallBottomDlg",
                 "!/Canvas/Room: RoomDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
+                "/Canvas/Room/ImageGift: GiftDlg",
                 "!/Canvas/CreateRoom: CreateRoomDlg",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",

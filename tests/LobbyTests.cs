@@ -132,5 +132,31 @@ namespace Tests
                 EnterHall(game, GameType.Duel);
             }
         }
+
+        [Fact]
+        public void OnlyTheOwnerKicksAndTheKickedPlayerIsBackInTheHall()
+        {
+            using (var game = new Game())
+            using (PlayerProcess bob = AliceAndBobsRoom(game))
+            {
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+                Assert.True(bob.WaitFor(Seats, "Alice"));
+
+                // Alice is no owner: refused
+                game.Run("call " + Seats + "/0 RoomMemberItem.OnClick_Avatar");
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_Kick");
+                game.Wait(0.5f);
+                Assert.Contains("只有房主可以踢人", game.Run("show /Canvas/messageBox"));
+                Assert.Equal(2, game.Server.Rooms.Single().Members.Count);
+
+                // Bob, the owner, kicks Alice: she is told and is back in the hall
+                bob.Call(Seats + "/1", "RoomMemberItem.OnClick_Avatar");
+                bob.Call("/Canvas/Room/ImageGift", "GiftDlg.OnClick_Kick");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/messageBox").Contains("您已经被踢出房间")));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Hall/ScrollView").Contains("鲍勃房")));
+                Assert.Single(game.Server.Rooms.Single().Members);
+            }
+        }
     }
 }
