@@ -158,5 +158,27 @@ namespace Tests
                 Assert.Single(game.Server.Rooms.Single().Members);
             }
         }
+
+        [Fact]
+        public void APlayerWhoLeftARunningGameIsTakenBackIntoIt()
+        {
+            using (var game = new Game())
+            using (PlayerProcess bob = AliceAndBobsRoom(game))
+            {
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+
+                // the app is closed and started again: the saved login, then the game from the PK list
+                game.Restart();
+                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                game.Run("call " + GameCell(GameType.MrJack) + " PKGameItem.OnClick_Start");
+                Assert.True(game.WaitFor(() => game.Scene == "MrJack"), game.Scene);
+                Assert.Equal("鲍勃房", Me.curRoomData.title);
+            }
+        }
     }
 }
