@@ -76,7 +76,8 @@ namespace Player
             },
             ["Carcassonne"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/GameTop: CCS_GameTopDlg",
+                "/Canvas/GameTop: CCS_GameTopDlg askGiveUpDlg=AskGiveUp",
+                "!/Canvas/GameTop/AskGiveUp: ",
                 "/Canvas/GameTop/ImageBg/Title: Text",
                 "/Canvas/GameBottom: CCS_GameBottomDlg",
                 "!/Canvas/TileLibrary: CCS_GameTileLibraryDlg",

@@ -193,22 +193,45 @@ namespace Tests
 
         static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
+        // a room of two (this user and a rival) started by the server, as the Hall's room Start leads into the game
+        static int StartOnline(Game game, System.Collections.Generic.List<string> sent)
+        {
+            game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+            InRoom.LogIn(game, GameType.Carcassonne);
+            int room = InRoom.Create(game, 2);
+            game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":" + InRoom.UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                "{\"userid\":-201,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+            game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
+            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
+            game.Wait(0.5f);
+            Assert.Equal(RunMode.Online, CCS_Data.runMode);
+            return room;
+        }
+
+        [Fact]
+        public void OnlineWhenTheDeckRunsOutTheClientReportsItsScoresAndShowsTheServersResult()
+        {
+            using (var game = new Game())
+            {
+                var sent = new System.Collections.Generic.List<string>();
+                int room = StartOnline(game, sent), me = InRoom.UserId;
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + me + ",0,-1\"}"));
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("204")); }));
+                game.Server.Push(room, Env(214, "{\"count\":2,\"winner\":\"" + me + ",-201\",\"data\":[{\"userid\":" + me + ",\"score\":0,\"gold\":0,\"exp\":1,\"standing\":0},{\"userid\":-201,\"score\":0,\"gold\":0,\"exp\":1,\"standing\":0}]}"));
+                game.Wait(2);
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("204")); }), string.Join("\n", sent) + string.Join("\n", EngineHost.Exceptions));
+                Assert.Contains("TextName [Text \"乙\"]", Player.Commands.Show("/Canvas/GameEnd"));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
         [Fact]
         public void OnlineTheServerDealsTilesThePlayerPlacesAndClaimsACityAndTheEndDialogShowsTheScores()
         {
             using (var game = new Game())
             {
                 var sent = new System.Collections.Generic.List<string>();
-                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
-                InRoom.LogIn(game, GameType.Carcassonne);
-                int room = InRoom.Create(game, 2);
-                int me = InRoom.UserId, rival = -201;
-                game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                    "{\"userid\":" + rival + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
-                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
-                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
-                game.Wait(0.5f);
-                Assert.Equal(RunMode.Online, CCS_Data.runMode);
+                int room = StartOnline(game, sent), me = InRoom.UserId, rival = -201;
                 CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
 
                 // the server deals the player a city tile; the player closes the start tile's city with it and claims it
@@ -239,11 +262,17 @@ namespace Tests
                 game.Wait(1);
                 Assert.Equal(3, mgr.GetAllTileCount());
 
-                // no more tiles: the client reports its end, the server answers with the scores
-                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + me + ",2,-1\"}"));
-                game.Wait(1);
-                lock (sent) Assert.Contains(sent, m => m.Contains("204"));
-                game.Server.Push(room, Env(214, "{\"count\":2,\"winner\":\"" + me + "\",\"data\":[{\"userid\":" + me + ",\"score\":4,\"gold\":10,\"exp\":5,\"standing\":3},{\"userid\":" + rival + ",\"score\":0,\"gold\":0,\"exp\":1,\"standing\":0}]}"));
+                // giving up is refused in the first five minutes, then asked and sent
+                Player.Commands.Call("/Canvas/GameTop", "CCS_GameTopDlg.OnClick_GiveUp");
+                Assert.False(game.Find("/Canvas/GameTop/AskGiveUp").activeSelf);
+                game.Wait(300);
+                Player.Commands.Call("/Canvas/GameTop", "CCS_GameTopDlg.OnClick_GiveUp");
+                Assert.True(game.Find("/Canvas/GameTop/AskGiveUp").activeSelf);
+                Player.Commands.Call("/Canvas/GameTop", "CCS_GameTopDlg.OnClick_GiveUpInAskDlg");
+                Assert.True(InRoom.WaitFor(game, () => { lock (sent) return sent.Any(m => m.Contains("207")); }));
+
+                // the server ends the game on the surrender and sends the scores
+                game.Server.Push(room, Env(214, "{\"count\":2,\"surrenderPlayerId\":" + me + ",\"winner\":\"" + rival + "\",\"data\":[{\"userid\":" + me + ",\"score\":4,\"gold\":10,\"exp\":5,\"standing\":3},{\"userid\":" + rival + ",\"score\":0,\"gold\":0,\"exp\":1,\"standing\":0}]}"));
                 game.Wait(2);
                 string end = Player.Commands.Show("/Canvas/GameEnd");
                 Assert.Contains("TextName [Text \"甲\"]", end);

@@ -109,7 +109,13 @@ namespace Tests
                     }
                     else
                     {
-                        if (step == 8) Player.Commands.Call(Controller, "Uno_GameController.OnClick_Uno");
+                        if (step == 8)
+                        {
+                            // the second-to-last card goes only after UNO is called
+                            Play(game, asked[step]);
+                            Assert.Contains(asked[step], hand);
+                            Player.Commands.Call(Controller, "Uno_GameController.OnClick_Uno");
+                        }
                         Assert.Contains(asked[step], hand);
                         Play(game, asked[step]);
                         Assert.DoesNotContain(asked[step], hand);
