@@ -163,5 +163,48 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
             }
         }
+    
+        [Fact]
+        public void ReplayPlaysTheRecordedMovesOfBothPlayersToTheResult()
+        {
+            using (var game = new Game())
+            {
+                game.Wait(0.5f);
+                // a record of two players' game, watched by a third: the replay feeds the messages to the room handler
+                EngineHost.Build(() =>
+                {
+                    NetManager.Instance().userData.gameid = (int)GameType.Bricks;
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 501, nickName = "甲", seatNum = 0 });
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
+                    NetManager.Instance().userData.curRoomData.maxNum = 2;
+                    NetRecvMsgBricks.ResetBeforeLoadBricks(GameMode.History);
+                    SwitchScene.nextSceneName = GameType.Bricks.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Bricks"));
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<Bricks.GameControl>();
+                System.Action<int, string> replay = (code, body) => EngineHost.Build(() => NetManager.Instance().netRecvMsg.RecvMessageInGame(Env(code, body)));
+
+                string trays = string.Join(",", Enumerable.Range(1, 5).Select(i => "{\"index\":" + i + ",\"tilingsNum\":4,\"tilings\":[" + (i - 1) + ",1,2,3]}"));
+                replay(201, "{\"trays\":[" + trays + "],\"table\":{\"index\":0,\"tilingsNum\":0,\"tilings\":[]},\"playerId\":501}");
+                replay(213, "{\"playerId\":501}");
+                replay(203, "{\"choiceFrom\":3,\"choiceTiling\":2,\"choiceLine\":3,\"playerId\":501}");
+                game.Wait(6);
+                replay(213, "{\"playerId\":502}");
+                replay(203, "{\"choiceFrom\":1,\"choiceTiling\":0,\"choiceLine\":6,\"playerId\":502}");
+                game.Wait(6);
+                Assert.Equal(new[] { 2, 2 }, new[] { Bean(control, 0).playerData.roundData.linesNum[2].tiling, Bean(control, 0).playerData.roundData.linesNum[2].num });
+                Assert.Single(Bean(control, 1).playerData.wasteData.wasteBrakes);
+                // a viewer has no seat: the dishes only show
+                Player.Commands.Call("/Dish(Clone)[1]", "Bricks.DishControl.Click");
+                Assert.Equal("Wait", Field(control, "state").ToString());
+
+                replay(208, "{\"surrenderPlayerId\":0,\"winner\":[501],\"playerlist\":[{\"playerId\":501,\"playerScore\":20,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":502,\"playerScore\":8,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}");
+                game.Wait(3);
+                Assert.Equal("甲 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
     }
 }
