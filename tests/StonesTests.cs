@@ -115,5 +115,52 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
+    
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineGameDealsTheServersTableAndSendsTheGemsTaken()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Stones);
+                int room = InRoom.Create(game, 2);
+                int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                // the room as the lobby holds it once the second player sits and the server starts the game
+                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                EngineHost.Build(() =>
+                {
+                    NetRecvMsgStones.ResetBeforeLoadStones(GameMode.Online);
+                    SwitchScene.nextSceneName = GameType.Stones.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+                game.Wait(0.5f);
+                var control = game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+
+                // the table the server deals: the guide's first table
+                var table = LitJson.JsonMapper.ToObject<Stones.SynData>(Stones.DataResources.instance().guideStrings[0]).game;
+                table.cardList.levelOne.InsertRange(0, table.frontCard.GetRange(8, 4));
+                table.cardList.levelTwo.InsertRange(0, table.frontCard.GetRange(4, 4));
+                table.cardList.levelThree.InsertRange(0, table.frontCard.GetRange(0, 4));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table)));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + me + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                Assert.Equal(12, Player.Commands.Find("/Canvas/Root/showCardsLayer").transform.Cast<Transform>().Count(t => t.name == "Prefab_card(Clone)"));
+
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"white\\\":1") && m.Contains("\\\"blue\\\":1") && m.Contains("\\\"green\\\":1"));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
     }
 }
