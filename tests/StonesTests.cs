@@ -119,7 +119,7 @@ namespace Tests
         static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
         [Fact]
-        public void OnlineGameDealsTheServersTableAndSendsTheGemsTaken()
+        public void OnlineGameDealsTheServersTableSendsTheGemsTakenAndShowsTheOthersMoveAndTheEnd()
         {
             using (var game = new Game())
             {
@@ -159,6 +159,17 @@ namespace Tests
                 Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
                 game.Wait(1);
                 lock (sent) Assert.Contains(sent, m => m.Contains("\\\"white\\\":1") && m.Contains("\\\"blue\\\":1") && m.Contains("\\\"green\\\":1"));
+
+                // the server passes the user's move back, then the other player's: two reds
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + me + ",\"action\":2,\"white\":1,\"blue\":1,\"green\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + other + ",\"seatnum\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + other + ",\"action\":2,\"red\":2}"));
+                var them = ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == other);
+                Assert.True(InRoom.WaitFor(game, () => them.bean.stones.red == 2 || them.actionBean.stones_click.Count(g => g.GetComponent<Stones.Stone>().index == 18) == 2, 10));
+                Assert.Equal(3, ((GameObject)Field(control, "me")).GetComponent<Stones.Player>().bean.stones.allStoneNum());
+
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":" + other + ",\"gamecosttime\":60,\"countor\":1,\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"seatnum\":0,\"score\":0},{\"userid\":" + other + ",\"nickname\":\"乙\",\"seatnum\":1,\"score\":0}]}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
