@@ -173,5 +173,47 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
+    
+        [Fact]
+        public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
+        {
+            using (var game = new Game())
+            {
+                game.Wait(0.5f);
+                // a record of two players' game, watched by a third: the replay feeds the messages to the room handler
+                EngineHost.Build(() =>
+                {
+                    NetManager.Instance().userData.gameid = (int)GameType.Stones;
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 501, nickName = "甲", seatNum = 0 });
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
+                    NetManager.Instance().userData.curRoomData.maxNum = 2;
+                    NetRecvMsgStones.ResetBeforeLoadStones(GameMode.History);
+                    SwitchScene.nextSceneName = GameType.Stones.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+                game.Wait(0.5f);
+                var control = game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+                System.Action<Stones.ReceiveMessageType, string> replay = (code, body) => EngineHost.Build(() => NetManager.Instance().netRecvMsg.RecvMessageInGame(Env((int)code, body)));
+
+                var table = LitJson.JsonMapper.ToObject<Stones.SynData>(Stones.DataResources.instance().guideStrings[0]).game;
+                table.cardList.levelOne.InsertRange(0, table.frontCard.GetRange(8, 4));
+                table.cardList.levelTwo.InsertRange(0, table.frontCard.GetRange(4, 4));
+                table.cardList.levelThree.InsertRange(0, table.frontCard.GetRange(0, 4));
+                replay(Stones.ReceiveMessageType.MessageType_START, "{}");
+                replay(Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table));
+                replay(Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":501,\"seatnum\":0}");
+                replay(Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":501,\"action\":2,\"white\":1,\"blue\":1,\"red\":1}");
+                var first = ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == 501);
+                Assert.True(InRoom.WaitFor(game, () => first.bean.stones.allStoneNum() == 3 || first.actionBean.stones_click.Count == 3, 10));
+                // a viewer takes nothing
+                Player.Commands.Click(TableStone(19));
+                Assert.Equal("Wait", State(control));
+
+                replay(Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":502,\"gamecosttime\":60,\"countor\":1,\"playerlist\":[{\"userid\":501,\"nickname\":\"甲\",\"seatnum\":0,\"score\":0},{\"userid\":502,\"nickname\":\"乙\",\"seatnum\":1,\"score\":0}]}");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
     }
 }
