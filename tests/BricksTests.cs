@@ -147,14 +147,13 @@ namespace Tests
                 game.Wait(1);
                 lock (sent) Assert.Contains(sent, m => m.Contains("202") && m.Contains("choiceFrom") && m.Contains("\\\"choiceTiling\\\":2"));
                 game.Server.Push(room, Env(203, "{\"choiceFrom\":1,\"choiceTiling\":2,\"choiceLine\":1,\"playerId\":" + me + "}"));
-                game.Wait(3);
-                Assert.Equal(2, Bean(control, 0).playerData.roundData.linesNum[0].tiling);
+                Assert.True(InRoom.WaitFor(game, () => Bean(control, 0).playerData.roundData.linesNum[0].tiling == 2, 10));
 
                 // the other player's move as the server tells it: both tiles of colour 1 in dish 2 onto line 2
                 game.Server.Push(room, Env(213, "{\"playerId\":" + other + "}"));
                 game.Server.Push(room, Env(203, "{\"choiceFrom\":2,\"choiceTiling\":1,\"choiceLine\":2,\"playerId\":" + other + "}"));
-                game.Wait(6);
-                Assert.Equal(new[] { 1, 2 }, new[] { Bean(control, 1).playerData.roundData.linesNum[1].tiling, Bean(control, 1).playerData.roundData.linesNum[1].num });
+                Assert.True(InRoom.WaitFor(game, () => Bean(control, 1).playerData.roundData.linesNum[1].num == 2, 15));
+                Assert.Equal(1, Bean(control, 1).playerData.roundData.linesNum[1].tiling);
 
                 game.Server.Push(room, Env(208, "{\"surrenderPlayerId\":0,\"winner\":[" + other + "],\"playerlist\":[{\"playerId\":" + other + ",\"playerScore\":12,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":" + me + ",\"playerScore\":3,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}"));
                 game.Wait(3);
