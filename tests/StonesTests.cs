@@ -115,5 +115,105 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
+    
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void OnlineGameDealsTheServersTableSendsTheGemsTakenAndShowsTheOthersMoveAndTheEnd()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Stones);
+                int room = InRoom.Create(game, 2);
+                int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
+                var sent = new System.Collections.Generic.List<string>();
+                game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
+                // the room as the lobby holds it once the second player sits and the server starts the game
+                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                EngineHost.Build(() =>
+                {
+                    NetRecvMsgStones.ResetBeforeLoadStones(GameMode.Online);
+                    SwitchScene.nextSceneName = GameType.Stones.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+                game.Wait(0.5f);
+                var control = game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+
+                // the table the server deals: the guide's first table
+                var table = LitJson.JsonMapper.ToObject<Stones.SynData>(Stones.DataResources.instance().guideStrings[0]).game;
+                table.cardList.levelOne.InsertRange(0, table.frontCard.GetRange(8, 4));
+                table.cardList.levelTwo.InsertRange(0, table.frontCard.GetRange(4, 4));
+                table.cardList.levelThree.InsertRange(0, table.frontCard.GetRange(0, 4));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table)));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + me + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                Assert.Equal(12, Player.Commands.Find("/Canvas/Root/showCardsLayer").transform.Cast<Transform>().Count(t => t.name == "Prefab_card(Clone)"));
+
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"white\\\":1") && m.Contains("\\\"blue\\\":1") && m.Contains("\\\"green\\\":1"));
+
+                // the server passes the user's move back, then the other player's: two reds
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + me + ",\"action\":2,\"white\":1,\"blue\":1,\"green\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + other + ",\"seatnum\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + other + ",\"action\":2,\"red\":2}"));
+                var them = ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == other);
+                Assert.True(InRoom.WaitFor(game, () => them.bean.stones.red == 2 || them.actionBean.stones_click.Count(g => g.GetComponent<Stones.Stone>().index == 18) == 2, 10));
+                Assert.Equal(3, ((GameObject)Field(control, "me")).GetComponent<Stones.Player>().bean.stones.allStoneNum());
+
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":" + other + ",\"gamecosttime\":60,\"countor\":1,\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"seatnum\":0,\"score\":0},{\"userid\":" + other + ",\"nickname\":\"乙\",\"seatnum\":1,\"score\":0}]}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+    
+        [Fact]
+        public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
+        {
+            using (var game = new Game())
+            {
+                game.Wait(0.5f);
+                // a record of two players' game, watched by a third: the replay feeds the messages to the room handler
+                EngineHost.Build(() =>
+                {
+                    NetManager.Instance().userData.gameid = (int)GameType.Stones;
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 501, nickName = "甲", seatNum = 0 });
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
+                    NetManager.Instance().userData.curRoomData.maxNum = 2;
+                    NetRecvMsgStones.ResetBeforeLoadStones(GameMode.History);
+                    SwitchScene.nextSceneName = GameType.Stones.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+                game.Wait(0.5f);
+                var control = game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+                System.Action<Stones.ReceiveMessageType, string> replay = (code, body) => EngineHost.Build(() => NetManager.Instance().netRecvMsg.RecvMessageInGame(Env((int)code, body)));
+
+                var table = LitJson.JsonMapper.ToObject<Stones.SynData>(Stones.DataResources.instance().guideStrings[0]).game;
+                table.cardList.levelOne.InsertRange(0, table.frontCard.GetRange(8, 4));
+                table.cardList.levelTwo.InsertRange(0, table.frontCard.GetRange(4, 4));
+                table.cardList.levelThree.InsertRange(0, table.frontCard.GetRange(0, 4));
+                replay(Stones.ReceiveMessageType.MessageType_START, "{}");
+                replay(Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table));
+                replay(Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":501,\"seatnum\":0}");
+                replay(Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":501,\"action\":2,\"white\":1,\"blue\":1,\"red\":1}");
+                var first = ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == 501);
+                Assert.True(InRoom.WaitFor(game, () => first.bean.stones.allStoneNum() == 3 || first.actionBean.stones_click.Count == 3, 10));
+                // a viewer takes nothing
+                Player.Commands.Click(TableStone(19));
+                Assert.Equal("Wait", State(control));
+
+                replay(Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":502,\"gamecosttime\":60,\"countor\":1,\"playerlist\":[{\"userid\":501,\"nickname\":\"甲\",\"seatnum\":0,\"score\":0},{\"userid\":502,\"nickname\":\"乙\",\"seatnum\":1,\"score\":0}]}");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
     }
 }
