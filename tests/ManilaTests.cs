@@ -138,5 +138,24 @@ namespace Tests
                 Assert.Equal("P2", Text(game, "/Game/panelGameOver/playerRankInfo2/TextNickname"));
             }
         }
+
+        [Fact]
+        public void WatchShowsWhoActsButNoPanelsThenTheRanking()
+        {
+            using (var game = new Game())
+            {
+                var table = new Table(game, GameType.Manila, 3, seated: false);
+                Assert.Equal(RunMode.Watch, MNL_MainGame.mode);
+                string players = string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                Assert.False(game.Find("/Game/panelPlayerSelf").activeSelf);
+                table.Push(11, "{\"seatnum\":1,\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                Assert.False(game.Find("/Game/panelBuyStock").activeSelf);
+                Assert.Contains("P1", Text(game, "/Game/panelGameActionHint/gameObjectHint/TextHint"));
+                table.Push(29, "[{\"userid\":" + table.UserIds[1] + ",\"nickname\":\"P1\",\"iconurl\":\"\",\"seatnum\":1,\"money\":44,\"exp\":0,\"gold\":0,\"standings\":0,\"iscomplete\":false}]");
+                Assert.Equal("44", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
+            }
+        }
     }
 }
