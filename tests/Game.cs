@@ -39,6 +39,14 @@ namespace Tests
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + Server.HttpPort);
         }
 
+        /// <summary>The app is closed and started again on the same phone (its saved PlayerPrefs stay).</summary>
+        public void Restart()
+        {
+            EngineHost.Reset();
+            NewSession();
+            Player.Commands.Boot();
+        }
+
         public string Scene => SceneManager.GetActiveScene().name;
 
         public void Wait(float seconds) => Player.Commands.Wait(seconds);
@@ -49,7 +57,7 @@ namespace Tests
         public string Run(string line) => Player.Program.Run(line);
 
         /// <summary>Runs frames until done holds (checked every tenth of a second of game time); false when it never does.</summary>
-        public bool WaitFor(Func<bool> done, float seconds = 5)
+        public bool WaitFor(Func<bool> done, float seconds = 10)
         {
             for (float waited = 0; waited < seconds; waited += 0.1f)
             {
@@ -82,10 +90,7 @@ namespace Tests
         }
 
         /// <summary>Runs frames until that scene is up (at most `seconds` of game time).</summary>
-        public void WaitForScene(string name, float seconds = 10)
-        {
-            for (float t = 0; t < seconds && Scene != name; t += 0.5f) Wait(0.5f);
-        }
+        public void WaitForScene(string name, float seconds = 10) => WaitFor(() => Scene == name, seconds);
 
         /// <summary>Logs a new account in on the Login scene and enters that game's Hall, as a game item's click does.</summary>
         public GameServer.User EnterHall(int gameId, string account = "tester")

@@ -128,7 +128,7 @@ namespace UnityEngine
 
         static int LengthFor(FieldInfo f, Type element)
         {
-            if (Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out int n)) return n;
+            if (Lengths.TryGetValue(f.DeclaringType.FullName + "." + f.Name, out int n) || Lengths.TryGetValue(f.DeclaringType.Name + "." + f.Name, out n)) return n;
             return element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element) ? ArrayLength : AssetArrayLength;
         }
         const int MaxDepth = 2;
@@ -192,6 +192,8 @@ namespace UnityEngine
             }
             if (v == null && typeof(Events.UnityEventBase).IsAssignableFrom(ft) && !ft.IsAbstract)
                 f.SetValue(owner, Activator.CreateInstance(ft, true));
+            // a serialized curve is never null in a loaded scene
+            if (v == null && ft == typeof(AnimationCurve)) f.SetValue(owner, new AnimationCurve());
         }
 
         internal static Object Make(Type type, Component owner, string name, int depth)

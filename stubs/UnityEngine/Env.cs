@@ -88,7 +88,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        static string s_PersistentDataPath;
+        internal static string s_PersistentDataPath;
         internal static readonly List<string> s_OpenedUrls = new List<string>();
         internal static bool s_QuitRequested;
 
@@ -132,7 +132,10 @@ namespace UnityEngine
         {
             s_OpenedUrls.Clear();
             s_QuitRequested = false;
+            s_PersistentDataPath = null;   // read again: a new run may name another folder
             logMessageReceivedThreaded = null;
+            // read again: a host that starts another install sets UNITY_PERSISTENT_DATA_PATH first
+            s_PersistentDataPath = null;
         }
     }
 

@@ -38,13 +38,8 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
-            foreach (GameObject root in s_Roots)
-                foreach (GameObject g in Walk(root, true))
-                {
-                    g.m_Destroyed = true;
-                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
-                }
+            // what the old run made is gone (a singleton holding one sees it destroyed, as after a restart)
+            foreach (GameObject root in s_Roots) MarkDestroyed(root.transform);
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -54,6 +49,14 @@ namespace UnityEngine
             s_BuiltDuringLoad.Clear();
             AssetBuildDepth = 0;
             LoadDepth = 0;
+        }
+
+        static void MarkDestroyed(Transform t)
+        {
+            if (t == null) return;
+            foreach (Component c in t.gameObject.m_Components) if (!(c is null)) c.m_Destroyed = true;
+            t.gameObject.m_Destroyed = true;
+            foreach (Transform child in t.m_Children) MarkDestroyed(child);
         }
 
         // ---- reflection calls -------------------------------------------------------------------
@@ -248,17 +251,16 @@ namespace UnityEngine
             if (path.StartsWith("/"))
             {
                 string[] parts = path.Substring(1).Split('/');
+                // "Name[N]" (host paths only) is the Nth (from 0) of the roots or children of that name
+                int rootSkip = Nth(ref parts[0]);
                 foreach (GameObject root in s_Roots.ToArray())
                 {
-                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf)) continue;
+                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf) || rootSkip-- > 0) continue;
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
-                        // "Name[N]" (host paths only) is the Nth (from 0) of the children of that name
                         string name = parts[i];
-                        int nth = 0, open = name.LastIndexOf('[');
-                        if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out nth)) name = name.Substring(0, open);
-                        else nth = 0;
+                        int nth = Nth(ref name);
                         Transform next = null;
                         foreach (Transform c in cur.m_Children)
                             if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
@@ -276,6 +278,14 @@ namespace UnityEngine
             return null;
         }
 
+        static int Nth(ref string name)
+        {
+            int open = name.LastIndexOf('[');
+            if (open <= 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n)) return 0;
+            name = name.Substring(0, open);
+            return n;
+        }
+
         internal static GameObject FindGameObject(string path)
         {
             GameObject found = Resolve(path, false);
@@ -289,7 +299,7 @@ namespace UnityEngine
                 root = new GameObject(parts[0], false, null) { m_Placeholder = true };
             }
             Transform t = FindChild(root.transform, string.Join("/", parts, 1, parts.Length - 1), true);
-            return t.gameObject;
+            return t == null ? null : t.gameObject;
         }
 
         internal static GameObject FindWithTag(string tag)
