@@ -74,7 +74,7 @@ namespace Tests
 
         static string GameOver(Table table) =>
             "{\"wintype\":2,\"playerroles\":[6,3,1,4,5],\"players\":[" + string.Join(",", Enumerable.Range(0, 5).Select(i => "{\"seatnum\":" + i + ",\"nickname\":\"" + (i == 0 ? "Alice" : "P" + i) + "\"}"))
-            + "],\"exp_10001\":10,\"gold_10001\":-5,\"stand_10001\":1}";
+            + "],\"exp_" + table.UserIds[0] + "\":10,\"gold_" + table.UserIds[0] + "\":-5,\"stand_" + table.UserIds[0] + "\":1}";
 
         [Fact]
         public void OnlineTheAssassinPlaysARoundAndKillsMerlin()
@@ -120,7 +120,7 @@ namespace Tests
                 Click("/Canvas/GameRoot/bottom/ButtonConfirm");
                 game.Wait(0.5f);
                 Assert.Equal(new[] { "1304 {\"teammembers\":[0,2]}", "1306 {\"votetype\":1}", "1309 {\"votetype\":0}", "1309 {\"votetype\":1}", "1316 {\"toindex\":1}" },
-                    table.TakeSent().Select(m => m["code"] + " " + ((string)m["body"]).Replace(",\"userid\":\"10001\"", "")));
+                    table.TakeSent().Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
 
                 table.Push(1316, "{\"result\":1,\"index\":0,\"toindex\":1}");
                 Assert.Equal("1号玩家刺杀2号玩家", Text(game, "/Canvas/GameRoot/panelAssassinResult/Text"));

@@ -36,7 +36,7 @@ namespace Tests
                 + ",\"quitlist\":" + J("[{\"seatNum\":3,\"role\":4}]") + ",\"success\":2}");
             t.Game.Wait(3);
             Assert.Equal("1 2 号玩家进行抢劫", Text(t.Game, "/Canvas/GameRoot/bottom/TextProcessTip"));
-            t.Push(1799, "[{\"userid\":10001,\"nickname\":\"Alice\",\"avatarUrl\":\"\",\"sortnum\":1,\"score\":375,\"addExp\":10,\"addGold\":5,\"addStanding\":1,\"iswin\":1}]");
+            t.Push(1799, "[{\"userid\":" + t.UserIds[0] + ",\"nickname\":\"Alice\",\"avatarUrl\":\"\",\"sortnum\":1,\"score\":375,\"addExp\":10,\"addGold\":5,\"addStanding\":1,\"iswin\":1}]");
             Assert.Equal("游戏结束", Text(t.Game, "/Canvas/GameRoot/bottom/TextProcessTip"));
             Assert.NotNull(t.Game.Find("/Canvas/GameRoot/GameOver"));
         }
@@ -81,7 +81,7 @@ namespace Tests
                 Assert.True(game.Find("/Canvas/GameRoot/playerRoot/seat3/ImageQuit").activeSelf);
                 Assert.Equal(new[] { "1703 {\"index\":0,\"role\":2}", "1707 {\"index\":0,\"toindex\":1,\"dealnum\":5}", "1709 {\"index\":0,\"toindex\":2}",
                         "1714 {\"index\":0,\"role\":2}", "1716 {\"index\":0,\"attitude\":1}", "1711 {\"index\":0,\"playerstate\":1}" },
-                    t.TakeSent().Where(m => (int)m["code"] != 119).Select(m => m["code"] + " " + ((string)m["body"]).Replace(",\"userid\":10001", "")));
+                    t.TakeSent().Where(m => (int)m["code"] != 119).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
                 RobAndEnd(t);
             }
         }
