@@ -205,6 +205,36 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
             playerBean.score += cardBean.score;
             PlayerAddScore(seatNum, cardBean.score);
         }
+        // The gold cards and the score cards the park now earns go to the seat, as for the own card.
+        BearsPark_Tool.JudgePlayerReceiveAGoldCard(playerBean, goldCardBeansList, (listIndex, cardBeans, mapBeans) => {
+            BearsPark_GoldCardBean goldCardBean = goldCardBeansList[listIndex][goldCardBeansList[listIndex].Count - 1];
+            goldCardBeansList[listIndex].Remove(goldCardBean);
+            playerBean.goldCards.Add(goldCardBean);
+            playerBean.score += goldCardBean.score;
+            GameObject goldCard = goldCards[listIndex][goldCards[listIndex].Count - 1];
+            goldCards[listIndex].Remove(goldCard);
+            Destroy(goldCard);
+            PlayerAddScore(seatNum, goldCardBean.score);
+        });
+        BearsPark_Tool.JudgePlayerFinishAMap(playerBean, map => {
+            BearsPark_ScoreCardBean scoreCardBean = scoreCardBeans[scoreCardBeans.Count - 1];
+            scoreCardBeans.RemoveAt(scoreCardBeans.Count - 1);
+            playerBean.scoreCards.Add(scoreCardBean);
+            playerBean.score += scoreCardBean.score;
+            GameObject scoreCard = scoreCards[scoreCards.Count - 1];
+            scoreCards.Remove(scoreCard);
+            Destroy(scoreCard);
+            PlayerAddScore(seatNum, scoreCardBean.score);
+            foreach (var piceBean in map.pices)
+            {
+                if (piceBean.actionType == (int)BEARSPARK_ACTION_TYPE.GET_SCORE_CARD)
+                {
+                    piceBean.filled = true;
+                    scoreCardBean.xyOnMap = piceBean.mapXy;
+                    break;
+                }
+            }
+        });
 
         Transform parent = transform_playersMaps[seatNum].GetChild(1);
         cardControl.transform.SetParent(parent, false);
