@@ -105,6 +105,7 @@ namespace Player
                 "/DominionCards/" + c + "/front: Image Dominion_Card",
                 "/DominionCards/" + c + "/back: Image",
                 "/DominionCards/" + c + "/front/CardImage: Image",
+                "/DominionCards/" + c + "/front/lightImage: Image",
                 "/DominionCards/" + c + "/front/NumBg: Image",
                 "/DominionCards/" + c + "/front/Num: Text",
             }))).ToArray(),
@@ -190,6 +191,11 @@ namespace Player
             }
             // the game-over panel is made from its prefab when the game ends; scenes don't hold one
             EngineHost.NotInScenes.Add("GameOver");
+            // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
+            EngineHost.NotInScenes.Add("front");
+            // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
+            EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
+            EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);
             foreach (KeyValuePair<string, string> prefab in Prefabs)
             {
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;
