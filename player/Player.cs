@@ -24,8 +24,28 @@ namespace Player
 
         public static GameObject Find(string path)
         {
-            GameObject go = EngineHost.Resolve(path, true);
+            GameObject go = path.IndexOf('[') < 0 ? EngineHost.Resolve(path, true) : FindNth(path);
             if (go == null) throw new ArgumentException("no object at " + path);
+            return go;
+        }
+
+        // "/ROOT/NAME[N]/...": the Nth (from 0) of the children named NAME, for clones that share one name
+        static GameObject FindNth(string path)
+        {
+            string[] parts = path.Trim('/').Split('/');
+            GameObject go = EngineHost.Resolve("/" + parts[0], true);
+            for (int i = 1; i < parts.Length && go != null; i++)
+            {
+                string name = parts[i];
+                int n = 0, open = name.IndexOf('[');
+                if (open >= 0)
+                {
+                    n = int.Parse(name.Substring(open + 1, name.IndexOf(']') - open - 1));
+                    name = name.Substring(0, open);
+                }
+                Transform found = go.transform.Cast<Transform>().Where(t => t.name == name).Skip(n).FirstOrDefault();
+                go = found != null ? found.gameObject : null;
+            }
             return go;
         }
 
@@ -61,6 +81,13 @@ namespace Player
             EngineHost.Build(() => EngineHost.Click(go));
         }
 
+        /// <summary>A pointer drag of the object by (dx, dy) screen units: begin-drag, drag, end-drag.</summary>
+        public static void Drag(string path, float dx, float dy)
+        {
+            GameObject go = Find(path);
+            EngineHost.Build(() => EngineHost.Drag(go, new Vector2(dx, dy)));
+        }
+
         public static void Type(string path, string text)
         {
             GameObject go = Find(path);
@@ -70,6 +97,8 @@ namespace Player
         public static void Key(string name)
         {
             EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+            // down in one frame, up in the next
+            EngineHost.Step();
             EngineHost.Step();
         }
 

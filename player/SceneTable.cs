@@ -11,7 +11,8 @@ namespace Player
     {
         // scene -> lines "PATH: Component field=PATH Component ..."; a path starting with '!' is built inactive;
         // field=PATH sets a serialized field of the component before it to the object at PATH (relative to
-        // the line's object unless it starts with '/'); a GameObject[] field takes PATH,PATH...; an int field a number
+        // the line's object unless it starts with '/', or the Resources asset at PATH for @PATH); a field holding no object (field.member=VALUE too) gets VALUE;
+        // an array or list field takes PATH,PATH... or PATH/* (the children of PATH)
         public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
         {
             ["Splash"] = new[] {
@@ -24,7 +25,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update prefabSetup=@Prefabs/UI/SetupDlg prefabBindPhoneSetPwd=@Prefabs/UI/BindPhoneSetPwdDlg",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -32,19 +33,38 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/BottomPanel/3: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/4: Button",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/MaskEn: NotificationAnimation",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
+                "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
+                "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
+                "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "/Canvas/UIRoot/PopWindow: ",
+                "!/Canvas/Personal: ",
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/Hall: HallDlg",
+                "/Canvas/Hall: HallDlg scrollView=ScrollView",
+                "/Canvas/Hall/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RoomItem SG.InitOnStart DragScrollView",
+                "/Canvas/Hall/Top/ImageBG/ImageTrump/NotificationHall: NotificationAnimation",
+                "!/Canvas/Hall/AskInputPwd: ",
+                "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
+                "!/Canvas/Hall/AskReturnGame: ",
                 "/Canvas/HallBottom: HallBottomDlg",
                 "!/Canvas/Room: RoomDlg",
+                "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
+                "!/Canvas/CreateRoom: CreateRoomDlg",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
+                "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
+                "!/Canvas/Personal: PersonalDlg",
+                "!/Canvas/OtherPlayer: ",
+                "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
             },
             ["Shop"] = new[] {
@@ -57,30 +77,83 @@ namespace Player
             ["Carcassonne"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Canvas/GameTop: CCS_GameTopDlg",
+                "/Canvas/GameTop/ImageBg/Title: Text",
                 "/Canvas/GameBottom: CCS_GameBottomDlg",
+                "!/Canvas/TileLibrary: CCS_GameTileLibraryDlg",
+                "!/Canvas/GameEnd: CCS_GameEndDlg playerScore0=Scores/playerScore0",
+                "/Canvas/GameEnd/Scores: ContentSizeFitter",
+                "!/Canvas/GameEnd/Scores/playerScore0: AsyncImageDownload",
+                "!/Canvas/GainScore: CCS_GainScoreDlg",
+                "!/Canvas/StartGameFailDlg: CCS_StartGameFailDlg",
+                "!/Canvas/Replay: ReplayDlg",
+                "!/Canvas/Tutorial: CCS_Tutorial goAsk=Ask stepProcess=StepProcess",
+                "!/Canvas/Tutorial/StepProcess/0: ",
+                "!/Canvas/Tutorial/StepProcess/1: ",
+                "!/Canvas/Tutorial/StepProcess/2: ",
+                "!/Canvas/Tutorial/StepProcess/3: ",
+                "!/Canvas/Tutorial/StepProcess/4: ",
+                "!/Canvas/Tutorial/StepProcess/5: ",
+                "!/Canvas/Tutorial/StepProcess/6: ",
+                "!/Canvas/Tutorial/StepProcess/7: ",
+                "!/Canvas/Tutorial/StepProcess/8: ",
+                "!/Canvas/Tutorial/StepProcess/9: ",
+                "!/Canvas/Tutorial/StepProcess/10: ",
+                "!/Canvas/Tutorial/StepProcess/11: ",
+                "!/Canvas/Tutorial/StepProcess/12: ",
+                "!/Canvas/Tutorial/StepProcess/13: ",
+                "!/Canvas/Tutorial/StepProcess/14: ",
                 "/Main Camera: Camera CCS_CameraController",
                 "/AudioManager: CCS_AudioManager",
+                "/TileRoot/Background: SpriteRenderer",
                 "/TileRoot: CCS_TilesMgr",
             },
             ["Manila"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "!/Canvas/PanelGuideNotice: MNL_PanelGameGuideNotice",
                 "/Main Camera: Camera MNL_GameCamera",
-                "/Game: MNL_MainGame",
-            },
+                "/GameGuide: MNL_GameGuide",
+                // the four goods hold their ship seats (goods 0 jade, 1 nutmeg, 2 silk, 3 ginseng)
+                "/Game/Goods/stock0: Goods id=0 coinnum=36",
+                "/Game/Goods/stock1: Goods id=1 coinnum=24",
+                "/Game/Goods/stock2: Goods id=2 coinnum=30",
+                "/Game/Goods/stock3: Goods id=3 coinnum=18",
+            }.Concat(Enumerable.Range(0, 24).Select(i => "/Game/" + (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1))
+                + "/seat" + i + ": CircleCollider2D RedCostButton ID=" + i + " cost=" + new[] { 2, 5, 5, 5, 4, 3, 2, 2, 3, 4, 0, 2, 3, 4, 3, 4, 5, 1, 2, 3, 3, 4, 5, 5 }[i]))
+            .Concat(Enumerable.Range(0, 3).Select(i => "/Game/Ships/ship" + i + ": SpriteRenderer BoxCollider2D AudioSource Ship id=" + i))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i + ": PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Game/panelGameOver/playerRankInfo" + i + ": PanelPlayerRankInfo AsyncImageDownload"))
+            .Concat(new[] {
+                "/Game/Pirates: BoxCollider2D Pirates redCostButton_Pirate1=/Game/Board/seat2 redCostButton_Pirate2=/Game/Board/seat3",
+                "/Game: MNL_MainGame pirates=Pirates ships=Ships/ship0,Ships/ship1,Ships/ship2 ports=SeaPort/portA,SeaPort/portB,SeaPort/portC,Wreck/wreckA,Wreck/wreckB,Wreck/wreckC"
+                    + " goods=Goods/stock0,Goods/stock1,Goods/stock2,Goods/stock3 panelPlayers=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i))
+                    + " redCostButtons=" + string.Join(",", Enumerable.Range(0, 24).Select(i => (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1)) + "/seat" + i)),
+                "/Game/dicesRock: DicesRock dices=dice0,dice1,dice2,dice3",
+                "/Game/panelGameOver: PanelGameOver playerRankInfo=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "playerRankInfo" + i)),
+            }).ToArray(),
             ["Stones"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/Root: StonesGame",
             },
             ["Bricks"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Root: Bricks.GameControl",
+                "/Root: Bricks.GameControl Prefab_dish=@Bricks/Dish",
+                "/Root/view_showBoard_Lines1: UIPlaceControl line=1",
+                "/Root/view_showBoard_Lines2: UIPlaceControl line=2",
+                "/Root/view_showBoard_Lines3: UIPlaceControl line=3",
+                "/Root/view_showBoard_Lines4: UIPlaceControl line=4",
             },
             ["CatanIsland"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Root: CatanIsland.GameControl",
             },
             ["BearsPark"] = new[] {
-                "/Root: BearsPark_GameControl",
+                // four seats and their parks; a park holds its maps (child 0) and its cards (child 1)
+                "/Root/Maps/M0/0: ", "/Root/Maps/M0/1: ", "/Root/Maps/M1/0: ", "/Root/Maps/M1/1: ",
+                "/Root/Maps/M2/0: ", "/Root/Maps/M2/1: ", "/Root/Maps/M3/0: ", "/Root/Maps/M3/1: ",
+                "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
+                "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
+                "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3",
             },
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -111,14 +184,37 @@ namespace Player
             }))).ToArray(),
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
-                "/Game: Duel_Game",
+                "/Game/AudioManager: Duel_AudioManager",
+                "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "!/Canvas/GameGuide: Duel_Guide",
+                "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
+                "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
+                "!/Canvas/PanelConfirmWonderFoundation: Duel_PanelConfirmWonderFoundation",
+                "!/Canvas/PanelSelectWonderCard: Duel_PanelSelectWonderCard",
+                "!/Canvas/PanelSeeOrBuildWonderCard: Duel_PanelSeeOrBuildWonderCard",
+                "!/Canvas/PanelBuildDevelopCard: Duel_PanelBuildDevelopCard",
+                "!/Canvas/PanelSelectNewEraPlayerStart: Duel_PanelSelectNewEraPlayerStart",
+                "!/Canvas/PanelSeeOrBuildEraCards: Duel_PanelSeeOrBuildEraCards",
+                "!/Canvas/PanelGameOver: Duel_PanelGameOver",
+                "!/Canvas/PanelAdmitGameDefeat: Duel_PanelAdmitGameDefeat",
+                "!/Canvas/PanelGameActionHint: Duel_PanelGameActionHint",
+                "/Game: Duel_Game panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
+                    "panelSelectWonderCard=/Canvas/PanelSelectWonderCard panelBuildEraCard=/Canvas/PanelBuildEraCard " +
+                    "panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard panelBuildDevelopCard=/Canvas/PanelBuildDevelopCard " +
+                    "panelSelectNewEraPlayerStart=/Canvas/PanelSelectNewEraPlayerStart panelSeeOrBuildEraCards=/Canvas/PanelSeeOrBuildEraCards " +
+                    "panelGameOver=/Canvas/PanelGameOver panelAdmitGameDefeat=/Canvas/PanelAdmitGameDefeat panelGameActionHint=/Canvas/PanelGameActionHint",
             },
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
-                "/Game: Art_Game",
-            },
+                "!/Game/panelBidLandDialog: Art_PanelBidLandDialog",
+                "/Game/panelBidLandDialog/scrollPrice: InfinityGridLayoutGroup",
+            }.Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
+                "/Game: Art_Game panelPlayers=Players/*",
+            }).ToArray(),
             ["Santorini"] = new[] {
                 "/Root: Santorini.GameControl",
             },
@@ -150,40 +246,158 @@ namespace Player
             },
             ["Citadels"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
+                "/Canvas/PanelPlayers/PanelPlayer0: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer1: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer2: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer3: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer4: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer5: Cita_PanelPlayer AsyncImageDownload",
+                "/Canvas/PanelPlayers/PanelPlayer6: Cita_PanelPlayer AsyncImageDownload",
+                "/SpriteManager: Cita_SpriteManager",
                 "/RobotGameJudge: Cita_RobotGameJudge",
                 "/GameGuide: Cita_GameGuide",
-                "/Game: Cita_Game",
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": ")).Concat(new[] {
+                "/Canvas/PanelTop: Cita_PanelTop",
+                "/Canvas/PanelVoice: Cita_PanelVoice",
+                "!/Canvas/PanelPreviewOrDestroyCard: Cita_PanelPreviewOrDestroyCard",
+                "/Game: Cita_Game panelTop=/Canvas/PanelTop panelVoice=/Canvas/PanelVoice panelPreviewOrDestroyCard=/Canvas/PanelPreviewOrDestroyCard" +
+                    " panelPlayerList=" + string.Join(",", Enumerable.Range(0, 7).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
             ["Uno"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/GameController: Uno_GameController",
+                "/Canvas/Players/0: Uno_Player",
+                "/Canvas/Players/1: Uno_Player",
+                "/Canvas/Players/2: Uno_Player",
+                "/Canvas/Players/3: Uno_Player",
+                "/Canvas/Players/4: Uno_Player",
+                "/Canvas/Players/5: Uno_Player",
+                "/Canvas/CardsBtm: Uno_CardsBtmController",
+                "/Canvas/ChoosePlayerNum: Uno_ChoosePlayerNumDlg",
+                "!/Canvas/ChooseColor: Uno_ChooseColorDlg",
+                "!/Canvas/Doubt: Uno_DoubtDlg",
+                "!/Canvas/GameEnd: Uno_GameEndDlg",
+                "!/Canvas/Tutorial: Uno_Tutorial goAskSkip=ImageAskSkip goGuide=Guide",
+                "/AudioManager: Uno_AudioManager",
+                "/Canvas/GameController: Uno_GameController playerRoot=/Canvas/Players cardsBtmRoot=/Canvas/CardsBtm chooseColor=/Canvas/ChooseColor gameEnd=/Canvas/GameEnd choosePlayerNum=/Canvas/ChoosePlayerNum",
             },
             ["Saboteur"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: Saboteur.Saboteur_GameRootControl",
-            },
+                "!/Prefabs: ",
+            }.Concat(Enumerable.Range(5, 27).Concat(Enumerable.Range(109, 26)).Select(id => "/Prefabs/card" + id + ": Saboteur.Saboteur_Card Button CanvasGroup"))
+            .Concat(Enumerable.Range(0, 8).Select(i => "/Canvas/GameRoot/PlayerRoot/Player" + i + ": AsyncImageDownload Saboteur.Saboteur_PlayerItem"))
+            .Concat(Enumerable.Range(0, 45).Select(i => "/Canvas/GameRoot/MazeRoot/Pos" + i + ": Saboteur.Saboteur_PosAchor"))
+            .Concat(new[] {
+                "!/Canvas/GameRoot/MazeConfirm: Saboteur.Saboteur_MazeConfirm",
+                "!/Canvas/GameRoot/RepairConfirm: Saboteur.Saboteur_RepairConfirm",
+                "!/Canvas/GameRoot/GameGuide: Saboteur.Saboteur_GameGuide",
+                "/Canvas/GameRoot: Saboteur.Saboteur_GVoiceControl Saboteur.Saboteur_GameRootControl playerRoot=PlayerRoot mazeRoot=MazeRoot " +
+                    "handCardRoot=HandCardRoot mazeConfirm=MazeConfirm repairConfirm=RepairConfirm gameGuide=GameGuide cardPrefabs=/Prefabs/*",
+            }).ToArray(),
             ["Gizmos"] = new[] {
                 "/Root: Gizmos_GameControl",
+                // a counter digit sits in a box inside its flag, behind the flag's highlight (child 0)
+                "!/Root/buff_buildCard2Minus1Ball/Light: Image",
+                "/Root/buff_buildCard2Minus1Ball/Count/Num: Image",
+                "!/Root/buff_buildOrderCardMinus1Ball/Light: Image",
+                "/Root/buff_buildOrderCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_buildSearchCardMinus1Ball/Light: Image",
+                "/Root/buff_buildSearchCardMinus1Ball/Count/Num: Image",
+                "!/Root/buff_freeBuildCard1Num/Light: Image",
+                "/Root/buff_freeBuildCard1Num/Count/Num: Image",
+                "!/Root/flag_chooseNum/Light: Image",
+                "/Root/flag_chooseNum/Count/Num: Image",
+                "!/Root/flag_orderNum/Light: Image",
+                "/Root/flag_orderNum/Count/Num: Image",
+                "!/Root/flag_searchNum/Light: Image",
+                "/Root/flag_searchNum/Count/Num: Image",
+                "/Root: Gizmos_GameControl image_buildCard2Minus1Ball=buff_buildCard2Minus1Ball/Count/Num image_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball/Count/Num"
+                    + " image_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball/Count/Num image_freeBuildCard1Num=buff_freeBuildCard1Num/Count/Num"
+                    + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
+                    + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
+                    + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
             },
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Spice_SpriteManager",
-                "/PrefabsManager: Spice_PrefabsManager",
+                // the card prefabs (kept under an inactive holder): a card shows its spices in the images of its Region
+                "!/PrefabsManager/Prefabs: ",
+                "/PrefabsManager/Prefabs/tableTraderCard: Image Spice_TableTraderCard",
+                "/PrefabsManager/Prefabs/tableScoreCard: Image Spice_TableScoreCard",
+                "/PrefabsManager/Prefabs/handTraderCard: Image Spice_HandTraderCard",
+                "/PrefabsManager/Prefabs/playerHandTraderCard: Image Spice_PlayerTraderCard",
+                "/PrefabsManager: Spice_PrefabsManager tableTraderCard=Prefabs/tableTraderCard tableScoreCard=Prefabs/tableScoreCard" +
+                    " handTraderCard=Prefabs/handTraderCard playerHandTraderCard=Prefabs/playerHandTraderCard",
                 "/GameGuide: Spice_GameGuide",
-                "/Game: Spice_Game",
-            },
+            }.Concat(Enumerable.Range(0, 14).Select(i => "!/GameGuide/Step_" + i + ": "))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i + ": Spice_PanelPlayer AsyncImageDownload"))
+            .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard: Image Spice_PlayerTraderCard")))
+            .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i + ": Image Spice_TableTraderCard"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i + ": Image Spice_TableScoreCard"))
+            .Concat(new[] { "/PrefabsManager/Prefabs/tableTraderCard", "/PrefabsManager/Prefabs/tableScoreCard", "/PrefabsManager/Prefabs/handTraderCard", "/PrefabsManager/Prefabs/playerHandTraderCard" }
+                .Concat(Enumerable.Range(0, 5).SelectMany(i => new[] { "Right", "Center" }.Select(side => "/Canvas/PanelPlayers/PanelPlayer" + i + "/Content/" + side + "/UsedCardHeap/UsedTraderCard")))
+                .Concat(Enumerable.Range(0, 6).Select(i => "/Canvas/PanelTable/TraderCards/Card" + i))
+                .Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelTable/ScoreCards/Card" + i))
+                .SelectMany(card => Enumerable.Range(0, 9).Select(i => card + "/Region/" + i + ": Image")))
+            .Concat(new[] {
+                "/Canvas/PanelTable: Spice_PanelTable tableTraderCardList=" + string.Join(",", Enumerable.Range(0, 6).Select(i => "TraderCards/Card" + i)) +
+                    " tableScoreCardList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "ScoreCards/Card" + i)),
+                "/Game: Spice_Game panelTable=/Canvas/PanelTable panelPlayerList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+            }).ToArray(),
         };
 
-        // Resources prefabs whose components run without anybody asking for them
+        // Resources prefabs whose components run without anybody asking for them ("Component ...; CHILD: Component ...")
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
         {
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
+            ["Prefabs/PKGameItem"] = "PKGameItem",
+            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg",
+            ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
+                "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
+            ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",
+            ["Prefabs/UI/Update"] = "UpdateDlg; ImageBG/Btn/ButtonLater: Button; BtnClose: Button",
+            ["Prefabs/UI/FindPwd"] = "FindPwdDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode" +
+                "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
+            ["Prefabs/UI/Register"] = "RegisterDlg phoneNumber=NavigationBar/InputField/InputFieldMobileNum codeInput=NavigationBar/InputField/VerificationCode" +
+                "; NavigationBar/InputField/InputFieldNickname: InputField; NavigationBar/InputField/InputFieldPwd: InputField" +
+                "; NavigationBar/InputField/InputFieldPwdAg: InputField; NavigationBar/InputField/InputFieldInvitationCode: InputField",
+            ["Prefabs/RoomItem"] = "RoomItem",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
+            ["Prefabs/UI/LoadReplay"] = "LoadReplay",
+            ["Prefabs/UI/Replay"] = "ReplayDlg",
+            ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
+        };
+
+        // "Class.field" -> how many elements a serialized array that no scene line fills holds
+        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
+        {
+            ["Cita_SpriteManager.heroSprites"] = 9,
+            ["Cita_SpriteManager.cardSprites"] = 30,
+            ["Spice_SpriteManager.traderCardDesign"] = 45,
+            ["Spice_SpriteManager.scoreCardDesign"] = 36,
+            ["Art_PanelTable.objectBidPos"] = 3,
+            ["PanelBuyStock.stocks"] = 4, ["PanelBuyStock.nums"] = 4, ["PanelBuyStock.prices"] = 4,
+            ["PanelSelectStock.stockStatus"] = 4, ["PanelSelectStock.stockSelected"] = 4, ["PanelShipSetPoint.textSteps"] = 3,
+            ["PanelNavigatorMoveShip.textPoint"] = 3, ["PanelNavigatorMoveShip.textCurrentPoint"] = 3,
+            ["PanelNavigatorMoveShip.objectTextArrivePort"] = 3, ["PanelNavigatorMoveShip.objectPoint"] = 3,
+            ["PanelNavigatorMoveShip.shipIcon"] = 3, ["PanelPirateBoardAction.pirateBoardShip"] = 3,
+            ["PanelPirateRobberyAction.imageSeaport"] = 3, ["PanelPirateRobberyAction.imageWreck"] = 3,
+            ["PanelPirateRobberyAction.gameObjectShip"] = 3, ["PanelPirateRobberyAction.shipIcon"] = 3,
+            ["PanelPutPartnerToShip.imagePosition"] = 4, ["PirateBoardShip.imagePosition"] = 4,
+            ["PanelUserInfo.textStockNums"] = 4,
+            ["CCS_GameEndDlg.textAwards"] = 3,
+            ["PanelMortgageStock.textStockHoldNum"] = 4, ["PanelMortgageStock.textStockMortgageNum"] = 4,
+            ["PanelMortgageStock.imagStatus"] = 4, ["PanelGoods.goodsObjects"] = 4,
+            ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
+            ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
+            ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16,
         };
 
         public static void Register()
         {
+            foreach (KeyValuePair<string, int> length in Lengths) EngineHost.SetPlaceholderLength(length.Key, length.Value);
             foreach (KeyValuePair<string, string[]> scene in Scenes)
             {
                 string[] lines = scene.Value;
@@ -212,30 +426,100 @@ namespace Player
                 string path = line.Substring(0, colon).Trim();
                 bool active = !path.StartsWith("!");
                 GameObject go = Make(path.TrimStart('!'));
-                Component last = null;
-                foreach (string name in line.Substring(colon + 1).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
-                {
-                    int eq = name.IndexOf('=');
-                    if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
-                    Type type = FindType(name);
-                    last = go.GetComponent(type) ?? go.AddComponent(type);
-                }
+                Fill(go, line.Substring(colon + 1));
                 if (!active) inactive.Add(go);
             }
             foreach (GameObject go in inactive) go.SetActive(false);
         }
 
+        // "Component field=PATH Component ..." on one object
+        static void Fill(GameObject go, string components)
+        {
+            Component last = null;
+            foreach (string name in components.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = name.IndexOf('=');
+                if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
+                Type type = FindType(name);
+                last = go.GetComponent(type) ?? go.AddComponent(type);
+                // a sprite renderer of the scene shows its (blank) art
+                if (last is SpriteRenderer renderer && renderer.sprite == null)
+                    renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            }
+        }
+
         static void Wire(Component component, string field, string path, GameObject from)
         {
-            var info = component.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            if (info == null) throw new ArgumentException(component.GetType().Name + " has no field " + field);
-            if (info.FieldType == typeof(int)) { info.SetValue(component, int.Parse(path)); return; }
-            if (info.FieldType == typeof(GameObject[])) { info.SetValue(component, path.Split(',').Select(p => p.StartsWith("/") ? Make(p) : Make(EngineHost.PathOf(from) + "/" + p)).ToArray()); return; }
-            if (info.FieldType == typeof(Transform[])) { info.SetValue(component, path.Split(',').Select(p => (p.StartsWith("/") ? Make(p) : Make(EngineHost.PathOf(from) + "/" + p)).transform).ToArray()); return; }
-            GameObject target = path.StartsWith("/") ? Make(path) : Make(EngineHost.PathOf(from) + "/" + path);
-            if (info.FieldType == typeof(GameObject)) info.SetValue(component, target);
-            else if (info.FieldType == typeof(Transform)) info.SetValue(component, target.transform);
-            else info.SetValue(component, target.GetComponent(info.FieldType) ?? target.AddComponent(info.FieldType));
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            object owner = component;
+            // field.member=VALUE sets a plain value inside a serialized field (e.g. a list's prefabSource.prefabName)
+            string[] names = field.Split('.');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                var outer = owner.GetType().GetField(names[i], flags);
+                if (outer == null) throw new ArgumentException(owner.GetType().Name + " has no field " + names[i]);
+                owner = outer.GetValue(owner);
+            }
+            var info = owner.GetType().GetField(names[names.Length - 1], flags);
+            if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
+            if (info.FieldType.IsArray)
+            {
+                // field=PATH,PATH,... : one element a path
+                string[] paths = Paths(path, from);
+                Array array = Array.CreateInstance(info.FieldType.GetElementType(), paths.Length);
+                for (int i = 0; i < paths.Length; i++) array.SetValue(Target(info.FieldType.GetElementType(), paths[i], from), i);
+                info.SetValue(owner, array);
+                return;
+            }
+            if (info.FieldType.IsGenericType && info.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                // the same for a list
+                var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
+                foreach (string each in Paths(path, from)) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
+                info.SetValue(owner, list);
+                return;
+            }
+            if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
+            {
+                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                return;
+            }
+            info.SetValue(owner, Target(info.FieldType, path, from));
+        }
+
+        static string[] Paths(string path, GameObject from)
+        {
+            if (!path.EndsWith("/*")) return path.Split(',');
+            string parent = path.Substring(0, path.Length - 2);
+            return Make(parent, from).transform.Cast<Transform>().Select(child => parent + "/" + child.name).ToArray();
+        }
+
+        static object Target(Type type, string path, GameObject from)
+        {
+            // @PATH is the Resources asset at PATH
+            if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
+            GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
+            if (type == typeof(GameObject)) return target;
+            if (type == typeof(Transform)) return target.transform;
+            return target.GetComponent(type) ?? target.AddComponent(type);
+        }
+
+        // PATH from the scene's roots when it starts with '/', else under the object
+        static GameObject Make(string path, GameObject from)
+        {
+            if (path.StartsWith("/")) return Make(path);
+            Transform parent = from.transform;
+            foreach (string part in path.Split('/'))
+            {
+                Transform found = parent.Find(part);
+                if (found == null)
+                {
+                    found = new GameObject(part).transform;
+                    found.SetParent(parent, false);
+                }
+                parent = found;
+            }
+            return parent.gameObject;
         }
 
         static GameObject Make(string path)
@@ -258,7 +542,14 @@ namespace Player
         static UnityEngine.Object MakePrefab(string name, string components)
         {
             GameObject prefab = new GameObject(name);
-            foreach (string type in components.Split(' ')) prefab.AddComponent(FindType(type));
+            string[] parts = components.Split(';');
+            Fill(prefab, parts[0]);
+            // "; CHILD/PATH: Component ..." builds a child of the prefab
+            foreach (string child in parts.Skip(1))
+            {
+                int colon = child.IndexOf(':');
+                Fill(Make(child.Substring(0, colon).Trim(), prefab), child.Substring(colon + 1));
+            }
             return prefab;
         }
 

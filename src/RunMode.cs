@@ -8,7 +8,8 @@ public enum RunMode
     Tutorial,
     Single,
     Offline,
-    Local,
-    Normal,
     Test,
+    // single play against the computer, as Uno's card dialogs (Local) and Carcassonne's dialogs (Normal) name it
+    Local = Single,
+    Normal = Single,
 }

@@ -13,10 +13,14 @@ namespace GameServer
         public string PasswordMd5;
         public string Nickname;
         public string IconUrl = "";
+        // the skin every account wears from the start (the games draw a player with the first worn skin)
+        public string SkinUrl = "http://cdn.example/game/skin/base.png";
         public string Phone = "";
         public string Title = "";
         public string InvitationCode = "";
         public int Sex;
+        // whether the app is in front (ChangeActiveService)
+        public bool Active = true;
         public int Gold = 1000;
         public int Stone;
         public int Meili;
@@ -28,6 +32,7 @@ namespace GameServer
         public int UserId;
         public string Nickname;
         public string IconUrl = "";
+        public string SkinUrl = "";
         public string Title = "";
         public int Seat = -1;
         public bool Ready;
@@ -119,7 +124,7 @@ namespace GameServer
 
         public const int RobotUserId = 0;
 
-        int nextUserId = 10001;
+        int nextUserId = 100001;
         int nextRoomId = 1001;
         readonly Dictionary<int, User> users = new Dictionary<int, User>();
         readonly Dictionary<int, Room> rooms = new Dictionary<int, Room>();
@@ -215,7 +220,7 @@ namespace GameServer
                 ["invitationcode"] = u.InvitationCode,
                 ["isgameopen"] = true,
                 ["gamedatas"] = gamedatas,
-                ["goods"] = new JsonArray(),
+                ["goods"] = new JsonArray(u.SkinUrl),
                 ["isvip"] = false,
                 ["cangetsysgift"] = false,
             };
@@ -272,7 +277,7 @@ namespace GameServer
 
         static Member NewMember(User u, int seat) => new Member
         {
-            UserId = u.Id, Nickname = u.Nickname, IconUrl = u.IconUrl, Title = u.Title, Seat = seat,
+            UserId = u.Id, Nickname = u.Nickname, IconUrl = u.IconUrl, SkinUrl = u.SkinUrl, Title = u.Title, Seat = seat,
         };
 
         /// <summary>Adds the user to the room (a free seat while waiting, else a spectator); a member already there stays.</summary>
@@ -287,7 +292,8 @@ namespace GameServer
                 Log($"room {r.Id}: {u.Nickname}({u.Id}) joins {(m.Seat >= 0 ? "seat " + m.Seat : "as spectator")}");
             }
             m.Online = true;
-            m.PendingEntry = r.Status == 1;
+            // a player back to a running game gets Start again; a spectator enters it by itself (watch mode)
+            m.PendingEntry = r.Status == 1 && m.Seat >= 0;
             if (flush)
                 BroadcastFlush(r);
             return m;
@@ -341,7 +347,7 @@ namespace GameServer
                 {
                     ["userid"] = m.UserId, ["nickname"] = m.Nickname, ["iconurl"] = m.IconUrl, ["seatnum"] = m.Seat,
                     ["isready"] = m.Ready, ["isonline"] = m.Online, ["title"] = m.Title, ["isvip"] = false, ["isrobot"] = m.Robot,
-                    ["skinurl"] = new JsonArray(), ["level"] = 1, ["exp"] = 0, ["standings"] = 0,
+                    ["skinurl"] = m.SkinUrl == "" ? new JsonArray() : new JsonArray(m.SkinUrl), ["level"] = 1, ["exp"] = 0, ["standings"] = 0,
                 };
                 if (m.VoiceId >= 0)
                     p["memberid"] = m.VoiceId;

@@ -38,7 +38,7 @@ namespace GameServer
     static class Services
     {
         // WebStatus numbers of src/WebStatus.cs
-        const int Failed = 0, Success = 1, ServerError = 2;
+        const int Failed = 0, Success = 1, ServerError = 2, UserUnRegist = 3;
 
         public static string Handle(Server server, HttpRequest req, out int status)
         {
@@ -69,6 +69,7 @@ namespace GameServer
         public static string Ok(JsonNode data = null) => Answer(Success, "", data);
         public static string Fail(string msg) => Answer(Failed, msg);
         public static string Error(string msg, JsonNode data = null) => Answer(ServerError, msg, data);
+        public static string Unregistered(string msg) => Answer(UserUnRegist, msg);
 
         /// <summary>BoardGame answer: plain JSON data.</summary>
         public static string Plain(JsonNode data) => new JsonObject { ["status"] = Success, ["msg"] = "", ["data"] = data }.ToJsonString(Server.JsonOptions);
@@ -270,7 +271,7 @@ namespace GameServer
                 switch (service)
                 {
                     case "GetSysConfigService":
-                        return Services.Ok(SysConfig());
+                        return Services.Ok(SysConfig(Services.Int(q, "version")));
                     case "LoginService":
                         return Login(q);
                     case "RegisterService":
@@ -288,6 +289,12 @@ namespace GameServer
                         return Services.Ok();
                     }
                     case "ChangeActiveService":
+                        if (me != null)
+                        {
+                            me.Active = Services.Int(q, "actived") == 1;
+                            Log($"user {me.Nickname}({me.Id}) is {(me.Active ? "back" : "away")}");
+                        }
+                        return Services.Ok();
                     case "UpdateLocationService":
                     case "UpdateInviteStateService":
                     case "BindInvitationCodeService":
@@ -572,7 +579,10 @@ namespace GameServer
             new JsonObject { ["id"] = 1, ["title"] = "鲜花", ["info"] = "魅力+1", ["iconurl"] = "", ["meili"] = 1, ["stone"] = 0, ["gold"] = 10 },
             new JsonObject { ["id"] = 2, ["title"] = "蛋糕", ["info"] = "魅力+5", ["iconurl"] = "", ["meili"] = 5, ["stone"] = 0, ["gold"] = 50 });
 
-        JsonObject SysConfig()
+        // "1.2.3" -> 10203, as the client numbers its version
+        static int VersionNumber(string version) => int.Parse(string.Concat(version.Split('.').Select(part => part.PadLeft(2, '0'))));
+
+        JsonObject SysConfig(int clientVersion)
         {
             return new JsonObject
             {
@@ -597,12 +607,13 @@ namespace GameServer
                 ["gift_sys_gold_count"] = "0",
                 ["gift_sys_gamecard_count"] = "0",
                 ["is_game_open"] = true,
-                ["louder_default_message"] = "",
+                ["louder_default_message"] = "欢迎来到桌游大厅",
                 ["official_website"] = "",
                 ["welcome_pic_url"] = "",
                 ["welcome_pic_delay"] = "0",
                 ["record_share_key"] = "",
-                ["update_info"] = null,
+                // a client older than the release the server offers is told of it
+                ["update_info"] = Release != null && clientVersion < VersionNumber((string)Release["version"]) ? Release.DeepClone() : null,
             };
         }
 
@@ -610,12 +621,18 @@ namespace GameServer
         {
             string account = Services.Str(q, "username");
             int loginType = Services.Int(q, "logintype", 1);
-            if (loginType != 1)
+            if (loginType != 1 && !ThirdParty(loginType))
             {
-                Log($"login: {account}: login type {loginType} (guest/QQ/WeChat) is not available");
+                Log($"login: {account}: login type {loginType} (guest) is not available");
                 return Services.Fail("暂不支持该登录方式，请使用手机号登录");
             }
             User u = users.Values.FirstOrDefault(x => x.Account == account);
+            if (u == null && ThirdParty(loginType))
+            {
+                // a QQ/WeChat account the platform has not seen yet: the client asks a nickname and registers it
+                Log($"login: {account}: new {(loginType == 2 ? "QQ" : "WeChat")} account");
+                return Services.Unregistered("请设置昵称");
+            }
             if (u == null)
             {
                 Log($"login: {account}: no such account");
@@ -630,17 +647,21 @@ namespace GameServer
             return Services.Ok(UserJson(u));
         }
 
+        // login types 2 and 3: QQ and WeChat (the client sends the platform's open id as account)
+        static bool ThirdParty(int loginType) => loginType == 2 || loginType == 3;
+
         string Register(JsonObject q)
         {
             string account = Services.Str(q, "username");
             int loginType = Services.Int(q, "logintype", 1);
-            if (loginType != 1)
+            if (loginType != 1 && !ThirdParty(loginType))
                 return Services.Fail("暂不支持该登录方式，请使用手机号注册");
             if (account.Length == 0)
                 return Services.Fail("账号不能为空");
             if (users.Values.Any(x => x.Account == account))
                 return Services.Fail("该手机号已注册");
-            if (!checkedPhones.Contains(account))
+            // a QQ/WeChat account is its open id, checked by that platform, not by an SMS code
+            if (loginType == 1 && !checkedPhones.Contains(account))
                 return Services.Fail("请先验证手机号");
             checkedPhones.Remove(account);
             User u = CreateUser(account, Services.Str(q, "password"), Services.Str(q, "nickname"));

@@ -235,6 +235,8 @@ namespace UnityEngine
                 if (next == null)
                 {
                     if (!create || !PlaceholderChildren || part == ".." || EngineHost.NotInScenes.Contains(part)) return null;
+                    // a child named like a Resources prefab is one the code instantiates itself (a dialog): the scene has none
+                    if (Resources.IsPrefabName(part)) return null;
                     next = NewPlaceholder(cur, part);
                 }
                 cur = next;
@@ -249,15 +251,19 @@ namespace UnityEngine
             if (path.StartsWith("/"))
             {
                 string[] parts = path.Substring(1).Split('/');
+                // "Name[N]" (host paths only) is the Nth (from 0) of the roots or children of that name
+                int rootSkip = Nth(ref parts[0]);
                 foreach (GameObject root in s_Roots.ToArray())
                 {
-                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf)) continue;
+                    if (root.name != parts[0] || (!includeInactive && !root.m_ActiveSelf) || rootSkip-- > 0) continue;
                     Transform cur = root.transform;
                     for (int i = 1; i < parts.Length && cur != null; i++)
                     {
+                        string name = parts[i];
+                        int nth = Nth(ref name);
                         Transform next = null;
                         foreach (Transform c in cur.m_Children)
-                            if (c.gameObject.name == parts[i] && (includeInactive || c.gameObject.m_ActiveSelf)) { next = c; break; }
+                            if (c.gameObject.name == name && (includeInactive || c.gameObject.m_ActiveSelf) && nth-- == 0) { next = c; break; }
                         cur = next;
                     }
                     if (cur != null) return cur.gameObject;
@@ -270,6 +276,14 @@ namespace UnityEngine
                     if (go.name == path || (path.IndexOf('/') >= 0 && ("/" + go.transform.Path).EndsWith(suffix, StringComparison.Ordinal)))
                         return go;
             return null;
+        }
+
+        static int Nth(ref string name)
+        {
+            int open = name.LastIndexOf('[');
+            if (open <= 0 || !name.EndsWith("]") || !int.TryParse(name.Substring(open + 1, name.Length - open - 2), out int n)) return 0;
+            name = name.Substring(0, open);
+            return n;
         }
 
         internal static GameObject FindGameObject(string path)
@@ -285,7 +299,7 @@ namespace UnityEngine
                 root = new GameObject(parts[0], false, null) { m_Placeholder = true };
             }
             Transform t = FindChild(root.transform, string.Join("/", parts, 1, parts.Length - 1), true);
-            return t.gameObject;
+            return t == null ? null : t.gameObject;
         }
 
         internal static GameObject FindWithTag(string tag)
