@@ -374,11 +374,6 @@ namespace Player
             ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
-        };
-
-        // serialized lists and arrays whose length the scene sets ("Class.field" -> length)
-        public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
-        {
             ["BearsPark_MapControl.theResoucesSpriteRender"] = 16,
         };
 
