@@ -162,8 +162,25 @@ namespace Player
                 "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
-                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure Dominion_UIRootController",
-            },
+                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
+                "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
+                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
+                "/Canvas/HandCardRoot: Dominion_HandCardController",
+                // of the UI root's child list only the third, the action buttons, is read
+                "/Canvas/UIRoot: Dominion_UIRootController childTransforms=Players,Infos,Actions",
+            }.Concat(Enum.GetNames(typeof(Buttons)).Select(b => "!/Canvas/UIRoot/Actions/" + b + ": Image Button")).Concat(new[] {
+                "/Canvas/UIRoot/Players: AsyncImageDownload",
+                "/Canvas/UIRoot/TempRoot: Dominion_TempController",
+                "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
+            }.Concat(Enum.GetNames(typeof(CardKind)).SelectMany(c => new[] {
+                // a card prefab: the card (face, then back) under a root named for it; the face's art, and its count badge last
+                "/DominionCards/" + c + ": RectTransform CanvasGroup",
+                "/DominionCards/" + c + "/front: Image Dominion_Card",
+                "/DominionCards/" + c + "/back: Image",
+                "/DominionCards/" + c + "/front/CardImage: Image",
+                "/DominionCards/" + c + "/front/NumBg: Image",
+                "/DominionCards/" + c + "/front/Num: Text",
+            }))).ToArray(),
             ["Duel"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Main Camera: Camera",

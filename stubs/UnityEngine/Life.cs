@@ -38,13 +38,8 @@ namespace UnityEngine
 
         internal static void ResetAll()
         {
-            // the dropped objects count as destroyed, as for anything (a tween driver, a singleton) still holding them
-            foreach (GameObject root in s_Roots)
-                foreach (GameObject g in Walk(root, true))
-                {
-                    g.m_Destroyed = true;
-                    foreach (Component c in g.m_Components) c.m_Destroyed = true;
-                }
+            // what the old run made is gone (a singleton holding one sees it destroyed, as after a restart)
+            foreach (GameObject root in s_Roots) MarkDestroyed(root.transform);
             s_Roots.Clear();
             s_Behaviours.Clear();
             s_Coroutines.Clear();
@@ -54,6 +49,14 @@ namespace UnityEngine
             s_BuiltDuringLoad.Clear();
             AssetBuildDepth = 0;
             LoadDepth = 0;
+        }
+
+        static void MarkDestroyed(Transform t)
+        {
+            if (t == null) return;
+            foreach (Component c in t.gameObject.m_Components) if (!(c is null)) c.m_Destroyed = true;
+            t.gameObject.m_Destroyed = true;
+            foreach (Transform child in t.m_Children) MarkDestroyed(child);
         }
 
         // ---- reflection calls -------------------------------------------------------------------
