@@ -106,5 +106,28 @@ namespace Tests
                 Assert.Contains("\\\"action\\\":4", Assert.Single(InRoom.Codes(sent, 1902)));
             }
         }
+
+        [Fact]
+        public void WatchingShowsTheTableAndOthersMovesWithoutAHand()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Saboteur);
+                int room = InRoom.Create(game, 3);
+                // the lobby's way into a watched game: the mode set before the scene loads through Switch
+                Saboteur.Saboteur_GameData.Instance().runMode = RunMode.Watch;
+                SwitchScene.nextSceneName = "Saboteur";
+                EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Saboteur"));
+                game.Wait(0.5f);
+                Assert.True(Active(game, Root + "/top/ButtonReturn"));
+                game.Server.Push(room, Start(-103));
+                game.Server.Push(room, InRoom.Env(1903, new JsonData { ["userid"] = -101, ["playerindex"] = 1, ["round"] = 1, ["cardstackcount"] = 39,
+                    ["getcardid"] = 0, ["action"] = 1, ["cardid"] = 9, ["posindex"] = 37, ["cardindex"] = 0, ["rotate"] = 1 }.ToJson()));
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(Root + "/MazeRoot/Pos37").Contains("tileCards9"), 25));
+                Assert.Equal(0, game.Find(Root + "/HandCardRoot").transform.childCount);
+                Assert.DoesNotContain("roles0", Player.Commands.Show(Root + "/PlayerRoot"));   // a watcher sees no role
+            }
+        }
     }
 }
