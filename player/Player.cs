@@ -106,6 +106,8 @@ namespace Player
         public static void Wait(float seconds)
         {
             int frames = Math.Max(1, (int)Math.Ceiling(seconds * 30 - 1e-6));
+            // socket messages sent just before the wait are in by its first frame
+            Thread.Sleep(30);
             for (int i = 0; i < frames; i++)
             {
                 HoldForNetwork();
