@@ -391,7 +391,7 @@ namespace Player
             ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
-            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16,
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_GameControl.Prefab_Cards"] = 19,
         };
 
         public static void Register()
