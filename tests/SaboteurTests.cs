@@ -114,6 +114,8 @@ namespace Tests
             {
                 InRoom.LogIn(game, GameType.Saboteur);
                 int room = InRoom.Create(game, 3);
+                // a fresh app: no scene of an earlier test left its mode set up (its OnDestroy clears this)
+                Saboteur.Saboteur_GameRootControl.gameModeInited = false;
                 // the lobby's way into a watched game: the mode set before the scene loads through Switch
                 Saboteur.Saboteur_GameData.Instance().runMode = RunMode.Watch;
                 SwitchScene.nextSceneName = "Saboteur";
@@ -127,6 +129,40 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(Root + "/MazeRoot/Pos37").Contains("tileCards9"), 25));
                 Assert.Equal(0, game.Find(Root + "/HandCardRoot").transform.childCount);
                 Assert.DoesNotContain("roles0", Player.Commands.Show(Root + "/PlayerRoot"));   // a watcher sees no role
+            }
+        }
+
+        [Fact]
+        public void TutorialOnTheFirstStartPlacesAPathDiscardsAndSharesTheGold()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.Saboteur, firstStart: true);
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Saboteur"));
+                // the role cards stop while the page explains them: a click goes on
+                Assert.True(InRoom.WaitFor(game, () => Time.timeScale == 0, 15));
+                Player.Commands.Call(Root, "Saboteur.Saboteur_GameRootControl.OnClick_Explain");
+                Assert.True(InRoom.WaitFor(game, () => Saboteur.Saboteur_GameGuide.Instance().step == Saboteur.Saboteur_GameGuide.Step._05_01_Place, 20));
+
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card5"));
+                EngineHost.Click(game.Find(Root + "/MazeRoot/Pos37"));
+                EngineHost.Click(game.Find(Root + "/MazeConfirm/buttonConfirm"));
+                Assert.True(InRoom.WaitFor(game, () => Saboteur.Saboteur_GameGuide.Instance().step == Saboteur.Saboteur_GameGuide.Step._15_01_Remove, 10));
+                Assert.Contains("ImageCard [Image tileCards5]", Player.Commands.Show(Root + "/MazeRoot/Pos37"));
+                Assert.NotNull(game.Find(Root + "/HandCardRoot/card7"));
+
+                // a path card with no place left: only the discard is offered
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card6"));
+                Assert.True(Active(game, Root + "/bottom/ButtonRemove"));
+                EngineHost.Click(game.Find(Root + "/bottom/ButtonRemove"));
+                Assert.True(InRoom.WaitFor(game, () => Saboteur.Saboteur_GameGuide.Instance().step == Saboteur.Saboteur_GameGuide.Step._20_End, 10));
+                Assert.Null(game.Find(Root + "/HandCardRoot/card6"));
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(Root + "/PlayerRoot").Contains("ImageRole [Image roles1]"), 10));
+                Assert.Empty(InRoom.Codes(sent, 1902));   // nothing went to a server
+
+                Player.Commands.Call(Root, "Saboteur.Saboteur_GameRootControl.OnClick_Explain");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
             }
         }
     }

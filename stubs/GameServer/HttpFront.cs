@@ -129,7 +129,7 @@ namespace GameServer
                             return;
                     }
                 }
-                catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException)
+                catch (Exception e) when (e is IOException || e is SocketException || e is ObjectDisposedException || e is NotSupportedException)
                 {
                 }
                 lock (open)
