@@ -59,6 +59,7 @@ namespace Player
                 "/Canvas/HallBottom: HallBottomDlg",
                 "!/Canvas/Room: RoomDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
+                "/Canvas/Room/ImageGift: GiftDlg",
                 "!/Canvas/CreateRoom: CreateRoomDlg",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
@@ -76,7 +77,8 @@ namespace Player
             },
             ["Carcassonne"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/GameTop: CCS_GameTopDlg",
+                "/Canvas/GameTop: CCS_GameTopDlg askGiveUpDlg=AskGiveUp",
+                "!/Canvas/GameTop/AskGiveUp: ",
                 "/Canvas/GameTop/ImageBg/Title: Text",
                 "/Canvas/GameBottom: CCS_GameBottomDlg",
                 "!/Canvas/TileLibrary: CCS_GameTileLibraryDlg",
@@ -178,6 +180,7 @@ namespace Player
                 "/DominionCards/" + c + "/front: Image Dominion_Card",
                 "/DominionCards/" + c + "/back: Image",
                 "/DominionCards/" + c + "/front/CardImage: Image",
+                "/DominionCards/" + c + "/front/lightImage: Image",
                 "/DominionCards/" + c + "/front/NumBg: Image",
                 "/DominionCards/" + c + "/front/Num: Text",
             }))).ToArray(),
@@ -237,12 +240,34 @@ namespace Player
             },
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: Avalon.Avalon_GameRootControl",
-            },
+                // the panels' prefabs
+                "/Prefabs/panelVote: Avalon.Avalon_PanelVote",
+                "/Prefabs/panelVoteResult: Avalon.Avalon_PanelVoteResult",
+                "/Prefabs/panelActionVote: Avalon.Avalon_PanelActionVote",
+                "/Prefabs/panelActionVoteResult: Avalon.Avalon_PanelActionVoteResult",
+                "/Prefabs/panelSpeakTurn: Avalon.Avalon_PanelSpeakTurn",
+                "/Prefabs/panelAssassinResult: RectTransform",
+                "/Canvas/GameRoot: CanvasGroup AudioSource AudioSource Avalon.Avalon_GVoiceControl Avalon.Avalon_GameRootControl playerRoot=playerRoot bottom=bottom"
+                    + " panelVote=/Prefabs/panelVote panelVoteResult=/Prefabs/panelVoteResult panelActionVote=/Prefabs/panelActionVote"
+                    + " panelActionVoteResult=/Prefabs/panelActionVoteResult panelSpeakTurn=/Prefabs/panelSpeakTurn panelAssassinResult=/Prefabs/panelAssassinResult",
+                "/Canvas/GameRoot/playerRoot: Avalon.Avalon_PlayerRootControl",
+                "!/Canvas/GameRoot/bottom/ButtonConfirm: Image Button",
+            }.Concat(Enumerable.Range(0, 9).SelectMany(i => new[] {
+                "!/Canvas/GameRoot/playerRoot/seat" + i + ": Avalon.Avalon_PlayerItemControl",
+                "/Canvas/GameRoot/playerRoot/seat" + i + "/ButtonSkin: Image Button AsyncImageDownload",
+                "!/Canvas/GameRoot/playerRoot/seat" + i + "/ImageChoose: Image",
+            })).ToArray(),
             ["MillionsOfDollars"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: MillionsOfDollars.MillionsOfDollars_GameRootControl",
-            },
+                "/Canvas/GameRoot: CanvasGroup AudioSource AudioSource AudioSource MillionsOfDollars.MillionsOfDollars_GVoiceControl"
+                    + " MillionsOfDollars.MillionsOfDollars_GameRootControl playerRoot=playerRoot deal=deal chooseRole=ChooseRole",
+                "/Canvas/GameRoot/playerRoot: MillionsOfDollars.MillionsOfDollars_PlayerRootControl",
+                "!/Canvas/GameRoot/deal: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
+                "!/Canvas/GameRoot/ChooseRole: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
+            }.Concat(Enumerable.Range(0, 8).SelectMany(i => new[] {
+                "!/Canvas/GameRoot/playerRoot/seat" + i + ": CanvasGroup MillionsOfDollars.MillionsOfDollars_PlayerItemControl",
+                "/Canvas/GameRoot/playerRoot/seat" + i + "/ButtonSkin: Image Button AsyncImageDownload",
+            })).ToArray(),
             ["Citadels"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Canvas/PanelPlayers/PanelPlayer0: Cita_PanelPlayer AsyncImageDownload",
@@ -351,7 +376,9 @@ namespace Player
             ["Prefabs/UI/GlobalListener"] = "GlobalListener ShareSDK GameUISharePopUp",
             ["Prefabs/UI/AudioManager"] = "AudioManager AudioSource",
             ["Prefabs/PKGameItem"] = "PKGameItem",
-            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg",
+            ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg prefabBindMoblie=@Prefabs/UI/BindMobileDlg prefabBindInvitor=@Prefabs/UI/BindInvitor",
+            ["Prefabs/UI/BindMobileDlg"] = "BindMobileDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode",
+            ["Prefabs/UI/BindInvitor"] = "BindInvitorDlg; ImageBG/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
                 "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
             ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",
@@ -404,6 +431,11 @@ namespace Player
             }
             // the game-over panel is made from its prefab when the game ends; scenes don't hold one
             EngineHost.NotInScenes.Add("GameOver");
+            // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
+            EngineHost.NotInScenes.Add("front");
+            // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
+            EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
+            EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);
             foreach (KeyValuePair<string, string> prefab in Prefabs)
             {
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;
@@ -430,12 +462,15 @@ namespace Player
         static void Fill(GameObject go, string components)
         {
             Component last = null;
+            var named = new List<Type>();
             foreach (string name in components.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = name.IndexOf('=');
                 if (eq > 0) { Wire(last, name.Substring(0, eq), name.Substring(eq + 1), go); continue; }
                 Type type = FindType(name);
-                last = go.GetComponent(type) ?? go.AddComponent(type);
+                // a class named twice on a line is on the object twice
+                last = (named.Contains(type) ? null : go.GetComponent(type)) ?? go.AddComponent(type);
+                named.Add(type);
                 // a sprite renderer of the scene shows its (blank) art
                 if (last is SpriteRenderer renderer && renderer.sprite == null)
                     renderer.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
