@@ -81,7 +81,8 @@ namespace Tests
                         Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedCoinOrCard");
                         Call("/Game/panelSelectCoinOrCardAction", "Cita_PanelSelectCoinOrCardAction.OnClickedCoin");
                         EngineHost.RunFor(2);
-                        Assert.Equal(coins + 2, cita.GetPlayerDataByUserid(Me).coin);
+                        // two coins taken (a merchant gets one more)
+                        Assert.InRange(cita.GetPlayerDataByUserid(Me).coin, coins + 2, coins + 3);
                         continue;
                     }
                     List<int> hand = me.cards.OrderBy(c => c).ToList();

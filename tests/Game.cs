@@ -29,8 +29,16 @@ namespace Tests
         {
             const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
             NetManager.Instance().ResetAllClient();
-            typeof(NetManager).GetField("instance", flags).SetValue(null, null);
-            typeof(WebManager).GetField("instance", flags).SetValue(null, null);
+            // every plain singleton of the game (NetManager, WebManager, the games' data) and the games' run modes
+            foreach (Type type in typeof(NetManager).Assembly.GetTypes())
+                foreach (var field in type.GetFields(flags | System.Reflection.BindingFlags.Public))
+                {
+                    if (field.IsLiteral || field.IsInitOnly) continue;
+                    if (field.Name == "instance" && field.FieldType == type && !typeof(UnityEngine.Object).IsAssignableFrom(type))
+                        field.SetValue(null, null);
+                    else if (field.FieldType.IsEnum && field.FieldType.Name.EndsWith("RunMode"))
+                        field.SetValue(null, Activator.CreateInstance(field.FieldType));
+                }
         }
 
         public void StartServer()
