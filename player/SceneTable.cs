@@ -260,11 +260,15 @@ namespace Player
             ["MillionsOfDollars"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/GameRoot: CanvasGroup AudioSource AudioSource AudioSource MillionsOfDollars.MillionsOfDollars_GVoiceControl"
-                    + " MillionsOfDollars.MillionsOfDollars_GameRootControl playerRoot=playerRoot deal=deal chooseRole=ChooseRole",
+                    + " MillionsOfDollars.MillionsOfDollars_GameRootControl playerRoot=playerRoot deal=deal chooseRole=ChooseRole chooseKick=ChooseKick",
                 "/Canvas/GameRoot/playerRoot: MillionsOfDollars.MillionsOfDollars_PlayerRootControl",
                 "!/Canvas/GameRoot/deal: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
                 "!/Canvas/GameRoot/ChooseRole: MillionsOfDollars.MillionsOfDollars_DealPanelCtrl",
-            }.Concat(Enumerable.Range(0, 8).SelectMany(i => new[] {
+                "!/Canvas/GameRoot/ChooseKick: MillionsOfDollars.MillionsOfDollars_KickPanelControl roles=roles",
+                "/Canvas/GameRoot/ChooseKick/roles: ",
+            }.Concat(Enumerable.Range(0, 6).Select(i => "!/Canvas/GameRoot/ChooseKick/roles/role" + i + ": Image")).Concat(new[] {
+                "!/Canvas/GameRoot/ChooseKick/ButtonConfirm: Button",
+            }).Concat(Enumerable.Range(0, 8).SelectMany(i => new[] {
                 "!/Canvas/GameRoot/playerRoot/seat" + i + ": CanvasGroup MillionsOfDollars.MillionsOfDollars_PlayerItemControl",
                 "/Canvas/GameRoot/playerRoot/seat" + i + "/ButtonSkin: Image Button AsyncImageDownload",
             })).ToArray(),

@@ -87,6 +87,59 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlineTheInformerKicksARoleAndTheRoundPaysOutBeforeTheNextTarget()
+        {
+            using (var game = new Game())
+            {
+                var t = new Table(game, GameType.MillionsOfDollars, 5);
+                Start(t);
+                Discuss(t);
+                t.TakeSent();
+                // the informer (seat 0, listed first) gets the kick panel with the roles shown and one card face down
+                t.Push(1719, "{\"needkick\":true,\"state\":3,\"gaomizhe\":" + J("[0]") + ",\"randomroles\":" + J("[5,3]") + "}");
+                Assert.True(game.Find("/Canvas/GameRoot/ChooseKick").activeSelf);
+                Assert.Equal("踢出一种角色", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                // the face-down card may not be chosen
+                Call("/Canvas/GameRoot/ChooseKick", "MillionsOfDollars_KickPanelControl.OnClick_Role", "2");
+                Assert.False(game.Find("/Canvas/GameRoot/ChooseKick/ButtonConfirm").activeSelf);
+                Call("/Canvas/GameRoot/ChooseKick", "MillionsOfDollars_KickPanelControl.OnClick_Role", "0");
+                Call("/Canvas/GameRoot/ChooseKick", "MillionsOfDollars_KickPanelControl.OnClick_Confirm");
+                game.Wait(1);
+                Assert.Equal(new[] { "1718 {\"index\":0,\"role\":5}" },
+                    t.TakeSent().Where(m => (int)m["code"] != 119).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
+                Assert.False(game.Find("/Canvas/GameRoot/ChooseKick").activeSelf);
+                t.Push(1720, "{\"role\":5,\"kicklist\":" + J("[3]") + "}");
+                Assert.Equal("智多星重复，出局", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                game.Wait(4);
+                Assert.Equal(0.5f, game.Find("/Canvas/GameRoot/playerRoot/seat3").GetComponent<CanvasGroup>().alpha);
+
+                // the round's payout: deposits back, the loot shared, the special role's bonus
+                t.Push(1713, "{\"state\":4,\"moushi\":null,\"each\":{\"add\":100,\"ticket\":20,\"list\":" + J("[0,1]") + "},\"siji\":null,\"egunandbaotu\":null,"
+                    + "\"buffrole\":{\"index\":0,\"add\":100}}");
+                Assert.Equal("取回保证金", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                game.Wait(3.5f);
+                Assert.Equal("分配赃款", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                game.Wait(3.5f);
+                Assert.Equal("特殊人物在本次行动中额外获得100万", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                game.Wait(4);
+                Assert.Equal("300", Text(game, "/Canvas/GameRoot/playerRoot/seat0/TextDollars"));
+                Assert.Equal("200", Text(game, "/Canvas/GameRoot/playerRoot/seat1/TextDollars"));
+                Assert.Equal("80", Text(game, "/Canvas/GameRoot/playerRoot/seat2/TextDollars"));
+
+                // the next round shows its own target
+                string players = "[" + string.Join(",", t.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatNum\":" + i + ",\"role\":0,\"chooseRole\":false,\"dollars\":" + new[] { 300, 200, 80, 80, 80 }[i]
+                    + ",\"deltaDollars\":0,\"playerState\":0,\"isOut\":false,\"threatenCardCount\":1,\"threatenList\":[],\"declareRole\":0,\"declareAttitude\":0}")) + "]";
+                t.Push(1701, "{\"round\":2,\"state\":0,\"roundtarget\":" + J("{\"dollars\":500,\"ticket\":30,\"buffRole\":3}") + ",\"playerdatalist\":" + J(players) + "}");
+                game.Wait(4);
+                Assert.Equal("500<color=#000000ff>万两银票</color>", Text(game, "/Canvas/GameRoot/table/TextDollars"));
+                Assert.Equal("<color=#000000ff>需付保证金：</color>30<color=#000000ff>万</color>", Text(game, "/Canvas/GameRoot/table/TextTicket"));
+                Assert.Equal("生辰纲已出现，请各路势力确认生辰纲信息", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));
+                Assert.Equal("300", Text(game, "/Canvas/GameRoot/playerRoot/seat0/TextDollars"));
+                Assert.Equal(1f, game.Find("/Canvas/GameRoot/playerRoot/seat3").GetComponent<CanvasGroup>().alpha);
+            }
+        }
+
+        [Fact]
         public void WatchGetsNoRoleChoiceNorDealsButTheEnd()
         {
             using (var game = new Game())

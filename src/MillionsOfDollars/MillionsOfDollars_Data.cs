@@ -53,11 +53,11 @@ namespace MillionsOfDollars
         /// </summary>
         public class Roles
         {
-            public const int ROLE_BAOTU = 1;
-            public const int ROLE_SIJI = 2;
-            public const int ROLE_EGUN = 3;
-            public const int ROLE_MOUSHI = 4;
-            public const int ROLE_GAOMIZHE = 5;
+            public const int ROLE_GAOMIZHE = 1;//白日鼠
+            public const int ROLE_BAOTU = 2;//赤发鬼
+            public const int ROLE_SIJI = 3;//入云龙
+            public const int ROLE_EGUN = 4;//托塔天王
+            public const int ROLE_MOUSHI = 5;//智多星
         }
 
         public static MillionsOfDollars_Data Instance()
