@@ -283,6 +283,68 @@ namespace Tests
     
 
         [Fact]
+        public void TwoVersusTwoTheTeamsScoresAddUpInTheEndDialogsTeamRows()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.Carcassonne);
+                // a room of four in team mode, created as the Hall's dialog does
+                WebSendMessage.Instance().SendCreateRoomService("房间", 0, -1, 1, 4, 60, string.Empty);
+                NetManager.Instance().room = null;
+                Assert.True(InRoom.WaitFor(game, () => NetManager.Instance().room != null && game.Find("/Canvas/Room")?.activeSelf == true));
+                int room, me = InRoom.UserId;
+                lock (game.Server.Sync) room = game.Server.Rooms.Last().Id;
+                string[] names = { "甲", "乙", "丙", "丁" };
+                int[] ids = { me, -201, -202, -203 };
+                game.Server.Push(room, Env(1, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "{\"userid\":" + ids[i] +
+                    ",\"nickname\":\"" + names[i] + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true}")) + "]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
+                game.Wait(0.5f);
+                Assert.Equal(4, CCS_Data.Instance().playerList.Count);
+                Assert.False(game.Find("/Canvas/GameTop/ImageBg/ButtonGiveUp").activeSelf);
+                CCS_TilesMgr mgr = game.Find("/TileRoot").GetComponent<CCS_TilesMgr>();
+
+                // another player's round: the player's click puts down nothing
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"-202,0,20\"}"));
+                game.Wait(0.5f);
+                Assert.False(CCS_Data.Instance().netControllClickable);
+                Player.Commands.Click(Path(BackTile(mgr, -1, 0)));
+                Assert.Equal(1, mgr.GetAllTileCount());
+                game.Server.Push(room, Env(220, "{\"gameRound\":0,\"cardover\":false,\"roundData\":\"-202,20,-1,0,1,-1\"}"));
+                game.Wait(1);
+
+                // the player's round: a city tile closes the start tile's city, claimed
+                game.Server.Push(room, Env(221, "{\"roundCard\":\"" + me + ",1,4\"}"));
+                game.Wait(0.5f);
+                PlayTurn(game, BackTile(mgr, 0, 1), CCS_FlagPosType.City);
+                game.Wait(0.5f);
+                string placed;
+                lock (sent) placed = sent.LastOrDefault(m => m.Contains("203"));
+                Assert.NotNull(placed);
+                var roundData = (string)LitJson.JsonMapper.ToObject(placed)["roundData"];
+                game.Server.Push(room, Env(220, "{\"gameRound\":1,\"cardover\":true,\"roundData\":\"" + roundData + "\"}"));
+                game.Wait(2);
+                Assert.Equal(4, CCS_Data.Instance().playerList.First(p => p.userid == me).score);
+
+                // the server's result, teams in its order (seats 0 and 1 blue, 2 and 3 red)
+                int[] scores = { 4, 3, 5, 0 };
+                game.Server.Push(room, Env(214, "{\"count\":4,\"winner\":\"" + me + ",-201\",\"data\":[" + string.Join(",", Enumerable.Range(0, 4).Select(i =>
+                    "{\"userid\":" + ids[i] + ",\"score\":" + scores[i] + ",\"gold\":0,\"exp\":1,\"standing\":0}")) + "]}"));
+                for (int i = 0; i < 20 && !game.Find("/Canvas/GameEnd").activeSelf; i++) game.Wait(0.5f);
+                string end = Player.Commands.Show("/Canvas/GameEnd/Team");
+                Assert.Contains("BlueScore [Text \"7\"]", end);
+                Assert.Contains("RedScore [Text \"5\"]", end);
+                Assert.Contains("TextName [Text \"丙\"]", end);
+                Assert.True(game.Find("/Canvas/GameEnd/Team/Players/playerScore1/ImageCup").activeSelf);
+                Assert.True(game.Find("/Canvas/GameEnd/Team/Players/playerScore2/ImageRank").activeSelf);
+                Assert.True(game.Find("/Canvas/GameTop/ImageBg/TeamBlue").activeSelf);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
         public void ReplayPlaysARecordedGameWithoutInput()
         {
             using (var game = new Game(withServer: false))
