@@ -287,6 +287,49 @@ namespace Tests
             }
         }
         [Fact]
+        public void WatchingShowsTheServersTableAndMovesAndTakesNoInput()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.Citadels);
+                int room = InRoom.Create(game, 4);
+                // the four seats hold others: this user watches
+                game.Server.Push(room, Env(1, "{\"playerlist\":[" + string.Join(",", new[] { 21, 22, 23, 24 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickname\":\"乙" + seat + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
+                game.Server.GetRoom(room).Status = 1;
+                // as the lobby enters a room already playing: the scene through Switch, then the game asked for
+                SwitchScene.nextSceneName = GameType.Citadels.ToString();
+                SwitchScene.beforeLoadAction = NetManager.Instance().netRecvMsg.ResetBeforeLoadGameScene;
+                SwitchScene.completeAction = NetManager.Instance().RecoverGame;
+                EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Citadels"));
+                Assert.Equal(RunMode.Watch, Cita_Game.runMode);
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 320).Length > 0));
+
+                // the server's answer to the recover request: the table in the merchant's turn
+                string players = string.Join(",", new[] { 21, 22, 23, 24 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickName\":\"乙" + seat + "\",\"seatNum\":" + seat + ",\"coin\":4,\"heroid\":" + (seat + 5) + ",\"cards\":[2,3,4,6],\"buildCards\":[" + (seat == 0 ? "1" : "") + "],\"skinUrlList\":[]}"));
+                game.Server.Push(room, Env(100, "{\"userid\":" + InRoom.UserId + ",\"gameRecoverData\":{\"currentPlayerId\":22,\"currentHeroId\":6,\"currentCrownPlayerID\":21,\"nowMsgCode\":307,\"timeLeft\":30,\"roundNum\":2," +
+                    "\"playerDataList\":[" + players + "],\"tableData\":{\"heroRoles\":[1,2,4,5,6,7,8],\"selectedHeroRoles\":[5,6,7,8],\"hideHeroRoles\":[3],\"showHeroRoles\":[]}}}"));
+                game.Wait(2);
+                Cita_Game cita = Cita_Game.Instance();
+                Assert.Equal(new[] { 1 }, cita.GetPlayerDataByUserid(21).buildCards);
+                Assert.Equal(22, cita.GetCurrentUserid());
+                Assert.False(Active("/Game/panelPlayerAction"));
+
+                // another's build shows; the watcher's build click sends nothing
+                game.Server.Push(room, Env(310, "{\"userid\":22,\"cardid\":3}"));
+                game.Wait(3);
+                Assert.Equal(new[] { 3 }, cita.GetPlayerDataByUserid(22).buildCards);
+                Call("/Game/panelPlayerAction", "Cita_PanelPlayerAction.OnClickedBuildCard");
+                game.Wait(1);
+                lock (sent) Assert.DoesNotContain(sent, m => (int)LitJson.JsonMapper.ToObject(m)["code"] > 300 && (int)LitJson.JsonMapper.ToObject(m)["code"] != 320);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
         public void ReplayOfARecordShowsTheMovesAndTheScores()
         {
             using (var game = new Game(withServer: false))

@@ -184,6 +184,49 @@ namespace Tests
             }
         }
         [Fact]
+        public void WatchingShowsTheServersTableAndPlaysAndTakesNoInput()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.SpiceRoad);
+                int room = InRoom.Create(game, 3);
+                // the three seats hold others: this user watches
+                game.Server.Push(room, Env(1, "{\"playerlist\":[" + string.Join(",", new[] { 21, 22, 23 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickname\":\"乙" + seat + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
+                game.Server.GetRoom(room).Status = 1;
+                // as the lobby enters a room already playing: the scene through Switch, then the game asked for
+                SwitchScene.nextSceneName = GameType.SpiceRoad.ToString();
+                SwitchScene.beforeLoadAction = NetManager.Instance().netRecvMsg.ResetBeforeLoadGameScene;
+                SwitchScene.completeAction = NetManager.Instance().RecoverGame;
+                EngineHost.Build(() => SceneManager.LoadScene("Switch"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "SpiceRoad"));
+                Assert.Equal(RunMode.Watch, Spice_Game.runMode);
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 320).Length > 0));
+
+                // the server's answer: the table in the second player's turn
+                string players = string.Join(",", new[] { 21, 22, 23 }.Select((id, seat) =>
+                    "{\"userid\":" + id + ",\"nickName\":\"乙" + seat + "\",\"seatNum\":" + seat + ",\"actionNo\":" + seat + ",\"spiceGroup\":{\"yellow_num\":" + (3 + seat) + "},\"traderCards\":[1,2]}"));
+                game.Server.Push(room, Env(100, "{\"userid\":" + InRoom.UserId + ",\"gameRecoverData\":{\"currentPlayerId\":22,\"nowMsgCode\":302,\"timeLeft\":30,\"roundNum\":2," +
+                    "\"playerDataList\":[" + players + "],\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}}"));
+                game.Wait(2);
+                Assert.Equal(new[] { 4, 0, 0, 0 }, Spices(22));
+                Assert.False(Active("/Game/panelActionCard"));
+
+                // another's gathering card shows; the watcher's clicks send nothing
+                game.Server.Push(room, Env(303, "{\"userid\":22,\"actionData\":{\"actionid\":0,\"cardid\":1,\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}}"));
+                game.Wait(6);
+                Assert.Equal(new[] { 6, 0, 0, 0 }, Spices(22));
+                Call("/Canvas/PanelTable/TraderCards/Card0", "Spice_TableTraderCard.OnClickCard");
+                Call(HandCard(1), "Spice_HandTraderCard.OnClickCard");
+                game.Wait(1);
+                Assert.False(Active("/Game/panelActionCard"));
+                lock (sent) Assert.DoesNotContain(sent, m => (int)LitJson.JsonMapper.ToObject(m)["code"] > 300 && (int)LitJson.JsonMapper.ToObject(m)["code"] != 320);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
         public void ReplayOfARecordShowsThePlaysAndTheScores()
         {
             using (var game = new Game(withServer: false))
