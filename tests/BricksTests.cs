@@ -78,6 +78,46 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void SingleGameRestartsInPlaceAndItsExitAlertLeavesForTheHall()
+        {
+            using (var game = new Game())
+            {
+                var control = Start(game, GameMode.Single);
+                for (int i = 0; i < 20 && Field(control, "state").ToString() != "PlayerTurn"; i++) game.Wait(1);
+                int me = (int)Field(control, "meSeat");
+                int dish = Enumerable.Range(0, 5).First(d => !Dish(d).isEmpty);
+                Player.Commands.Call("/Dish(Clone)[" + dish + "]", "Bricks.DishControl.Click");
+                Player.Commands.Click(EngineHost.PathOf(ShownColour().gameObject));
+                Player.Commands.Click("/Root/view_showBoard_Lines2");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_sure");
+                for (int i = 0; i < 20 && Field(control, "state").ToString() != "PlayerTurn"; i++) game.Wait(1);
+                Assert.NotEqual(0, Bean(control, me).playerData.roundData.linesNum[2].num + Bean(control, me).playerData.wasteData.wasteBrakes.Count);
+
+                // the game-over panel's restart: a new game drawn afresh (the bot may open it), the user's lines empty
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_click_Restart");
+                Assert.Equal("Idle", Field(control, "state").ToString());
+                for (int i = 0; i < 20 && Field(control, "state").ToString() != "PlayerTurn"; i++) game.Wait(1);
+                Assert.Equal("PlayerTurn", Field(control, "state").ToString());
+                Assert.True(Enumerable.Range(0, 5).Count(d => !Dish(d).isEmpty) >= 4);
+                me = (int)Field(control, "meSeat");
+                Assert.All(Bean(control, me).playerData.roundData.linesNum, l => Assert.Equal(0, l.num));
+                Assert.Empty(Bean(control, me).playerData.wasteData.wasteBrakes);
+
+                // the exit alert: cancelled it stays, confirmed it goes back to the Hall
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_exit");
+                Assert.True(control.view_SureExit.activeSelf);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_CancelExit_Click");
+                Assert.False(control.view_SureExit.activeSelf);
+                Assert.Equal("Bricks", game.Scene);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_exit");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_SureExit_Click");
+                game.Wait(1);
+                Assert.Equal("Hall", game.Scene);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
+            }
+        }
+
         static Bricks.DishControl Dish(int i) => Player.Commands.Find("/Dish(Clone)[" + i + "]").GetComponent<Bricks.DishControl>();
 
         [Fact]
@@ -113,7 +153,7 @@ namespace Tests
         static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
         [Fact]
-        public void OnlineGameDrawsTheServersRoundSendsTheChoiceAndShowsTheResult()
+        public void OnlineGameDrawsTheServersRoundSendsTheChoiceAndASurrenderEndsIt()
         {
             using (var game = new Game())
             {
@@ -155,10 +195,25 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => Bean(control, 1).playerData.roundData.linesNum[1].num == 2, 15));
                 Assert.Equal(1, Bean(control, 1).playerData.roundData.linesNum[1].tiling);
 
-                game.Server.Push(room, Env(208, "{\"surrenderPlayerId\":0,\"winner\":[" + other + "],\"playerlist\":[{\"playerId\":" + other + ",\"playerScore\":12,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":" + me + ",\"playerScore\":3,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}"));
+                // the surrender alert: cancelled it stays closed; confirmed it sends 215, too early the server refuses with 400
+                System.Func<string> toast = () => control.toast.transform.Find("Text").GetComponent<Text>().text;
+                Assert.True(control.btn_surrender.activeSelf);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_SurrenderGame");
+                Assert.True(control.view_SureSurrender.activeSelf);
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_CancelSurrender_Click");
+                Assert.False(control.view_SureSurrender.activeSelf);
+                lock (sent) Assert.DoesNotContain(sent, m => m.Contains("215"));
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_SurrenderGame");
+                Player.Commands.Call("/Root", "Bricks.GameControl.Btn_SureSurrender_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("215") && m.Contains("\\\"playerId\\\":" + me));
+                game.Server.Push(room, Env(400, "{\"playerId\":" + me + ",\"leftTime\":125}"));
+                Assert.True(InRoom.WaitFor(game, () => toast() == "2分5秒后才允许认输"));
+                game.Server.Push(room, Env(208, "{\"surrenderPlayerId\":" + me + ",\"winner\":[" + other + "],\"playerlist\":[{\"playerId\":" + other + ",\"playerScore\":12,\"addGold\":5,\"addStanding\":1,\"addExp\":10},{\"playerId\":" + me + ",\"playerScore\":3,\"addGold\":1,\"addStanding\":0,\"addExp\":5}],\"gamecosttime\":300,\"countor\":1}"));
                 game.Wait(3);
                 Assert.True(game.Find("/Root/panel_gameOver").activeSelf);
                 Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Equal("你认输了", toast());
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
             }
         }
