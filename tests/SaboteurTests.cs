@@ -13,28 +13,28 @@ namespace Tests
         static bool Active(Game game, string path) => game.Find(path)?.activeSelf == true;
 
         /// <summary>The server's game start for three seats: me (a gold digger), 乙 (a saboteur with a broken pick) and 丙.</summary>
-        static string Start(int me, string myTools = "[]")
+        static string Start(int me, string myTools = "[]", string map = "{\"0\":1,\"2\":1,\"4\":1,\"42\":2}", string shown = "[0,0,0]")
         {
             string players = "[{\"userid\":" + me + ",\"nickName\":\"甲\",\"role\":0,\"brokenToolList\":" + myTools + ",\"handCardList\":[5,22,25,31,21,6],\"peekList\":[]}," +
                 "{\"userid\":-101,\"nickName\":\"乙\",\"role\":1,\"brokenToolList\":[1],\"handCardList\":[],\"peekList\":[]}," +
                 "{\"userid\":-102,\"nickName\":\"丙\",\"role\":0,\"brokenToolList\":[],\"handCardList\":[],\"peekList\":[]}]";
             return InRoom.Env(1900, new JsonData {
-                ["playerdatalist"] = players, ["mapinfo"] = "{\"0\":1,\"2\":1,\"4\":1,\"42\":2}",
+                ["playerdatalist"] = players, ["mapinfo"] = map,
                 ["playerscoreslist"] = "[{\"playerId\":" + me + ",\"score\":0},{\"playerId\":-101,\"score\":0},{\"playerId\":-102,\"score\":0}]",
-                ["cardstackcount"] = 40, ["biground"] = 1, ["treasureshownlist"] = "[0,0,0]" }.ToJson());
+                ["cardstackcount"] = 40, ["biground"] = 1, ["treasureshownlist"] = shown }.ToJson());
         }
 
         static string MyTurn(int me) => InRoom.Env(1901, new JsonData { ["userid"] = me, ["playerindex"] = 0, ["availabledict"] = "{\"5\":[[37,1,1],[41,1,0]],\"6\":[]}" }.ToJson());
 
         /// <summary>A room of three seats started by the server; the deal and the role cards played out.</summary>
-        static int RoomAtMyFirstTurn(Game game, string myTools = "[]")
+        static int RoomAtMyFirstTurn(Game game, string myTools = "[]", string map = "{\"0\":1,\"2\":1,\"4\":1,\"42\":2}", string shown = "[0,0,0]")
         {
             InRoom.LogIn(game, GameType.Saboteur);
             int room = InRoom.Create(game, 3);
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":17}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Saboteur"));
             game.Wait(0.5f);
-            game.Server.Push(room, Start(InRoom.UserId, myTools));
+            game.Server.Push(room, Start(InRoom.UserId, myTools, map, shown));
             game.Server.Push(room, MyTurn(InRoom.UserId));
             Assert.True(InRoom.WaitFor(game, () => Active(game, Root + "/PlayerRoot/Player0/ImageTurn"), 25));
             return room;
@@ -163,6 +163,30 @@ namespace Tests
 
                 Player.Commands.Call(Root, "Saboteur.Saboteur_GameRootControl.OnClick_Explain");
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
+            }
+        }
+        [Fact]
+        public void RockFallRemovesAPlacedPathCardButNeverAGoalOrTheStart()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = RoomAtMyFirstTurn(game, map: "{\"0\":1,\"2\":1,\"4\":1,\"42\":2,\"37\":9}"), me = InRoom.UserId;
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card31"));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos37/ImageAvaliable"));
+                Assert.False(Active(game, Root + "/MazeRoot/Pos42/ImageAvaliable"));   // the start card stays
+                Assert.False(Active(game, Root + "/MazeRoot/Pos2/ImageAvaliable"));    // so do the goals
+                EngineHost.Click(game.Find(Root + "/MazeRoot/Pos37"));
+                EngineHost.Click(game.Find(Root + "/MazeConfirm/buttonConfirm"));
+                game.Wait(0.3f);
+                Assert.Contains("{\\\"action\\\":2,\\\"playerindex\\\":0,\\\"posindex\\\":37,\\\"cardindex\\\":3", Assert.Single(InRoom.Codes(sent, 1902)));
+
+                game.Server.Push(room, InRoom.Env(1903, new JsonData { ["userid"] = me, ["playerindex"] = 0, ["round"] = 1, ["cardstackcount"] = 39,
+                    ["handcardlist"] = "[5,22,25,21,6,7]", ["getcardid"] = 7, ["action"] = 2, ["posindex"] = 37, ["cardindex"] = 3 }.ToJson()));
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/HandCardRoot/card7") != null, 8));
+                Assert.Null(game.Find(Root + "/HandCardRoot/card31"));
+                Assert.False(Active(game, Root + "/MazeRoot/Pos37/ImageCard"));
+                Assert.False(Saboteur.Saboteur_GameData.Instance().mapInfo.ContainsKey("37"));
             }
         }
     }
