@@ -322,6 +322,7 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler",
                 "!/Prefabs: ",
             }.Concat(Enumerable.Range(5, 27).Concat(Enumerable.Range(109, 26)).Select(id => "/Prefabs/card" + id + ": Saboteur.Saboteur_Card Button CanvasGroup"))
+            .Concat(Enumerable.Range(3, 2).Select(id => "/Prefabs/card" + id + ": "))   // the goal cards a map shows: gold, stone
             .Concat(Enumerable.Range(0, 8).Select(i => "/Canvas/GameRoot/PlayerRoot/Player" + i + ": AsyncImageDownload Saboteur.Saboteur_PlayerItem"))
             .Concat(Enumerable.Range(0, 45).Select(i => "/Canvas/GameRoot/MazeRoot/Pos" + i + ": Saboteur.Saboteur_PosAchor"))
             .Concat(new[] {

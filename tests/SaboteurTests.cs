@@ -189,5 +189,35 @@ namespace Tests
                 Assert.False(Saboteur.Saboteur_GameData.Instance().mapInfo.ContainsKey("37"));
             }
         }
+        [Fact]
+        public void MapPeeksAtAHiddenGoalAndShowsItToThisPlayerOnly()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = RoomAtMyFirstTurn(game, shown: "[0,1,0]"), me = InRoom.UserId;
+                EngineHost.Click(game.Find(Root + "/HandCardRoot/card21"));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos0/ImageAvaliable"));
+                Assert.False(Active(game, Root + "/MazeRoot/Pos2/ImageAvaliable"));    // a goal already shown is not offered
+                Assert.True(Active(game, Root + "/MazeRoot/Pos4/ImageAvaliable"));
+                EngineHost.Click(game.Find(Root + "/MazeRoot/Pos0"));
+                EngineHost.Click(game.Find(Root + "/MazeConfirm/buttonConfirm"));
+                game.Wait(0.3f);
+                Assert.Contains("{\\\"action\\\":3,\\\"playerindex\\\":0,\\\"posindex\\\":0,\\\"cardindex\\\":4", Assert.Single(InRoom.Codes(sent, 1902)));
+
+                // another's peek shows me nothing; mine lifts the goal card over its place for a while
+                game.Server.Push(room, InRoom.Env(1903, new JsonData { ["userid"] = -101, ["playerindex"] = 1, ["round"] = 1, ["cardstackcount"] = 39,
+                    ["getcardid"] = 0, ["action"] = 3, ["posindex"] = 4, ["peekcardid"] = 4, ["cardindex"] = 0 }.ToJson()));
+                game.Server.Push(room, InRoom.Env(1903, new JsonData { ["userid"] = me, ["playerindex"] = 0, ["round"] = 1, ["cardstackcount"] = 38,
+                    ["handcardlist"] = "[5,22,25,31,6,7]", ["getcardid"] = 7, ["action"] = 3, ["posindex"] = 0, ["peekcardid"] = 3, ["cardindex"] = 4 }.ToJson()));
+                Assert.True(InRoom.WaitFor(game, () => !Active(game, Root + "/MazeRoot/Pos0/ImageCard"), 5));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos4/ImageCard"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/HandCardRoot/card7") != null, 8));
+                Assert.True(Active(game, Root + "/MazeRoot/Pos0/ImageCard"));
+                var players = Saboteur.Saboteur_GameData.Instance().PlayerDataList;
+                Assert.Equal(new[] { 0 }, players[0].peekList);
+                Assert.Equal(new[] { 4 }, players[1].peekList);
+            }
+        }
     }
 }
