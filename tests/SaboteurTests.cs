@@ -219,5 +219,29 @@ namespace Tests
                 Assert.Equal(new[] { 4 }, players[1].peekList);
             }
         }
+        [Fact]
+        public void ReplayOfARecordWatchesTheMovesToTheGameOver()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":3,\"maxnum\":3,\"timeout\":45,\"status\":1,\"gameid\":17}",
+                    InRoom.Env(101, "{\"roomid\":5,\"gameid\":17}"),
+                    Start(-100),
+                    InRoom.Env(1903, new JsonData { ["userid"] = -101, ["playerindex"] = 1, ["round"] = 1, ["cardstackcount"] = 39,
+                        ["getcardid"] = 0, ["action"] = 1, ["cardid"] = 9, ["posindex"] = 37, ["cardindex"] = 0, ["rotate"] = 1 }.ToJson()),
+                    InRoom.Env(125, "[{\"userid\":-100,\"nickname\":\"甲\",\"score\":3,\"iswin\":1},{\"userid\":-101,\"nickname\":\"乙\",\"score\":0}]"),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "saboteur-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                Saboteur.Saboteur_GameRootControl.gameModeInited = false;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.Saboteur, false));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Saboteur"));
+                Assert.Equal(RunMode.Watch, Saboteur.Saboteur_GameData.Instance().runMode);    // the viewer holds no seat
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(Root + "/MazeRoot/Pos37").Contains("tileCards9"), 30));
+                Assert.Equal(0, game.Find(Root + "/HandCardRoot").transform.childCount);
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Root + "/GameOver") != null, 10));
+            }
+        }
     }
 }
