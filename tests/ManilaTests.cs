@@ -157,5 +157,42 @@ namespace Tests
                 Assert.Equal("44", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
             }
         }
-    }
+    
+        static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
+
+        [Fact]
+        public void ReplayOfARecordShowsTheMovesToTheRanking()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                int[] ids = { 31, 32, 33 };
+                string players = string.Join(",", ids.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":3,\"maxnum\":3,\"timeout\":30,\"status\":1,\"gameid\":" + (int)GameType.Manila + "}",
+                    Env(101, "{\"roomid\":5,\"gameid\":" + (int)GameType.Manila + "}"),
+                    Env(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}"),
+                    Env(8, "{\"seatnum\":0,\"price\":4}"),
+                    Env(10, "{\"seatnum\":0,\"price\":6}"),
+                    Env(11, "{\"seatnum\":0,\"stocks\":" + Stocks(2, 0, 3, 3) + "}"),
+                    Env(12, "{\"seatnum\":0,\"flag\":2,\"isskip\":false}"),
+                    Env(29, "[" + string.Join(",", ids.Select((id, i) => "{\"userid\":" + id + ",\"nickname\":\"P" + i + "\",\"iconurl\":\"\",\"seatnum\":" + i
+                        + ",\"money\":" + (50 - i * 10) + ",\"exp\":5,\"gold\":3,\"standings\":0,\"iscomplete\":false}")) + "]"),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "manila-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                NetManager.Instance().userData.userid = 99;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.Manila, false));
+                game.Wait(1);
+                Assert.Equal("Manila", game.Scene);
+                Assert.Equal(RunMode.Replay, MNL_MainGame.mode);
+                for (int t = 0; t < 120 && EngineHost.Resolve("/Game/panelGameOver/playerRankInfo0/TextGoldNum", true)?.GetComponent<UnityEngine.UI.Text>().text != "50"; t++) EngineHost.RunFor(0.5f);
+                Assert.Equal("14", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));   // 30, 6 for the bid, 10 for a share
+                Assert.False(game.Find("/Game/panelBuyStock").activeSelf);                   // nobody plays in a replay
+                Assert.True(game.Find("/Game/panelGameOver").activeSelf);
+                Assert.Equal("50", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
+            }
+        }
+}
 }
