@@ -140,6 +140,8 @@ namespace Player
                     + " goods=Goods/stock0,Goods/stock1,Goods/stock2,Goods/stock3 panelPlayers=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PlayerInfo/player" + i))
                     + " redCostButtons=" + string.Join(",", Enumerable.Range(0, 24).Select(i => (i < 11 ? "Board" : "Goods/stock" + (i >= 20 ? 0 : i >= 17 ? 3 : i >= 14 ? 2 : 1)) + "/seat" + i)),
                 "/Game/dicesRock: DicesRock dices=dice0,dice1,dice2,dice3",
+                "!/Game/panelMortgageStock: PanelMortgageStock",
+                "!/Game/panelMortgageHintMessage: PanelMortgageHintMessage panelMortgageStock=/Game/panelMortgageStock",
                 "/Game/panelGameOver: PanelGameOver playerRankInfo=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "playerRankInfo" + i)),
             }).ToArray(),
             ["Stones"] = new[] {

@@ -158,6 +158,49 @@ namespace Tests
             }
         }
     
+        [Fact]
+        public void OnlineTheNavigatorMovesAShipAndAShareIsMortgaged()
+        {
+            using (var game = new Game())
+            {
+                var table = new Table(game, GameType.Manila, 3);
+                string players = string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                table.Push(14, "{\"seatnum\":1,\"goods\":[0,1,2]}");
+                table.Push(16, "{\"seatnum\":1,\"steps\":[3,3,3]}");
+                game.Wait(2);
+                table.TakeSent();
+
+                // the big navigator moves two steps in all: a third is refused
+                table.Push(22, "{\"seatnum\":0,\"position\":1}");
+                Assert.True(game.Find("/Game/panelNavigatorMoveShip").activeSelf);
+                foreach (string ship in new[] { "0", "0", "1" }) Call("/Game/panelNavigatorMoveShip", "PanelNavigatorMoveShip.OnClickInc", ship);
+                Assert.Equal("0", Text(game, "/Game/panelNavigatorMoveShip/textPoint1"));
+                Call("/Game/panelNavigatorMoveShip", "PanelNavigatorMoveShip.Confirm");
+                table.Push(23, "{\"seatnum\":0,\"steps\":[2,0,0]}");
+                game.Wait(3);
+                Assert.Equal(5, MNL_MainGame.Instance().ships[0].GetCurrentChannel());
+
+                // a mortgage of nothing is refused; one share of jade is sent, the server's answer pays 12
+                Assert.False(game.Find("/Game/panelMortgageStock").activeSelf);
+                Call("/Game/panelMortgageHintMessage", "PanelMortgageHintMessage.Confirm");
+                Assert.True(game.Find("/Game/panelMortgageStock").activeSelf);
+                Call("/Game/panelMortgageStock", "PanelMortgageStock.Confirm");
+                Assert.True(game.Find("/Game/panelMortgageStock").activeSelf);
+                Call("/Game/panelMortgageStock", "PanelMortgageStock.OnClick", "0");
+                Assert.Equal("1", Text(game, "/Game/panelMortgageStock/textStockMortgageNum0"));
+                Call("/Game/panelMortgageStock", "PanelMortgageStock.Confirm");
+                Assert.False(game.Find("/Game/panelMortgageStock").activeSelf);
+                table.Push(21, "{\"userid\":" + table.UserIds[0] + ",\"seatnum\":0,\"money\":42,\"partnernum\":3,\"stocknum\":2,\"loannum\":1,\"stocks\":[{\"num\":1,\"flag\":0,\"loannum\":1,\"price\":0}]}");
+                Assert.Equal("42", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+                Assert.Equal(1, MNL_MainGame.players[0].GetPlayerInfo().loannum);
+                Assert.Equal(new[] { "23 {\"position\":1,\"steps\":[2,0,0]", "20 {\"loans\":[{\"flag\":0,\"num\":1," },
+                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(new[] { ",\"userid\"", "\"price\"" }, System.StringSplitOptions.None)[0]));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
+            }
+        }
+
         static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
         [Fact]
