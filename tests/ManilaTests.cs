@@ -201,6 +201,48 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void OnlineThePirateBoardsAShipAndSendsItToTheWreck()
+        {
+            using (var game = new Game())
+            {
+                var table = new Table(game, GameType.Manila, 3);
+                string players = string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                table.Push(14, "{\"seatnum\":1,\"goods\":[0,1,2]}");
+                table.Push(18, "{\"seatnum\":0,\"isskip\":false,\"position\":2,\"costcoin\":5}");
+                table.Push(16, "{\"seatnum\":1,\"steps\":[13,3,3]}");
+                game.Wait(4);
+                table.TakeSent();
+
+                // boarding with no ship chosen is refused
+                table.Push(24, "{\"seatnum\":0,\"position\":2}");
+                Assert.True(game.Find("/Game/panelPirateBoardAction").activeSelf);
+                Call("/Game/panelPirateBoardAction", "PanelPirateBoardAction.Confirm");
+                Assert.True(game.Find("/Game/panelPirateBoardAction").activeSelf);
+                Call("/Game/panelPirateBoardAction", "PanelPirateBoardAction.Onclick", "0");
+                Call("/Game/panelPirateBoardAction", "PanelPirateBoardAction.Confirm");
+                Assert.False(game.Find("/Game/panelPirateBoardAction").activeSelf);
+                table.Push(25, "{\"seatnum\":0,\"position\":2,\"toposition\":20,\"isboarding\":true}");
+                game.Wait(2);
+                Assert.True(MNL_MainGame.Instance().redCostButtons[20].HasPartnerStayOn());
+
+                table.Push(26, "{\"seatnum\":0,\"position\":2}");
+                Assert.True(game.Find("/Game/panelPirateRobberyAction").activeSelf);
+                Call("/Game/panelPirateRobberyAction", "PanelPirateRobberyAction.OnClick", "0");
+                Call("/Game/panelPirateRobberyAction", "PanelPirateRobberyAction.Confirm");
+                table.Push(27, "{\"seatnum\":0,\"ships\":{\"0\":false}}");
+                game.Wait(4);
+                Assert.True(MNL_MainGame.Instance().ships[0].isShipPirateRobbery());
+                Assert.True(MNL_MainGame.Instance().ports[3].isShipArrived());      // the first wreck
+                Assert.False(MNL_MainGame.Instance().ports[0].isShipArrived());
+                Assert.Equal(new[] { "25 {\"position\":2,\"toposition\":20,\"isboarding\":true", "27 {\"position\":2,\"ships\":{\"0\":false}" },
+                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0]));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
+            }
+        }
+
         static string Env(int code, string body) => LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
         [Fact]
