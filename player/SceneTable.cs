@@ -45,6 +45,11 @@ namespace Player
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
                 "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
+                "!/Canvas/UIRoot/ReUseUI/RecommendRecord: RecommendRecordDlg btnNew=ButtonNew btnHot=ButtonHot",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonNew/Text: Text",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot/Text: Text",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RecommendRecordItem SG.InitOnStart",
+                "!/Canvas/UIRoot/ReUseUI/RecommendRecord/Share: ShareRecordDlg",
                 "/Canvas/UIRoot/PopWindow: ",
                 "!/Canvas/Personal: ",
             },
@@ -56,7 +61,7 @@ namespace Player
                 "!/Canvas/Hall/AskInputPwd: ",
                 "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
                 "!/Canvas/Hall/AskReturnGame: ",
-                "/Canvas/HallBottom: HallBottomDlg",
+                "/Canvas/HallBottom: HallBottomDlg pages=/Canvas/Hall,,/Canvas/Rank,,/Canvas/Personal",
                 "!/Canvas/Room: RoomDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
                 "/Canvas/Room/ImageGift: GiftDlg",
@@ -66,6 +71,22 @@ namespace Player
                 "!/Canvas/Personal: PersonalDlg",
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
+                "!/Canvas/Achievement: AchievementDlg total=ImageBg/TextTotal",
+                "/Canvas/Achievement/ImageBg/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/AchievementItem SG.InitOnStart",
+                "!/Canvas/Rank: RankDlg btns=ImageTop/ButtonMeili,ImageTop/ButtonScore,ImageTop/ButtonBattleScore",
+                "/Canvas/Rank/ImageTop/ButtonMeili: Image Button",
+                "/Canvas/Rank/ImageTop/ButtonScore: Image Button",
+                "/Canvas/Rank/ImageTop/ButtonBattleScore: Image Button",
+                "/Canvas/Rank/ImageBg/TextInfo: Text",
+                "/Canvas/Rank/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RankItem SG.InitOnStart",
+                "!/Canvas/RecordInfo: RecordInfoDlg recordInfoItemPrefab=@Prefabs/RecordInfoItem askDlg=AskDlg onListDlg=OnListDlg",
+                "/Canvas/RecordInfo/Scroll View: ScrollRect",
+                "!/Canvas/RecordInfo/AskDlg: ",
+                "/Canvas/RecordInfo/AskDlg/TextContent: Text",
+                "!/Canvas/RecordInfo/OnListDlg: ",
+                "/Canvas/RecordInfo/OnListDlg/InputField: InputField",
+                "/Canvas/RecordInfo/OnListDlg/TextTip: Text",
+                "!/Canvas/RecordInfo/Share: ShareRecordDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
             },
             ["Shop"] = new[] {
@@ -409,6 +430,15 @@ namespace Player
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
+            ["Prefabs/AchievementItem"] = "AchievementItem achName=TextName content=TextContent title=TextReward progress=TextProgress btn=ButtonGet icon=ImageReward progressBar=ProgressBar",
+            ["Prefabs/RankItem"] = "RankItem AsyncImageDownload; TextName: Text; TextNum: Text; TextScore: Text; ImageHead: Image; ImageCup: Image",
+            ["Prefabs/RecordInfoItem"] = "RecordInfoItem Image; ButtonStore: Image Button; ImageStatus: Image; TextDate: Text; TextNewList: Text; TextHotList: Text" +
+                string.Concat(Enumerable.Range(0, 5).Select(i => "; Rows/" + i + "/TextName: Text; Rows/" + i + "/TextScore: Text; !Rows/" + i + "/ImageMe: Image")),
+            ["Prefabs/RecommendRecordItem"] = "RecommendRecordItem imgBg=ImageBg imgIcon=ImageIcon imgPlayerHeader1=Player1/ImageHead imgPlayerHeader2=Player2/ImageHead" +
+                " imgResult1=Player1/ImageResult imgResult2=Player2/ImageResult txtTitle=TextTitle txtDate=TextDate txtPlayerName1=Player1/TextName" +
+                " txtPlayerName2=Player2/TextName txtStanding1=Player1/TextStanding txtStanding2=Player2/TextStanding txtInfo=TextInfo" +
+                "; Player1/ImageHead: RectangleImage AsyncImageDownload; Player2/ImageHead: RectangleImage AsyncImageDownload",
+            ["Prefabs/UI/WatchShareRelayDlg"] = "WatchShareRelayDlg TextBy=TextBy Icon=Icon Time=Time Name=Name",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
         };
 
@@ -543,6 +573,8 @@ namespace Player
         static object Target(Type type, string path, GameObject from)
         {
             // @PATH is the Resources asset at PATH
+            // an empty element is a slot the scene leaves unset
+            if (path.Length == 0) return null;
             if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
             GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
             if (type == typeof(GameObject)) return target;
@@ -590,11 +622,14 @@ namespace Player
             GameObject prefab = new GameObject(name);
             string[] parts = components.Split(';');
             Fill(prefab, parts[0]);
-            // "; CHILD/PATH: Component ..." builds a child of the prefab
+            // "; CHILD/PATH: Component ..." builds a child of the prefab ("; !CHILD/PATH: ..." an inactive one)
             foreach (string child in parts.Skip(1))
             {
                 int colon = child.IndexOf(':');
-                Fill(Make(child.Substring(0, colon).Trim(), prefab), child.Substring(colon + 1));
+                string path = child.Substring(0, colon).Trim();
+                GameObject go = Make(path.TrimStart('!'), prefab);
+                Fill(go, child.Substring(colon + 1));
+                if (path.StartsWith("!")) go.SetActive(false);
             }
             return prefab;
         }

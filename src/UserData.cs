@@ -160,7 +160,8 @@ public class UserData
 
     public AchievementItemData GetAchievementItemDataByid(int id)
     {
-        return achievementItemDataList.Find(p => p.achievementid == id);
+        // the achievement row keeps its series as its id
+        return achievementItemDataList.Find(p => p.series == id);
     }
 
     //有则替换，无则添加

@@ -11,7 +11,7 @@ namespace GameServer
             "commands:\n" +
             "  push ROOMID JSON    send JSON as a room message body to everyone in the room\n" +
             "  louder USERID JSON  send JSON on that user's loudspeaker channel\n" +
-            "  end ROOMID          the game in that room is over: the room waits again\n" +
+            "  end ROOMID [USERID:SCORE ...]  the game in that room is over (its record kept with those scores): the room waits again\n" +
             "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
             "  rooms | users | help | quit";
@@ -77,8 +77,10 @@ namespace GameServer
                     return server.Louder(int.Parse(p[1]), p[2]) ? "sent" : "user " + p[1] + " has no loudspeaker channel";
                 case "end":
                     if (p.Length < 2)
-                        return "end ROOMID";
-                    return server.EndGame(int.Parse(p[1])) ? "ended" : "no room " + p[1];
+                        return "end ROOMID [USERID:SCORE ...]";
+                    return server.EndGame(int.Parse(p[1]), line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(2).Select(x => x.Split(':')).Where(x => x.Length == 2)
+                        .ToDictionary(x => int.Parse(x[0]), x => int.Parse(x[1])))
+                        ? "ended" : "no room " + p[1];
                 case "release":
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -425,13 +425,14 @@ namespace GameServer
 
         static string StartMessage(Room r) => Envelope(StartCode, new JsonObject { ["roomid"] = r.Id, ["gameid"] = r.GameId });
 
-        /// <summary>The game is over: the room waits again, ready flags cleared, offline players dropped.</summary>
-        public bool EndGame(int roomId)
+        /// <summary>The game is over: its record is kept (scores: userid -> score), the room waits again, ready flags cleared, offline players dropped.</summary>
+        public bool EndGame(int roomId, IDictionary<int, int> scores = null)
         {
             lock (Sync)
             {
                 if (!rooms.TryGetValue(roomId, out Room r))
                     return false;
+                CloseRecord(r, scores);
                 r.Status = 0;
                 r.Members.RemoveAll(m => !m.Online && !m.Robot);
                 foreach (Member m in r.Members)

@@ -84,7 +84,11 @@ namespace GameServer
             return xmpp != null && xmpp.SendLouder(userId, json) > 0;
         }
 
-        void SendRoom(Room r, string body) => xmpp?.SendRoom(r.ChatId, body, userId => r.Find(userId) != null);
+        void SendRoom(Room r, string body)
+        {
+            Keep(r, body);
+            xmpp?.SendRoom(r.ChatId, body, userId => r.Find(userId) != null);
+        }
 
         void BroadcastLouder(string json) => xmpp?.SendLouder(-1, json);
 

@@ -53,6 +53,8 @@ namespace GameServer
                 return server.Mns(path.Substring(i + 5), req.Form());
             if ((i = path.IndexOf("/gangsdk/api/", StringComparison.Ordinal)) >= 0)
                 return Gangsdk(path.Substring(i + 13));
+            if ((i = path.IndexOf("/record/", StringComparison.Ordinal)) >= 0)
+                return server.RecordFile(path.Substring(i + 8), out status);
             status = 404;
             return "{}";
         }
@@ -297,16 +299,15 @@ namespace GameServer
                         return Services.Ok();
                     case "UpdateLocationService":
                     case "UpdateInviteStateService":
-                    case "RecommendGameReport":
-                    case "AddGameRecordSupport":
-                    case "AddGameRecordComment":
-                    case "AddGameRecordPlay":
                     case "ActiveUserHonor":
                         return Services.Ok();
                 }
 
                 if (me == null)
                     return Services.Fail("请先登录");
+                string kept = RecordService(service, q, me, gameId);
+                if (kept != null)
+                    return kept;
 
                 switch (service)
                 {
@@ -374,7 +375,7 @@ namespace GameServer
                         List<Room> list = rooms.Values.Where(r => r.GameId == gameId && !r.Ai && !r.Matched).OrderBy(r => r.Id).ToList();
                         JsonArray content = new JsonArray(list.Skip((page - 1) * limit).Take(limit).Select(r => (JsonNode)RoomItemJson(r)).ToArray());
                         int total = Math.Max(1, (list.Count + limit - 1) / limit);
-                        return Services.Ok(new JsonObject { ["page"] = page, ["total"] = total, ["custom"] = null, ["content"] = content });
+                        return Services.Ok(new JsonObject { ["page"] = page, ["total"] = total, ["custom"] = new JsonObject { ["lightAchievement"] = AchievementToClaim(me, gameId) }, ["content"] = content });
                     }
                     case "GetRaceRoomListService":
                         return Services.Ok(new JsonObject { ["page"] = 1, ["total"] = 1, ["custom"] = null, ["content"] = new JsonArray() });
@@ -521,21 +522,9 @@ namespace GameServer
                     case "GetMyGoodsListService":
                     case "GetChargeInfoService":
                     case "GetVipInfoService":
-                    case "GetUserGameRecordService":
-                    case "GetRecommendGameRecordService":
                     case "GetAllUserHonor":
-                    case "GetAllUserAchievement":
                     case "GetRaceListService":
                         return Services.Ok(new JsonArray());
-                    case "GetGameSortedListService":
-                    {
-                        int type = Services.Int(q, "sorttype", 1);
-                        JsonArray list = new JsonArray(users.Values.OrderByDescending(u => type == 1 ? u.Meili : 0).ThenBy(u => u.Id).Take(50)
-                            .Select(u => (JsonNode)new JsonObject { ["userid"] = u.Id, ["nickname"] = u.Nickname, ["iconurl"] = u.IconUrl, ["value"] = type == 1 ? u.Meili : 0 }).ToArray());
-                        return Services.Ok(new JsonObject { ["sorttype"] = type, ["sortedlist"] = list });
-                    }
-                    case "GetGameCostItems":
-                        return Services.Ok(new JsonArray(new JsonObject { ["cost"] = 0 }, new JsonObject { ["cost"] = 0 }));
                     case "ShareRewardService":
                         return Services.Ok(new JsonObject { ["isreward"] = false });
                     case "AdGetCount":
@@ -558,14 +547,9 @@ namespace GameServer
                     case "UpdateGoodsUseService":
                     case "GetGameCardInfoService":
                     case "BuyGameService":
-                    case "BuyGameReport":
                         return Services.Fail("商品不存在");
                     case "GetSysGift":
                         return Services.Fail("没有可领取的礼包");
-                    case "ActiveAchievement":
-                        return Services.Fail("成就未完成");
-                    case "GetGameRecordInfoService":
-                        return Services.Fail("战报不存在");
                     case "SignUpRaceService":
                     case "StartRaceService":
                     case "GetRaceGroupService":
@@ -613,7 +597,8 @@ namespace GameServer
                 ["official_website"] = "",
                 ["welcome_pic_url"] = "",
                 ["welcome_pic_delay"] = "0",
-                ["record_share_key"] = "",
+                // the share text: the record's code (DES of "userid#recordid#nickname") goes in place of $$$$$$, between the ¥ marks
+                ["record_share_key"] = "复制这条消息¥$$$$$$¥打开桌游大厅，观看精彩录像",
                 // a client older than the release the server offers is told of it
                 ["update_info"] = Release != null && clientVersion < VersionNumber((string)Release["version"]) ? Release.DeepClone() : null,
             };
