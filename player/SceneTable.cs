@@ -46,7 +46,9 @@ namespace Player
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
                 "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "!/Canvas/UIRoot/ReUseUI/RecommendRecord: RecommendRecordDlg btnNew=ButtonNew btnHot=ButtonHot",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonNew: Image Button",
                 "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonNew/Text: Text",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot: Image Button",
                 "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot/Text: Text",
                 "/Canvas/UIRoot/ReUseUI/RecommendRecord/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RecommendRecordItem SG.InitOnStart",
                 "!/Canvas/UIRoot/ReUseUI/RecommendRecord/Share: ShareRecordDlg",
@@ -480,6 +482,8 @@ namespace Player
             EngineHost.NotInScenes.Add("GameOver");
             // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
             EngineHost.NotInScenes.Add("front");
+            // the shop panel is the Shop scene's own: the other scenes' canvases hold none
+            EngineHost.NotInScenes.Add("Shop");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);

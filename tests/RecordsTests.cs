@@ -22,7 +22,7 @@ namespace Tests
         /// A game of Uno played in a room here, the server's part pushed: the deal, my turn, my blue 3 cast, the end.
         /// The server is told the game is over with the scores (乙1 wins); the player leaves for the hall.
         /// </summary>
-        static int PlayUno(Game game, bool play = true)
+        static int PlayUno(Game game, bool play = true, int myScore = 0)
         {
             InRoom.LogIn(game, GameType.Uno);
             int room = InRoom.Create(game, 3), me = InRoom.UserId;
@@ -45,7 +45,7 @@ namespace Tests
             if (play) game.Wait(1);
             game.Server.Push(room, Env(125, "[{\"userid\":-201,\"nickname\":\"乙1\",\"sortnum\":1,\"score\":60},{\"userid\":" + me + ",\"nickname\":\"甲\",\"sortnum\":2,\"score\":0},{\"userid\":-202,\"nickname\":\"乙2\",\"sortnum\":3,\"score\":0}]"));
             game.Wait(1);
-            Assert.True(game.Server.EndGame(room, new Dictionary<int, int> { [-201] = 60, [me] = 0, [-202] = 0 }));
+            Assert.True(game.Server.EndGame(room, new Dictionary<int, int> { [-201] = 60, [me] = myScore, [-202] = 0 }));
             game.Run("call /Canvas/GameController Uno_GameController.OnClick_Quit");
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
             game.Wait(1);
@@ -98,9 +98,117 @@ namespace Tests
                 Assert.Contains("score0 [Text \"60分\"]", end);
 
                 game.Run("call /Canvas/Replay ReplayDlg.OnClick_Return");
-                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
-                Assert.True(NetManager.Instance().enterRecordMode);
+                // back in the hall on my records
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall" && game.Find(Item) != null));
+                Assert.True(game.Find("/Canvas/RecordInfo").activeSelf);
                 Assert.Equal(1, Time.timeScale);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void MyRecordIsKeptForDiamondsPutOnTheListAndShared()
+        {
+            using (var game = new Game())
+            {
+                PlayUno(game, play: false);
+                OpenMyRecords(game);
+                Assert.Contains("ImageMe", game.Run("show \"" + Item + "/Rows/0\""));
+                Assert.DoesNotContain("ImageMe", game.Run("show \"" + Item + "/Rows/1\""));
+                Assert.Contains("ButtonStore [Image unstore]", game.Run("show " + Item));
+
+                // keeping it costs diamonds the player has not got yet
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_Store");
+                Assert.Contains("收藏此录像需要花费10钻石", game.Run("show /Canvas/RecordInfo/AskDlg"));
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnClick_ConfirmBuy");
+                game.Wait(0.5f);
+                Assert.Contains("钻石不足", InRoom.Message());
+                GameServer.User me = game.Server.GetUser(InRoom.UserId);
+                me.Stone = 30;
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_Store");
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnClick_ConfirmBuy");
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show " + Item).Contains("ButtonStore [Image stored]")));
+                Assert.Equal(20, me.Stone);
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_Store");
+                Assert.Contains("此录像已收藏", InRoom.Message());
+
+                // on the list: a title is asked for
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_OnList");
+                Assert.Contains("此操作每次花费20钻石", game.Run("show /Canvas/RecordInfo/OnListDlg"));
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnClick_ConfirmOnList");
+                Assert.Contains("录像标题不能为空", InRoom.Message());
+                game.Run("type /Canvas/RecordInfo/OnListDlg/InputField 精彩一局");
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnClick_ConfirmOnList");
+                Assert.True(InRoom.WaitFor(game, () => me.Stone == 0));
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnClick_Return");
+                OpenMyRecords(game);
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show " + Item).Contains("新榜：1")));
+                Assert.Contains("热榜：1", game.Run("show " + Item));
+
+                // the share code goes to the clipboard
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_Share");
+                string code = GUIUtility.systemCopyBuffer.Split('¥')[1];
+                Assert.Equal(InRoom.UserId + "#1#甲", DESEncrypt.Decrypt(code));
+                Assert.True(game.Find("/Canvas/RecordInfo/Share").activeSelf);
+                game.Run("call /Canvas/RecordInfo/Share ShareRecordDlg.BtnClick 0");
+                Assert.Contains("游戏口令已复制到粘贴板", InRoom.Message());
+                GUIUtility.systemCopyBuffer = "";
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        const string Featured = "/Canvas/UIRoot/ReUseUI/RecommendRecord";
+        const string FeaturedItem = Featured + "/Loop Vertical Scroll Rect/m_Content/RecommendRecordItem";
+
+        static void OpenFeatured(Game game)
+        {
+            game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 2");
+            game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/PK PKGameDlg.OnClick_RecommendRecord");
+            Assert.True(InRoom.WaitFor(game, () => game.Find(FeaturedItem) != null));
+        }
+
+        [Fact]
+        public void AFeaturedRecordIsWatchedLikedAndCommentedAndCountsItsPlays()
+        {
+            using (var game = new Game())
+            {
+                PlayUno(game, play: false);
+                game.Server.GetUser(InRoom.UserId).Stone = 20;
+                EngineHost.Build(() => WebSendMessage.Instance().SendRecommendGameReport(1, "精彩一局"));
+                game.Wait(0.5f);
+                game.Run("call /Canvas/Hall HallDlg.OnClick_ReturnNews");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Login"));
+                OpenFeatured(game);
+                string item = game.Run("show \"" + FeaturedItem + "\"");
+                Assert.Contains("1、精彩一局 - 游诺牌", item);
+                Assert.Contains("0播放 0弹幕 0赞", item);
+
+                game.Run("call \"" + FeaturedItem + "\" RecommendRecordItem.OnClick_Watch");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno" && game.Find("/Canvas/Replay") != null, 8));
+                Assert.True(InRoom.WaitFor(game, () => Step(game) == "1/4", 10));
+                Assert.True(game.Find("/Canvas/Replay/recommendBtnRoot").activeSelf);
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_Support");
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_Comment");
+                Assert.True(game.Find("/Canvas/Replay/commentRoot").activeSelf);
+                game.Run("call /Canvas/Replay ReplayDlg.SendComment 好牌");
+                Assert.Contains("好牌", game.Run("show /Canvas/Replay/barrageDlg"));
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_SwitchCurtain");
+                Assert.False(game.Find("/Canvas/Replay/barrageDlg").activeSelf);
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameOver") != null, 20));
+                var record = game.Server.Records[0];
+                Assert.Equal(1, record.PlayCount);
+                Assert.Equal(2, Assert.Single(record.Supports)["step"].GetValue<int>());   // the step the record stands before
+                Assert.Equal("好牌", (string)Assert.Single(record.Comments)["comment"]);
+
+                // played again from the start: a second play counted
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_Restart");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Replay") != null && Step(game) == "1/4", 10));
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_Return");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Login"));
+                Assert.True(game.Find("/Canvas/UIRoot/MainPanel/UpPanel/PK").activeSelf);
+                OpenFeatured(game);
+                game.Run("call " + Featured + " RecommendRecordDlg.OnClick_Hottest");
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show \"" + FeaturedItem + "\"").Contains("2播放 1弹幕 1赞")));
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
