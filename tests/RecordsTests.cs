@@ -212,5 +212,104 @@ namespace Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+
+        [Fact]
+        public void AShareCodeOnTheClipboardOpensTheRecordForAnotherPlayer()
+        {
+            using (var game = new Game())
+            {
+                PlayUno(game, play: false);
+                OpenMyRecords(game);
+                game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_Share");
+                string shared = GUIUtility.systemCopyBuffer;
+                // one's own code asks for nothing
+                EngineHost.SendApplicationFocus(true);
+                game.Wait(0.5f);
+                Assert.Equal(shared, GUIUtility.systemCopyBuffer);
+                Assert.Null(game.Find("/Canvas/WatchShareRelayDlg"));
+
+                game.Server.AddUser("bob", "pw2", "Bob");
+                EngineHost.Build(CommonFunc.DeleteAccountInfo);
+                game.Restart();
+                game.Login("bob", "pw2");
+                EngineHost.SendApplicationFocus(true);
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/WatchShareRelayDlg") != null));
+                string dlg = game.Run("show /Canvas/WatchShareRelayDlg");
+                Assert.Contains("你将通过甲分享的游戏口令播放", dlg);
+                Assert.Contains("【游诺牌】精彩录像对战", dlg);
+                Assert.Equal("", GUIUtility.systemCopyBuffer);
+
+                game.Run("call /Canvas/WatchShareRelayDlg WatchShareRelayDlg.OnClick_ButtonGo");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameOver") != null, 30));
+                Assert.Equal(RunMode.Replay, Uno_GameController.runMode);
+                Assert.Contains("score0 [Text \"60分\"]", game.Run("show /Canvas/GameOver"));
+                game.Run("call /Canvas/Replay ReplayDlg.OnClick_Return");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Login"));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        const string Achievements = "/Canvas/Achievement/ImageBg/Loop Vertical Scroll Rect/m_Content/AchievementItem";
+
+        [Fact]
+        public void AchievementsCountTheGamesPlayedAndADoneOneGivesItsReward()
+        {
+            using (var game = new Game())
+            {
+                PlayUno(game, play: false);
+                // out of the room, the hall's list comes with the red dot: a reward to take
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                game.Run("call /Canvas/Hall HallDlg.SendFreshRoomList true");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/HallBottom/ButtonAchievement/IconRemind")?.activeSelf == true));
+                game.Run("call /Canvas/HallBottom HallBottomDlg.OnClick_Achievement");
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Achievements) != null));
+                Assert.False(game.Find("/Canvas/Hall").activeSelf);
+                Assert.Contains("1/4", game.Run("show /Canvas/Achievement/ImageBg/TextTotal"));
+                string won = game.Run("show \"" + Achievements + "[2]\"");
+                Assert.Contains("旗开得胜", won);
+                Assert.Contains("TextProgress [Text \"0/1\"]", won);
+                Assert.Contains("ButtonGet [Image undone]", won);
+                Assert.Contains("ButtonGet [Image undraw]", game.Run("show \"" + Achievements + "[0]\""));
+
+                // one not done yet gives nothing
+                game.Run("call \"" + Achievements + "[2]\" AchievementItem.OnClick_Get");
+                Assert.Contains("请完成后再来领取", InRoom.Message());
+                game.Run("call \"" + Achievements + "[0]\" AchievementItem.OnClick_Get");
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show \"" + Achievements + "[0]\"").Contains("ButtonGet [Image drawn]")));
+                Assert.Contains("成就奖励领取成功", InRoom.Message());
+                Assert.Equal(1100, game.Server.GetUser(InRoom.UserId).Gold);
+
+                game.Run("call /Canvas/Achievement AchievementDlg.OnClick_Return");
+                Assert.True(game.Find("/Canvas/Hall").activeSelf);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
+        public void RankListsOrderThePlayersByCharmScoreAndWins()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("bob", "pw2", "Bob").Meili = 5;
+                PlayUno(game, play: false, myScore: 80);
+                game.Run("call /Canvas/HallBottom HallBottomDlg.OnClick_Rank");
+                const string Ranks = "/Canvas/Rank/ScrollView/m_Content/RankItem";
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Ranks) != null));
+                Assert.False(game.Find("/Canvas/HallBottom").activeSelf);
+                Assert.Contains("TextScore [Text \"战力:1\"]", game.Run("show \"" + Ranks + "[0]\""));
+                Assert.Contains("自己的排名: 1", game.Run("show /Canvas/Rank/ImageBg/TextInfo"));
+
+                game.Run("call /Canvas/Rank RankDlg.OnClick_Score");
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show \"" + Ranks + "[0]\"").Contains("积分:80")));
+                game.Run("call /Canvas/Rank RankDlg.OnClick_Meili");
+                Assert.True(InRoom.WaitFor(game, () => game.Run("show /Canvas/Rank/ImageBg/TextInfo").Contains("自己的排名: 2")));
+                Assert.Contains("TextName [Text \"Bob\"]", game.Run("show \"" + Ranks + "[0]\""));
+                Assert.Contains("魅力:5", game.Run("show \"" + Ranks + "[0]\""));
+
+                game.Run("call /Canvas/Rank RankDlg.OnClick_Return");
+                Assert.True(game.Find("/Canvas/HallBottom").activeSelf);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }
