@@ -16,6 +16,6 @@ public class RecordItemData
 	/// </summary>
 	public void SortList()
 	{
-		recordPlayerList.Sort((a, b) => a.standings.CompareTo(b.standings));
+		recordPlayerList.Sort((a, b) => a.sortnum.CompareTo(b.sortnum));
 	}
 }

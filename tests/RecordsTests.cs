@@ -113,8 +113,11 @@ namespace Tests
             {
                 PlayUno(game, play: false);
                 OpenMyRecords(game);
-                Assert.Contains("ImageMe", game.Run("show \"" + Item + "/Rows/0\""));
-                Assert.DoesNotContain("ImageMe", game.Run("show \"" + Item + "/Rows/1\""));
+                // the players by their places: the winner first, me second
+                Assert.Contains("TextName [Text \"乙1\"]", game.Run("show \"" + Item + "/Rows/0\""));
+                Assert.DoesNotContain("ImageMe", game.Run("show \"" + Item + "/Rows/0\""));
+                Assert.Contains("ImageMe", game.Run("show \"" + Item + "/Rows/1\""));
+                Assert.Contains("ImageStatus [Image mid]", game.Run("show " + Item));
                 Assert.Contains("ButtonStore [Image unstore]", game.Run("show " + Item));
 
                 // keeping it costs diamonds the player has not got yet
