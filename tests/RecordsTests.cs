@@ -74,6 +74,12 @@ namespace Tests
                 string shown = game.Run("show " + Item);
                 Assert.Contains("乙1", shown);
                 Assert.Contains("60", shown);
+                // a record the server does not have plays nothing
+                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + "99", (int)GameType.Uno, false));
+                game.Wait(1);
+                Assert.Equal("Hall", game.Scene);
+                Assert.Empty(Me.replayNetMsgList);
+
                 game.Run("call \"" + Item + "\" RecordInfoItem.OnClick_WatchRecord");
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno" && game.Find("/Canvas/Replay") != null, 8));
                 Assert.Equal(RunMode.Replay, Uno_GameController.runMode);
@@ -281,9 +287,14 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => game.Run("show \"" + Achievements + "[0]\"").Contains("ButtonGet [Image drawn]")));
                 Assert.Contains("成就奖励领取成功", InRoom.Message());
                 Assert.Equal(1100, game.Server.GetUser(InRoom.UserId).Gold);
+                game.Run("call \"" + Achievements + "[0]\" AchievementItem.OnClick_Get");    // taken: nothing asked again
+                game.Wait(0.5f);
+                Assert.Equal(1100, game.Server.GetUser(InRoom.UserId).Gold);
 
                 game.Run("call /Canvas/Achievement AchievementDlg.OnClick_Return");
                 Assert.True(game.Find("/Canvas/Hall").activeSelf);
+                game.Run("call /Canvas/Hall HallDlg.SendFreshRoomList true");
+                Assert.True(InRoom.WaitFor(game, () => !game.Find("/Canvas/HallBottom/ButtonAchievement/IconRemind").activeSelf));
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
