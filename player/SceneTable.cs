@@ -576,9 +576,9 @@ namespace Player
 
         static object Target(Type type, string path, GameObject from)
         {
-            // @PATH is the Resources asset at PATH
             // an empty element is a slot the scene leaves unset
             if (path.Length == 0) return null;
+            // @PATH is the Resources asset at PATH
             if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
             GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
             if (type == typeof(GameObject)) return target;

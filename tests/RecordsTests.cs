@@ -113,6 +113,41 @@ namespace Tests
         }
 
         [Fact]
+        public void RecordsComeTenAPageAndTheNextPageWhenTheListIsPulledPastItsEnd()
+        {
+            using (var game = new Game())
+            {
+                int room = PlayUno(game, play: false), me = InRoom.UserId;
+                // ten more games in the same room, each ended by the server
+                for (int i = 0; i < 10; i++)
+                {
+                    game.Server.Push(room, Env(1, Members(me)));
+                    game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
+                    game.Server.Push(room, Env(302, "{\"userid\":-201}"));
+                    game.Server.EndGame(room, new Dictionary<int, int> { [me] = i });
+                }
+                Assert.Equal(11, game.Server.Records.Count);
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno", 8));
+                game.Run("call /Canvas/GameController Uno_GameController.OnClick_Quit");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
+                OpenMyRecords(game);
+                game.Wait(0.5f);
+                Assert.Equal(10, game.Find(Records).transform.childCount);
+                Assert.Contains("TextScore [Text \"9\"]", game.Run("show " + Item));       // the newest first
+                RecordInfoDlg dlg = game.Find("/Canvas/RecordInfo").GetComponent<RecordInfoDlg>();
+                EngineHost.Build(() => dlg.OnScrollRectChange(new Vector2(0, -0.05f)));
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnDragEnd");
+                game.Wait(0.5f);
+                Assert.Equal(10, game.Find(Records).transform.childCount);              // not pulled far enough
+                EngineHost.Build(() => dlg.OnScrollRectChange(new Vector2(0, -0.5f)));
+                game.Run("call /Canvas/RecordInfo RecordInfoDlg.OnDragEnd");
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Records).transform.childCount == 11));
+                Assert.Equal(11, Me.recordItemDataList.Count);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
         public void MyRecordIsKeptForDiamondsPutOnTheListAndShared()
         {
             using (var game = new Game())
