@@ -47,6 +47,8 @@ namespace Player
                 "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
                 "/Canvas/UIRoot/PopWindow: ",
                 "!/Canvas/Personal: ",
+                "/Canvas/UIRoot: UIRootManager prefabUnlockGameDlg=@Prefabs/UI/UnlockGameDlg",
+                "!/Canvas/UIRoot/ReUseUI/Support: AsyncImageDownload SupportDlg itemPrefab=@Prefabs/UI/VIPItem ImageTip=@Prefabs/UI/ImageTipPrefab Content=ScrollView/Viewport/Content",
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
@@ -67,10 +69,20 @@ namespace Player
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
+                "!/Canvas/BuyRoomCard: BuyRoomCardDlg inputField=InputField",
+                "!/Canvas/Personal/StoneExchangeGoldDlg: StoneExchangeGoldDlg inputField=ImageBG/InputField",
             },
             ["Shop"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/Shop: ShopDlg",
+                "/Canvas/Shop: ShopDlg TextDiamond=Top/Diamond/TextDiamond",
+                // the user-info refresh looks for the other scenes' panels first: the Shop scene has none of them
+                "!/Canvas/OtherPlayer: ",
+                "!/Canvas/Personal: ",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: ",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/PK: ",
+                "/Canvas/Shop/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/SkinInfoItem SG.InitOnStart",
+                "!/Canvas/AskBuy: ",
+                "/Canvas/AskBuy/ImageBG/TextNum: Text",
             },
             ["Switch"] = new[] {
                 "/Main Camera: Camera SwitchCanvasController SwitchScene",
@@ -406,6 +418,16 @@ namespace Player
                 "; NavigationBar/InputField/InputFieldNickname: InputField; NavigationBar/InputField/InputFieldPwd: InputField" +
                 "; NavigationBar/InputField/InputFieldPwdAg: InputField; NavigationBar/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/RoomItem"] = "RoomItem",
+            // the economy's dialogs: six diamond packages, the pay-method tip, exchange, gifts, unlocking, the VIP rows, shop cells
+            ["Prefabs/UI/ImageCharge"] = "ChargeInfoDlg LoginImageTipPrefab=@Prefabs/UI/LoginImageTip" + string.Concat(Enumerable.Range(0, 6).Select(i => "; Image/ChargeItems/" + i + ": ")),
+            ["Prefabs/UI/LoginImageTip"] = "",
+            ["Prefabs/UI/StoneExchangeGoldDlg"] = "StoneExchangeGoldDlg inputField=ImageBG/InputField",
+            ["Prefabs/UI/NewbieReward"] = "NewbieRewardDlg",
+            ["Prefabs/UI/AdReward"] = "AdRewardDlg",
+            ["Prefabs/UI/UnlockGameDlg"] = "UnlockGameDlg",
+            ["Prefabs/UI/VIPItem"] = "",
+            ["Prefabs/UI/ImageTipPrefab"] = "",
+            ["Prefabs/SkinInfoItem"] = "SkinInfoItem",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",

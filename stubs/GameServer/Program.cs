@@ -14,6 +14,8 @@ namespace GameServer
             "  end ROOMID          the game in that room is over: the room waits again\n" +
             "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
+            "  give ACCOUNT GOLD DIAMONDS  add to that user's balances\n" +
+            "  lock GAMEID GOLD DIAMONDS   that game must be unlocked for that price\n" +
             "  rooms | users | help | quit";
 
         public static int Main(string[] args)
@@ -97,6 +99,29 @@ namespace GameServer
                     User u = server.AddUser(a[1], a[2], a.Length > 3 ? a[3] : a[1]);
                     return $"user {u.Id} {u.Account} {u.Nickname}";
                 }
+                case "give":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 4)
+                        return "give ACCOUNT GOLD DIAMONDS";
+                    User u = server.FindUser(a[1]);
+                    if (u == null)
+                        return "no account " + a[1];
+                    lock (server.Sync)
+                    {
+                        u.Gold += int.Parse(a[2]);
+                        u.Stone += int.Parse(a[3]);
+                        return $"user {u.Id} {u.Account} gold {u.Gold} diamonds {u.Stone}";
+                    }
+                }
+                case "lock":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 4 || GameInfo.Get(int.Parse(a[1])) == null)
+                        return "lock GAMEID GOLD DIAMONDS";
+                    server.LockGame(int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]));
+                    return GameInfo.NameOf(int.Parse(a[1])) + " is locked until bought";
+                }
                 case "rooms":
                     lock (server.Sync)
                     {
@@ -107,7 +132,7 @@ namespace GameServer
                                 $"{(m.Ready ? " ready" : "")}{(m.Online ? "" : " offline")}"))));
                     }
                 case "users":
-                    return string.Join("\n", server.Users.Select(u => $"user {u.Id} {u.Account} {u.Nickname} gold {u.Gold}"));
+                    return string.Join("\n", server.Users.Select(u => $"user {u.Id} {u.Account} {u.Nickname} gold {u.Gold} diamonds {u.Stone}"));
                 default:
                     return Help;
             }

@@ -200,7 +200,7 @@ namespace GameServer
                 {
                     ["gameid"] = g.Id, ["userid"] = u.Id, ["gamename"] = g.ChineseName, ["gameiconurl"] = "",
                     ["score"] = 0, ["exp"] = 0, ["level"] = 1, ["totalbout"] = 0, ["winbout"] = 0, ["losebout"] = 0,
-                    ["escapebout"] = 0, ["standings"] = 0, ["unlocked"] = true,
+                    ["escapebout"] = 0, ["standings"] = 0, ["unlocked"] = Unlocked(u.Id, g.Id),
                 });
             }
             Room r = RoomOf(u.Id);
@@ -222,7 +222,7 @@ namespace GameServer
                 ["gamedatas"] = gamedatas,
                 ["goods"] = new JsonArray(u.SkinUrl),
                 ["isvip"] = false,
-                ["cangetsysgift"] = false,
+                ["cangetsysgift"] = !PurseOf(u.Id).SysGiftTaken,
             };
         }
 

@@ -177,7 +177,7 @@ namespace GameServer
 
         // ---------- BoardGame: the game catalogue ----------
 
-        JsonObject GameItemJson(GameInfo g)
+        JsonObject GameItemJson(GameInfo g, int userId = -1)
         {
             int online = rooms.Values.Where(r => r.GameId == g.Id).Sum(r => r.Members.Count(m => !m.Robot));
             return new JsonObject
@@ -187,7 +187,7 @@ namespace GameServer
                 ["gameMinDuration"] = 20, ["gameMaxDuration"] = 60, ["gameGrade"] = 8.5, ["gameDifficultyIndex"] = 2,
                 ["commentNum"] = 0, ["gameIcon"] = "", ["gameCover"] = "", ["gameIntro"] = "", ["gameDescription"] = "",
                 ["gameVideoUrl"] = "", ["gameRuleUrl"] = "", ["gameOnlineNum"] = online, ["gameBelongType"] = 1,
-                ["unLocked"] = true, ["markType"] = 0, ["gameRanking"] = g.Id, ["recommendStatus"] = 0,
+                ["unLocked"] = Unlocked(userId, g.Id), ["markType"] = 0, ["gameRanking"] = g.Id, ["recommendStatus"] = 0,
                 ["recommendNum"] = 0, ["unRecommendNum"] = 0,
             };
         }
@@ -203,7 +203,7 @@ namespace GameServer
                     {
                         int page = Math.Max(1, F("page", 1));
                         int limit = Math.Max(1, F("limit", 15));
-                        JsonArray content = new JsonArray(GameInfo.All.Skip((page - 1) * limit).Take(limit).Select(g => (JsonNode)GameItemJson(g)).ToArray());
+                        JsonArray content = new JsonArray(GameInfo.All.Skip((page - 1) * limit).Take(limit).Select(g => (JsonNode)GameItemJson(g, F("userId", -1))).ToArray());
                         return Services.Plain(new JsonObject { ["fromType"] = F("gameType", 1), ["page"] = page, ["content"] = content });
                     }
                     case "encyclopaedia/GetBoardGameInner":
@@ -214,13 +214,9 @@ namespace GameServer
                         return g == null ? Services.Fail("游戏不存在") : Services.Plain(GameItemJson(g));
                     }
                     case "encyclopaedia/GetGameUnlockCost":
-                        return Services.Plain(new JsonObject
-                        {
-                            ["gameid"] = F("boardGameId"), ["goldprice"] = 0, ["stoneprice"] = 0, ["golddiscount"] = 1.0,
-                            ["stonediscount"] = 1.0, ["discountcontent"] = "", ["discountstart"] = "", ["discountexpire"] = "",
-                        });
+                        return Services.Plain(UnlockCostJson(F("boardGameId")));
                     case "encyclopaedia/CheckGameUnlocked":
-                        return Services.Plain(new JsonObject { ["unLocked"] = true });
+                        return Services.Plain(new JsonObject { ["unLocked"] = Unlocked(F("userId", -1), F("boardGameId")) });
                     case "encyclopaedia/FuzzySearchByName":
                     {
                         int type = F("type", 1);
@@ -307,6 +303,9 @@ namespace GameServer
 
                 if (me == null)
                     return Services.Fail("请先登录");
+                string economy = Economy(service, q, me);
+                if (economy != null)
+                    return economy;
 
                 switch (service)
                 {
@@ -348,15 +347,6 @@ namespace GameServer
                         return Services.Ok();
                     case "GetRedPointService":
                         return Services.Ok(new JsonObject { ["recommendrecordid"] = 0, ["friendmessageid"] = 0 });
-                    case "StoneToGoldExchangeService":
-                    {
-                        int stones = Services.Int(q, "stonenum");
-                        if (stones <= 0 || stones > me.Stone)
-                            return Services.Fail("钻石不足");
-                        me.Stone -= stones;
-                        me.Gold += stones * 10;
-                        return Services.Ok(UserJson(me));
-                    }
 
                     // ----- rooms -----
                     case "CheckUserInRoomService":
@@ -452,8 +442,6 @@ namespace GameServer
                             ? Services.Fail("该玩家不在房间中")
                             : Services.Ok(new JsonObject { ["gameid"] = r.GameId, ["roomid"] = r.Id, ["password"] = r.Password });
                     }
-                    case "GetMyGameCardNumService":
-                        return Services.Ok(new JsonObject { ["userid"] = me.Id, ["num"] = 0 });
                     case "GetGiftListService":
                         return Services.Ok(Gifts);
                     case "SendGiftService":
@@ -516,11 +504,6 @@ namespace GameServer
                         CancelMatch(me);
                         return Services.Ok(new JsonObject());
 
-                    // ----- shop, billing, ads: nothing on sale, unpaid, not shown -----
-                    case "GetGoodsListService":
-                    case "GetMyGoodsListService":
-                    case "GetChargeInfoService":
-                    case "GetVipInfoService":
                     case "GetUserGameRecordService":
                     case "GetRecommendGameRecordService":
                     case "GetAllUserHonor":
@@ -536,32 +519,8 @@ namespace GameServer
                     }
                     case "GetGameCostItems":
                         return Services.Ok(new JsonArray(new JsonObject { ["cost"] = 0 }, new JsonObject { ["cost"] = 0 }));
-                    case "ShareRewardService":
-                        return Services.Ok(new JsonObject { ["isreward"] = false });
-                    case "AdGetCount":
-                        return Services.Ok(new JsonObject
-                        {
-                            ["stonecountlimit"] = 0, ["stonecount"] = 0, ["standingscountlimit"] = 0, ["standingscount"] = 0,
-                            ["goldcountlimit"] = 0, ["goldcount"] = 0, ["freegoldcountlimit"] = 0, ["freegoldcount"] = 0,
-                        });
-                    case "CreatePayOrderService":
-                    case "CreateVipPayOrderService":
-                        Log($"billing: {me.Nickname}({me.Id}) asks to pay: unpaid");
-                        return Services.Fail("支付暂不可用");
-                    case "AdGetStone":
-                    case "AdGetStandings":
-                    case "AdGetGold":
-                    case "AdCanGetGold":
-                    case "GetFreeGold":
-                        return Services.Fail("广告暂不可用");
-                    case "BuyGoodsService":
-                    case "UpdateGoodsUseService":
-                    case "GetGameCardInfoService":
-                    case "BuyGameService":
                     case "BuyGameReport":
                         return Services.Fail("商品不存在");
-                    case "GetSysGift":
-                        return Services.Fail("没有可领取的礼包");
                     case "ActiveAchievement":
                         return Services.Fail("成就未完成");
                     case "GetGameRecordInfoService":
@@ -596,18 +555,18 @@ namespace GameServer
                 ["create_room_pwd_cost"] = "0",
                 ["speak_louder_cost"] = "0",
                 ["kick_user_cost"] = "0",
-                ["stone_ex_gold_rate"] = "10",
-                ["share_reward_gold"] = "0",
-                ["ad_stone_limit"] = "0",
-                ["ad_standings_limit"] = "0",
-                ["ad_stone_count"] = "0",
-                ["ad_gold_count"] = "0",
-                ["ad_gold_limit"] = "0",
+                ["stone_ex_gold_rate"] = StoneExGoldRate.ToString(),
+                ["share_reward_gold"] = ShareRewardGold.ToString(),
+                ["ad_stone_limit"] = AdStoneLimit.ToString(),
+                ["ad_standings_limit"] = AdStandingsLimit.ToString(),
+                ["ad_stone_count"] = AdStones.ToString(),
+                ["ad_gold_count"] = AdGold.ToString(),
+                ["ad_gold_limit"] = AdGoldLimit.ToString(),
                 ["ad_gold_delay"] = "0",
-                ["gift_daily_gold_count"] = "0",
-                ["gift_daily_gold_limit"] = "0",
-                ["gift_sys_gold_count"] = "0",
-                ["gift_sys_gamecard_count"] = "0",
+                ["gift_daily_gold_count"] = FreeGold.ToString(),
+                ["gift_daily_gold_limit"] = FreeGoldLimit.ToString(),
+                ["gift_sys_gold_count"] = SysGiftGold.ToString(),
+                ["gift_sys_gamecard_count"] = SysGiftCards.ToString(),
                 ["is_game_open"] = true,
                 ["louder_default_message"] = "欢迎来到桌游大厅",
                 ["official_website"] = "",

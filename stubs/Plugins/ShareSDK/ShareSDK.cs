@@ -1,4 +1,4 @@
-// Stand-in for the ShareSDK social-share SDK (Mob.com, cn.sharesdk.unity3d): no WeChat or QQ client here, so sharing and sign-in answer that they are not available.
+// Stand-in for the ShareSDK social-share SDK (Mob.com, cn.sharesdk.unity3d): no WeChat or QQ client here, so sharing and sign-in answer that they are not available (a test may play a shared post).
 using System.Collections;
 using UnityEngine;
 
@@ -14,6 +14,9 @@ namespace cn.sharesdk.unity3d
 
         public EventHandler shareHandler;
         public EventHandler showUserHandler;
+
+        /// <summary>Set only by a test playing the platforms: a share is posted (answers Success).</summary>
+        public static bool SharedByTest;
 
         private int reqID;
 
@@ -38,13 +41,24 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType type, ShareContent content)
         {
-            return Answer(shareHandler, type);
+            return SharedByTest ? Shared(type) : Answer(shareHandler, type);
         }
 
         public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
         {
             PlatformType type = platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat;
-            return Answer(shareHandler, type);
+            return SharedByTest ? Shared(type) : Answer(shareHandler, type);
+        }
+
+        private int Shared(PlatformType type)
+        {
+            reqID++;
+            Debug.Log("[ShareSDK] shared to " + type);
+            if (shareHandler != null)
+            {
+                shareHandler(reqID, ResponseState.Success, type, new Hashtable());
+            }
+            return reqID;
         }
 
         private int Answer(EventHandler handler, PlatformType type)
