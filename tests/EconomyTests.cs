@@ -222,7 +222,9 @@ namespace Tests
                 game.Run("call " + cell + " PKGameItem.OnClick_Start");
                 game.Wait(1);
                 game.Run("call " + Unlock + " UnlockGameDlg.OnClick_Stone");
-                Assert.True(game.WaitFor(() => game.Scene != "Login"));
+                game.WaitForScene("Hall");
+                Assert.Equal("Hall", game.Scene);
+                Assert.Equal((int)GameType.Dominion, Me.gameid);
                 Assert.True(game.Server.Unlocked(user.Id, (int)GameType.Dominion));
                 Assert.Equal(10, user.Stone);
                 Assert.Equal(1000, user.Gold);
