@@ -67,6 +67,38 @@ namespace Tests
         }
 
         [Fact]
+        public void APaidOrderClosesTheChargeAndTheCreditedDiamondsAreReadAgain()
+        {
+            using (var game = new Game())
+            {
+                // the pay channel (played here) tells the server of the payment as soon as the order is taken
+                game.Server.Logged += line =>
+                {
+                    if (line.StartsWith("billing: order") && line.EndsWith("unpaid")) game.Server.OrderPaid(line.Split(' ')[2]);
+                };
+                LogIn(game, "richer", 1000, 7);
+                game.Run("call " + PK + " PKGameDlg.OnClick_AddDiamond");
+                game.Wait(1);
+                try
+                {
+                    XLPay.Pay.PaidByTest = true;
+                    game.Run("call " + Pop + "/ImageCharge ChargeInfoDlg.OnClick_LoginTip 0");
+                    game.Run("call " + Pop + "/ImageCharge ChargeInfoDlg.OnClick_LoginWechat");
+                    game.Wait(1);
+                }
+                finally
+                {
+                    XLPay.Pay.PaidByTest = false;
+                }
+                Assert.Contains("支付成功", Message(game));
+                Assert.False(game.Find(Pop + "/ImageCharge").activeSelf);
+                Assert.Equal(67, game.Server.FindUser("richer").Stone);
+                Assert.Equal(67, Me.diamond);
+                Assert.Contains("67", game.Run("show " + PK + "/txtDiamond"));
+            }
+        }
+
+        [Fact]
         public void VipAsksAGuestToLogInThenListsThePlansAndTheOrderStaysUnpaid()
         {
             const string Support = "/Canvas/UIRoot/ReUseUI/Support";

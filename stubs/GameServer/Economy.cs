@@ -15,6 +15,7 @@ namespace GameServer
         public int RoomCards;
         public readonly HashSet<int> UnlockedGames = new HashSet<int>();
         public bool SysGiftTaken;
+        public DateTime VipUntil;
         // the day's claims (ads, free gold, the share reward)
         public DateTime Day;
         public int AdStones, AdStandings, AdGold, FreeGold, Shares;
@@ -34,6 +35,7 @@ namespace GameServer
         readonly Dictionary<int, Purse> purses = new Dictionary<int, Purse>();
         // game id -> unlock price in gold and in diamonds; a game not listed is free
         readonly Dictionary<int, int[]> gamePrices = new Dictionary<int, int[]>();
+        // the orders taken: orderid, userid, vip, itemid, paid
         readonly List<JsonObject> orders = new List<JsonObject>();
 
         /// <summary>The goods on sale: skins for diamonds, the room card for gold.</summary>
@@ -86,6 +88,39 @@ namespace GameServer
         {
             lock (Sync)
                 return !gamePrices.ContainsKey(gameId) || purses.TryGetValue(userId, out Purse p) && p.UnlockedGames.Contains(gameId);
+        }
+
+        public bool IsVip(int userId)
+        {
+            lock (Sync)
+                return PurseOf(userId).VipUntil > DateTime.Now;
+        }
+
+        /// <summary>
+        /// The pay channel's notice that an order is paid (played by a test: no channel reaches this server):
+        /// the diamonds or the VIP days are credited once.
+        /// </summary>
+        public bool OrderPaid(string orderId)
+        {
+            lock (Sync)
+            {
+                JsonObject order = orders.FirstOrDefault(o => Services.Str(o, "orderid") == orderId);
+                if (order == null || Services.Bool(order, "paid") || !users.TryGetValue(Services.Int(order, "userid"), out User u))
+                    return false;
+                order["paid"] = true;
+                JsonObject item = Services.Bool(order, "vip")
+                    ? VipInfos.OfType<JsonObject>().First(x => Services.Int(x, "id") == Services.Int(order, "itemid"))
+                    : ChargeInfos.OfType<JsonObject>().First(x => Services.Int(x, "id") == Services.Int(order, "itemid"));
+                if (Services.Bool(order, "vip"))
+                {
+                    Purse purse = PurseOf(u.Id);
+                    purse.VipUntil = (purse.VipUntil > DateTime.Now ? purse.VipUntil : DateTime.Now).AddDays(Services.Int(item, "vipdays"));
+                }
+                else
+                    u.Stone += Services.Int(item, "stonenum");
+                Log($"billing: order {orderId} of {u.Nickname}({u.Id}) is paid: {Services.Str(item, "title")}");
+                return true;
+            }
         }
 
         /// <summary>The unlock price of BoardGame encyclopaedia/GetGameUnlockCost.</summary>
@@ -180,7 +215,7 @@ namespace GameServer
                         ["orderid"] = $"{DateTime.Now:yyyyMMddHHmmss}{orders.Count + 1:D4}", ["userid"] = me.Id, ["paytype"] = Services.Int(q, "paytype"),
                         ["subject"] = Services.Str(item, "title"), ["totalamount"] = Services.Int(item, "costmoney"),
                     };
-                    orders.Add(order);
+                    orders.Add(new JsonObject { ["orderid"] = Services.Str(order, "orderid"), ["userid"] = me.Id, ["vip"] = vip, ["itemid"] = id, ["paid"] = false });
                     // the payment itself is the billing SDK's part: nothing is credited until it reports one
                     Log($"billing: order {order["orderid"]} for {me.Nickname}({me.Id}): {order["subject"]} ¥{order["totalamount"]}, unpaid");
                     return Services.Ok(order.DeepClone());

@@ -221,7 +221,7 @@ namespace GameServer
                 ["isgameopen"] = true,
                 ["gamedatas"] = gamedatas,
                 ["goods"] = new JsonArray(u.SkinUrl),
-                ["isvip"] = false,
+                ["isvip"] = IsVip(u.Id),
                 ["cangetsysgift"] = !PurseOf(u.Id).SysGiftTaken,
             };
         }

@@ -1,4 +1,4 @@
-// Stand-in for the XLPay billing plugin (Alipay and WeChat Pay): no payment is made here, so every payment answers Error (unpaid).
+// Stand-in for the XLPay billing plugin (Alipay and WeChat Pay): no payment is made here, so every payment answers Error (unpaid); only a test may play a paid one.
 using UnityEngine;
 
 namespace XLPay
@@ -17,6 +17,9 @@ namespace XLPay
 
         private const int NotAvailable = -1;
 
+        /// <summary>Set only by a test playing the pay channel: the order is paid (answers Success).</summary>
+        public static bool PaidByTest;
+
         public static void aliPay(string appId, string orderInfo, PayCallback callback)
         {
             Answer("Alipay", callback);
@@ -29,10 +32,10 @@ namespace XLPay
 
         private static void Answer(string channel, PayCallback callback)
         {
-            Debug.Log("[XLPay] " + channel + " is not available here: unpaid");
+            Debug.Log("[XLPay] " + channel + (PaidByTest ? ": paid" : " is not available here: unpaid"));
             if (callback != null)
             {
-                callback(PayResult.Error, NotAvailable);
+                callback(PaidByTest ? PayResult.Success : PayResult.Error, PaidByTest ? 0 : NotAvailable);
             }
         }
     }
