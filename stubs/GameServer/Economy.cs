@@ -21,6 +21,16 @@ namespace GameServer
         public int AdStones, AdStandings, AdGold, FreeGold, Shares;
     }
 
+    /// <summary>A diamond package or VIP plan ordered; paid when the pay channel says so.</summary>
+    class Order
+    {
+        public string Id;
+        public int UserId;
+        public bool Vip;
+        public JsonObject Item;
+        public bool Paid;
+    }
+
     public partial class Server
     {
         // the figures the system config tells the client (GetSysConfigService) and the services below apply
@@ -35,8 +45,7 @@ namespace GameServer
         readonly Dictionary<int, Purse> purses = new Dictionary<int, Purse>();
         // game id -> unlock price in gold and in diamonds; a game not listed is free
         readonly Dictionary<int, int[]> gamePrices = new Dictionary<int, int[]>();
-        // the orders taken: orderid, userid, vip, itemid, paid
-        readonly List<JsonObject> orders = new List<JsonObject>();
+        readonly List<Order> orders = new List<Order>();
 
         /// <summary>The goods on sale: skins for diamonds, the room card for gold.</summary>
         static readonly JsonObject[] Goods =
@@ -104,21 +113,18 @@ namespace GameServer
         {
             lock (Sync)
             {
-                JsonObject order = orders.FirstOrDefault(o => Services.Str(o, "orderid") == orderId);
-                if (order == null || Services.Bool(order, "paid") || !users.TryGetValue(Services.Int(order, "userid"), out User u))
+                Order order = orders.FirstOrDefault(o => o.Id == orderId);
+                if (order == null || order.Paid || !users.TryGetValue(order.UserId, out User u))
                     return false;
-                order["paid"] = true;
-                JsonObject item = Services.Bool(order, "vip")
-                    ? VipInfos.OfType<JsonObject>().First(x => Services.Int(x, "id") == Services.Int(order, "itemid"))
-                    : ChargeInfos.OfType<JsonObject>().First(x => Services.Int(x, "id") == Services.Int(order, "itemid"));
-                if (Services.Bool(order, "vip"))
+                order.Paid = true;
+                if (order.Vip)
                 {
                     Purse purse = PurseOf(u.Id);
-                    purse.VipUntil = (purse.VipUntil > DateTime.Now ? purse.VipUntil : DateTime.Now).AddDays(Services.Int(item, "vipdays"));
+                    purse.VipUntil = (purse.VipUntil > DateTime.Now ? purse.VipUntil : DateTime.Now).AddDays(Services.Int(order.Item, "vipdays"));
                 }
                 else
-                    u.Stone += Services.Int(item, "stonenum");
-                Log($"billing: order {orderId} of {u.Nickname}({u.Id}) is paid: {Services.Str(item, "title")}");
+                    u.Stone += Services.Int(order.Item, "stonenum");
+                Log($"billing: order {orderId} of {u.Nickname}({u.Id}) is paid: {Services.Str(order.Item, "title")}");
                 return true;
             }
         }
@@ -215,7 +221,7 @@ namespace GameServer
                         ["orderid"] = $"{DateTime.Now:yyyyMMddHHmmss}{orders.Count + 1:D4}", ["userid"] = me.Id, ["paytype"] = Services.Int(q, "paytype"),
                         ["subject"] = Services.Str(item, "title"), ["totalamount"] = Services.Int(item, "costmoney"),
                     };
-                    orders.Add(new JsonObject { ["orderid"] = Services.Str(order, "orderid"), ["userid"] = me.Id, ["vip"] = vip, ["itemid"] = id, ["paid"] = false });
+                    orders.Add(new Order { Id = Services.Str(order, "orderid"), UserId = me.Id, Vip = vip, Item = item });
                     // the payment itself is the billing SDK's part: nothing is credited until it reports one
                     Log($"billing: order {order["orderid"]} for {me.Nickname}({me.Id}): {order["subject"]} ¥{order["totalamount"]}, unpaid");
                     return Services.Ok(order.DeepClone());
