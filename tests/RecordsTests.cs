@@ -226,6 +226,9 @@ namespace Tests
                 string item = game.Run("show \"" + FeaturedItem + "\"");
                 Assert.Contains("1、精彩一局 - 游诺牌", item);
                 Assert.Contains("0播放 0弹幕 0赞", item);
+                string first = game.Run("show \"" + FeaturedItem + "/Player1\"");      // the winner first
+                Assert.Contains("TextName [Text \"乙1\"]", first);
+                Assert.Contains("ImageResult [Image spriteWin]", first);
 
                 game.Run("call \"" + FeaturedItem + "\" RecommendRecordItem.OnClick_Watch");
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno" && game.Find("/Canvas/Replay") != null, 8));

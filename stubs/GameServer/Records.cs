@@ -297,7 +297,7 @@ namespace GameServer
             JsonObject o = new JsonObject
             {
                 ["datetime"] = rec.DateTime, ["isfavourite"] = Favourites(me.Id).Contains(rec.Id),
-                ["players"] = new JsonArray(rec.Players.Select(p => (JsonNode)PlayerJson(rec, p)).ToArray()),
+                ["players"] = new JsonArray(rec.Players.OrderBy(p => p.SortNum).Select(p => (JsonNode)PlayerJson(rec, p)).ToArray()),
             };
             if (rec.Listed)
             {
@@ -313,7 +313,7 @@ namespace GameServer
             {
                 ["recordid"] = rec.Id, ["gameid"] = rec.GameId, ["datetime"] = rec.DateTime, ["playcount"] = rec.PlayCount,
                 ["supportcount"] = rec.Supports.Count, ["commentcount"] = rec.Comments.Count, ["comment"] = rec.Title,
-                ["players"] = new JsonArray(rec.Players.Select(p => (JsonNode)PlayerJson(rec, p)).ToArray()),
+                ["players"] = new JsonArray(rec.Players.OrderBy(p => p.SortNum).Select(p => (JsonNode)PlayerJson(rec, p)).ToArray()),
             };
         }
 
