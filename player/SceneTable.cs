@@ -201,8 +201,13 @@ namespace Player
                 "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
                 "/Game/AudioManager: Duel_AudioManager",
-                "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
-                "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "/Canvas/PanelPlayerOpponentInfo: AsyncImageDownload Duel_PanelPlayerInfo panelPlayerWondersCard=PanelPage/Wonders panelPlayerEraCard=PanelPage/Card panelPlayerDevelopCard=PanelPage/Develop",
+                "/Canvas/PanelPlayerOpponentInfo/PanelPage/Wonders: Duel_PanelPlayerWondersCard panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard playerDiff=oppo",
+                "/Canvas/PanelPlayerSelfInfo: AsyncImageDownload Duel_PanelPlayerInfo panelPlayerWondersCard=PanelPage/Wonders panelPlayerEraCard=PanelPage/Card panelPlayerDevelopCard=PanelPage/Develop",
+                "/Canvas/PanelPlayerSelfInfo/PanelPage/Wonders: Duel_PanelPlayerWondersCard panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard playerDiff=self",
+            }.Concat(new[] { "Opponent", "Self" }.SelectMany(side => new[] {
+                "/Canvas/PanelPlayer" + side + "Info/PanelPage/Card: Duel_PanelPlayerEraCard",
+            }.Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayer" + side + "Info/PanelPage/Develop/" + i + "/Image: Image")))).Concat(new[] {
                 "!/Canvas/GameGuide: Duel_Guide",
                 "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
                 "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
@@ -215,12 +220,17 @@ namespace Player
                 "!/Canvas/PanelGameOver: Duel_PanelGameOver",
                 "!/Canvas/PanelAdmitGameDefeat: Duel_PanelAdmitGameDefeat",
                 "!/Canvas/PanelGameActionHint: Duel_PanelGameActionHint",
-                "/Game: Duel_Game panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
+                // the table card prefab: its face (EraCard) and highlight are its own children
+                "!/DuelPrefabs/TableEraCard: BoxCollider2D Duel_TableEraCard eraCard=EraCard highLightObject=HighLight",
+                "/DuelPrefabs/TableEraCard/EraCard: SpriteRenderer Duel_EraCard",
+                "/DuelPrefabs/TableEraCard/HighLight: SpriteRenderer",
+                "/Game/ResourceRoot: Duel_ResourceRoot prefab_TableEraCard=/DuelPrefabs/TableEraCard",
+                "/Game: Duel_Game resourceRoot=ResourceRoot panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
                     "panelSelectWonderCard=/Canvas/PanelSelectWonderCard panelBuildEraCard=/Canvas/PanelBuildEraCard " +
                     "panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard panelBuildDevelopCard=/Canvas/PanelBuildDevelopCard " +
                     "panelSelectNewEraPlayerStart=/Canvas/PanelSelectNewEraPlayerStart panelSeeOrBuildEraCards=/Canvas/PanelSeeOrBuildEraCards " +
                     "panelGameOver=/Canvas/PanelGameOver panelAdmitGameDefeat=/Canvas/PanelAdmitGameDefeat panelGameActionHint=/Canvas/PanelGameActionHint",
-            },
+            }).ToArray(),
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
@@ -527,7 +537,7 @@ namespace Player
             }
             if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
             {
-                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                info.SetValue(owner, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, path) : Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 return;
             }
             info.SetValue(owner, Target(info.FieldType, path, from));

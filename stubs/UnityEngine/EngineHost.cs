@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.Networking;
@@ -294,7 +295,9 @@ namespace UnityEngine
                 if (clickHandler != null && (down == null || down == clickHandler || clickHandler.transform.IsChildOf(down.transform) || down.transform.IsChildOf(clickHandler.transform)))
                     ExecuteEvents.Execute(clickHandler, data, ExecuteEvents.pointerClickHandler);
                 handled = down != null || clickHandler != null;
-                if (!handled)
+                // mouse messages reach an object through its collider: none while its colliders are all off
+                var colliders = go.m_Components.OfType<Collider2D>().ToArray();
+                if (!handled && (colliders.Length == 0 || colliders.Any(c => c.enabled)))
                 {
                     foreach (string m in new[] { "OnMouseDown", "OnMouseUp", "OnMouseUpAsButton" })
                         foreach (Component c in go.m_Components.ToArray())
