@@ -209,6 +209,7 @@ namespace Player
                 "/Canvas/PanelPlayer" + side + "Info/PanelPage/Card: Duel_PanelPlayerEraCard",
             }.Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayer" + side + "Info/PanelPage/Develop/" + i + "/Image: Image")))).Concat(new[] {
                 "!/Canvas/GameGuide: Duel_Guide",
+            }).Concat(Enumerable.Range(0, 17).Select(i => "!/Canvas/GameGuide/Step_" + i + ": ")).Concat(new[] {
                 "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
                 "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
                 "!/Canvas/PanelConfirmWonderFoundation: Duel_PanelConfirmWonderFoundation",

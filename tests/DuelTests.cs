@@ -259,6 +259,86 @@ namespace Tests
             }
         }
 
+        static bool Page(Game game, int step) => game.Find("/Canvas/GameGuide/Step_" + step).activeSelf;
+
+        [Fact]
+        public void TutorialOnTheFirstStartPlaysAScriptedGameToTheEndCount()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.Duel, firstStart: true);
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Duel"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Tutorial, Duel_Game.runMode);
+                Assert.True(game.Find("/Canvas/PanelGuideNotice").activeSelf);
+                Assert.Contains("机器人 正在选择奇观卡", Player.Commands.Show("/Canvas/PanelSelectWonderCard"));
+                Player.Commands.Call("/Canvas/PanelGuideNotice", "Duel_PanelGuideNotice.BtnConfirm");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 1), 8));
+
+                // the robot took the third wonder: it can't be picked, and one alone is refused
+                const string Select = "/Canvas/PanelSelectWonderCard";
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_CardSelected", "2");
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_CardSelected", "0");
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_Confirm");
+                Assert.Contains("请选择2张", InRoom.Message());
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_CardSelected", "3");
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_Confirm");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 2), 10));
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_CardSelected", "0");
+                Player.Commands.Call(Select, "Duel_PanelSelectWonderCard.OnClicked_Confirm");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 3), 20));
+                var self = Duel_Game.Instance().GetSelfPlayerInfo();
+                Assert.Equal(new[] { 2, 4, 1, 8 }, self.wonders.Keys);
+                Assert.Equal(new[] { 5, 3, 6, 7 }, Duel_Game.Instance().GetOppoPlayerInfo().wonders.Keys);
+
+                // only the card the page points at answers
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(120).gameObject);
+                Assert.False(game.Find("/Canvas/PanelBuildEraCard").activeSelf);
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(109).gameObject);
+                Assert.True(Page(game, 4));
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Abandon");   // this page builds
+                Assert.True(Page(game, 4));
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Build");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 5), 15));
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(120).gameObject);
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Abandon");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 7), 15));
+                Assert.Equal(14, self.rGold);    // 7, +4 for 109, +3 for the discard with one yellow card
+
+                // 华山 on the grey 101
+                Player.Commands.Call(Wonders, "Duel_PanelPlayerWondersCard.OnClicked_SelectCard", "2");
+                Assert.Contains("textName [Text \"华山\"]", Player.Commands.Show(SeeWonder));
+                Assert.Contains("TextSpandNum [Text \"-8金\"]", Player.Commands.Show(SeeWonder));
+                Player.Commands.Call(SeeWonder, "Duel_PanelSeeOrBuildWonderCard.OnClick_Build");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 9)));
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(101).gameObject);
+                Player.Commands.Call("/Canvas/PanelConfirmWonderFoundation", "Duel_PanelConfirmWonderFoundation.ConfirmBuildWonder");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 11), 15));
+                Assert.True(self.wonders[1].isBuilt);
+
+                // the green 117, then in era 2 its chain 217: two of one science symbol earn a token
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(117).gameObject);
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Build");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 13), 15));
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(217).gameObject);
+                Assert.Contains("免费", Player.Commands.Show("/Canvas/PanelBuildEraCard"));
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Build");
+                Assert.True(InRoom.WaitFor(game, () => Page(game, 15), 15));
+                Assert.True(game.Find("/Canvas/PanelBuildDevelopCard").activeSelf);
+                Player.Commands.Call("/Canvas/PanelBuildDevelopCard", "Duel_PanelBuildDevelopCard.DevelopCard_OnClick", "0");
+                Player.Commands.Call("/Canvas/PanelBuildDevelopCard", "Duel_PanelBuildDevelopCard.BuildDevelopCard");
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/PanelGameOver").activeSelf, 30));
+                Assert.Contains(401, self.ownDevelop);
+                string over = Player.Commands.Show("/Canvas/PanelGameOver");
+                Assert.Contains("imageWin", over);
+                Assert.Contains("textSelfScore [Text \"18\"]", over);   // 华山 9, the token 4, 217's 2, 10 gold 3
+                Assert.Empty(InRoom.Codes(sent, 302));    // the tutorial plays without the server
+
+                Player.Commands.Call("/Canvas/GameGuide", "Duel_Guide.OnStepFinish");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
+            }
+        }
         [Fact]
         public void RobotGameFromTheAiButtonBuildsAnEraCardAndEndsOnTheWinPanel()
         {
