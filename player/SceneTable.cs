@@ -216,6 +216,10 @@ namespace Player
                 "!/Canvas/PanelSelectWonderCard: Duel_PanelSelectWonderCard",
                 "!/Canvas/PanelSeeOrBuildWonderCard: Duel_PanelSeeOrBuildWonderCard",
                 "!/Canvas/PanelBuildDevelopCard: Duel_PanelBuildDevelopCard",
+            }).Concat(Enumerable.Range(0, 5).SelectMany(i => new[] {
+                "/Canvas/PanelBuildDevelopCard/Content/RightDevelop/Slot" + i + "/Image" + i + ": Image",
+                "/Canvas/PanelBuildDevelopCard/Content/RightDevelop/Slot" + i + "/ImageCircle: Image",
+            })).Concat(new[] {
                 "!/Canvas/PanelSelectNewEraPlayerStart: Duel_PanelSelectNewEraPlayerStart",
                 "!/Canvas/PanelSeeOrBuildEraCards: Duel_PanelSeeOrBuildEraCards",
                 "!/Canvas/PanelGameOver: Duel_PanelGameOver",
