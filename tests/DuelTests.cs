@@ -259,6 +259,38 @@ namespace Tests
             }
         }
 
+        static string SilkPrice(string panel) => TextAt(panel + "/PanelPage/ResourceInfo/Resource/RsSilk/TextBuyPrice");
+
+        [Fact]
+        public void PricesRiseWithTheRivalsResourcesAndADiscardPaysGold()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineGameAtMyFirstTurn(game, new[] { 1, 2 }, "[1,2,3,4,5,6,7,8]"), me = InRoom.UserId;
+                Assert.Equal("2金", SilkPrice(SelfInfo));
+                // 乙's silk makes mine dearer: 2 + 1; 120 wants one
+                game.Server.Push(room, Turn(Oppo, 101, -1, 0));
+                Assert.True(InRoom.WaitFor(game, () => SilkPrice(SelfInfo) == "3金", 8));
+                Assert.Equal("2金", SilkPrice(OppoInfo));
+                game.Server.Push(room, InRoom.Env(359, "{\"playerId\":" + me + "}"));
+                game.Wait(0.5f);
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(120).gameObject);
+                Assert.Contains("textBuild [Text \"-3金\"]", Player.Commands.Show("/Canvas/PanelBuildEraCard"));
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Close");
+
+                // a discard pays 2 gold (and 1 more a yellow card owned)
+                EngineHost.Click(Duel_Game.Instance().GetTableEraCard(109).gameObject);
+                Assert.Contains("textAbandon [Text \"+2金\"]", Player.Commands.Show("/Canvas/PanelBuildEraCard"));
+                Player.Commands.Call("/Canvas/PanelBuildEraCard", "Duel_PanelBuildEraCard.OnClick_Abandon");
+                game.Wait(0.3f);
+                Assert.Contains("{\\\"eraCard\\\":109,\\\"wonderCard\\\":-1,\\\"actionType\\\":1", Assert.Single(InRoom.Codes(sent, 302)));
+                game.Server.Push(room, Turn(me, 109, -1, 1));
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(SelfInfo + "/BtnMenu").Contains("TextGold [Text \"9\"]"), 8));
+                Assert.Equal(new[] { 109 }, Duel_Game.Instance().GetTableGameData().abandonEra);
+            }
+        }
+
         static bool Page(Game game, int step) => game.Find("/Canvas/GameGuide/Step_" + step).activeSelf;
 
         [Fact]
