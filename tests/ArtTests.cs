@@ -15,7 +15,7 @@ namespace Tests
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Art"));
             game.Wait(0.5f);
             string hands = "[{\"playerId\":" + me + ",\"seatnum\":0,\"money\":100,\"handCard\":" + myHand + "}," +
-                "{\"playerId\":-101,\"seatnum\":1,\"money\":100,\"handCard\":[2,3,5,6,7]},{\"playerId\":-102,\"seatnum\":2,\"money\":100,\"handCard\":[8,9,10,11,12]}]";
+                "{\"playerId\":100101,\"seatnum\":1,\"money\":100,\"handCard\":[2,3,5,6,7]},{\"playerId\":100102,\"seatnum\":2,\"money\":100,\"handCard\":[8,9,10,11,12]}]";
             game.Server.Push(room, InRoom.Env(201, "{\"nextPlayerId\":" + me + ",\"season\":1,\"initHand\":" + hands + "}"));
             Assert.True(InRoom.WaitFor(game, () => game.Find("/Game/btnHitCard")?.activeSelf == true, 15));
             return room;
@@ -51,7 +51,7 @@ namespace Tests
                 Assert.Contains("{\\\"cardNo\\\":1,\\\"price\\\":0,\\\"unionCardNo\\\":-1", Assert.Single(InRoom.Codes(sent, 301)));
 
                 // the open auction: everyone seated gets the bid dialog
-                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":-101,\"playerId\":" + me + ",\"auctionWay\":1,\"auctionPrice\":0,\"auctionCard\":[1]}"));
+                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":100101,\"playerId\":" + me + ",\"auctionWay\":1,\"auctionPrice\":0,\"auctionCard\":[1]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Game/panelBidLandDialog").activeSelf));
                 Assert.Contains("textTitle [Text \"公开拍卖\"]", Player.Commands.Show("/Game/panelBidLandDialog"));
                 Player.Commands.Call("/Game/panelBidLandDialog", "Art_PanelBidLandDialog.OnClickBtnAdd20");
@@ -61,11 +61,11 @@ namespace Tests
 
                 // sold to me for 20: my money and the artist's track follow
                 game.Server.Push(room, InRoom.Env(207, "{\"playerId\":" + me + ",\"auctionPlayerId\":" + me + ",\"unionPlayerId\":-1,\"price\":20,\"auctionCard\":[1]," +
-                    "\"biddingMap\":{\"" + me + "\":20},\"nextPlayerId\":-101}"));
+                    "\"biddingMap\":{\"" + me + "\":20},\"nextPlayerId\":100101}"));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Game/Players/PanelPlayer0").Contains("textMoney [Text \"80W\"]"), 15));
 
                 game.Server.Push(room, InRoom.Env(208, "{\"playerlist\":[{\"playerId\":" + me + ",\"score\":180,\"addGold\":10,\"addStanding\":3,\"addExp\":20}," +
-                    "{\"playerId\":-101,\"score\":100},{\"playerId\":-102,\"score\":90}]}"));
+                    "{\"playerId\":100101,\"score\":100},{\"playerId\":100102,\"score\":90}]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameOver") != null, 8));
             }
         }
@@ -78,7 +78,7 @@ namespace Tests
                 var sent = InRoom.Record(game);
                 int room = RoomAtMyFirstAuction(game), me = InRoom.UserId;
                 // 乙 offers card 4 (fixed price) at 150 and I am asked first
-                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":" + me + ",\"playerId\":-101,\"auctionWay\":4,\"auctionPrice\":150,\"auctionCard\":[4]}"));
+                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":" + me + ",\"playerId\":100101,\"auctionWay\":4,\"auctionPrice\":150,\"auctionCard\":[4]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Game/panelFixedBidDialog")?.activeSelf == true));
                 Assert.Contains("150W", Player.Commands.Show("/Game/panelFixedBidDialog"));
                 Player.Commands.Call("/Game/panelFixedBidDialog", "Art_PanelFixedBidDialog.Confirm_BidPrice");
@@ -161,13 +161,45 @@ namespace Tests
                 Assert.Contains("{\\\"price\\\":0,\\\"bidModel\\\":1", Assert.Single(InRoom.Codes(sent, 302)));
 
                 // 乙 buys both for 40: the seller's emoji, my money, his two cards of artist 0
-                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":-101,\"auctionPlayerId\":" + me + ",\"unionPlayerId\":-1,\"price\":40,\"auctionCard\":[5,1]," +
-                    "\"biddingMap\":{\"-101\":40},\"nextPlayerId\":-101}"));
+                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":100101,\"auctionPlayerId\":" + me + ",\"unionPlayerId\":-1,\"price\":40,\"auctionCard\":[5,1]," +
+                    "\"biddingMap\":{\"100101\":40},\"nextPlayerId\":100101}"));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Canvas/PanelEmoji").Contains("spriteEmoji0"), 10));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Game/Players/PanelPlayer0").Contains("textMoney [Text \"140W\"]"), 15));
                 string buyer = Player.Commands.Show("/Game/Players/PanelPlayer2");
                 Assert.Contains("textMoney [Text \"60W\"]", buyer);
                 Assert.Contains("imageCardNum0 [Image cardNumIcon2]", buyer);
+            }
+        }
+
+        [Fact]
+        public void AJointSaleSplitsThePriceAndAnArtistStopsAtFiveCardsOnTheTrack()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = RoomAtMyFirstAuction(game), me = InRoom.UserId;
+                // my lot joined by 乙 goes to 丙 for 41: the odd coin to me, who started it
+                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":100102,\"auctionPlayerId\":" + me + ",\"unionPlayerId\":100101,\"price\":41,\"auctionCard\":[305,3]," +
+                    "\"biddingMap\":{\"100102\":41},\"nextPlayerId\":100101}"));
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Game/Players/PanelPlayer0").Contains("textMoney [Text \"121W\"]"), 15));
+                Assert.Contains("textMoney [Text \"120W\"]", Player.Commands.Show("/Game/Players/PanelPlayer2"));
+                Assert.Contains("textMoney [Text \"59W\"]", Player.Commands.Show("/Game/Players/PanelPlayer3"));
+
+                // five cards of artist 0 are up this season: my card 1 would be the sixth
+                foreach (string lot in new[] { "[2,3]", "[6,7]", "[8]" })
+                {
+                    game.Server.Push(room, InRoom.Env(210, "{\"playerId\":100101,\"card\":" + lot + "}"));
+                    game.Wait(2);
+                }
+                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":100102,\"auctionPlayerId\":100101,\"unionPlayerId\":-1,\"price\":1,\"auctionCard\":[8]," +
+                    "\"biddingMap\":{\"100102\":1},\"nextPlayerId\":" + me + "}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Game/btnHitCard").activeSelf, 15));
+                Assert.True(EngineHost.Drag(HandCard(game, "card_00"), new Vector2(0, 600)));
+                game.Wait(1);
+                Player.Commands.Call("/Game", "Art_Game.Btn_HitCard");
+                game.Wait(0.3f);
+                Assert.Contains("您最多打出一张这种类型卡牌", InRoom.Message());
+                Assert.Empty(InRoom.Codes(sent, 301));
             }
         }
 
@@ -179,7 +211,7 @@ namespace Tests
                 var sent = InRoom.Record(game);
                 int room = RoomAtMyFirstAuction(game), me = InRoom.UserId;
                 // 乙's card 2 goes round once: my turn to bid
-                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":" + me + ",\"playerId\":-101,\"auctionWay\":2,\"auctionPrice\":0,\"auctionCard\":[2]}"));
+                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":" + me + ",\"playerId\":100101,\"auctionWay\":2,\"auctionPrice\":0,\"auctionCard\":[2]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find(Bid).activeSelf));
                 Assert.Contains("textTitle [Text \"一轮竞拍\"]", Player.Commands.Show(Bid));
                 Player.Commands.Call(Bid, "Art_PanelBidLandDialog.OnClickBtnAdd20");
@@ -187,23 +219,23 @@ namespace Tests
                 game.Wait(0.3f);
                 Assert.Contains("\\\"bidModel\\\":0", Assert.Single(InRoom.Codes(sent, 302)));
                 Assert.False(game.Find(Bid).activeSelf);
-                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":" + me + ",\"auctionPlayerId\":-101,\"unionPlayerId\":-1,\"price\":30,\"auctionCard\":[2]," +
-                    "\"biddingMap\":{\"" + me + "\":30},\"nextPlayerId\":-102}"));
+                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":" + me + ",\"auctionPlayerId\":100101,\"unionPlayerId\":-1,\"price\":30,\"auctionCard\":[2]," +
+                    "\"biddingMap\":{\"" + me + "\":30},\"nextPlayerId\":100102}"));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Game/Players/PanelPlayer0").Contains("textMoney [Text \"70W\"]"), 15));
 
                 // 丙's card 8 under a sealed bid: everyone seated is asked at once
-                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":-1,\"playerId\":-102,\"auctionWay\":3,\"auctionPrice\":0,\"auctionCard\":[8]}"));
+                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":-1,\"playerId\":100102,\"auctionWay\":3,\"auctionPrice\":0,\"auctionCard\":[8]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find(Bid).activeSelf));
                 Assert.Contains("textTitle [Text \"暗标拍卖\"]", Player.Commands.Show(Bid));
                 Player.Commands.Call(Bid, "Art_PanelBidLandDialog.GiveUp_BidPrice");
                 game.Wait(0.3f);
                 Assert.Contains("{\\\"price\\\":0,\\\"bidModel\\\":1", InRoom.Codes(sent, 302)[1]);
-                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":-101,\"auctionPlayerId\":-102,\"unionPlayerId\":-1,\"price\":10,\"auctionCard\":[8]," +
-                    "\"biddingMap\":{\"-101\":10},\"nextPlayerId\":" + me + "}"));
+                game.Server.Push(room, InRoom.Env(207, "{\"playerId\":100101,\"auctionPlayerId\":100102,\"unionPlayerId\":-1,\"price\":10,\"auctionCard\":[8]," +
+                    "\"biddingMap\":{\"100101\":10},\"nextPlayerId\":" + me + "}"));
                 game.Wait(6);
 
                 // the season ends: artist 0 ranks first at 30 a card; my one card of it pays 30
-                game.Server.Push(room, InRoom.Env(209, "{\"season\":1,\"currentArtRankingInfo\":[0,1,2],\"playerInfo\":{\"" + me + "\":100,\"-101\":110,\"-102\":110}," +
+                game.Server.Push(room, InRoom.Env(209, "{\"season\":1,\"currentArtRankingInfo\":[0,1,2],\"playerInfo\":{\"" + me + "\":100,\"100101\":110,\"100102\":110}," +
                     "\"artRankingInfo\":{\"0\":30,\"1\":20,\"2\":10,\"3\":0,\"4\":0}}"));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show("/Game/Players/PanelPlayer0").Contains("textMoney [Text \"100W\"]"), 30));
             }
