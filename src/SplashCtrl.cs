@@ -32,6 +32,7 @@ public class SplashCtrl : MonoBehaviour {
             GameObject mob = GameObject.Instantiate(mobLink) as GameObject;
             mob.name = "MobLink";
         }
+        XLMiPush.registerPush(PushCallback);
 
         // "defaultValue" stands for a key never written, so the Download event is logged once per
         // install along with its channel.

@@ -11,6 +11,7 @@ namespace GameServer
             "commands:\n" +
             "  push ROOMID JSON    send JSON as a room message body to everyone in the room\n" +
             "  louder USERID JSON  send JSON on that user's loudspeaker channel\n" +
+            "  mipush USERID JSON  push {\"description\":..,\"extra\":{..}} to that user's device (MiPush)\n" +
             "  end ROOMID          the game in that room is over: the room waits again\n" +
             "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
@@ -75,6 +76,14 @@ namespace GameServer
                     if (p.Length < 3)
                         return "louder USERID JSON";
                     return server.Louder(int.Parse(p[1]), p[2]) ? "sent" : "user " + p[1] + " has no loudspeaker channel";
+                case "mipush":
+                {
+                    if (p.Length < 3)
+                        return "mipush USERID JSON";
+                    var push = System.Text.Json.Nodes.JsonNode.Parse(p[2]) as System.Text.Json.Nodes.JsonObject;
+                    server.PushTo(p[1], (string)push?["description"] ?? "", push?["extra"]?.DeepClone() as System.Text.Json.Nodes.JsonObject ?? new System.Text.Json.Nodes.JsonObject());
+                    return "pushed";
+                }
                 case "end":
                     if (p.Length < 2)
                         return "end ROOMID";

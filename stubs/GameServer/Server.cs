@@ -50,6 +50,7 @@ namespace GameServer
 
         public void Stop()
         {
+            stopped = true;
             http?.Stop();
             xmpp?.Stop();
         }

@@ -52,7 +52,9 @@ namespace GameServer
             if ((i = path.IndexOf("/mns/", StringComparison.Ordinal)) >= 0)
                 return server.Mns(path.Substring(i + 5), req.Form());
             if ((i = path.IndexOf("/gangsdk/api/", StringComparison.Ordinal)) >= 0)
-                return Gangsdk(path.Substring(i + 13));
+                return server.Gangsdk(path.Substring(i + 13), req.Form());
+            if ((i = path.IndexOf("/mipush/", StringComparison.Ordinal)) >= 0)
+                return server.MiPush(path.Substring(i + 8), req.Form());
             status = 404;
             return "{}";
         }
@@ -73,13 +75,6 @@ namespace GameServer
 
         /// <summary>BoardGame answer: plain JSON data.</summary>
         public static string Plain(JsonNode data) => new JsonObject { ["status"] = Success, ["msg"] = "", ["data"] = data }.ToJsonString(Server.JsonOptions);
-
-        static string Gangsdk(string service)
-        {
-            // the friends SDK has no friends here: empty lists
-            JsonObject inner = new JsonObject { ["status"] = 1, ["message"] = "", ["data"] = service.StartsWith("friend/Get") ? new JsonArray() : null };
-            return new JsonObject { ["json"] = Des.Encrypt(inner.ToJsonString(Server.JsonOptions), Des.GangsdkKey) }.ToJsonString(Server.JsonOptions);
-        }
 
         public static int Int(JsonObject o, string key, int def = 0)
         {
@@ -295,8 +290,10 @@ namespace GameServer
                             Log($"user {me.Nickname}({me.Id}) is {(me.Active ? "back" : "away")}");
                         }
                         return Services.Ok();
-                    case "UpdateLocationService":
                     case "UpdateInviteStateService":
+                        UpdateInvite(q);
+                        return Services.Ok();
+                    case "UpdateLocationService":
                     case "RecommendGameReport":
                     case "AddGameRecordSupport":
                     case "AddGameRecordComment":
@@ -475,6 +472,9 @@ namespace GameServer
                     case "SendLouderService":
                     {
                         string text = Services.Str(q, "message");
+                        if (me.Gold < LouderCost)
+                            return Services.Fail("金币不足");
+                        me.Gold -= LouderCost;
                         JsonObject data = new JsonObject { ["nickname"] = me.Nickname, ["msg"] = text };
                         string roominfo = Services.Str(q, "roominfo");
                         if (roominfo.Length > 0)
@@ -484,11 +484,19 @@ namespace GameServer
                         return Services.Ok();
                     }
                     case "QueryRecentOnlineUsers":
-                        return Services.Ok(new JsonArray());
+                        return Services.Ok(RecentOnlineUsers(me));
                     case "InviteUserService":
-                        return Services.Ok();
+                    {
+                        string err = InviteInto(me, Services.Str(q, "targetuserids").Split(',').Select(s => int.TryParse(s, out int id) ? id : -1), q);
+                        return err ?? Services.Ok();
+                    }
                     case "InviteRecentService":
-                        return Services.Ok(new JsonObject { ["delay"] = "60" });
+                    {
+                        // the call goes to the players online now who are not in the room yet
+                        Room r = rooms.TryGetValue(Services.Int(q, "roomid"), out Room x) ? x : null;
+                        string err = InviteInto(me, RecentOnlineUsers(me).Select(u => Services.Int(u as JsonObject, "userid")).Where(id => r?.Find(id) == null), q);
+                        return err ?? Services.Ok(new JsonObject { ["delay"] = "60" });
+                    }
 
                     // ----- quick match -----
                     case "GetQuickMatchInfo":
@@ -594,7 +602,7 @@ namespace GameServer
                 ["modify_icon_cost"] = "0",
                 ["create_room_nopwd_cost"] = "0",
                 ["create_room_pwd_cost"] = "0",
-                ["speak_louder_cost"] = "0",
+                ["speak_louder_cost"] = LouderCost.ToString(),
                 ["kick_user_cost"] = "0",
                 ["stone_ex_gold_rate"] = "10",
                 ["share_reward_gold"] = "0",

@@ -232,6 +232,9 @@ namespace GameServer
             return n;
         }
 
+        /// <summary>The users holding a loudspeaker channel open.</summary>
+        public List<int> LouderUsers() => Snapshot().Where(c => c.UserId > 0 && !c.EverJoined).Select(c => c.UserId).ToList();
+
         List<Connection> Snapshot()
         {
             lock (conns)

@@ -1,0 +1,88 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The lobby's social jobs: friends and private chat, the loudspeaker, invitations and pushes, room chat, gifts, voice.</summary>
+    public class SocialTests
+    {
+        const string PKList = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[{0}]\"";
+        const string RoomList = "/Canvas/Hall/ScrollView/m_Content";
+        const string ReUseUI = "/Canvas/UIRoot/ReUseUI";
+
+        static UserData Me => NetManager.Instance().userData;
+
+        static string GameCell(GameType game) => string.Format(PKList, Me.fightList.FindIndex(g => g.gameLaunchId == (int)game));
+
+        /// <summary>Alice (this process) logs in and makes a room of that game in its Hall; Bob (the player process) logs in and joins it from his Hall.</summary>
+        static void MeetInARoom(Game game, PlayerProcess bob, GameType type = GameType.Dominion)
+        {
+            bob.Login("bob", "pw");
+            game.Login("alice", "pw");
+            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+            game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
+            Assert.True(game.WaitFor(() => game.Scene == "Hall"));
+            game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+            game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
+            game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
+            Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
+
+            bob.Call(GameCell(type), "PKGameItem.OnClick_Start");
+            Assert.True(bob.WaitFor(RoomList, "RoomItem"));
+            bob.Wait(2.5f);   // the hall refuses clicks faster than that
+            bob.Call(RoomList + "/RoomItem", "RoomItem.OnClick_EnterRoom");
+            Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "alice"));
+            Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
+        }
+
+        static Game TwoPlayers()
+        {
+            var game = new Game();
+            game.Server.AddUser("alice", "pw", "alice");
+            game.Server.AddUser("bob", "pw", "bob");
+            return game;
+        }
+
+        [Fact]
+        public void AFriendAddedInTheRoomGetsAPrivateMessageInTheGangTab()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                MeetInARoom(game, bob);
+                int bobId = game.Server.FindUser("bob").Id;
+
+                // Alice taps Bob's seat: the gift dialog; add him as a friend
+                EngineHost.Build(() => CommonFunc.ShowGiftDlg("/Canvas/Room", bobId));
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_AddFriend");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/messageBox").Contains("添加好友成功")));
+
+                // back on the main panel, the Gang tab: the chat list is empty; the friend list holds Bob
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                game.Run("call /Canvas/Hall HallDlg.OnClick_ReturnNews");
+                Assert.True(game.WaitFor(() => game.Scene == "Login"));
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 3");
+                game.Wait(1);
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend FriendDlg.OnClick_FriendList");
+                Assert.True(game.WaitFor(() => game.Run("show " + ReUseUI + "/FriendList(Clone)").Contains("bob")));
+
+                // Bob's line opens the chat; an empty message is not sent, a typed one is
+                game.Run("click \"" + ReUseUI + "/FriendList(Clone)/content/prefabFriendItem(Clone)\"");
+                Assert.True(game.WaitFor(() => game.Find(ReUseUI + "/FriendChat(Clone)") != null));
+                game.Run("call \"" + ReUseUI + "/FriendChat(Clone)\" FriendChatDlg.OnClick_Send");
+                game.Run("type \"" + ReUseUI + "/FriendChat(Clone)/inputMsg\" 今晚来一局？");
+                game.Run("call \"" + ReUseUI + "/FriendChat(Clone)\" FriendChatDlg.OnClick_Send");
+                Assert.True(game.WaitFor(() => game.Run("show \"" + ReUseUI + "/FriendChat(Clone)/content\"").Contains("alice：今晚来一局？")));
+                Assert.Single(game.Find(ReUseUI + "/FriendChat(Clone)/content").transform.Cast<Transform>());
+
+                // Bob's Gang tab lists Alice with her line
+                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Return");
+                bob.Call("/Canvas/Hall", "HallDlg.OnClick_ReturnNews");
+                Assert.True(bob.WaitFor(null, "MainPanel"));
+                bob.Call("/Canvas/UIRoot/MainPanel", "MainPanelDlg.OnClick_BottomBtn", "3");
+                Assert.True(bob.WaitFor("/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend", "今晚来一局？"));
+            }
+        }
+    }
+}
