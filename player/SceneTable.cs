@@ -418,6 +418,7 @@ namespace Player
             ["Prefabs/UI/Invite"] = "InviteSubDlg; Info/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/InvitePlayerItem SG.InitOnStart" +
                 "; Info/ToggleGroup/Friend: Toggle; Info/ToggleGroup/Recent: Toggle",
             ["Prefabs/InvitePlayerItem"] = "InvitePlayerItemUI Toggle AsyncImageDownload",
+            ["Prefabs/UI/LoudspeakerInGame"] = "LoudspeakerInGame msgRoot=MsgRoot copy=MsgRoot/Copy btn=ButtonEnterRoom; ButtonEnterRoom: Button",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",

@@ -84,5 +84,48 @@ namespace Tests
                 Assert.True(bob.WaitFor("/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend", "今晚来一局？"));
             }
         }
+    
+
+        [Fact]
+        public void ALoudspeakerLineWithTheRoomReachesTheOtherPlayerAndItsLinkEntersTheRoom()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                bob.Login("bob", "pw");
+                game.Login("alice", "pw");
+                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                game.Run("call " + GameCell(GameType.Dominion) + " PKGameItem.OnClick_Start");
+                Assert.True(game.WaitFor(() => game.Scene == "Hall"));
+                game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+                game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
+                game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
+
+                // the loudspeaker panel of the room: an empty line is refused; 10 gold it costs, Alice has 5
+                game.Run("call /Canvas/Room RoomDlg.OnClick_ImageTrump");
+                game.Run("call /Canvas/NotificationDlg NotificationDlg.Onclick_ButtonSend");
+                Assert.Contains("发送内容不能为空", InRoom.Message());
+                GameServer.User alice = game.Server.FindUser("alice");
+                alice.Gold = 5;
+                game.Run("type /Canvas/NotificationDlg/inputField 缺一人，速来");
+                game.Run("call /Canvas/NotificationDlg NotificationDlg.Onclick_ButtonSend");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("金币不足")));
+                Assert.Equal(5, alice.Gold);
+
+                alice.Gold = 100;
+                game.Run("type /Canvas/NotificationDlg/inputField 缺一人，速来");
+                game.Run("call /Canvas/NotificationDlg NotificationDlg.Onclick_ButtonSend");
+                Assert.True(game.WaitFor(() => NetManager.Instance().netLoudspeaker.louderRecords.Contains("[alice]缺一人，速来")));
+                Assert.Equal(90, alice.Gold);
+
+                // Bob, on the main panel, sees the line scroll by with its room link, and follows it into the room
+                Assert.True(bob.WaitFor("/Canvas/LoudspeakerInGame", "[alice]缺一人，速来", 5, 0.1f));
+                Assert.Contains("ButtonEnterRoom", bob.Show("/Canvas/LoudspeakerInGame"));
+                bob.Call("/Canvas/LoudspeakerInGame", "LoudspeakerInGame.OnClick_EnterRoom");
+                Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "alice"));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
+            }
+        }
     }
 }
