@@ -45,6 +45,7 @@ namespace Player
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
                 "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
+                "!/Canvas/UIRoot/ReUseUI/Match: ",
                 "!/Canvas/UIRoot/ReUseUI/Friend: FriendDlg prefabFriendList=@Prefabs/UI/FriendList prefabFriendChat=@Prefabs/UI/FriendChat",
                 "/Canvas/UIRoot/PopWindow: ",
                 "!/Canvas/Personal: ",
@@ -416,7 +417,7 @@ namespace Player
             ["Prefabs/UI/ReceiveInviteDlg"] = "ReceiveInviteDlg buttonClose=ButtonClose buttonCancel=ButtonCancel buttonGo=ButtonGo playername=TextName" +
                 "; ButtonClose: Button; ButtonCancel: Button; ButtonGo: Button",
             ["Prefabs/UI/Invite"] = "InviteSubDlg; Info/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/InvitePlayerItem SG.InitOnStart" +
-                "; Info/ToggleGroup/Friend: Toggle; Info/ToggleGroup/Recent: Toggle",
+                "; Info/ToggleGroup: ToggleGroup; Info/ToggleGroup/Friend: Toggle m_Group=..; Info/ToggleGroup/Recent: Toggle m_Group=.. m_IsOn=false",
             ["Prefabs/InvitePlayerItem"] = "InvitePlayerItemUI Toggle AsyncImageDownload",
             ["Prefabs/UI/LoudspeakerInGame"] = "LoudspeakerInGame msgRoot=MsgRoot copy=MsgRoot/Copy btn=ButtonEnterRoom; ButtonEnterRoom: Button",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
@@ -463,6 +464,8 @@ namespace Player
             EngineHost.NotInScenes.Add("GameOver");
             // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
             EngineHost.NotInScenes.Add("front");
+            // the main panel's dialog root is the Login scene's only: the code looks for it to know where it is
+            EngineHost.NotInScenes.Add("UIRoot");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);

@@ -127,5 +127,59 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
             }
         }
+    
+
+        static void MakeRoom(Game game, GameType type)
+        {
+            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+            game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
+            Assert.True(game.WaitFor(() => game.Scene == "Hall"));
+            game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+            game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
+            game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
+            Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
+        }
+
+        [Fact]
+        public void AnInvitationIsPushedToTheOtherPlayerWhoDeclinesTheCallAndAcceptsTheInvite()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                bob.Login("bob", "pw");
+                game.Login("alice", "pw");
+                MakeRoom(game, GameType.Dominion);
+                const string Popup = "/Canvas/UIRoot/PopWindow/ReceiveInviteDlg";
+
+                // calling the recent players: Bob's phone gets the push, he closes it: refused
+                game.Run("call /Canvas/Room RoomDlg.OnClick_CallRoomMember");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("邀请成功")));
+                Assert.True(bob.WaitFor(Popup, "alice邀请你一起玩"));
+                bob.Click(Popup + "/ButtonClose");
+                Assert.True(game.WaitFor(() => game.Server.GetInvite(1)?.State == 2));
+                bob.Wait(0.1f);
+                Assert.DoesNotContain("ReceiveInviteDlg", bob.Show("/Canvas/UIRoot/PopWindow"));
+
+                // the invite panel: no friends yet; the recent players' tab lists Bob; inviting nobody is refused
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Invite");
+                game.Run("call /Canvas/Room RoomDlg.OnClick_InviteType_GameFriend");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("你还有没添加好友")));
+                game.Run("click /Canvas/Room/Invite/Info/ToggleGroup/Recent");
+                game.Run("call /Canvas/Room/Invite InviteSubDlg.OnValueChanged true");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/Invite/Info/ScrollView").Contains("bob")));
+                game.Run("call /Canvas/Room/Invite InviteSubDlg.OnClick_Invite");
+                Assert.Contains("你还没有选择玩家", InRoom.Message());
+                game.Run("call /Canvas/Room/Invite/Info/ScrollView/m_Content/InvitePlayerItem InvitePlayerItemUI.OnValueChange true");
+                game.Run("call /Canvas/Room/Invite InviteSubDlg.OnClick_Invite");
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/Room/Invite") == null));
+
+                // Bob goes: he is in Alice's room
+                Assert.True(bob.WaitFor(Popup, "alice邀请你一起玩"));
+                bob.Click(Popup + "/ButtonGo");
+                Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "alice"));
+                Assert.Equal(1, game.Server.GetInvite(2).State);
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
+            }
+        }
     }
 }
