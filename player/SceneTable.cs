@@ -64,6 +64,8 @@ namespace Player
                 "!/Canvas/NotificationDlg: NotificationDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
                 "/Canvas/Room/ImageGift: GiftDlg",
+                "/Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift0/Button0: Button",
+                "/Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift1/Button1: Button",
                 "!/Canvas/CreateRoom: CreateRoomDlg",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",

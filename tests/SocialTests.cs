@@ -181,5 +181,48 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
             }
         }
+    
+
+        [Fact]
+        public void AChatLineInTheRoomFliesAsBarrageForTheOtherPlayer()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                MeetInARoom(game, bob);
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Chat");
+                game.Run("call /Canvas/Room/Chat ChatDlg.OnClick_Send");
+                game.Run("type /Canvas/Room/Chat/inputChat 我先手");
+                game.Run("call /Canvas/Room/Chat ChatDlg.OnClick_Send");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/Chat/chatContent").Contains("alice：我先手")));
+                Assert.True(bob.WaitFor("/Canvas/Room/Barrage", "我先手", 5, 0.1f));
+                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Chat");
+                string chat = bob.Show("/Canvas/Room/Chat/chatContent");
+                Assert.Contains("alice：我先手", chat);
+                Assert.Single(Me.chatItemDataList);
+            }
+        }
+
+        [Fact]
+        public void AGiftSentInTheRoomPlaysForBothAndCostsItsGold()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                MeetInARoom(game, bob);
+                GameServer.User alice = game.Server.FindUser("alice"), bobUser = game.Server.FindUser("bob");
+                EngineHost.Build(() => CommonFunc.ShowGiftDlg("/Canvas/Room", bobUser.Id));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageGift").Contains("TextName [Text \"bob\"]")));
+                Assert.Contains("TextPrice [Text \"50\"]", game.Run("show /Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift1"));
+                alice.Gold = 20;
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_SendGift 1");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("金币不足")));
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_SendGift 0");
+                Assert.True(bob.WaitFor("/Canvas", "ImageGift1(Clone)", 2, 0.1f));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas").Contains("ImageGift1(Clone)"), 2));
+                Assert.Equal(10, alice.Gold);
+                Assert.Equal(1, bobUser.Meili);
+            }
+        }
     }
 }
