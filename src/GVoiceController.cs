@@ -96,6 +96,7 @@ public class GVoiceController : MonoBehaviour
     /// </summary>
     public void Setup()
     {
+        sVoiceEngine = GCloudVoice.GetEngine();
         if (sVoiceEngine != null)
         {
             sVoiceEngine.EnableLog(false);

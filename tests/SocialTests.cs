@@ -224,5 +224,36 @@ namespace Tests
                 Assert.Equal(1, bobUser.Meili);
             }
         }
+    
+
+        [Fact]
+        public void TheRoomJoinsItsVoiceRoomAndTheMicAndSpeakerIconsFollowTheSwitches()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                MeetInARoom(game, bob);
+                const string Bottom = "/Canvas/Room/ImageBottomBg";
+                // both joined the room's voice: mic and speaker on, each told the room his voice member id
+                Assert.True(game.WaitFor(() => game.Run("show " + Bottom).Contains("sprMicOn")));
+                Assert.Contains("sprSpeakerOn", game.Run("show " + Bottom));
+                Assert.True(bob.WaitFor(Bottom, "sprMicOn"));
+                int bobId = game.Server.FindUser("bob").Id;
+                Assert.True(game.WaitFor(() => Me.GetRoomMemberDataByUserID(bobId)?.voiceMemberID > 0));
+
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Mic");
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Speaker");
+                Assert.Contains("ButtonMic [Image sprMicOff]", game.Run("show " + Bottom));
+                Assert.Contains("ButtonSpeaker [Image sprSpeakerOff]", game.Run("show " + Bottom));
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Mic");
+                Assert.Contains("ButtonMic [Image sprMicOn]", game.Run("show " + Bottom));
+
+                // out of the room the voice room is left: the mic can't be switched on
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                game.Wait(0.5f);
+                Assert.False(GVoiceController.Instance().GetMicStatus());
+                Assert.False(GVoiceController.Instance().SwitchMic());
+            }
+        }
     }
 }
