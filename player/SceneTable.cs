@@ -421,6 +421,8 @@ namespace Player
             ["Prefabs/UI/Invite"] = "InviteSubDlg; Info/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/InvitePlayerItem SG.InitOnStart" +
                 "; Info/ToggleGroup: ToggleGroup; Info/ToggleGroup/Friend: Toggle m_Group=..; Info/ToggleGroup/Recent: Toggle m_Group=.. m_IsOn=false",
             ["Prefabs/InvitePlayerItem"] = "InvitePlayerItemUI Toggle AsyncImageDownload",
+            ["Prefabs/UI/ConfirmDlg"] = "ConfirmDlg",
+            ["Prefabs/UI/WebViewDlg_New"] = "WebViewDlg_New",
             ["Prefabs/UI/LoudspeakerInGame"] = "LoudspeakerInGame msgRoot=MsgRoot copy=MsgRoot/Copy btn=ButtonEnterRoom; ButtonEnterRoom: Button",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
@@ -467,7 +469,7 @@ namespace Player
             // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
             EngineHost.NotInScenes.Add("front");
             // the main panel's dialog root is the Login scene's only: the code looks for it to know where it is
-            EngineHost.NotInScenes.Add("UIRoot");
+            EngineHost.NotInScenes.Add("ReUseUI");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);

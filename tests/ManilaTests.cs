@@ -129,7 +129,7 @@ namespace Tests
                 game.Wait(2);
                 Assert.Equal("2", Text(game, "/Canvas/PlayerInfo/player0/textPartnerNum"));
                 Assert.Equal(new[] { "{\"price\":6,\"isskip\":false", "{\"flag\":2,\"isskip\":false", "{\"position\":4,\"costcoin\":4,\"isskip\":false" },
-                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => ((string)m["body"]).Split(",\"userid\"")[0]));
+                    table.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => ((string)m["body"]).Split(",\"userid\"")[0]));
 
                 table.Push(29, "[" + string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"nickname\":\"" + (i == 0 ? "Alice" : "P" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i
                     + ",\"money\":" + (50 - i * 10) + ",\"exp\":5,\"gold\":3,\"standings\":" + (i == 0 ? 1 : -1) + ",\"iscomplete\":false}")) + "]");
@@ -196,7 +196,7 @@ namespace Tests
                 Assert.Equal("42", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
                 Assert.Equal(1, MNL_MainGame.players[0].GetPlayerInfo().loannum);
                 Assert.Equal(new[] { "23 {\"position\":1,\"steps\":[2,0,0]", "20 {\"loans\":[{\"flag\":0,\"num\":1," },
-                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(new[] { ",\"userid\"", "\"price\"" }, System.StringSplitOptions.None)[0]));
+                    table.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(new[] { ",\"userid\"", "\"price\"" }, System.StringSplitOptions.None)[0]));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
             }
         }
@@ -238,7 +238,7 @@ namespace Tests
                 Assert.True(MNL_MainGame.Instance().ports[3].isShipArrived());      // the first wreck
                 Assert.False(MNL_MainGame.Instance().ports[0].isShipArrived());
                 Assert.Equal(new[] { "25 {\"position\":2,\"toposition\":20,\"isboarding\":true", "27 {\"position\":2,\"ships\":{\"0\":false}" },
-                    table.TakeSent().Where(m => (int)m["code"] != 119).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0]));
+                    table.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0]));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
             }
         }

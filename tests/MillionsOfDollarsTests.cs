@@ -81,7 +81,7 @@ namespace Tests
                 Assert.True(game.Find("/Canvas/GameRoot/playerRoot/seat3/ImageQuit").activeSelf);
                 Assert.Equal(new[] { "1703 {\"index\":0,\"role\":2}", "1707 {\"index\":0,\"toindex\":1,\"dealnum\":5}", "1709 {\"index\":0,\"toindex\":2}",
                         "1714 {\"index\":0,\"role\":2}", "1716 {\"index\":0,\"attitude\":1}", "1711 {\"index\":0,\"playerstate\":1}" },
-                    t.TakeSent().Where(m => (int)m["code"] != 119).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
+                    t.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
                 RobAndEnd(t);
             }
         }
@@ -106,7 +106,7 @@ namespace Tests
                 Call("/Canvas/GameRoot/ChooseKick", "MillionsOfDollars_KickPanelControl.OnClick_Confirm");
                 game.Wait(1);
                 Assert.Equal(new[] { "1718 {\"index\":0,\"role\":5}" },
-                    t.TakeSent().Where(m => (int)m["code"] != 119).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
+                    t.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0] + "}"));
                 Assert.False(game.Find("/Canvas/GameRoot/ChooseKick").activeSelf);
                 t.Push(1720, "{\"role\":5,\"kicklist\":" + J("[3]") + "}");
                 Assert.Equal("智多星重复，出局", Text(game, "/Canvas/GameRoot/bottom/TextProcessTip"));

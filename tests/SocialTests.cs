@@ -255,5 +255,70 @@ namespace Tests
                 Assert.False(GVoiceController.Instance().SwitchMic());
             }
         }
+    
+
+        [Fact]
+        public void FollowingAPlayerTakesMeIntoHisRoomOnceHeIsInOne()
+        {
+            using (var game = TwoPlayers())
+            using (PlayerProcess bob = game.StartPlayer())
+            {
+                bob.Login("bob", "pw");
+                game.Login("alice", "pw");
+                int bobId = game.Server.FindUser("bob").Id;
+                game.Run("call /WebSendMessage WebSendMessage.SendGetUserRoomInfoService " + bobId);
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("当前用户不在游戏房间")));
+
+                Assert.True(bob.WaitFor(null, "PKGameItem"));
+                bob.Call(GameCell(GameType.Dominion), "PKGameItem.OnClick_Start");
+                Assert.True(bob.WaitFor("/Canvas/Hall", "ImageTitle"));
+                bob.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+                bob.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "跟我来");
+                bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+                Assert.True(bob.WaitFor("/Canvas/Room/ImageTop/Title", "跟我来"));
+
+                game.Run("call /WebSendMessage WebSendMessage.SendGetUserRoomInfoService " + bobId);
+                Assert.True(game.WaitFor(() => game.Scene == "Hall"));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("跟我来")));
+                Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "alice"));
+            }
+        }
+
+        [Fact]
+        public void ABroadcastPushOpensItsPageAndABattleReportPushItsReplay()
+        {
+            using (var game = new Game())
+            {
+                int me = game.Server.AddUser("alice", "pw", "alice").Id;
+                game.Login("alice", "pw");
+                var broadcast = new System.Text.Json.Nodes.JsonObject
+                {
+                    ["pushtype"] = "2", ["url"] = "http://news.example/event", ["title"] = "周末活动", ["urldesc"] = "周末活动开始了，去看看？",
+                };
+                game.Server.PushTo(me.ToString(), "周末活动", broadcast);
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/ConfirmDlg").Contains("周末活动开始了，去看看？")));
+                game.Run("call /Canvas/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                game.Wait(0.5f);
+                Assert.Contains("周末活动", game.Run("show /Canvas/WebView"));
+                Assert.Equal("http://news.example/event", game.Find("/Canvas/WebView").GetComponent<WebViewDlg_New>().Url);
+
+                // a battle report of a game this version doesn't know is refused; one of a known game loads its replay
+                string report = DESEncrypt.Encrypt("http://cdn.example/record/1.txt");
+                game.Server.PushTo(me.ToString(), "战报", new System.Text.Json.Nodes.JsonObject
+                {
+                    ["pushtype"] = "4", ["gameid"] = "999", ["reportTxt"] = report, ["content"] = "好友分享了一局战报",
+                });
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/ConfirmDlg").Contains("好友分享了一局战报")));
+                game.Run("call /Canvas/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                Assert.Contains("数据异常", InRoom.Message());
+                game.Server.PushTo(me.ToString(), "战报", new System.Text.Json.Nodes.JsonObject
+                {
+                    ["pushtype"] = "4", ["gameid"] = ((int)GameType.Uno).ToString(), ["reportTxt"] = report,
+                });
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/ConfirmDlg").Contains("收到一条战报")));
+                game.Run("call /Canvas/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                Assert.NotNull(game.Find("/Canvas/LoadReplay"));
+            }
+        }
     }
 }
