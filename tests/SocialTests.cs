@@ -320,5 +320,41 @@ namespace Tests
                 Assert.NotNull(game.Find("/Canvas/LoadReplay"));
             }
         }
+    
+
+        [Fact]
+        public void AnExternalInviteLinkAsksMobLinkForTheRoomsLink()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Dominion);
+                InRoom.Create(game, 2);
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Invite");
+                Assert.True(game.Find("/Canvas/Room/InviteType").activeSelf);
+                // no link service here: MobLink makes no id for the room, and the code gives up before sharing
+                game.Run("call /Canvas/Room RoomDlg.OnClick_InviteType_WeChatFriend");
+                Assert.False(game.Find("/Canvas/Room/InviteType").activeSelf);
+                Assert.Contains("邀请失败，请稍后再试！", InRoom.Message());
+            }
+        }
+    
+
+        [Fact]
+        public void InAGameAnotherPlayersLineFliesAsBarrageAndTheChatDialogSendsMine()
+        {
+            using (var game = new Game())
+            {
+                var table = new Table(game, GameType.Avalon, 5);
+                game.Server.Push(table.RoomId, InRoom.Env(108, "{\"username\":\"P1\",\"content\":\"我是忠臣\"}").Replace("\"fromserver\":true", "\"fromserver\":false"));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/GameRoot/Barrage").Contains("我是忠臣"), 2));
+
+                game.Run("call /Canvas/GameRoot Avalon.Avalon_GameRootControl.OnClick_Chat");
+                Assert.Contains("P1：我是忠臣", game.Run("show /Canvas/GameRoot/Chat/chatContent"));
+                game.Run("type /Canvas/GameRoot/Chat/inputChat 别信他");
+                game.Run("call /Canvas/GameRoot/Chat ChatDlg.OnClick_Send");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/GameRoot/Chat/chatContent").Contains("Alice：别信他"), 2));
+                Assert.Contains(table.TakeSent(), m => (int)m["code"] == 108);
+            }
+        }
     }
 }
