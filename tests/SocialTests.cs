@@ -15,11 +15,9 @@ namespace Tests
 
         static string GameCell(GameType game) => string.Format(PKList, Me.fightList.FindIndex(g => g.gameLaunchId == (int)game));
 
-        /// <summary>Alice (this process) logs in and makes a room of that game in its Hall; Bob (the player process) logs in and joins it from his Hall.</summary>
-        static void MeetInARoom(Game game, PlayerProcess bob, GameType type = GameType.Dominion)
+        /// <summary>The player makes a room of that game in its Hall, from the main panel.</summary>
+        static void MakeRoom(Game game, GameType type)
         {
-            bob.Login("bob", "pw");
-            game.Login("alice", "pw");
             Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
             game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
             Assert.True(game.WaitFor(() => game.Scene == "Hall"));
@@ -27,6 +25,14 @@ namespace Tests
             game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
             game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
             Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
+        }
+
+        /// <summary>Alice (this process) logs in and makes a room of that game in its Hall; Bob (the player process) logs in and joins it from his Hall.</summary>
+        static void MeetInARoom(Game game, PlayerProcess bob, GameType type = GameType.Dominion)
+        {
+            bob.Login("bob", "pw");
+            game.Login("alice", "pw");
+            MakeRoom(game, type);
 
             bob.Call(GameCell(type), "PKGameItem.OnClick_Start");
             Assert.True(bob.WaitFor(RoomList, "RoomItem"));
@@ -51,10 +57,9 @@ namespace Tests
             using (PlayerProcess bob = game.StartPlayer())
             {
                 MeetInARoom(game, bob);
-                int bobId = game.Server.FindUser("bob").Id;
 
                 // Alice taps Bob's seat: the gift dialog; add him as a friend
-                EngineHost.Build(() => CommonFunc.ShowGiftDlg("/Canvas/Room", bobId));
+                game.Run("call /Canvas/Room/PlayerInfoRoot/1 RoomMemberItem.OnClick_Avatar");
                 game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_AddFriend");
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/messageBox").Contains("添加好友成功")));
 
@@ -94,13 +99,7 @@ namespace Tests
             {
                 bob.Login("bob", "pw");
                 game.Login("alice", "pw");
-                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
-                game.Run("call " + GameCell(GameType.Dominion) + " PKGameItem.OnClick_Start");
-                Assert.True(game.WaitFor(() => game.Scene == "Hall"));
-                game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
-                game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
-                game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
-                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
+                MakeRoom(game, GameType.Dominion);
 
                 // the loudspeaker panel of the room: an empty line is refused; 10 gold it costs, Alice has 5
                 game.Run("call /Canvas/Room RoomDlg.OnClick_ImageTrump");
@@ -128,17 +127,6 @@ namespace Tests
             }
         }
     
-
-        static void MakeRoom(Game game, GameType type)
-        {
-            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
-            game.Run("call " + GameCell(type) + " PKGameItem.OnClick_Start");
-            Assert.True(game.WaitFor(() => game.Scene == "Hall"));
-            game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
-            game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 茶话会");
-            game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
-            Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("茶话会")));
-        }
 
         [Fact]
         public void AnInvitationIsPushedToTheOtherPlayerWhoDeclinesTheCallAndAcceptsTheInvite()
@@ -211,7 +199,7 @@ namespace Tests
             {
                 MeetInARoom(game, bob);
                 GameServer.User alice = game.Server.FindUser("alice"), bobUser = game.Server.FindUser("bob");
-                EngineHost.Build(() => CommonFunc.ShowGiftDlg("/Canvas/Room", bobUser.Id));
+                game.Run("call /Canvas/Room/PlayerInfoRoot/1 RoomMemberItem.OnClick_Avatar");
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageGift").Contains("TextName [Text \"bob\"]")));
                 Assert.Contains("TextPrice [Text \"50\"]", game.Run("show /Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift1"));
                 alice.Gold = 20;
