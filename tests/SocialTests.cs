@@ -344,5 +344,65 @@ namespace Tests
                 Assert.Contains(table.TakeSent(), m => (int)m["code"] == 108);
             }
         }
+    
+
+        [Fact]
+        public void AVoiceRequestMadeWhileAnotherIsUnderwayWaitsForIt()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Dominion);
+                var sent = InRoom.Record(game);
+                InRoom.Create(game, 2);
+                GVoiceController voice = GVoiceController.Instance();
+                string chat = Me.curRoomData.chatid;
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 107).Length == 1));
+                System.Func<int, int> memberId = i => (int)LitJson.JsonMapper.ToObject((string)LitJson.JsonMapper.ToObject(InRoom.Codes(sent, 107)[i])["body"])["memberid"];
+                int first = memberId(0);
+
+                // leaving and joining again at once: the join waits for the quit, then comes in as a new member
+                voice.QuitRoom();
+                voice.JoinRoom(chat);
+                Assert.False(voice.GetMicStatus());
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 107).Length == 2));
+                Assert.Equal(first + 1, memberId(1));
+                Assert.True(voice.GetMicStatus() && voice.GetSpeakerStatus());
+
+                // a quit asked while the join is underway: the room is left as soon as it is joined, mic and speaker stay off
+                voice.QuitRoom();
+                game.Wait(0.5f);
+                voice.JoinRoom(chat);
+                voice.QuitRoom();
+                game.Wait(0.5f);
+                Assert.False(voice.GetMicStatus() || voice.GetSpeakerStatus());
+                Assert.Equal(2, InRoom.Codes(sent, 107).Length);
+            }
+        }
+    
+
+        static string Louder(string nick, string msg, string roomInfo) =>
+            "{\"data\":" + System.Text.Json.JsonSerializer.Serialize("{\"nickname\":\"" + nick + "\",\"msg\":\"" + msg + "\",\"roominfo\":\"" + roomInfo + "\"}") + "}";
+
+        [Fact]
+        public void ALoudspeakerRoomLinkIsOfferedOnlyToAPlayerNotSeatedInARoom()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Dominion);
+                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+                game.Server.Louder(Me.userid, Louder("bob", "来玩", "9,4321"));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/LoudspeakerInGame").Contains("[bob]来玩"), 2));
+                Assert.Contains("ButtonEnterRoom", game.Run("show /Canvas/LoudspeakerInGame"));
+                // the Hall's loudspeaker panel marks the line as a way into the room
+                game.Run("call /Canvas/Hall HallDlg.OnClick_ImageTrump");
+                game.Wait(0.1f);
+                Assert.Contains("[bob]来玩 <color=#FF0000FF>[点击进入房间]</color>", game.Run("show /Canvas/NotificationDlg"));
+
+                InRoom.Create(game, 2);
+                game.Server.Louder(Me.userid, Louder("carol", "三缺一", "9,4322"));
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/LoudspeakerInGame").Contains("[carol]三缺一"), 2));
+                Assert.DoesNotContain("ButtonEnterRoom", game.Run("show /Canvas/LoudspeakerInGame"));
+            }
+        }
     }
 }
