@@ -28,7 +28,7 @@ public class XLMiPush
     private const string PullUrl = "http://api.xmpush.xiaomi.com/mipush/pull?account=";
 
     private static string alias;
-    private static string account;
+    private static volatile string account;
     private static XLMiPushCallback callback;
     // a new account stops the pull of the one before
     private static int generation;
@@ -97,7 +97,8 @@ public class XLMiPush
                 Thread.Sleep(1000);
                 continue;
             }
-            if (gen != generation)
+            // what was pulled is the device's while the account is still the one bound
+            if (value != account)
             {
                 return;
             }
