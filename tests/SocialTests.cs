@@ -328,7 +328,7 @@ namespace Tests
     
 
         [Fact]
-        public void InAGameAnotherPlayersLineFliesAsBarrageAndTheChatDialogSendsMine()
+        public void InAGameAnotherPlayersLineFliesAsBarrageTheChatDialogSendsMineAndTheMicWaitsForMyTurn()
         {
             using (var game = new Game())
             {
@@ -342,6 +342,13 @@ namespace Tests
                 game.Run("call /Canvas/GameRoot/Chat ChatDlg.OnClick_Send");
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/GameRoot/Chat/chatContent").Contains("Alice：别信他"), 2));
                 Assert.Contains(table.TakeSent(), m => (int)m["code"] == 108);
+
+                // the game's voice buttons: the mic closed on entry, and not to be opened outside one's turn to speak
+                Assert.Contains("闭麦中", game.Run("show /Canvas/GameRoot/ImageBottom/TextMic"));
+                Assert.True(GVoiceController.Instance().GetSpeakerStatus());
+                game.Run("click /Canvas/GameRoot/MicBtn");
+                Assert.Contains("您暂时不允许发言", InRoom.Message());
+                Assert.False(GVoiceController.Instance().GetMicStatus());
             }
         }
     
