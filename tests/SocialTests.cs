@@ -81,12 +81,12 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Run("show \"" + ReUseUI + "/FriendChat(Clone)/content\"").Contains("alice：今晚来一局？")));
                 Assert.Single(game.Find(ReUseUI + "/FriendChat(Clone)/content").transform.Cast<Transform>());
 
-                // Bob's Gang tab lists Alice with her line
+                // Bob's friends button on the PK page lists Alice with her line
                 bob.Call("/Canvas/Room", "RoomDlg.OnClick_Return");
                 bob.Call("/Canvas/Hall", "HallDlg.OnClick_ReturnNews");
                 Assert.True(bob.WaitFor(null, "MainPanel"));
-                bob.Call("/Canvas/UIRoot/MainPanel", "MainPanelDlg.OnClick_BottomBtn", "3");
-                Assert.True(bob.WaitFor("/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend", "今晚来一局？"));
+                bob.Call("/Canvas/UIRoot/MainPanel/UpPanel/PK", "PKGameDlg.OnClick_Friend");
+                Assert.True(bob.WaitFor(ReUseUI + "/Friend", "今晚来一局？"));
             }
         }
     
