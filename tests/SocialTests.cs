@@ -89,7 +89,6 @@ namespace Tests
                 Assert.True(bob.WaitFor(ReUseUI + "/Friend", "今晚来一局？"));
             }
         }
-    
 
         [Fact]
         public void ALoudspeakerLineWithTheRoomReachesTheOtherPlayerAndItsLinkEntersTheRoom()
@@ -126,7 +125,6 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
             }
         }
-    
 
         [Fact]
         public void AnInvitationIsPushedToTheOtherPlayerWhoDeclinesTheCallAndAcceptsTheInvite()
@@ -169,7 +167,6 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("bob")));
             }
         }
-    
 
         [Fact]
         public void AChatLineInTheRoomFliesAsBarrageForTheOtherPlayer()
@@ -212,7 +209,6 @@ namespace Tests
                 Assert.Equal(1, bobUser.Meili);
             }
         }
-    
 
         [Fact]
         public void TheRoomJoinsItsVoiceRoomAndTheMicAndSpeakerIconsFollowTheSwitches()
@@ -243,7 +239,6 @@ namespace Tests
                 Assert.False(GVoiceController.Instance().SwitchMic());
             }
         }
-    
 
         [Fact]
         public void FollowingAPlayerTakesMeIntoHisRoomOnceHeIsInOne()
@@ -308,7 +303,6 @@ namespace Tests
                 Assert.NotNull(game.Find("/Canvas/LoadReplay"));
             }
         }
-    
 
         [Fact]
         public void AnExternalInviteLinkAsksMobLinkForTheRoomsLink()
@@ -325,7 +319,6 @@ namespace Tests
                 Assert.Contains("邀请失败，请稍后再试！", InRoom.Message());
             }
         }
-    
 
         [Fact]
         public void InAGameAnotherPlayersLineFliesAsBarrageTheChatDialogSendsMineAndTheMicWaitsForMyTurn()
@@ -351,7 +344,6 @@ namespace Tests
                 Assert.False(GVoiceController.Instance().GetMicStatus());
             }
         }
-    
 
         [Fact]
         public void AVoiceRequestMadeWhileAnotherIsUnderwayWaitsForIt()
@@ -385,7 +377,6 @@ namespace Tests
                 Assert.Equal(2, InRoom.Codes(sent, 107).Length);
             }
         }
-    
 
         static string Louder(string nick, string msg, string roomInfo) =>
             "{\"data\":" + System.Text.Json.JsonSerializer.Serialize("{\"nickname\":\"" + nick + "\",\"msg\":\"" + msg + "\",\"roominfo\":\"" + roomInfo + "\"}") + "}";
