@@ -39,7 +39,7 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
                 "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
-                "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg prefabFriendList=@Prefabs/UI/FriendList prefabFriendChat=@Prefabs/UI/FriendChat",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
@@ -52,6 +52,8 @@ namespace Player
                 "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot/Text: Text",
                 "/Canvas/UIRoot/ReUseUI/RecommendRecord/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RecommendRecordItem SG.InitOnStart",
                 "!/Canvas/UIRoot/ReUseUI/RecommendRecord/Share: ShareRecordDlg",
+                "!/Canvas/UIRoot/ReUseUI/Match: ",
+                "!/Canvas/UIRoot/ReUseUI/Friend: FriendDlg prefabFriendList=@Prefabs/UI/FriendList prefabFriendChat=@Prefabs/UI/FriendChat",
                 "/Canvas/UIRoot/PopWindow: ",
                 "!/Canvas/Personal: ",
                 "/Canvas/UIRoot: UIRootManager prefabUnlockGameDlg=@Prefabs/UI/UnlockGameDlg",
@@ -66,9 +68,13 @@ namespace Player
                 "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
                 "!/Canvas/Hall/AskReturnGame: ",
                 "/Canvas/HallBottom: HallBottomDlg pages=/Canvas/Hall,,/Canvas/Rank,,/Canvas/Personal",
-                "!/Canvas/Room: RoomDlg",
+                "!/Canvas/Room: RoomDlg invitePrefab=@Prefabs/UI/Invite",
+                "!/Canvas/Room/Chat: ChatDlg",
+                "!/Canvas/NotificationDlg: NotificationDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
                 "/Canvas/Room/ImageGift: GiftDlg",
+                "/Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift0/Button0: Button",
+                "/Canvas/Room/ImageGift/BoomGiftInfo/ImageGiftInfos/Gift1/Button1: Button",
                 "!/Canvas/CreateRoom: CreateRoomDlg",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
@@ -466,6 +472,18 @@ namespace Player
             ["Prefabs/UI/VIPItem"] = "",
             ["Prefabs/UI/ImageTipPrefab"] = "",
             ["Prefabs/SkinInfoItem"] = "SkinInfoItem",
+            ["Prefabs/UI/FriendList"] = "FriendListDlg",
+            ["Prefabs/UI/FriendChat"] = "FriendChatDlg",
+            ["Prefabs/UI/Chat"] = "ChatDlg",
+            ["Prefabs/UI/Barrage"] = "BarrageDlg",
+            ["Prefabs/UI/ReceiveInviteDlg"] = "ReceiveInviteDlg buttonClose=ButtonClose buttonCancel=ButtonCancel buttonGo=ButtonGo playername=TextName" +
+                "; ButtonClose: Button; ButtonCancel: Button; ButtonGo: Button",
+            ["Prefabs/UI/Invite"] = "InviteSubDlg; Info/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/InvitePlayerItem SG.InitOnStart" +
+                "; Info/ToggleGroup: ToggleGroup; Info/ToggleGroup/Friend: Toggle m_Group=..; Info/ToggleGroup/Recent: Toggle m_Group=.. m_IsOn=false",
+            ["Prefabs/InvitePlayerItem"] = "InvitePlayerItemUI Toggle AsyncImageDownload",
+            ["Prefabs/UI/ConfirmDlg"] = "ConfirmDlg",
+            ["Prefabs/UI/WebViewDlg_New"] = "WebViewDlg_New",
+            ["Prefabs/UI/LoudspeakerInGame"] = "LoudspeakerInGame msgRoot=MsgRoot copy=MsgRoot/Copy btn=ButtonEnterRoom; ButtonEnterRoom: Button",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
@@ -521,6 +539,8 @@ namespace Player
             EngineHost.NotInScenes.Add("front");
             // the shop panel is the Shop scene's own: the other scenes' canvases hold none
             EngineHost.NotInScenes.Add("Shop");
+            // the main panel's dialog root is the Login scene's only: the code looks for it to know where it is
+            EngineHost.NotInScenes.Add("ReUseUI");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);
