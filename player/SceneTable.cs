@@ -176,7 +176,7 @@ namespace Player
                 "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
-                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
+                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure panelConfirmPrefab=/DominionConfirm cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
                 "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
                     " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
                 "/Canvas/HandCardRoot: Dominion_HandCardController",
@@ -186,6 +186,11 @@ namespace Player
                 "/Canvas/UIRoot/Players: AsyncImageDownload",
                 "/Canvas/UIRoot/TempRoot: Dominion_TempController",
                 "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
+                // the yes/no dialog that give up and return copy onto the Canvas
+                "/DominionConfirm: Image",
+                "/DominionConfirm/Content: Text",
+                "/DominionConfirm/ButtonConfirm: Image Button",
+                "/DominionConfirm/ButtonCancel: Image Button",
             }.Concat(Enum.GetNames(typeof(CardKind)).SelectMany(c => new[] {
                 // a card prefab: the card (face, then back) under a root named for it; the face's art, and its count badge last
                 "/DominionCards/" + c + ": RectTransform CanvasGroup",

@@ -17,6 +17,156 @@ namespace Tests
             game.Server.Push(NetManager.Instance().userData.curRoomData.roomid, msg.ToJson());
         }
 
+
+        /// <summary>The room's seats as the server lists them: me first, then the others.</summary>
+        static string Members(int me, params int[] others) => "{\"playerlist\":[" + string.Join(",", new[] { me }.Concat(others).Select((u, i) =>
+            "{\"userid\":" + u + ",\"nickname\":\"" + (u == me ? "甲" : "乙" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true}")) + "]}";
+
+        /// <summary>The server's opening table: the supply, and each seat with 3 Coppers and 2 Estates in hand; `first` starts.</summary>
+        static string Start(int first, params int[] seats) => "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[" +
+            string.Join(",", seats.Select((u, i) => "{\"userid\":" + u + ",\"seatNum\":" + i + ",\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}")) +
+            "],\"nowactionuserid\":" + first + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}";
+
+        /// <summary>A room of the lobby with these other seats, started by the server: the table is dealt, the first seat starts.</summary>
+        static int OnlineRoom(Game game, bool meFirst, params int[] others)
+        {
+            InRoom.LogIn(game, GameType.Dominion);
+            int me = InRoom.UserId;
+            int room = InRoom.Create(game, others.Length + 1);
+            game.Server.Push(room, InRoom.Env(1, Members(me, others)));
+            game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":9}"));
+            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
+            game.Wait(0.5f);
+            game.Server.Push(room, InRoom.Env(700, Start(meFirst ? me : others[0], new[] { me }.Concat(others).ToArray())));
+            game.Wait(6);
+            return room;
+        }
+
+        [Fact]
+        public void OnlineFourSeatsShowAnothersPlayAndBuyAndTakeNoClickOutOfTurn()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, false, -201, -202, -203), me = InRoom.UserId;
+                Assert.Equal(Dominion_RunMode.Net, Dominion_Data.runMode);
+                string players = Player.Commands.Show("/Canvas/UIRoot/Players");
+                Assert.Contains("TextName [Text \"乙3\"]", players);
+                Assert.False(game.Find("/Canvas/UIRoot/Actions/JieShuGouMai").activeSelf);
+
+                // 乙1's turn: a Silver clicked here buys nothing
+                Player.Commands.Click("/Canvas/CashCardRoot/Silver/front");
+                game.Wait(0.5f);
+                Assert.Empty(InRoom.Codes(sent, 703));
+                // 乙1 plays its coins and buys a Silver; the pile goes down, then the turn passes to me
+                game.Server.Push(room, InRoom.Env(706, "{\"userid\":-201,\"goldnum\":3,\"nowactionuserid\":-201}"));
+                game.Server.Push(room, InRoom.Env(703, "{\"userid\":-201,\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":-201}"));
+                game.Server.Push(room, InRoom.Env(712, "{\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}"));
+                game.Wait(3);
+                Assert.Contains("Num [Text \"39\"]", Player.Commands.Show("/Canvas/CashCardRoot/Silver"));
+                Assert.True(game.Find("/Canvas/UIRoot/Players/ImagePlayer0/ImageHighLight").activeSelf);
+                Assert.False(game.Find("/Canvas/UIRoot/Players/ImagePlayer1/ImageHighLight").activeSelf);
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
+                game.Wait(0.5f);
+                Assert.Single(InRoom.Codes(sent, 706));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+        static string GameOver(int first, int second) => "{\"usersort\":[" + first + "," + second + "],\"players\":[{\"userid\":" + first + ",\"nickname\":\"乙1\",\"iconurl\":\"\"},{\"userid\":" + second + ",\"nickname\":\"甲\",\"iconurl\":\"\"}]," +
+            "\"gameinfo\":\"{\\\"userpoints\\\":{\\\"" + first + "\\\":6,\\\"" + second + "\\\":3}}\",\"userturnnums\":{\"" + first + "\":4,\"" + second + "\":4},\"exp_" + first + "\":8,\"exp_" + second + "\":2}";
+
+        [Fact]
+        public void OnlineTwoSeatsGiveUpAsksFirstThenSendsAndTheServerEndsTheGame()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, -201), me = InRoom.UserId;
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
+                Player.Commands.Call("/Canvas", "Dominion_GameProcedure.GiveUp");
+                game.Wait(0.2f);
+                Transform confirm = game.Find("/Canvas/DominionConfirm(Clone)").transform;
+                Assert.Equal("确定要认输吗？", confirm.Find("Content").GetComponent<UnityEngine.UI.Text>().text);
+                EngineHost.Click(confirm.Find("ButtonCancel").gameObject);
+                game.Wait(0.5f);
+                Assert.Empty(InRoom.Codes(sent, 709));
+                Player.Commands.Call("/Canvas", "Dominion_GameProcedure.GiveUp");
+                game.Wait(0.2f);
+                confirm = game.Find("/Canvas/DominionConfirm(Clone)").transform;
+                EngineHost.Click(confirm.Find("ButtonConfirm").gameObject);
+                game.Wait(0.5f);
+                Assert.Single(InRoom.Codes(sent, 709));
+                game.Server.Push(room, InRoom.Env(799, GameOver(-201, me)));
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/GameEnd")?.activeSelf == true));
+                string end = Player.Commands.Show("/Canvas/GameEnd");
+                Assert.Contains("Text [Text \"乙1\"]\n    ScoreText [Text \"6分 4回合\"]", end);
+                Assert.Contains("textAwards0 [Text \"+2\"]", end);
+            }
+        }
+
+        [Fact]
+        public void WatchingFollowsTheFirstSeatSwitchesViewOnTheNextTurnAndSendsNothing()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.Dominion);
+                int room = InRoom.Create(game, 2);
+                // the seats are two others: this user only watches
+                game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":9}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
+                game.Wait(0.5f);
+                game.Server.Push(room, InRoom.Env(700, Start(-201, -201, -202)));
+                game.Wait(6);
+                Assert.Equal(Dominion_RunMode.Watch, Dominion_Data.runMode);
+                Assert.Equal(-201, Dominion_Data.Instance().watchUserid);
+                Assert.True(game.Find("/Canvas/UIRoot/Players/ImagePlayer0/ImageNum").GetComponent<UnityEngine.UI.Image>().sprite.name == "sprSeatNumImgMe");
+                Assert.NotNull(game.Find("/Canvas/HandCardRoot/Copper"));
+                // a watcher's click does nothing; the view moves to the other seat on the next turn
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
+                Player.Commands.Click("/Canvas/CashCardRoot/Silver/front");
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.WatchChangePlayer", "1");
+                Assert.Equal(-201, Dominion_Data.Instance().watchUserid);
+                game.Server.Push(room, InRoom.Env(712, "{\"nowactionuserid\":-202,\"actionnum\":1,\"buynum\":1,\"goldnum\":0}"));
+                game.Wait(1);
+                Assert.Equal(-202, Dominion_Data.Instance().watchUserid);
+                Assert.Empty(InRoom.Codes(sent, 706).Concat(InRoom.Codes(sent, 703)));
+                Assert.False(game.Find("/Canvas/UIRoot/Actions/JieShuGouMai").activeSelf);
+                game.Server.Push(room, InRoom.Env(799, GameOver(-201, -202)));
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/GameEnd")?.activeSelf == true));
+                Assert.Contains("textAwards0 [Text \"+2\"]", Player.Commands.Show("/Canvas/GameEnd"));
+            }
+        }
+
+        [Fact]
+        public void ReplayPlaysARecordToTheEndPanel()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                NetManager.Instance().userData.gameid = (int)GameType.Dominion;
+                var list = NetManager.Instance().userData.replayNetMsgList;
+                list.Clear();
+                list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":60,\"status\":1,\"gameid\":9}");
+                list.Add(InRoom.Env(1, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                list.Add(InRoom.Env(700, Start(-201, -201, -202)));
+                list.Add(InRoom.Env(706, "{\"userid\":-201,\"goldnum\":3,\"nowactionuserid\":-201}"));
+                list.Add(InRoom.Env(703, "{\"userid\":-201,\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":-201}"));
+                list.Add(InRoom.Env(712, "{\"nowactionuserid\":-202,\"actionnum\":1,\"buynum\":1,\"goldnum\":0}"));
+                list.Add(InRoom.Env(799, GameOver(-201, -202)));
+                EngineHost.Build(CommonFunc.ReplayStart);
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
+                Assert.Equal(Dominion_RunMode.PlayVideo, Dominion_Data.runMode);
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/GameEnd")?.activeSelf == true, 40));
+                Assert.Contains("Num [Text \"39\"]", Player.Commands.Show("/Canvas/CashCardRoot/Silver"));
+                string end = Player.Commands.Show("/Canvas/GameEnd");
+                Assert.Contains("Text [Text \"乙1\"]\n    ScoreText [Text \"6分 4回合\"]", end);
+                Assert.Contains("textAwards0 [Text \"+8\"]", end);   // the record is seen from the first seat
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+
         [Fact]
         public void RobotRoomPlaysTreasuresRefusesAProvinceBuysASilverAndEnds()
         {
@@ -28,6 +178,7 @@ namespace Tests
                 Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
                 game.WaitForScene("Dominion");
                 Assert.Equal("Dominion", game.Scene);
+                game.Wait(2);   // the room's channel is joined
                 int me = NetManager.Instance().userData.userid;
                 Push(game, 700, "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[{\"userid\":" + me + ",\"seatNum\":0,\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"seatNum\":1,\"handCardList\":[127,127,127,127,130],\"readyCardList\":[127,127,127,130,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}],\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
                 game.Wait(5);
