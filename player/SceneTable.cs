@@ -178,14 +178,15 @@ namespace Player
             ["Dominion"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure panelConfirmPrefab=/DominionConfirm cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
                 "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
-                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
+                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=TempRoot transHarbingerRoot=HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
                 "/Canvas/HandCardRoot: Dominion_HandCardController",
                 // of the UI root's child list only the third, the action buttons, is read
                 "/Canvas/UIRoot: Dominion_UIRootController childTransforms=Players,Infos,Actions",
             }.Concat(Enum.GetNames(typeof(Buttons)).Select(b => "!/Canvas/UIRoot/Actions/" + b + ": Image Button")).Concat(new[] {
                 "/Canvas/UIRoot/Players: AsyncImageDownload",
-                "/Canvas/UIRoot/TempRoot: Dominion_TempController",
-                "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
+                // the picked cards and the revealed ones lie on the table beside the UI root, which looks them up there
+                "/Canvas/TempRoot: Dominion_TempController",
+                "/Canvas/HarbingerRoot: Dominion_HarbingerController",
                 // the yes/no dialog that give up and return copy onto the Canvas
                 "/DominionConfirm: Image",
                 "/DominionConfirm/Content: Text",
@@ -198,6 +199,9 @@ namespace Player
                 "/DominionCards/" + c + "/back: Image",
                 "/DominionCards/" + c + "/front/CardImage: Image",
                 "/DominionCards/" + c + "/front/lightImage: Image",
+                // the marks of a card picked to remove or to trash
+                "!/DominionCards/" + c + "/front/removeEffect: Image",
+                "!/DominionCards/" + c + "/front/destroyEffect: Image",
                 "/DominionCards/" + c + "/front/NumBg: Image",
                 "/DominionCards/" + c + "/front/Num: Text",
             }))).ToArray(),

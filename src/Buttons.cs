@@ -10,5 +10,9 @@ public enum Buttons
     JieShuXingDong,//结束行动
     JieShuGouMai,//结束购买
     BaoLiu,//保留
-    TiaoGuo//跳过
+    TiaoGuo,//跳过
+    QueRenYiChu,//确认移除
+    BuFangPaiKuDing,//不放牌库顶
+    FaDongJiNeng,//发动技能
+    BuFaDongJiNeng//不发动
 }

@@ -158,9 +158,12 @@ public class Dominion_HandCardController : MonoBehaviour
     /// </summary>
     public void AddExistCardNum(int cardCode)
     {
-        foreach (Transform item in GetHandCards())
+        // Cards flying onto a stack are set in before it (at its slot), so the stack itself is
+        // the last card of that kind.
+        List<Transform> handCards = GetHandCards();
+        for (int i = handCards.Count - 1; i >= 0; i--)
         {
-            Dominion_Card card = item.GetComponentInChildren<Dominion_Card>();
+            Dominion_Card card = handCards[i].GetComponentInChildren<Dominion_Card>();
             if (card != null && card.cardBean.cardcode == cardCode)
             {
                 card.CardNum++;

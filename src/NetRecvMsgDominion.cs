@@ -61,6 +61,7 @@ public class NetRecvMsgDominion : NetRecvMsgBase
             case 702: Recv_DAPAI(msg); break;          //打牌
             case 703: Recv_MAIPAI(msg); break;         //买牌
             case 706: Recv_ZiDongDaChuQianBi(msg); break; //自动打出钱币
+            case 708: Recv_ZHIXING(msg); break;        //执行卡牌效果
             case 712: Recv_OVERTURN(msg); break;       //回合结束
             case 799: Recv_GAMEOVER(msg); break;       //游戏结束
             // Unhandled codes still release the queue so that later messages run.
@@ -164,6 +165,13 @@ public class NetRecvMsgDominion : NetRecvMsgBase
             RefreshTable(data, anim);
             MessageEndCallback();
         };
+        // The cards the played card draws (choupaicards) go to the hand shown, after the play.
+        if (data.Keys.Contains("choupaicards") && IsShownUser(userid))
+        {
+            List<int> drawn = JsonMapper.ToObject<List<int>>(data["choupaicards"].ToJson());
+            Action afterPlay = end;
+            end = () => anim.ChouPai(drawn, afterPlay, null, userid);
+        }
         if (NetManager.Instance().CheckIsSelf(userid) && Dominion_Data.runMode != Dominion_RunMode.Watch)
         {
             anim.DaPai(cardcode, end, Dominion_Data.Instance().isjiachenplay);
@@ -171,6 +179,137 @@ public class NetRecvMsgDominion : NetRecvMsgBase
         else
         {
             anim.DaPaiWatch(cardcode, userid, end);
+        }
+    }
+
+    /// <summary>
+    /// The user whose hand is on the table: the local player, or the seat watched.
+    /// </summary>
+    private bool IsShownUser(int userid)
+    {
+        if (Dominion_Data.runMode == Dominion_RunMode.Watch || Dominion_Data.runMode == Dominion_RunMode.PlayVideo)
+        {
+            return userid == Dominion_Data.Instance().watchUserid;
+        }
+        return NetManager.Instance().CheckIsSelf(userid);
+    }
+
+    /// <summary>
+    /// 执行卡牌效果. The server asks the player named by userid to choose for the card whose effect
+    /// runs (cardcode): the actor, or an attacked player for an attack. The answer goes back as a
+    /// 708 of the card (negative for an attacked player's answer). With isover the effect is done:
+    /// the cards still out go to their piles and the new table is shown.
+    /// </summary>
+    private void Recv_ZHIXING(MessageBaseBean msg)
+    {
+        JsonData data = JsonMapper.ToObject(msg.body);
+        Dominion_Animation anim = GetAnimation();
+        Dominion_Data d = Dominion_Data.Instance();
+        if (anim == null)
+        {
+            RefreshAllGameData(data);
+            MessageEndCallback();
+            return;
+        }
+        Dominion_UIRootController uiRoot = anim.transUIRoot.GetComponent<Dominion_UIRootController>();
+        Dominion_HarbingerController harCtrl = anim.transHarbingerRoot.GetComponent<Dominion_HarbingerController>();
+        if (data.Keys.Contains("isover"))
+        {
+            int cardindex = data.Keys.Contains("cardindex") ? (int)data["cardindex"] : -1;
+            // 哨兵留下的牌放回牌库顶，其余的回弃牌堆；先驱者选中的牌先回牌库顶
+            Transform endPosition = d.zhixingCardCode == 124 ? anim.transReadyRoot : anim.transAbandonRoot;
+            d.zhixingCardCode = 0;
+            d.cardAddGoldNum = 0;
+            d.canSelectCardNum = 0;
+            uiRoot.ChangeHandAndTempMaskImgActive(false);
+            anim.transTempRoot.GetComponent<Dominion_TempController>().RemoveTempCard(anim.transAbandonRoot, () =>
+            {
+                harCtrl.HideHarbingerCards(cardindex, () =>
+                {
+                    RefreshTable(data, anim);
+                    if (!d.isOpenInteraction)
+                    {
+                        anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
+                    }
+                    MessageEndCallback();
+                }, endPosition);
+            });
+            return;
+        }
+        RefreshAllGameData(data);
+        int userid = (int)data["userid"];
+        int cardcode = (int)data["cardcode"];
+        d.zhixingCardCode = cardcode;
+        // Only the player asked chooses, and only when seated.
+        if (!NetManager.Instance().CheckIsSelf(userid) || (Dominion_Data.runMode != Dominion_RunMode.Play && Dominion_Data.runMode != Dominion_RunMode.AI))
+        {
+            d.isOpenInteraction = false;
+            CommonFunc.ShowMessage("等待其他玩家执行" + Dominion_Func.GetCardName(cardcode), 1.5f);
+            MessageEndCallback();
+            return;
+        }
+        d.isOpenInteraction = true;
+        PlayerData player = d.GetPlayerDataWithUserid(userid);
+        Dominion_TempController tempCtrl = anim.transTempRoot.GetComponent<Dominion_TempController>();
+        switch (cardcode)
+        {
+            case 104:
+                // 先驱者：弃牌堆中选一张放到牌库顶，或不放
+                harCtrl.ShowHarbingerCards(player.abandonCardList, () =>
+                {
+                    SetHarbingerCardsSelectable(anim);
+                    uiRoot.ChangeButtons(Buttons.QueRenXuanZe, Buttons.BuFangPaiKuDing);
+                    uiRoot.ChangeHandAndTempMaskImgActive(true);
+                });
+                break;
+            case 124:
+                // 哨兵：翻开牌库顶的牌，先选移除的，再选弃掉的，余下的排好顺序放回
+                d.sentryList.Clear();
+                d.sentryHandledCount = 0;
+                harCtrl.ShowHarbingerCards(JsonMapper.ToObject<List<int>>(data["fanpaicards"].ToJson()), () =>
+                {
+                    SetHarbingerCardsSelectable(anim);
+                    uiRoot.ChangeButtons(Buttons.QueRenYiChu);
+                    uiRoot.ChangeHandAndTempMaskImgActive(true);
+                });
+                break;
+            case 121:
+                // 图书馆：从牌库一张张翻到手牌8张，行动牌可以跳过；选完后消息才结束
+                d.libraryReadyCardList = new List<int>(player.readyCardList);
+                d.libraryCardList.Clear();
+                d.libraryKeepCardCount = 0;
+                d.libraryMessageCallback = MessageEndCallback;
+                anim.LibraryGetCard();
+                return;
+            case 111:
+                // 民兵：被攻击的玩家弃到剩3张；手里有护城河时先问是否发动
+                anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
+                if (player.handCardList.Contains(103))
+                {
+                    uiRoot.ChangeButtons(Buttons.FaDongJiNeng, Buttons.BuFaDongJiNeng);
+                    break;
+                }
+                d.canSelectCardNum = player.handCardList.Count - 3;
+                tempCtrl.tempCardCount = 0;
+                anim.handCtrl.generalHandCardStatus = HandCardStatus.QiPai;
+                anim.handCtrl.HandCardStatus = HandCardStatus.QiPai;
+                uiRoot.ChangeButtons(Buttons.QueRenQiDiao);
+                uiRoot.ChangeHandAndTempMaskImgActive(true);
+                break;
+            default:
+                break;
+        }
+        MessageEndCallback();
+    }
+
+    /// <summary>
+    /// The revealed cards answer a click: the one clicked is picked.
+    /// </summary>
+    private void SetHarbingerCardsSelectable(Dominion_Animation anim)
+    {
+        foreach (Transform card in anim.transHarbingerRoot)
+        {
+            card.GetComponentInChildren<Dominion_Card>().SetHarCardBCanBeSelected(true, Color.yellow);
         }
     }
 

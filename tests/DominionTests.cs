@@ -23,12 +23,16 @@ namespace Tests
             "{\"userid\":" + u + ",\"nickname\":\"" + (u == me ? "甲" : "乙" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true}")) + "]}";
 
         /// <summary>The server's opening table: the supply, and each seat with 3 Coppers and 2 Estates in hand; `first` starts.</summary>
-        static string Start(int first, params int[] seats) => "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[" +
-            string.Join(",", seats.Select((u, i) => "{\"userid\":" + u + ",\"seatNum\":" + i + ",\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}")) +
+        static string Start(int first, params int[] seats) => Start(first, "[127,127,127,130,130]", seats);
+
+        static string Start(int first, string myHand, params int[] seats) => "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[" +
+            string.Join(",", seats.Select((u, i) => "{\"userid\":" + u + ",\"seatNum\":" + i + ",\"handCardList\":" + (i == 0 ? myHand : "[127,127,127,130,130]") + ",\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}")) +
             "],\"nowactionuserid\":" + first + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}";
 
         /// <summary>A room of the lobby with these other seats, started by the server: the table is dealt, the first seat starts.</summary>
-        static int OnlineRoom(Game game, bool meFirst, params int[] others)
+        static int OnlineRoom(Game game, bool meFirst, params int[] others) => OnlineRoom(game, meFirst, "[127,127,127,130,130]", others);
+
+        static int OnlineRoom(Game game, bool meFirst, string myHand, params int[] others)
         {
             InRoom.LogIn(game, GameType.Dominion);
             int me = InRoom.UserId;
@@ -37,7 +41,7 @@ namespace Tests
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":9}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
             game.Wait(0.5f);
-            game.Server.Push(room, InRoom.Env(700, Start(meFirst ? me : others[0], new[] { me }.Concat(others).ToArray())));
+            game.Server.Push(room, InRoom.Env(700, Start(meFirst ? me : others[0], myHand, new[] { me }.Concat(others).ToArray())));
             game.Wait(6);
             return room;
         }
@@ -69,7 +73,7 @@ namespace Tests
                 Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
                 Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
                 game.Wait(0.5f);
-                Assert.Single(InRoom.Codes(sent, 706));
+                Assert.Single(Sent(game, sent, 706));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
             }
         }
@@ -96,7 +100,7 @@ namespace Tests
                 confirm = game.Find("/Canvas/DominionConfirm(Clone)").transform;
                 EngineHost.Click(confirm.Find("ButtonConfirm").gameObject);
                 game.Wait(0.5f);
-                Assert.Single(InRoom.Codes(sent, 709));
+                Assert.Single(Sent(game, sent, 709));
                 game.Server.Push(room, InRoom.Env(799, GameOver(-201, me)));
                 Assert.True(game.WaitFor(() => game.Find("/Canvas/GameEnd")?.activeSelf == true));
                 string end = Player.Commands.Show("/Canvas/GameEnd");
@@ -167,6 +171,160 @@ namespace Tests
             }
         }
 
+        /// <summary>Both seats after a play: mine with that hand, deck and discard pile, 乙1's as dealt.</summary>
+        static string Seats(int me, string hand, string ready, string abandon) => "\"players\":[{\"userid\":" + me + ",\"handCardList\":" + hand + ",\"readyCardList\":" + ready + ",\"abandonCardList\":" + abandon +
+            ",\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":-201,\"handCardList\":[127,127,127,130,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}]";
+
+        /// <summary>The messages of that code the player sent, once the first has reached the server (at most 3 s).</summary>
+        static string[] Sent(Game game, List<string> sent, int code)
+        {
+            InRoom.WaitFor(game, () => InRoom.Codes(sent, code).Length > 0, 3);
+            return InRoom.Codes(sent, code);
+        }
+
+        static string[] Effects(Game game, List<string> sent) => Sent(game, sent, 708).Select(t => (string)JsonMapper.ToObject(t)["body"]).ToArray();
+
+        [Fact]
+        public void HarbingerAsksForACardOfTheDiscardPileToPutOnTheDeck()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, "[104,127,127,127,130]", -201), me = InRoom.UserId;
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/JieShuXingDong").activeSelf);
+                Player.Commands.Click("/Canvas/HandCardRoot/Harbinger/front");
+                game.Wait(0.5f);
+                Assert.Contains("\\\"cardcode\\\":104", Assert.Single(Sent(game, sent, 702)));
+                // played: it draws an Estate, gives an action, and asks for a card of the discard pile (a Silver, an Estate)
+                string table = Seats(me, "[127,127,127,130,130]", "[127,127]", "[128,130]");
+                game.Server.Push(room, InRoom.Env(702, "{\"userid\":" + me + ",\"cardcode\":104,\"choupaicards\":[130],\"actionnum\":1,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":104,\"nowactionuserid\":" + me + "," + table + "}"));
+                game.Wait(3);
+                string shown = Player.Commands.Show("/Canvas/HarbingerRoot");
+                Assert.Contains("Silver", shown);
+                Assert.Contains("Estate", shown);
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/QueRenXuanZe").activeSelf);
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/BuFangPaiKuDing").activeSelf);
+
+                // confirmed with nothing picked: refused
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENXUANZE");
+                game.Wait(0.3f);
+                Assert.Contains("请选择放置牌库顶的卡牌", InRoom.Message());
+                Assert.Empty(InRoom.Codes(sent, 708));
+                Player.Commands.Click("/Canvas/HarbingerRoot/Silver/front");
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENXUANZE");
+                game.Wait(0.5f);
+                string answer = Assert.Single(Effects(game, sent));
+                int index = game.Find("/Canvas/HarbingerRoot/Silver").transform.GetSiblingIndex();
+                Assert.Contains("\"selectcodes\":\"128\"", answer);
+                Assert.Contains("\"cardindex\":" + index, answer);
+                Assert.Contains("\"cardcode\":-104", answer);
+
+                // the server puts it on the deck: the revealed cards go, the buy buttons come
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":104,\"isover\":1,\"cardindex\":" + index + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + Seats(me, "[127,127,127,130,130]", "[128,127,127]", "[130]") + "}"));
+                game.Wait(3);
+                Assert.Equal(0, game.Find("/Canvas/HarbingerRoot").transform.childCount);
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
+                Assert.Equal(0, Dominion_Data.Instance().zhixingCardCode);
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+
+        [Fact]
+        public void LibraryDrawsToSevenKeepsTreasuresAndSkipsTheVillageAsked()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, "[121,127,127,127,130]", -201), me = InRoom.UserId;
+                Player.Commands.Click("/Canvas/HandCardRoot/Library/front");
+                Sent(game, sent, 702);
+                // four cards left in hand; the deck holds a Copper, a Village, an Estate, a Silver, a Gold
+                string table = Seats(me, "[127,127,127,130]", "[127,107,130,128,129]", "[]");
+                game.Server.Push(room, InRoom.Env(702, "{\"userid\":" + me + ",\"cardcode\":121,\"actionnum\":0,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":121,\"actionnum\":0,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
+                // the Copper comes to the hand; the Village is an action card: keep or skip
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/UIRoot/Actions/TiaoGuo").activeSelf, 5));
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/BaoLiu").activeSelf);
+                Assert.NotNull(game.Find("/Canvas/HarbingerRoot/Village"));
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_TIAOGUO");
+                string answer = Assert.Single(Effects(game, sent));
+                Assert.Contains("\"cardcode\":121", answer);
+                var infos = JsonMapper.ToObject<List<LibraryCard>>((string)JsonMapper.ToObject(answer)["guopaiinfos"]);
+                Assert.Equal(new[] { "127:1", "107:0", "130:1", "128:1", "129:1" }, infos.Select(c => c.cardcode + ":" + c.iskeep));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":121,\"isover\":1,\"actionnum\":0,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," +
+                    Seats(me, "[127,127,127,130,127,130,128,129]", "[]", "[107]") + "}"));
+                game.Wait(3);
+                Assert.NotNull(game.Find("/Canvas/HandCardRoot/Gold"));
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+
+        [Fact]
+        public void SentryTrashesThePickedCardAndSendsTheOtherBackUnordered()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, "[124,127,127,127,130]", -201), me = InRoom.UserId;
+                Player.Commands.Click("/Canvas/HandCardRoot/Sentry/front");
+                Sent(game, sent, 702);
+                string table = Seats(me, "[127,127,127,130,127]", "[133,127,130]", "[]");
+                game.Server.Push(room, InRoom.Env(702, "{\"userid\":" + me + ",\"cardcode\":124,\"choupaicards\":[127],\"actionnum\":1,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":124,\"fanpaicards\":[133,127],\"nowactionuserid\":" + me + "," + table + "}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/UIRoot/Actions/QueRenYiChu").activeSelf, 5));
+                // the Curse picked and trashed; the Copper left is offered for the discard next
+                Player.Commands.Click("/Canvas/HarbingerRoot/Curse/front");
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENYICHU");
+                game.Wait(0.5f);
+                Assert.Null(game.Find("/Canvas/HarbingerRoot/Curse"));
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/QueRenQiDiao").activeSelf);
+                Assert.Empty(InRoom.Codes(sent, 708));
+                // nothing picked to discard: with a card already trashed there is no order to ask, the choice goes
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENQIDIAO");
+                var infos = JsonMapper.ToObject<List<SentryCardBean>>((string)JsonMapper.ToObject(Assert.Single(Effects(game, sent)))["fanpaiinfo"]);
+                Assert.Equal(new[] { "133:2", "127:0" }, infos.Select(c => c.cardcode + ":" + c.action));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":124,\"isover\":1,\"actionnum\":1,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + Seats(me, "[127,127,127,130,127]", "[127,130]", "[]") + "}"));
+                game.Wait(3);
+                Assert.Equal(0, game.Find("/Canvas/HarbingerRoot").transform.childCount);
+                Assert.True(game.Find("/Canvas/UIRoot/Actions/ZiDongDaChuQianBi").activeSelf);
+            }
+        }
+
+        [Fact]
+        public void MilitiaMakesTheAttackedPlayerDiscardDownToThree()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, false, -201), me = InRoom.UserId;
+                string table = Seats(me, "[127,127,127,130,130]", "[127,127,127,127,130]", "[]");
+                game.Server.Push(room, InRoom.Env(702, "{\"userid\":-201,\"cardcode\":111,\"actionnum\":0,\"buynum\":1,\"goldnum\":2,\"nowactionuserid\":-201," + table + "}"));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":111,\"nowactionuserid\":-201," + table + "}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/UIRoot/Actions/QueRenQiDiao").activeSelf, 5));
+                // one Estate out is not enough
+                Player.Commands.Click("/Canvas/HandCardRoot/Estate/front");
+                game.Wait(0.5f);
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENQIDIAO");
+                Assert.Contains("请将手牌弃到剩3张", InRoom.Message());
+                Assert.Empty(InRoom.Codes(sent, 708));
+                Player.Commands.Click("/Canvas/HandCardRoot/Estate/front");
+                game.Wait(0.5f);
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENQIDIAO");
+                JsonData answer = JsonMapper.ToObject(Assert.Single(Effects(game, sent)));
+                Assert.Equal(-111, (int)answer["cardcode"]);
+                Assert.Equal(-201, (int)answer["attackuserid"]);
+                Assert.Equal("130,130", (string)answer["qipais"]);
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":-201,\"cardcode\":111,\"isover\":1,\"nowactionuserid\":-201," + Seats(me, "[127,127,127]", "[127,127,127,127,130]", "[130,130]") + "}"));
+                game.Wait(3);
+                Assert.Equal(0, game.Find("/Canvas/TempRoot").transform.childCount);
+                Assert.Null(game.Find("/Canvas/HandCardRoot/Estate"));
+                Assert.False(game.Find("/Canvas/UIRoot/Actions/QueRenQiDiao").activeSelf);
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+
         [Fact]
         public void RobotRoomPlaysTreasuresRefusesAProvinceBuysASilverAndEnds()
         {
@@ -193,8 +351,7 @@ namespace Tests
 
                 // all treasures out: the server counts 3 coins
                 Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
-                game.Wait(0.5f);
-                Assert.Contains(sent, t => t.Contains("\"code\":706"));
+                Assert.Single(Sent(game, sent, 706));
                 Push(game, 706, "{\"userid\":" + me + ",\"goldnum\":3,\"actionnum\":1,\"buynum\":1,\"nowactionuserid\":" + me + ",\"players\":[{\"userid\":" + me + ",\"handCardList\":[130,130],\"shownCardList\":[127,127,127],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"handCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}]}");
                 game.Wait(3);
 
@@ -203,16 +360,14 @@ namespace Tests
                 game.Wait(0.5f);
                 Assert.DoesNotContain(sent, t => t.Contains("\"code\":703"));
                 Player.Commands.Click("/Canvas/CashCardRoot/Silver/front");
-                game.Wait(0.5f);
-                Assert.Contains(sent, t => t.Contains("\"code\":703") && t.Contains("\\\"cardcode\\\":128"));
+                Assert.Contains("\\\"cardcode\\\":128", Assert.Single(Sent(game, sent, 703)));
                 Push(game, 703, "{\"userid\":" + me + ",\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":" + me + "}");
                 game.Wait(2);
                 Assert.Contains("Num [Text \"39\"]", Player.Commands.Show("/Canvas/CashCardRoot/Silver"));
 
                 // end of the turn; the robot's turn; the robot ends the game ahead
                 Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_JIESHUGOUMAI");
-                game.Wait(0.5f);
-                Assert.Contains(sent, t => t.Contains("\"code\":712"));
+                Assert.Single(Sent(game, sent, 712));
                 Push(game, 712, "{\"nowactionuserid\":0,\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
                 game.Wait(1);
                 Push(game, 799, "{\"usersort\":[0," + me + "],\"players\":[{\"userid\":0,\"nickname\":\"机器人\",\"iconurl\":\"\"},{\"userid\":" + me + ",\"nickname\":\"tester\",\"iconurl\":\"\"}],\"gameinfo\":\"{\\\"userpoints\\\":{\\\"0\\\":9,\\\"" + me + "\\\":3}}\",\"userturnnums\":{\"0\":12,\"" + me + "\":12},\"exp_" + me + "\":5,\"gold_" + me + "\":-20}");
