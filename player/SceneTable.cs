@@ -263,7 +263,8 @@ namespace Player
                 "/LLCards/King: Image CanvasGroup BoxCollider2D LLCard cardCode=6",
                 "/LLCards/Countess: Image CanvasGroup BoxCollider2D LLCard cardCode=7",
                 "/LLCards/Princess: Image CanvasGroup BoxCollider2D LLCard cardCode=8",
-            },
+            // each seat's token pips: 7 (two players), 5 (three) or 4 are shown
+            }.Concat(Enumerable.Range(0, 4).SelectMany(seat => Enumerable.Range(1, 7).Select(i => "/Canvas/GameRoot/PlayerRoot/" + seat + "/Score/Image" + i + ": Image"))).ToArray(),
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 // the panels' prefabs

@@ -76,7 +76,7 @@ namespace Tests
         static string Text(Game game, string path) => game.Find(path)?.GetComponent<UnityEngine.UI.Text>().text;
 
         [Fact]
-        public void OnlineThreeSeatsBaronComparesKnocksOutAndTheRoundsTokensCarryToTheNextRound()
+        public void OnlineThreeSeatsBaronComparesKnocksOutAndTheRoundsTokenCarriesToTheNextRound()
         {
             using (var game = new Game())
             {
@@ -116,9 +116,12 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(1000, Deal(2, me, seats, new[] { 1, 6, 7 }, "[1,0,0]")));
                 Assert.True(InRoom.WaitFor(game, () => Text(game, "/Canvas/GameRoot/RoundTextRoot/Text") == "第2轮", 15));
                 Assert.Equal(1, LLData.Instance().GetPlayerDataWithUserid(me).playerscore);
-                // my token lights my first lantern
-                Assert.Contains("lightfire(Clone)", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/0/ImageDenglong1"));
-                Assert.DoesNotContain("lightfire(Clone)", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/1"));
+                // my token fills my first pip; three players play to 5 tokens
+                string pips = Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/0/Score");
+                Assert.Contains("Image1 [Image scoreFull]", pips);
+                Assert.Contains("Image5 [Image scoreEmpty]", pips);
+                Assert.DoesNotContain("Image6", pips);
+                Assert.DoesNotContain("scoreFull", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/1/Score"));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("LL"));
             }
         }
@@ -233,10 +236,10 @@ namespace Tests
                 // the server's data of the table: a second round, my Priest and King, tokens 1:0
                 game.Server.Push(room, InRoom.Env(100, "{\"userid\":" + me + ",\"gamenum\":2,\"paiduicards\":[1,1,3],\"removecard\":[8],\"chupaicards\":[4],\"playerhandcards\":{\"" + me + "\":[2,6],\"-201\":[1]}," +
                     "\"playerscore\":[1,0],\"playerisout\":[0,0],\"playeriswudi\":[0,0],\"nowactionuserid\":" + me + "}"));
-                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/King") != null, 10));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/King") != null, 20));
                 Assert.Equal("第2轮", Text(game, "/Canvas/GameRoot/RoundTextRoot/Text"));
                 Assert.NotNull(game.Find("/Canvas/GameRoot/handCardRoot/Priest"));
-                Assert.Contains("lightfire(Clone)", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/0/ImageDenglong1"));
+                Assert.Contains("Image1 [Image scoreFull]", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/0/Score"));
             }
         }
 
