@@ -14,5 +14,7 @@ public enum Buttons
     QueRenYiChu,//确认移除
     BuFangPaiKuDing,//不放牌库顶
     FaDongJiNeng,//发动技能
-    BuFaDongJiNeng//不发动
+    BuFaDongJiNeng,//不发动
+    DaChuXingDongKa,//打出行动卡
+    BuDaChu//不打出
 }

@@ -218,6 +218,11 @@ public class NetRecvMsgDominion : NetRecvMsgBase
             int cardindex = data.Keys.Contains("cardindex") ? (int)data["cardindex"] : -1;
             // 哨兵留下的牌放回牌库顶，其余的回弃牌堆；先驱者选中的牌先回牌库顶
             Transform endPosition = d.zhixingCardCode == 124 ? anim.transReadyRoot : anim.transAbandonRoot;
+            // 王座厅打出的卡执行完后才结束
+            if ((int)data["cardcode"] == 116)
+            {
+                d.iswangzuo = false;
+            }
             d.zhixingCardCode = 0;
             d.cardAddGoldNum = 0;
             d.canSelectCardNum = 0;
@@ -226,12 +231,22 @@ public class NetRecvMsgDominion : NetRecvMsgBase
             {
                 harCtrl.HideHarbingerCards(cardindex, () =>
                 {
-                    RefreshTable(data, anim);
-                    if (!d.isOpenInteraction)
+                    Action end = () =>
                     {
-                        anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
+                        RefreshTable(data, anim);
+                        if (!d.isOpenInteraction)
+                        {
+                            anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
+                        }
+                        MessageEndCallback();
+                    };
+                    // 获得到手牌的卡（矿山、工匠）
+                    if (data.Keys.Contains("choupaicards") && IsShownUser((int)data["userid"]))
+                    {
+                        anim.ChouPai(JsonMapper.ToObject<List<int>>(data["choupaicards"].ToJson()), end, null, (int)data["userid"]);
+                        return;
                     }
-                    MessageEndCallback();
+                    end();
                 }, endPosition);
             });
             return;
@@ -250,7 +265,6 @@ public class NetRecvMsgDominion : NetRecvMsgBase
         }
         d.isOpenInteraction = true;
         PlayerData player = d.GetPlayerDataWithUserid(userid);
-        Dominion_TempController tempCtrl = anim.transTempRoot.GetComponent<Dominion_TempController>();
         switch (cardcode)
         {
             case 104:
@@ -281,25 +295,82 @@ public class NetRecvMsgDominion : NetRecvMsgBase
                 d.libraryMessageCallback = MessageEndCallback;
                 anim.LibraryGetCard();
                 return;
+            case 101:
+                // 地窖：弃掉任意张手牌，再摸同样多张
+                AskHandCards(anim, uiRoot, player.handCardList.Count, Buttons.QueRenQiDiao);
+                break;
+            case 113:
+                // 偷猎者：每有一堆空的供应堆弃一张手牌
+                AskHandCards(anim, uiRoot, (int)data["qipainum"], Buttons.QueRenQiDiao);
+                break;
+            case 102:
+                // 礼拜堂：移除至多4张手牌
+                AskHandCards(anim, uiRoot, 4, Buttons.QueRenYiChu);
+                break;
+            case 112:
+            case 114:
+            case 123:
+                // 放债人移除一张铜币；改建、矿山移除一张手牌，再获得一张更贵的卡
+                AskHandCards(anim, uiRoot, 1, Buttons.QueRenYiChu);
+                break;
+            case 108:
+            case 126:
+                // 工场、工匠：获得一张费用至多4（工匠5）的卡
+                d.cardAddGoldNum = cardcode == 108 ? 4 : 5;
+                anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
+                anim.RefreshBuyCardForRemodel();
+                break;
+            case 106:
+                // 封臣：翻开牌库顶的牌，是行动牌时可以打出
+                harCtrl.ShowVassalCard((int)data["fanpaicardcode"], 1, () =>
+                {
+                    uiRoot.ChangeButtons(Buttons.DaChuXingDongKa, Buttons.BuDaChu);
+                });
+                break;
+            case 116:
+                // 王座厅：选一张行动牌打出两次，或不打
+                d.iswangzuo = true;
+                anim.handCtrl.HandCardStatus = HandCardStatus.WangZuo;
+                uiRoot.ChangeButtons(Buttons.BuFaDongJiNeng);
+                break;
+            case 109:
             case 111:
-                // 民兵：被攻击的玩家弃到剩3张；手里有护城河时先问是否发动
+            case 117:
+            case 125:
+                // 官僚、民兵、强盗、女巫攻击：手里有护城河时先问是否发动
                 anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
                 if (player.handCardList.Contains(103))
                 {
                     uiRoot.ChangeButtons(Buttons.FaDongJiNeng, Buttons.BuFaDongJiNeng);
-                    break;
                 }
-                d.canSelectCardNum = player.handCardList.Count - 3;
-                tempCtrl.tempCardCount = 0;
-                anim.handCtrl.generalHandCardStatus = HandCardStatus.QiPai;
-                anim.handCtrl.HandCardStatus = HandCardStatus.QiPai;
-                uiRoot.ChangeButtons(Buttons.QueRenQiDiao);
-                uiRoot.ChangeHandAndTempMaskImgActive(true);
+                else if (cardcode == 111)
+                {
+                    // 民兵：弃到剩3张
+                    AskHandCards(anim, uiRoot, player.handCardList.Count - 3, Buttons.QueRenQiDiao);
+                }
+                else if (cardcode == 109)
+                {
+                    // 官僚：一张分数牌放到牌库顶
+                    AskHandCards(anim, uiRoot, 1, Buttons.QueRenXuanZe);
+                }
                 break;
             default:
                 break;
         }
         MessageEndCallback();
+    }
+
+    /// <summary>
+    /// Hand cards clicked go to the temp row, up to count of them, until the button confirms.
+    /// </summary>
+    private void AskHandCards(Dominion_Animation anim, Dominion_UIRootController uiRoot, int count, Buttons button)
+    {
+        Dominion_Data.Instance().canSelectCardNum = count;
+        anim.transTempRoot.GetComponent<Dominion_TempController>().tempCardCount = 0;
+        anim.handCtrl.generalHandCardStatus = HandCardStatus.QiPai;
+        anim.handCtrl.HandCardStatus = HandCardStatus.QiPai;
+        uiRoot.ChangeButtons(button);
+        uiRoot.ChangeHandAndTempMaskImgActive(true);
     }
 
     /// <summary>

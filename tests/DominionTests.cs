@@ -293,6 +293,35 @@ namespace Tests
         }
 
         [Fact]
+        public void RemodelTrashesAnEstateAndGainsACardCostingUpToFour()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, "[114,127,127,127,130]", -201), me = InRoom.UserId;
+                Player.Commands.Click("/Canvas/HandCardRoot/Remodel/front");
+                Sent(game, sent, 702);
+                string table = Seats(me, "[127,127,127,130]", "[127,127]", "[]");
+                game.Server.Push(room, InRoom.Env(702, "{\"userid\":" + me + ",\"cardcode\":114,\"actionnum\":0,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
+                game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":114,\"nowactionuserid\":" + me + "," + table + "}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/UIRoot/Actions/QueRenYiChu").activeSelf, 5));
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENYICHU");
+                Assert.Contains("请选择移除的卡牌", InRoom.Message());
+                Player.Commands.Click("/Canvas/HandCardRoot/Estate/front");
+                game.Wait(0.5f);
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_QUERENYICHU");
+                game.Wait(1.5f);
+                // an Estate costs 2: a Province (8) is not offered, a Silver (3) is
+                Player.Commands.Click("/Canvas/ScoreCardRoot/Province/front");
+                game.Wait(0.5f);
+                Assert.Empty(InRoom.Codes(sent, 708));
+                Player.Commands.Click("/Canvas/CashCardRoot/Silver/front");
+                JsonData answer = JsonMapper.ToObject(Assert.Single(Effects(game, sent)));
+                Assert.Equal("114 130 128", (int)answer["cardcode"] + " " + (string)answer["yichupais"] + " " + (int)answer["maicardcode"]);
+            }
+        }
+
+        [Fact]
         public void MilitiaMakesTheAttackedPlayerDiscardDownToThree()
         {
             using (var game = new Game())
