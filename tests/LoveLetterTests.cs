@@ -44,6 +44,7 @@ namespace Tests
             Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
             game.WaitForScene("LoveLetter");
             Assert.Equal("LoveLetter", game.Scene);
+            game.Wait(2);   // the room's channel is joined
             int me = NetManager.Instance().userData.userid;
             Push(game, 1000, "{\"gamenum\":1,\"paiduicards\":[1,1,2,3,5,6,7,1,1,2,4],\"removecard\":[8],\"removecardfortwo\":[1,3,5],\"playerhandcards\":{\"" + me + "\":[1],\"0\":[4]},\"playerscore\":[0,0],\"playerisout\":[0,0],\"playeriswudi\":[0,0],\"nowactionuserid\":" + me + "}");
             game.Wait(3);
@@ -226,6 +227,7 @@ namespace Tests
             {
                 var sent = InRoom.Record(game);
                 int room = OnlineRoom(game, -201), me = InRoom.UserId;
+                lock (game.Server.Sync) game.Server.GetRoom(room).Status = 1;   // the game runs: a recover request waits for the server's data
                 var table = game.Find("/Canvas/GameRoot");
                 game.Server.Push(room, InRoom.Env(1000, Deal(1, me, new[] { me, -201 }, new[] { 2, 1 }, "[0,0]")));
                 // while the deal plays, more than 20 messages wait behind it
