@@ -217,16 +217,22 @@ namespace Player
                 "/SoundManager: MrJack_SoundManager AudioSource",
             },
             ["Dominion"] = new[] {
-                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
+                "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure panelConfirmPrefab=/DominionConfirm cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
                 "/Canvas: Dominion_Animation transCashRoot=CashCardRoot transScoreRoot=ScoreCardRoot transPurchaseRoot=PurchaseCardRoot transUIRoot=UIRoot" +
-                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=UIRoot/TempRoot transHarbingerRoot=UIRoot/HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
+                    " transHandRoot=HandCardRoot transShownRoot=ShownCardRoot transTempRoot=TempRoot transHarbingerRoot=HarbingerRoot pro=/Canvas handCtrl=HandCardRoot",
                 "/Canvas/HandCardRoot: Dominion_HandCardController",
                 // of the UI root's child list only the third, the action buttons, is read
                 "/Canvas/UIRoot: Dominion_UIRootController childTransforms=Players,Infos,Actions",
             }.Concat(Enum.GetNames(typeof(Buttons)).Select(b => "!/Canvas/UIRoot/Actions/" + b + ": Image Button")).Concat(new[] {
                 "/Canvas/UIRoot/Players: AsyncImageDownload",
-                "/Canvas/UIRoot/TempRoot: Dominion_TempController",
-                "/Canvas/UIRoot/HarbingerRoot: Dominion_HarbingerController",
+                // the picked cards and the revealed ones lie on the table beside the UI root, which looks them up there
+                "/Canvas/TempRoot: Dominion_TempController",
+                "/Canvas/HarbingerRoot: Dominion_HarbingerController",
+                // the yes/no dialog that give up and return copy onto the Canvas
+                "/DominionConfirm: Image",
+                "/DominionConfirm/Content: Text",
+                "/DominionConfirm/ButtonConfirm: Image Button",
+                "/DominionConfirm/ButtonCancel: Image Button",
             }.Concat(Enum.GetNames(typeof(CardKind)).SelectMany(c => new[] {
                 // a card prefab: the card (face, then back) under a root named for it; the face's art, and its count badge last
                 "/DominionCards/" + c + ": RectTransform CanvasGroup",
@@ -234,6 +240,9 @@ namespace Player
                 "/DominionCards/" + c + "/back: Image",
                 "/DominionCards/" + c + "/front/CardImage: Image",
                 "/DominionCards/" + c + "/front/lightImage: Image",
+                // the marks of a card picked to remove or to trash
+                "!/DominionCards/" + c + "/front/removeEffect: Image",
+                "!/DominionCards/" + c + "/front/destroyEffect: Image",
                 "/DominionCards/" + c + "/front/NumBg: Image",
                 "/DominionCards/" + c + "/front/Num: Text",
             }))).ToArray(),
@@ -290,13 +299,18 @@ namespace Player
             },
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
+                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot panelConfirmPrefab=/LLPrefabs/ConfirmPanel cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
                 "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
                 "/Canvas/GameRoot/PlayerRoot/0: LLPlayer",
                 "/Canvas/GameRoot/PlayerRoot/1: LLPlayer",
                 "/Canvas/GameRoot/PlayerRoot/2: LLPlayer",
                 "/Canvas/GameRoot/PlayerRoot/3: LLPlayer",
                 "/LLAudioManager: LLAudioManager AudioSource",
+                // the yes/no dialog that give up and return copy onto the game root
+                "/LLPrefabs/ConfirmPanel: Image",
+                "/LLPrefabs/ConfirmPanel/Content: Text",
+                "/LLPrefabs/ConfirmPanel/ButtonConfirm: Image Button",
+                "/LLPrefabs/ConfirmPanel/ButtonCancel: Image Button",
                 "/LLCards/Guard: Image CanvasGroup BoxCollider2D LLCard cardCode=1",
                 "/LLCards/Priest: Image CanvasGroup BoxCollider2D LLCard cardCode=2",
                 "/LLCards/Baron: Image CanvasGroup BoxCollider2D LLCard cardCode=3",
@@ -305,7 +319,8 @@ namespace Player
                 "/LLCards/King: Image CanvasGroup BoxCollider2D LLCard cardCode=6",
                 "/LLCards/Countess: Image CanvasGroup BoxCollider2D LLCard cardCode=7",
                 "/LLCards/Princess: Image CanvasGroup BoxCollider2D LLCard cardCode=8",
-            },
+            // each seat's token pips: 7 (two players), 5 (three) or 4 are shown
+            }.Concat(Enumerable.Range(0, 4).SelectMany(seat => Enumerable.Range(1, 7).Select(i => "/Canvas/GameRoot/PlayerRoot/" + seat + "/Score/Image" + i + ": Image"))).ToArray(),
             ["Avalon"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 // the panels' prefabs
