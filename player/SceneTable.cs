@@ -60,14 +60,19 @@ namespace Player
                 "!/Canvas/Room: RoomDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
                 "/Canvas/Room/ImageGift: GiftDlg",
-                "!/Canvas/CreateRoom: CreateRoomDlg",
+                "!/Canvas/CreateRoom: CreateRoomDlg goRoomMode=ImageBG/subRoot/RoomMode goGameMode=ImageBG/subRoot/GameMode goBountyMode=ImageBG/subRoot/BountyMode goNum=ImageBG/subRoot/Num goTime=ImageBG/subRoot/Time",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
                 "!/Canvas/Personal: PersonalDlg",
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
-            },
+                "!/Canvas/Room/bubbleTip: ",
+            }
+            // the create dialog's option groups (each ends with a child the options never use) and the 2v2 seats
+            .Concat(new[] { "RoomMode:3", "GameMode:6", "BountyMode:4", "Num:6", "Time:4" }.SelectMany(g => Enumerable.Range(0, int.Parse(g.Split(':')[1]))
+                .Select(i => "/Canvas/CreateRoom/ImageBG/subRoot/" + g.Split(':')[0] + "/" + i + ": Button")))
+            .Concat(Enumerable.Range(0, 4).Select(i => "/Canvas/Room/Player2VS2Root/PlayerInfoRoot/" + i + ": RoomMemberItem seatID=" + i)).ToArray(),
             ["Shop"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Canvas/Shop: ShopDlg",

@@ -180,5 +180,128 @@ namespace Tests
                 Assert.Equal("鲍勃房", Me.curRoomData.title);
             }
         }
-    }
+    
+        // Alice alone in her own room of MrJack
+        static int AlicesRoom(Game game)
+        {
+            game.Server.AddUser("alice", "pw1", "Alice");
+            game.Login("alice", "pw1");
+            EnterHall(game, GameType.MrJack);
+            game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+            game.Run("type /Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName 爱丽丝房");
+            game.Run("call /Canvas/CreateRoom CreateRoomDlg.OnClick_Create");
+            Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Alice")));
+            return Me.curRoomData.roomid;
+        }
+
+        [Fact]
+        public void TheServersRoomEventsShowTheirTextTheGoldTipAndEndTheGame()
+        {
+            using (var game = new Game())
+            {
+                int room = AlicesRoom(game);
+                string me = "\"userid\":" + Me.userid;
+
+                game.Server.Push(room, InRoom.Env(105, "{\"content\":\"\"}"));   // no text: nothing shown
+                game.Wait(0.3f);
+                Assert.DoesNotContain("messageBox", game.Run("show /Canvas"));
+                game.Server.Push(room, InRoom.Env(105, "{\"content\":\"服务器维护\"}"));
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("服务器维护")));
+
+                // too little gold for a seat: only the player it names gets the tip
+                game.Server.Push(room, InRoom.Env(111, "{\"userid\":1}"));
+                game.Wait(0.3f);
+                Assert.False(game.Find("/Canvas/Room/bubbleTip").activeSelf);
+                game.Server.Push(room, InRoom.Env(111, "{" + me + "}"));
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/Room/bubbleTip").activeSelf));
+
+                // the game is cancelled: told, and the Hall again
+                game.Server.Push(room, InRoom.Env(113, "{}"));
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("游戏异常，已终止")));
+                Assert.True(game.WaitFor(() => !game.Find("/Canvas/Room").activeSelf && game.Scene == "Hall"));
+
+                // the room's status for another player is not ours; ended (2) for us leaves the room
+                game.Server.Push(room, InRoom.Env(106, "{\"playerid\":1,\"roomstatus\":2}"));
+                game.Wait(0.3f);
+                Assert.False(Me.bIsGameEnd);
+                game.Server.Push(room, InRoom.Env(106, "{\"playerid\":" + Me.userid + ",\"roomstatus\":2}"));
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("游戏已结束")));
+                Assert.True(Me.bIsGameEnd);
+                Assert.True(game.WaitFor(() => game.Server.Rooms.Count() == 0));
+            }
+        }
+
+        const string Create = "/Canvas/CreateRoom";
+
+        // Alice in Carcassonne's Hall (its tutorial seen) with the create dialog open
+        static void OpenCreateDialogOfCarcassonne(Game game)
+        {
+            game.Server.AddUser("alice", "pw1", "Alice");
+            game.Login("alice", "pw1");
+            PlayerPrefs.SetInt("Carcassonne", 1);
+            EnterHall(game, GameType.Carcassonne);
+            Assert.True(game.WaitFor(() => Me.GetBountyInfoByGameID(1) != null));
+            game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+        }
+
+        [Fact]
+        public void CreatingARoomTakesEachOptionAndRefusesAnEmptyOrLongName()
+        {
+            using (var game = new Game())
+            {
+                OpenCreateDialogOfCarcassonne(game);
+                string dialog = game.Run("show " + Create);
+                foreach (string option in new[] { "2人", "5人", "45s", "120s", "基础版", "河流版", "最大赏金200 不计分差", "最大赏金2000 1分10金" })
+                    Assert.Contains(option, dialog);
+
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleTeamMode 1");   // 2v2: four players only
+                dialog = game.Run("show " + Create + "/ImageBG/subRoot/Num");
+                Assert.Contains("4人", dialog);
+                Assert.DoesNotContain("2人", dialog);
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleGameMode 5");   // no such mode: ignored
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleGameMode 1");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleTime 2");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleBounty 1");
+
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                Assert.Contains("房间名字不可为空", InRoom.Message());
+                game.Run("type " + Create + "/ImageBG/subRoot/InputFieldRoomName 一二三四五六七八");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                Assert.Contains("房间名字不得大于7个字", InRoom.Message());
+                Assert.Empty(game.Server.Rooms);
+
+                game.Run("type " + Create + "/ImageBG/subRoot/InputFieldRoomName 河流组队");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/Player2VS2Root").Contains("Alice")));
+                GameServer.Room room = game.Server.Rooms.Single();
+                Assert.Equal(new[] { 4, 1, 1, 120, 12 }, new[] { room.MaxNum, room.TeamMode, room.GameMode, room.Timeout, room.BountyId });
+                Assert.Contains("基础赏金：200；上限：2000；赔率：1分10金", game.Run("show /Canvas/Room"));
+            }
+        }
+
+        [Fact]
+        public void InATeamRoomAnEmptySeatIsChosenAndABountyTooHighForTheGoldIsRefused()
+        {
+            using (var game = new Game())
+            {
+                OpenCreateDialogOfCarcassonne(game);
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_ToggleTeamMode 1");
+                game.Run("type " + Create + "/ImageBG/subRoot/InputFieldRoomName 组队");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                const string TeamSeats = "/Canvas/Room/Player2VS2Root/PlayerInfoRoot/";
+                Assert.True(game.WaitFor(() => game.Run("show " + TeamSeats + "0").Contains("Alice")));
+
+                game.Run("call " + TeamSeats + "2 RoomMemberItem.OnClick_Avatar");   // the seat across: the other team
+                Assert.True(game.WaitFor(() => game.Run("show " + TeamSeats + "2").Contains("Alice")));
+                Assert.DoesNotContain("Alice", game.Run("show " + TeamSeats + "0"));
+                Assert.Equal(2, game.Server.Rooms.Single().Members.Single().Seat);
+
+                // 100 gold left for a bounty of up to 200: not ready, told how much it needs
+                game.Server.FindUser("alice").Gold = 100;
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/NotEnoughGold").Contains("此房间需要拥有<color=#0098d7ff>200</color>金币才能游戏")));
+                Assert.False(game.Server.Rooms.Single().Members.Single().Ready);
+            }
+        }
+}
 }

@@ -379,7 +379,7 @@ namespace GameServer
                     case "GetRaceRoomListService":
                         return Services.Ok(new JsonObject { ["page"] = 1, ["total"] = 1, ["custom"] = null, ["content"] = new JsonArray() });
                     case "GetGameConfigService":
-                        return Services.Ok(new JsonObject { ["gameTips"] = new JsonArray(), ["gameBountys"] = new JsonArray() });
+                        return Services.Ok(new JsonObject { ["gameTips"] = new JsonArray(), ["gameBountys"] = GameBountys(gameId) });
                     case "CreateRoomService":
                     {
                         if (GameInfo.Get(gameId) == null)
@@ -420,6 +420,8 @@ namespace GameServer
                     {
                         if (!rooms.TryGetValue(Services.Int(q, "roomid"), out Room r))
                             return Services.Fail("房间不存在");
+                        if (Services.Bool(q, "isseat") && me.Gold < NeedGold(r))
+                            return Services.Error("金币不足", new JsonObject { ["needgold"] = NeedGold(r) });
                         string err = Seat(r, me, Services.Bool(q, "isseat"), service == "SeatChoiceService" ? Services.Int(q, "seatnum", -1) : -1);
                         return err == null ? Services.Ok() : Services.Fail(err);
                     }
@@ -427,6 +429,8 @@ namespace GameServer
                     {
                         if (!rooms.TryGetValue(Services.Int(q, "roomid"), out Room r))
                             return Services.Fail("房间不存在");
+                        if (Services.Bool(q, "isready") && me.Gold < NeedGold(r))
+                            return Services.Error("金币不足", new JsonObject { ["needgold"] = NeedGold(r) });
                         string err = Ready(r, me, Services.Bool(q, "isready"), Services.Bool(q, "isbot"));
                         return err == null ? Services.Ok() : Services.Fail(err);
                     }
