@@ -303,5 +303,63 @@ namespace Tests
                 Assert.False(game.Server.Rooms.Single().Members.Single().Ready);
             }
         }
+
+        const string Match = "/Canvas/UIRoot/ReUseUI/Match";
+        const string MrJackChoice = "\"" + Match + "/ChooseGame/ScrollView/m_Content/ChooseGameItem[5]\"";   // the cells skip games 5 and 12
+
+        static void ChooseMrJackAndMatch(System.Func<string, string> run)
+        {
+            run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_Match");
+            run("wait 1");
+            run("call " + MrJackChoice + " ChooseGameItem.OnClick_Choose");
+            run("call " + Match + " MatchGameDlg.OnClick_ChoosePower 0");
+            run("call " + Match + " MatchGameDlg.OnClick_ChooseGold 2");
+            run("call " + Match + " MatchGameDlg.OnClick_Match");
+            run("wait 0.2");   // the answer: matching
+        }
+
+        [Fact]
+        public void QuickMatchPairsTwoPlayersWhoChoseTheGameAndStartsWhenBothAreReady()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Server.AddUser("bob", "pw2", "Bob");
+                using (PlayerProcess bob = game.StartPlayer())
+                {
+                    bob.Login("bob", "pw2");
+                    game.Login("alice", "pw1");
+
+                    // no game chosen: refused
+                    game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_Match");
+                    Assert.True(game.WaitFor(() => game.Run("show " + Match).Contains("ChooseGameItem")));
+                    game.Run("call " + Match + " MatchGameDlg.OnClick_Match");
+                    Assert.Contains("请先选择一款游戏", InRoom.Message());
+
+                    // Alice waits, then cancels: out of the queue
+                    ChooseMrJackAndMatch(game.Run);
+                    Assert.True(game.WaitFor(() => game.Find(Match + "/MatchGame").activeSelf));
+                    Assert.Contains("预估时间：00:30", game.Run("show " + Match));
+                    game.Run("call " + Match + " MatchGameDlg.OnClick_CloseMatchGameDlg");
+                    game.Wait(0.5f);
+                    Assert.False(game.Find(Match).activeSelf);
+                    Assert.Equal("7", PlayerPrefs.GetString("MatchGameID"));
+
+                    // both wait for MrJack: matched, ready, the game
+                    game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_Match");
+                    game.Wait(1);
+                    game.Run("call " + Match + " MatchGameDlg.OnClick_Match");
+                    ChooseMrJackAndMatch(bob.Send);
+                    Assert.True(game.WaitFor(() => game.Run("show " + Match).Contains("0/2 已就绪")));
+                    Assert.Contains("200赏金", game.Run("show " + Match));
+                    game.Run("call " + Match + " MatchGameDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Run("show " + Match).Contains("1/2 已就绪")));
+                    Assert.True(bob.WaitFor(Match, "1/2 已就绪"));
+                    bob.Call(Match, "MatchGameDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                    Assert.True(game.Server.Rooms.Single().Matched);
+                }
+            }
+        }
 }
 }

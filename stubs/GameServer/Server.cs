@@ -279,6 +279,12 @@ namespace GameServer
                 Since = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
             });
             Log($"match: {u.Nickname}({u.Id}) waits for {string.Join(",", gameIds.Select(GameInfo.NameOf))}");
+            // the match is made after the answer to this request has gone out, as a matching server does
+            System.Threading.Tasks.Task.Delay(300).ContinueWith(_ => { lock (Sync) MatchWaiting(); });
+        }
+
+        void MatchWaiting()
+        {
             foreach (GameInfo g in GameInfo.All)
             {
                 List<MatchEntry> waiting = matchQueue.Where(e => e.GameIds.Contains(g.Id)).ToList();
