@@ -361,5 +361,33 @@ namespace Tests
                 }
             }
         }
+
+        [Fact]
+        public void AfterTheGameOverContinueTakesThePlayerBackToTheRoomInTheHallWithTheNewGold()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Uno);
+                int room = InRoom.Create(game, 3);
+                int me = InRoom.UserId;
+                game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[" + string.Join(",", new[] { me, -201, -202 }.Select((u, i) =>
+                    "{\"userid\":" + u + ",\"nickname\":\"" + (u == me ? "甲" : "乙" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true,\"skinurl\":[\"\"]}")) + "]}"));
+                game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
+                game.Wait(0.5f);
+                game.Server.Push(room, InRoom.Env(301, "[{\"userid\":" + me + ",\"cardList\":[1,2,3,4,5,6,31]},{\"userid\":-201,\"cardList\":[13,14,15,16,17,18,19]},{\"userid\":-202,\"cardList\":[39,40,41,42,43,44,45]},{\"userid\":-1,\"cardList\":[9]}]"));
+                game.Wait(6);
+                game.Server.Push(room, InRoom.Env(125, "[{\"userid\":" + me + ",\"nickname\":\"甲\",\"sortnum\":1,\"score\":60,\"addGold\":30},{\"userid\":-201,\"nickname\":\"乙1\",\"sortnum\":2,\"score\":0}]"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameOver")?.activeSelf == true));
+                Assert.Equal("30", game.Run("show /Canvas/GameOver/textGold").Split('"')[1]);
+
+                game.Server.FindUser("13800000001").Gold = 1030;   // what the server's end paid
+                game.Run("call /Canvas/GameOver GameOverDlg.OnClick_GameContinue");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall" && game.Find("/Canvas/Room")?.activeSelf == true));
+                Assert.Equal(1030, Me.gold);
+                Assert.False(Me.bIsGameEnd || Me.bIsPlaying);
+                Assert.Contains("甲", game.Run("show " + Seats));
+            }
+        }
 }
 }
