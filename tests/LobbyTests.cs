@@ -389,5 +389,50 @@ namespace Tests
                 Assert.Contains("甲", game.Run("show " + Seats));
             }
         }
+
+        [Fact]
+        public void TheRoomListLoadsAPageAtATimeAndSaysWhenThereAreNoMore()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                for (int i = 1; i <= 36; i++)   // two full pages
+                    game.Server.OpenRoom(game.Server.AddUser("p" + i, "pw", "P" + i), (int)GameType.MrJack, "房" + i, 2);
+                game.Login("alice", "pw1");
+                EnterHall(game, GameType.MrJack);
+                Assert.True(game.WaitFor(() => Me.roomItemDataList.Count == 18));
+                Assert.Contains("房18", game.Run("show /Canvas/Hall/ScrollView"));
+                Assert.DoesNotContain("房19", game.Run("show /Canvas/Hall/ScrollView"));
+
+                game.Run("call /Canvas/Hall HallDlg.OnDragUpEnd");   // the next page
+                Assert.True(game.WaitFor(() => game.Run("show /Canvas/Hall/ScrollView").Contains("房36")));
+                game.Run("call /Canvas/Hall HallDlg.OnDragUpEnd");   // the third is past the last: the list stays
+                game.Wait(0.5f);
+                game.Run("call /Canvas/Hall HallDlg.OnDragUpEnd");
+                Assert.Contains("没有更多房间了", InRoom.Message());
+                Assert.Equal(36, Me.roomItemDataList.Count);
+            }
+        }
+
+        [Fact]
+        public void TheRuleButtonShowsTheGamesRulePageAndItsBackButtonTheHall()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("alice", "pw1", "Alice");
+                game.Login("alice", "pw1");
+                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                game.Run("call " + GameCell(GameType.MrJack) + " PKGameItem.OnClick_Start");
+                Assert.True(game.WaitFor(() => game.Scene == "Hall", 10));
+                Assert.True(game.WaitFor(() => Me.gameRuleUrlList[(int)GameType.MrJack - 1] != ""));
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Rule");
+                game.Wait(0.5f);
+                Assert.Equal("http://cdn.example/game/rule/7.html", game.Find("/Canvas/RuleIntroduce").GetComponent<WebViewDlg_New>().Url);
+                Assert.False(game.Find("/Canvas/Hall").activeSelf);
+                game.Run("call /Canvas/RuleIntroduce WebViewDlg_New.ReturnBtnClick");
+                game.Wait(0.5f);
+                Assert.True(game.Find("/Canvas/Hall").activeSelf);
+            }
+        }
 }
 }

@@ -21,6 +21,16 @@ namespace GameServer
             }).ToArray());
         }
 
+        /// <summary>The page of a game's rules (the hall's rule button shows it in a web view).</summary>
+        static string RuleUrl(int gameId) => "http://cdn.example/game/rule/" + gameId + ".html";
+
+        /// <summary>A waiting room that user opens, as its create request does (for a console or a test).</summary>
+        public Room OpenRoom(User owner, int gameId, string title, int maxNum)
+        {
+            lock (Sync)
+                return CreateRoom(owner, gameId, title, maxNum, 45, 0, 0, -1, "");
+        }
+
         /// <summary>The gold a seat in this room asks: the most a bounty game can lose; 0 without bounty.</summary>
         static int NeedGold(Room r)
         {

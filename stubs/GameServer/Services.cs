@@ -207,7 +207,7 @@ namespace GameServer
                         return Services.Plain(new JsonObject { ["fromType"] = F("gameType", 1), ["page"] = page, ["content"] = content });
                     }
                     case "encyclopaedia/GetBoardGameInner":
-                        return Services.Plain(new JsonObject { ["gameRuleUrl"] = "" });
+                        return Services.Plain(new JsonObject { ["gameRuleUrl"] = GameInfo.Get(F("boardGameId")) == null ? "" : RuleUrl(F("boardGameId")) });
                     case "encyclopaedia/GetBoardGameInfo":
                     {
                         GameInfo g = GameInfo.Get(F("boardGameId"));
