@@ -434,5 +434,90 @@ namespace Tests
                 Assert.True(game.Find("/Canvas/Hall").activeSelf);
             }
         }
+
+        const string Races = "/Canvas/UIRoot/ReUseUI/Competition";
+        static string RaceCell(int n) => "\"" + Races + "/Loop Vertical Scroll Rect/m_Content/CompetitionItem[" + n + "]\"";
+
+        static void OpenRaces(Game game)
+        {
+            game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/PK PKGameDlg.OnClick_Competition");
+            Assert.True(game.WaitFor(() => game.Run("show " + Races).Contains("CompetitionItem")));
+        }
+
+        [Fact]
+        public void ARaceIsSignedUpForItsGroupsShownAndStartedIntoTheGroupsRoom()
+        {
+            using (var game = new Game())
+            {
+                GameServer.User alice = game.Server.AddUser("alice", "pw1", "Alice");
+                GameServer.User bob = game.Server.AddUser("bob", "pw2", "Bob");
+                GameServer.Race race = game.Server.AddRace((int)GameType.MrJack, "杰克周赛", 100);
+                game.Server.AddRace((int)GameType.MrJack, "杰克月赛", 5000);
+                game.Login("alice", "pw1");
+                OpenRaces(game);
+                string list = game.Run("show " + Races);
+                foreach (string text in new[] { "杰克周赛", "报名费：100金币", "杰克月赛", "报名费：5000金币", "决赛  距开始" })
+                    Assert.Contains(text, list);
+
+                // 5000 gold asked, 1000 had: refused
+                game.Run("call " + RaceCell(1) + " CompetitionItem.OnClick_SignUp");
+                Assert.Contains("需要花费5000金币，确定报名？", game.Run("show " + Races + "/AskSignUp"));
+                game.Run("call " + Races + " CompetitionDlg.OnClick_AskSignUpDlgConfirm");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("金币不足")));
+
+                game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_SignUp");
+                game.Run("call " + Races + " CompetitionDlg.OnClick_AskSignUpDlgConfirm");
+                Assert.True(game.WaitFor(() => game.Run("show " + RaceCell(0)).Contains("已报名")));
+                Assert.Equal(900, alice.Gold);
+                game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_Schedule");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("等待其他选手报名中")));
+
+                lock (game.Server.Sync) race.Players.Add(bob.Id);   // Bob signs up too
+                game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_Schedule");
+                Assert.True(game.WaitFor(() => game.Run("show " + Races + "/Schedule").Contains("Alice  胜0场")));
+                Assert.Contains("Bob  胜0场", game.Run("show " + Races + "/Schedule"));
+                game.Run("call " + Races + "/Schedule CompetitionSubScheduleDlg.OnClick_Close");
+
+                // the race starts: Alice goes into her group's room in the Hall
+                game.Server.SetRaceState(race, 1);
+                game.Run("call " + Races + " CompetitionDlg.OnDragDownEnd");
+                Assert.True(game.WaitFor(() => game.Run("show " + RaceCell(0)).Contains("开始比赛")));
+                game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_SignUp");
+                Assert.True(game.WaitFor(() => game.Scene == "Hall" && game.Run("show " + Seats).Contains("Alice")));
+                Assert.True(Me.competitionMode);
+                Assert.Equal("杰克周赛", game.Server.Rooms.Single().Title);
+            }
+        }
+
+        [Fact]
+        public void AnEndedRacesWinnerTakesTheRewardAndOthersAreOfferedNone()
+        {
+            using (var game = new Game())
+            {
+                GameServer.User alice = game.Server.AddUser("alice", "pw1", "Alice");
+                GameServer.User bob = game.Server.AddUser("bob", "pw2", "Bob");
+                GameServer.Race lost = game.Server.AddRace((int)GameType.MrJack, "杰克周赛", 0);
+                GameServer.Race won = game.Server.AddRace((int)GameType.MrJack, "杰克月赛", 0);
+                lost.Players.AddRange(new[] { alice.Id, bob.Id });
+                won.Players.AddRange(new[] { alice.Id, bob.Id });
+                game.Server.SetRaceState(lost, 2, bob.Id);
+                game.Server.SetRaceState(won, 2, alice.Id, bob.Id);
+                game.Login("alice", "pw1");
+                OpenRaces(game);
+                Assert.Contains("已结束", game.Run("show " + RaceCell(0)));
+
+                game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_Detail");   // Bob won that one: no reward button
+                Assert.Contains("第1名：10钻石 1000金币 0元", game.Run("show " + Races + "/Detail"));
+                Assert.False(game.Find(Races + "/Detail/ButtonReward").activeSelf);
+                game.Run("call " + Races + " CompetitionDlg.OnClick_Return");
+                Assert.False(game.Find(Races + "/Detail").activeSelf);
+
+                game.Run("call " + RaceCell(1) + " CompetitionItem.OnClick_Detail");
+                game.Run("click " + Races + "/Detail/ButtonReward");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("成功领取奖励")));
+                Assert.True(game.WaitFor(() => Me.gold == 1000 + 1000));
+                Assert.False(game.Find(Races + "/Detail/ButtonReward").activeSelf);
+            }
+        }
 }
 }

@@ -14,6 +14,8 @@ namespace GameServer
             "  end ROOMID          the game in that room is over: the room waits again\n" +
             "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
+            "  race GAMEID TITLE [GOLD]  open a race of that game for sign-up (GOLD to sign up)\n" +
+            "  racestate RACEID STATE [USERID...]  1 starts the race, 2 ends it with those users ranked first, second...\n" +
             "  rooms | users | help | quit";
 
         public static int Main(string[] args)
@@ -96,6 +98,23 @@ namespace GameServer
                         return "account " + a[1] + " exists";
                     User u = server.AddUser(a[1], a[2], a.Length > 3 ? a[3] : a[1]);
                     return $"user {u.Id} {u.Account} {u.Nickname}";
+                }
+                case "race":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 3)
+                        return "race GAMEID TITLE [GOLD]";
+                    Race race = server.AddRace(int.Parse(a[1]), a[2], a.Length > 3 ? int.Parse(a[3]) : 0);
+                    return $"race {race.Id} {race.Title}";
+                }
+                case "racestate":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    Race race = a.Length < 3 ? null : server.Races.FirstOrDefault(r => r.Id == int.Parse(a[1]));
+                    if (race == null)
+                        return "racestate RACEID STATE [USERID...]";
+                    server.SetRaceState(race, int.Parse(a[2]), a.Skip(3).Select(int.Parse).ToArray());
+                    return $"race {race.Id} state {race.State}";
                 }
                 case "rooms":
                     lock (server.Sync)

@@ -529,7 +529,6 @@ namespace GameServer
                     case "GetRecommendGameRecordService":
                     case "GetAllUserHonor":
                     case "GetAllUserAchievement":
-                    case "GetRaceListService":
                         return Services.Ok(new JsonArray());
                     case "GetGameSortedListService":
                     {
@@ -570,11 +569,12 @@ namespace GameServer
                         return Services.Fail("成就未完成");
                     case "GetGameRecordInfoService":
                         return Services.Fail("战报不存在");
+                    case "GetRaceListService":
                     case "SignUpRaceService":
                     case "StartRaceService":
                     case "GetRaceGroupService":
                     case "GetRaceRewardService":
-                        return Services.Fail("暂无比赛");
+                        return RaceService(service, q, me);
                     default:
                         return Services.Ok();
                 }
