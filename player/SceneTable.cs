@@ -25,7 +25,7 @@ namespace Player
             },
             ["Login"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update prefabSetup=@Prefabs/UI/SetupDlg prefabBindPhoneSetPwd=@Prefabs/UI/BindPhoneSetPwdDlg",
+                "/Canvas/UIRoot: UIRootManager transMainPanel=MainPanel transReUseUI=ReUseUI transPopWindow=PopWindow prefabRegist=@Prefabs/UI/Register prefabFindPwd=@Prefabs/UI/FindPwd prefabUpdate=@Prefabs/UI/Update prefabSetup=@Prefabs/UI/SetupDlg prefabBindPhoneSetPwd=@Prefabs/UI/BindPhoneSetPwdDlg prefabCheckInOtherGameDlg=@Prefabs/UI/CheckInOtherGameDlg",
                 "/Canvas/UIRoot/MainPanel: MainPanelDlg goMatchDlg=/Canvas/UIRoot/ReUseUI/Match",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/0: Button",
                 "/Canvas/UIRoot/MainPanel/BottomPanel/1: Button",
@@ -411,6 +411,7 @@ namespace Player
             ["Prefabs/PKGameItem"] = "PKGameItem",
             ["Prefabs/ChooseGameItem"] = "ChooseGameItem",
             ["Prefabs/CompetitionItem"] = "CompetitionItem",
+            ["Prefabs/UI/CheckInOtherGameDlg"] = "CheckInOtherGameDlg",
             ["Prefabs/UI/SetupDlg"] = "SetupDlg prefabChangePassword=@Prefabs/UI/ChangePasswordDlg prefabBindMoblie=@Prefabs/UI/BindMobileDlg prefabBindInvitor=@Prefabs/UI/BindInvitor",
             ["Prefabs/UI/BindMobileDlg"] = "BindMobileDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode",
             ["Prefabs/UI/BindInvitor"] = "BindInvitorDlg; ImageBG/InputField/InputFieldInvitationCode: InputField",

@@ -519,5 +519,36 @@ namespace Tests
                 Assert.False(game.Find(Races + "/Detail/ButtonReward").activeSelf);
             }
         }
+
+        [Fact]
+        public void StartingAnotherGameWhileOnesStillRunningAsksAndGoesBackToTheRunningOne()
+        {
+            using (var game = new Game())
+            using (PlayerProcess bob = AliceAndBobsRoom(game))
+            {
+                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+
+                game.Restart();
+                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                const string Ask = "/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg";
+                game.Run("call " + GameCell(GameType.Duel) + " PKGameItem.OnClick_Start");
+                Assert.True(game.WaitFor(() => game.Run("show " + Ask).Contains("您正在《杰克先生》的房间中，是否返回该游戏？")));
+                game.Run("call " + Ask + " CheckInOtherGameDlg.OnClick_Cancel");   // stays
+                game.Wait(0.5f);
+                Assert.Null(game.Find(Ask));
+                Assert.Equal("Login", game.Scene);
+
+                game.Run("call " + GameCell(GameType.Duel) + " PKGameItem.OnClick_Start");
+                Assert.True(game.WaitFor(() => game.Find(Ask) != null));
+                game.Run("call " + Ask + " CheckInOtherGameDlg.OnClick_Confirm");
+                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                Assert.Equal((int)GameType.MrJack, Me.gameid);
+            }
+        }
 }
 }
