@@ -215,10 +215,11 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(111, "{" + me + "}"));
                 Assert.True(game.WaitFor(() => game.Find("/Canvas/Room/bubbleTip").activeSelf));
 
-                // the game is cancelled: told, and the Hall again
+                // the game is cancelled: told, and the Hall loaded again (back in the room)
+                GameObject hall = game.Find("/Canvas/Hall");
                 game.Server.Push(room, InRoom.Env(113, "{}"));
                 Assert.True(game.WaitFor(() => InRoom.Message().Contains("游戏异常，已终止")));
-                Assert.True(game.WaitFor(() => !game.Find("/Canvas/Room").activeSelf && game.Scene == "Hall"));
+                Assert.True(game.WaitFor(() => !ReferenceEquals(game.Find("/Canvas/Hall"), hall) && game.Find("/Canvas/Room")?.activeSelf == true));
 
                 // the room's status for another player is not ours; ended (2) for us leaves the room
                 game.Server.Push(room, InRoom.Env(106, "{\"playerid\":1,\"roomstatus\":2}"));
