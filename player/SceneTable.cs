@@ -79,6 +79,12 @@ namespace Player
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
                 "!/Canvas/Room/bubbleTip: ",
+                "/Canvas/Background: ",
+                "!/Canvas/Competition: CompetitionDlg detail=Detail schedule=Schedule askSignUp=AskSignUp",
+                "/Canvas/Competition/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/CompetitionItem SG.InitOnStart",
+                "!/Canvas/Competition/Detail: ",
+                "!/Canvas/Competition/Schedule: CompetitionSubScheduleDlg content=Content",
+                "!/Canvas/Competition/AskSignUp: ",
             }
             // the create dialog's option groups (each ends with a child the options never use) and the 2v2 seats
             .Concat(new[] { "RoomMode:3", "GameMode:6", "BountyMode:4", "Num:6", "Time:4" }.SelectMany(g => Enumerable.Range(0, int.Parse(g.Split(':')[1]))
