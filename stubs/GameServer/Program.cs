@@ -16,6 +16,8 @@ namespace GameServer
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
             "  race GAMEID TITLE [GOLD]  open a race of that game for sign-up (GOLD to sign up)\n" +
             "  racestate RACEID STATE [USERID...]  1 starts the race, 2 ends it with those users ranked first, second...\n" +
+            "  give ACCOUNT GOLD DIAMONDS  add to that user's balances\n" +
+            "  lock GAMEID GOLD DIAMONDS   that game must be unlocked for that price\n" +
             "  rooms | users | help | quit";
 
         public static int Main(string[] args)
@@ -116,6 +118,29 @@ namespace GameServer
                     server.SetRaceState(race, int.Parse(a[2]), a.Skip(3).Select(int.Parse).ToArray());
                     return $"race {race.Id} state {race.State}";
                 }
+                case "give":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 4)
+                        return "give ACCOUNT GOLD DIAMONDS";
+                    User u = server.FindUser(a[1]);
+                    if (u == null)
+                        return "no account " + a[1];
+                    lock (server.Sync)
+                    {
+                        u.Gold += int.Parse(a[2]);
+                        u.Stone += int.Parse(a[3]);
+                        return $"user {u.Id} {u.Account} gold {u.Gold} diamonds {u.Stone}";
+                    }
+                }
+                case "lock":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 4 || GameInfo.Get(int.Parse(a[1])) == null)
+                        return "lock GAMEID GOLD DIAMONDS";
+                    server.LockGame(int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]));
+                    return GameInfo.NameOf(int.Parse(a[1])) + " is locked until bought";
+                }
                 case "rooms":
                     lock (server.Sync)
                     {
@@ -126,7 +151,7 @@ namespace GameServer
                                 $"{(m.Ready ? " ready" : "")}{(m.Online ? "" : " offline")}"))));
                     }
                 case "users":
-                    return string.Join("\n", server.Users.Select(u => $"user {u.Id} {u.Account} {u.Nickname} gold {u.Gold}"));
+                    return string.Join("\n", server.Users.Select(u => $"user {u.Id} {u.Account} {u.Nickname} gold {u.Gold} diamonds {u.Stone}"));
                 default:
                     return Help;
             }
