@@ -204,7 +204,7 @@ namespace GameServer
                         return Services.Plain(new JsonObject { ["fromType"] = F("gameType", 1), ["page"] = page, ["content"] = content });
                     }
                     case "encyclopaedia/GetBoardGameInner":
-                        return Services.Plain(new JsonObject { ["gameRuleUrl"] = "" });
+                        return Services.Plain(new JsonObject { ["gameRuleUrl"] = GameInfo.Get(F("boardGameId")) == null ? "" : RuleUrl(F("boardGameId")) });
                     case "encyclopaedia/GetBoardGameInfo":
                     {
                         GameInfo g = GameInfo.Get(F("boardGameId"));
@@ -367,7 +367,7 @@ namespace GameServer
                     case "GetRaceRoomListService":
                         return Services.Ok(new JsonObject { ["page"] = 1, ["total"] = 1, ["custom"] = null, ["content"] = new JsonArray() });
                     case "GetGameConfigService":
-                        return Services.Ok(new JsonObject { ["gameTips"] = new JsonArray(), ["gameBountys"] = new JsonArray() });
+                        return Services.Ok(new JsonObject { ["gameTips"] = new JsonArray(), ["gameBountys"] = GameBountys(gameId) });
                     case "CreateRoomService":
                     {
                         if (GameInfo.Get(gameId) == null)
@@ -408,6 +408,8 @@ namespace GameServer
                     {
                         if (!rooms.TryGetValue(Services.Int(q, "roomid"), out Room r))
                             return Services.Fail("房间不存在");
+                        if (Services.Bool(q, "isseat") && me.Gold < NeedGold(r))
+                            return Services.Error("金币不足", new JsonObject { ["needgold"] = NeedGold(r) });
                         string err = Seat(r, me, Services.Bool(q, "isseat"), service == "SeatChoiceService" ? Services.Int(q, "seatnum", -1) : -1);
                         return err == null ? Services.Ok() : Services.Fail(err);
                     }
@@ -415,6 +417,8 @@ namespace GameServer
                     {
                         if (!rooms.TryGetValue(Services.Int(q, "roomid"), out Room r))
                             return Services.Fail("房间不存在");
+                        if (Services.Bool(q, "isready") && me.Gold < NeedGold(r))
+                            return Services.Error("金币不足", new JsonObject { ["needgold"] = NeedGold(r) });
                         string err = Ready(r, me, Services.Bool(q, "isready"), Services.Bool(q, "isbot"));
                         return err == null ? Services.Ok() : Services.Fail(err);
                     }
@@ -514,13 +518,13 @@ namespace GameServer
                         return Services.Ok(new JsonObject());
 
                     case "GetAllUserHonor":
-                    case "GetRaceListService":
                         return Services.Ok(new JsonArray());
+                    case "GetRaceListService":
                     case "SignUpRaceService":
                     case "StartRaceService":
                     case "GetRaceGroupService":
                     case "GetRaceRewardService":
-                        return Services.Fail("暂无比赛");
+                        return RaceService(service, q, me);
                     default:
                         return Services.Ok();
                 }
