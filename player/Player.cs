@@ -24,7 +24,8 @@ namespace Player
 
         public static GameObject Find(string path)
         {
-            GameObject go = path.IndexOf('[') < 0 ? EngineHost.Resolve(path, true) : FindNth(path);
+            // an active object first: a list's pooled copies of an item share its name
+            GameObject go = path.IndexOf('[') < 0 ? EngineHost.Resolve(path) ?? EngineHost.Resolve(path, true) : FindNth(path);
             if (go == null) throw new ArgumentException("no object at " + path);
             return go;
         }

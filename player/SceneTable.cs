@@ -41,6 +41,37 @@ namespace Player
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend: FriendDlg",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Personal: MainUI_PersonalDlg",
+                // the profile's and the content's dialogs, the Encyclopedia's filters and list, the Info page's news and ads
+                "/Canvas/UIRoot: UIRootManager prefabNickNameChange=@Prefabs/UI/NicknameChange prefabAvatarChange=@Prefabs/UI/ConfirmChangeAvatar prefabSetTitle=@Prefabs/UI/SetTitleDlg"
+                    + " prefabGameDetailsDlg=@Prefabs/UI/GameDetailsDlg prefabSearchDlg=@Prefabs/UI/SearchDlg prefabWebViewDlg=@Prefabs/UI/WebView",
+                "/Canvas/UIRoot/ReUseUI/OtherPlayer: OtherPlayerDlg verticalValues.avatar=ImageVBg/Avatar verticalValues.head=ImageVBg/Head verticalValues.tName=ImageVBg/Name verticalValues.tMeili=ImageVBg/Meili verticalValues.titleBg=ImageVBg/TitleBg verticalValues.tTitle=ImageVBg/TitleBg/Title verticalValues.imageVIP=ImageVBg/VIP",
+                "/Canvas/UIRoot/ReUseUI/OtherPlayer/ImageVBg/ImageScrollView/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/OtherPlayerItem SG.InitOnStart",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg m_view=ScrollRect player_drop=FilterGroup/Player time_drop=FilterGroup/Time difficulty_drop=FilterGroup/Difficulty"
+                    + " emptyBg=EmptyBg transFilterGroup=FilterGroup",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/EmptyBg: ",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/FilterGroup/Player: XPDropdown m_CaptionText=Label m_Options=不限,1人,2人,3人,4人,5人,6人,7人,8人,8人+ XPDropdownArrow",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/FilterGroup/Time: Dropdown m_CaptionText=Label m_Options=不限,15分钟,30分钟,45分钟,60分钟,90分钟,120分钟,120分钟+",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/FilterGroup/Difficulty: Dropdown m_CaptionText=Label m_Options=不限,毛线,轻策,中策,重策",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/ScrollRect: ScrollRect m_Content=Viewport/Content LoopListView2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/ScrollRect/Viewport/Content/ItemPrefab0: ListItem0 mRoot=Root mText=Root/Text mArrow=Root/Arrow mWaitingIcon=Root/Waiting LoopListViewItem2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/ScrollRect/Viewport/Content/ItemPrefab1: ListItem11 mRootButton=Button mText=Text mWaitingIcon=Waiting LoopListViewItem2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/ScrollRect/Viewport/Content/GameItem: GameItem m_buttonUI=Button imgIcon=Icon txtName=Name txtDetail=Detail AsyncImageDownload LoopListViewItem2",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg m_view=ScrollRect emptyBg=EmptyBg",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Info/EmptyBg: ",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect: ScrollRect m_Content=Viewport/Content LoopListView2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ItemPrefab0: ListItem0 mRoot=Root mText=Root/Text mArrow=Root/Arrow mWaitingIcon=Root/Waiting LoopListViewItem2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ItemPrefab1: ListItem11 mRootButton=Button mText=Text mWaitingIcon=Waiting LoopListViewItem2",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ListItemUI: InfoItemUI m_buttonUI=Button AsyncImageDownload LoopListViewItem2",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ListItemUI/TextName: Text",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ListItemUI/Detail/Time: Text",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/ListItemUI/Detail/Owener: Text",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads: AdsScrollView LoopListViewItem2",
+                // the ad carousel holds five items (its sort reads the third as the centre)
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads/Item0: RectangleImage AsyncImageDownload MyUGUIEnhanceItem UDragEnhanceView",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads/Item1: RectangleImage AsyncImageDownload MyUGUIEnhanceItem UDragEnhanceView",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads/Item2: RectangleImage AsyncImageDownload MyUGUIEnhanceItem UDragEnhanceView",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads/Item3: RectangleImage AsyncImageDownload MyUGUIEnhanceItem UDragEnhanceView",
+                "/Canvas/UIRoot/MainPanel/UpPanel/Info/ScrollRect/Viewport/Content/Ads/Item4: RectangleImage AsyncImageDownload MyUGUIEnhanceItem UDragEnhanceView",
                 "!/Canvas/UIRoot/ReUseUI/Login: LoginDlg",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
@@ -56,7 +87,7 @@ namespace Player
                 "!/Canvas/Hall/AskInputPwd: ",
                 "/Canvas/Hall/AskInputPwd/ImageBG/InputField: InputField m_TextComponent=Text",
                 "!/Canvas/Hall/AskReturnGame: ",
-                "/Canvas/HallBottom: HallBottomDlg",
+                "/Canvas/HallBottom: HallBottomDlg pages=/Canvas/Hall,,/Canvas/Rank,,/Canvas/Personal",
                 "!/Canvas/Room: RoomDlg",
                 "/Canvas/Room/ImageTop/ImageTrump/NotificationRoom: NotificationAnimation",
                 "/Canvas/Room/ImageGift: GiftDlg",
@@ -64,6 +95,18 @@ namespace Player
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName: InputField",
                 "/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomPwd: InputField",
                 "!/Canvas/Personal: PersonalDlg",
+                // the personal page's fields and dialogs, the titles, another player's card
+                "/Canvas/Personal: PersonalDlg userData=Info/Name,Info/Exp,Info/Meili,Info/Gold,Info/Diamond,Info/Standings,Info/Win,Info/Total,Info/Score,Info/Escape,Info/Level,Info/Title"
+                    + " userHead=Head musicBtn=Music AudioBtn=Audio",
+                "/Canvas/Personal/Head: RectangleImage AsyncImageDownload",
+                "!/Canvas/Personal/Nickname: ",
+                "/Canvas/Personal/Nickname/ImageBG/InputField: InputField",
+                "!/Canvas/Personal/ChangeHead: AvatarChangeDlg buttonClose=BtnClose buttonGo=BtnGo preview=Preview diamondCost=Cost",
+                "/Canvas/Personal/ChangeHead/Cost: Text",
+                "!/Canvas/TitleOption: TitleDlg",
+                "/Canvas/TitleOption/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItem SG.InitOnStart",
+                "/Canvas/OtherPlayer: OtherPlayerDlg verticalValues.avatar=ImageVBg/Avatar verticalValues.head=ImageVBg/Head verticalValues.tName=ImageVBg/Name verticalValues.tMeili=ImageVBg/Meili verticalValues.titleBg=ImageVBg/TitleBg verticalValues.tTitle=ImageVBg/TitleBg/Title verticalValues.imageVIP=ImageVBg/VIP",
+                "/Canvas/OtherPlayer/ImageVBg/ImageScrollView/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/OtherPlayerItem SG.InitOnStart",
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
@@ -406,6 +449,18 @@ namespace Player
                 "; NavigationBar/InputField/InputFieldNickname: InputField; NavigationBar/InputField/InputFieldPwd: InputField" +
                 "; NavigationBar/InputField/InputFieldPwdAg: InputField; NavigationBar/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/RoomItem"] = "RoomItem",
+            ["Prefabs/UI/NicknameChange"] = "NicknameChangeDlg buttonClose=BtnClose buttonGo=BtnGo inputField=ImageBG/InputField diamondCost=DiamondCost; DiamondCost/Text: Text",
+            ["Prefabs/UI/ConfirmChangeAvatar"] = "AvatarChangeDlg buttonClose=BtnClose buttonGo=BtnGo preview=Preview diamondCost=Cost; Cost: Text",
+            ["Prefabs/UI/SetTitleDlg"] = "SetTitleDlg; ImageBG/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItemInPK SG.InitOnStart",
+            ["Prefabs/TitleItemInPK"] = "TitleItemInPK textName=Name imgBtn=Button",
+            ["Prefabs/TitleItem"] = "TitleItem textName=Name imgBtn=Button",
+            ["Prefabs/OtherPlayerItem"] = "OtherPlayerItem",
+            ["Prefabs/UI/GameDetailsDlg"] = "GameDetailsDlg imgIcon=Icon imgCover=Cover txtName=Name txtDetail=Detail txtDescription=Description txtRecommendNum=Recommend/Num"
+                + " txtUnRecommendNum=UnRecommend/Num btnStart=BtnStart AsyncImageDownload",
+            ["Prefabs/UI/SearchDlg"] = "SearchDlg buttonCleanInput=ImageTop/BtnClean inputSearch=ImageTop/InputSearch m_view=ScrollRect; ScrollRect: ScrollRect m_Content=Viewport/Content LoopListView2"
+                + "; ScrollRect/Viewport/Content/GameItem: GameItem m_buttonUI=Button imgIcon=Icon txtName=Name txtDetail=Detail AsyncImageDownload LoopListViewItem2"
+                + "; ScrollRect/Viewport/Content/InfoItem: InfoItemUI m_buttonUI=Button AsyncImageDownload LoopListViewItem2; ScrollRect/Viewport/Content/InfoItem/TextName: Text",
+            ["Prefabs/UI/WebView"] = "WebViewDlg_New textTitle=NavBar/Title navBar=NavBar loadingImage=NavBar/Loading; WebView: ",
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
@@ -450,6 +505,8 @@ namespace Player
             EngineHost.NotInScenes.Add("GameOver");
             // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
             EngineHost.NotInScenes.Add("front");
+            // the info page's ad carousel is an item its list makes; the scene holds none
+            EngineHost.NotInScenes.Add("Ads(Clone)");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.players", 4);
             EngineHost.SetPlaceholderLength("Dominion_GameEndController.textAwards", 3);
@@ -496,17 +553,18 @@ namespace Player
 
         static void Wire(Component component, string field, string path, GameObject from)
         {
-            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
             object owner = component;
             // field.member=VALUE sets a plain value inside a serialized field (e.g. a list's prefabSource.prefabName)
             string[] names = field.Split('.');
             for (int i = 0; i < names.Length - 1; i++)
             {
-                var outer = owner.GetType().GetField(names[i], flags);
+                var outer = FieldOf(owner.GetType(), names[i]);
                 if (outer == null) throw new ArgumentException(owner.GetType().Name + " has no field " + names[i]);
+                // a serialized plain class is always there in Unity
+                if (outer.GetValue(owner) == null) outer.SetValue(owner, Activator.CreateInstance(outer.FieldType));
                 owner = outer.GetValue(owner);
             }
-            var info = owner.GetType().GetField(names[names.Length - 1], flags);
+            var info = FieldOf(owner.GetType(), names[names.Length - 1]);
             if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
             if (info.FieldType.IsArray)
             {
@@ -521,7 +579,9 @@ namespace Player
             {
                 // the same for a list
                 var list = (System.Collections.IList)Activator.CreateInstance(info.FieldType);
-                foreach (string each in Paths(path, from)) list.Add(Target(info.FieldType.GetGenericArguments()[0], each, from));
+                Type element = info.FieldType.GetGenericArguments()[0];
+                // a list of plain values (a dropdown's options) takes each one's text
+                foreach (string each in Paths(path, from)) list.Add(typeof(UnityEngine.Object).IsAssignableFrom(element) ? Target(element, each, from) : Activator.CreateInstance(element, each));
                 info.SetValue(owner, list);
                 return;
             }
@@ -531,6 +591,18 @@ namespace Player
                 return;
             }
             info.SetValue(owner, Target(info.FieldType, path, from));
+        }
+
+        // a serialized field of the class or of a base class (private ones of a base too: a Dropdown's under an XPDropdown)
+        static System.Reflection.FieldInfo FieldOf(Type type, string name)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            for (; type != null; type = type.BaseType)
+            {
+                var info = type.GetField(name, flags);
+                if (info != null) return info;
+            }
+            return null;
         }
 
         static string[] Paths(string path, GameObject from)

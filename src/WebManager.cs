@@ -3136,6 +3136,10 @@ public class WebManager
             int fromType = (Int32)jsonData[CommonDefine.data][CommonDefine.fromType];
             if (fromType == 1)
             {
+                if ((int)jsonData[CommonDefine.data][CommonDefine.page] == 1)
+                {
+                    userData.encyclopediaList.Clear();
+                }
                 JsonData content = jsonData[CommonDefine.data][CommonDefine.content];
                 for (int i = 0; i < content.Count; i++)
                 {

@@ -216,7 +216,7 @@ namespace GameServer
                 ["stone"] = u.Stone,
                 ["meili"] = u.Meili,
                 ["integral"] = 0,
-                ["promotioncode"] = "",
+                ["promotioncode"] = PromotionCode(u),
                 ["invitationcode"] = u.InvitationCode,
                 ["isgameopen"] = true,
                 ["gamedatas"] = gamedatas,

@@ -177,10 +177,10 @@ namespace GameServer
 
         // ---------- BoardGame: the game catalogue ----------
 
-        JsonObject GameItemJson(GameInfo g)
+        JsonObject GameItemJson(GameInfo g, int userId = -1)
         {
             int online = rooms.Values.Where(r => r.GameId == g.Id).Sum(r => r.Members.Count(m => !m.Robot));
-            return new JsonObject
+            JsonObject item = new JsonObject
             {
                 ["id"] = g.Id, ["gameLaunchId"] = g.Id, ["gameNameCh"] = g.ChineseName, ["gameNameEn"] = g.Name,
                 ["gameMinPlayer"] = g.MinPlayers, ["gameOptimumPlayer"] = g.MinPlayers, ["gameMaxPlayer"] = g.MaxPlayers,
@@ -190,6 +190,8 @@ namespace GameServer
                 ["unLocked"] = true, ["markType"] = 0, ["gameRanking"] = g.Id, ["recommendStatus"] = 0,
                 ["recommendNum"] = 0, ["unRecommendNum"] = 0,
             };
+            AddCatalogue(item, g, userId);
+            return item;
         }
 
         internal string Board(string service, Dictionary<string, string> form)
@@ -197,22 +199,13 @@ namespace GameServer
             int F(string k, int def = 0) => form.TryGetValue(k, out string v) && int.TryParse(v, out int n) ? n : def;
             lock (Sync)
             {
+                string page = ContentService(service, form);
+                if (page != null)
+                    return page;
                 switch (service)
                 {
-                    case "encyclopaedia/GetBoardGamesInfo":
-                    {
-                        int page = Math.Max(1, F("page", 1));
-                        int limit = Math.Max(1, F("limit", 15));
-                        JsonArray content = new JsonArray(GameInfo.All.Skip((page - 1) * limit).Take(limit).Select(g => (JsonNode)GameItemJson(g)).ToArray());
-                        return Services.Plain(new JsonObject { ["fromType"] = F("gameType", 1), ["page"] = page, ["content"] = content });
-                    }
                     case "encyclopaedia/GetBoardGameInner":
                         return Services.Plain(new JsonObject { ["gameRuleUrl"] = "" });
-                    case "encyclopaedia/GetBoardGameInfo":
-                    {
-                        GameInfo g = GameInfo.Get(F("boardGameId"));
-                        return g == null ? Services.Fail("游戏不存在") : Services.Plain(GameItemJson(g));
-                    }
                     case "encyclopaedia/GetGameUnlockCost":
                         return Services.Plain(new JsonObject
                         {
@@ -221,20 +214,6 @@ namespace GameServer
                         });
                     case "encyclopaedia/CheckGameUnlocked":
                         return Services.Plain(new JsonObject { ["unLocked"] = true });
-                    case "encyclopaedia/FuzzySearchByName":
-                    {
-                        int type = F("type", 1);
-                        string cond = form.TryGetValue("condition", out string c) ? c : "";
-                        JsonArray content = type == 1
-                            ? new JsonArray(GameInfo.All.Where(g => cond.Length > 0 && (g.ChineseName.Contains(cond) || g.Name.Contains(cond, StringComparison.OrdinalIgnoreCase)))
-                                .Select(g => (JsonNode)GameItemJson(g)).ToArray())
-                            : new JsonArray();
-                        return Services.Plain(new JsonObject { ["type"] = type, ["page"] = 1, ["content"] = content });
-                    }
-                    case "advertising/GetAds":
-                        return Services.Plain(new JsonArray());
-                    case "encyclopaedia/RecommendBoardGame":
-                        return Services.Plain(new JsonObject());
                     default:
                         // information pages and comments: nothing to show
                         return Services.Plain(new JsonObject { ["type"] = 1, ["page"] = Math.Max(1, F("page", 1)), ["content"] = new JsonArray() });
@@ -247,7 +226,7 @@ namespace GameServer
         internal string Waoapi(string service, HttpRequest req)
         {
             if (service == "FileUpload")
-                return Services.Fail("暂不支持上传头像");
+                return FileUpload(req.Form());
 
             JsonObject q;
             try
@@ -301,13 +280,15 @@ namespace GameServer
                     case "AddGameRecordSupport":
                     case "AddGameRecordComment":
                     case "AddGameRecordPlay":
-                    case "ActiveUserHonor":
                         return Services.Ok();
                 }
 
                 if (me == null)
                     return Services.Fail("请先登录");
 
+                string profile = ProfileService(service, q, me);
+                if (profile != null)
+                    return profile;
                 switch (service)
                 {
                     case "QueryUserInfoService":
@@ -315,18 +296,6 @@ namespace GameServer
                         int target = Services.Int(q, "targetuserid", me.Id);
                         return users.TryGetValue(target, out User t) ? Services.Ok(UserJson(t)) : Services.Fail("用户不存在");
                     }
-                    case "ModifyNicknameService":
-                    {
-                        string nick = Services.Str(q, "nickname");
-                        if (nick.Length == 0)
-                            return Services.Fail("昵称不可为空");
-                        Log($"user {me.Nickname}({me.Id}) is now called {nick}");
-                        me.Nickname = nick;
-                        return Services.Ok();
-                    }
-                    case "ModifyIconService":
-                        me.IconUrl = Services.Str(q, "iconurl");
-                        return Services.Ok();
                     case "ModifyPwdService":
                         if (Services.Str(q, "oldpwd") != me.PasswordMd5)
                             return Services.Fail("原密码错误");
@@ -523,7 +492,6 @@ namespace GameServer
                     case "GetVipInfoService":
                     case "GetUserGameRecordService":
                     case "GetRecommendGameRecordService":
-                    case "GetAllUserHonor":
                     case "GetAllUserAchievement":
                     case "GetRaceListService":
                         return Services.Ok(new JsonArray());
@@ -590,8 +558,8 @@ namespace GameServer
             {
                 ["louder_server"] = "127.0.0.1",
                 ["louder_port"] = XmppPort.ToString(),
-                ["modify_nickname_cost"] = "0",
-                ["modify_icon_cost"] = "0",
+                ["modify_nickname_cost"] = NicknameCost.ToString(),
+                ["modify_icon_cost"] = IconCost.ToString(),
                 ["create_room_nopwd_cost"] = "0",
                 ["create_room_pwd_cost"] = "0",
                 ["speak_louder_cost"] = "0",
@@ -610,7 +578,7 @@ namespace GameServer
                 ["gift_sys_gamecard_count"] = "0",
                 ["is_game_open"] = true,
                 ["louder_default_message"] = "欢迎来到桌游大厅",
-                ["official_website"] = "",
+                ["official_website"] = "http://wd.boardgame-service.example/download",
                 ["welcome_pic_url"] = "",
                 ["welcome_pic_delay"] = "0",
                 ["record_share_key"] = "",

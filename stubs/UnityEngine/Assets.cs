@@ -60,7 +60,14 @@ namespace UnityEngine
         }
 
         // The image is not decoded: its size is read from a PNG or JPEG header and the bytes are kept.
+        // Data that is no image leaves Unity's 8x8 "?" texture.
         public bool LoadImage(byte[] data)
+        {
+            if (!ReadImage(data)) { Resize(8, 8); return false; }
+            return true;
+        }
+
+        bool ReadImage(byte[] data)
         {
             if (data == null || data.Length < 24) return false;
             int w = 0, h = 0;

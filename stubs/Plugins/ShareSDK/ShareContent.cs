@@ -6,7 +6,7 @@ namespace cn.sharesdk.unity3d
     /// <summary>What is shared: its fields under the SDK's parameter names.</summary>
     public class ShareContent
     {
-        private readonly Hashtable shareParams = new Hashtable();
+        internal readonly Hashtable shareParams = new Hashtable();
 
         public void SetText(string text) { shareParams["text"] = text; }
 

@@ -1,12 +1,16 @@
-// Stand-in for the ShareSDK social-share SDK (Mob.com, cn.sharesdk.unity3d): no WeChat or QQ client here, so sharing and sign-in answer that they are not available.
+// Stand-in for the ShareSDK social-share SDK (Mob.com, cn.sharesdk.unity3d): the phone has a WeChat client but nothing leaves this
+// machine: a share is reported (what would be shared, on the error output) and answers that it failed; sign-in is not available.
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace cn.sharesdk.unity3d
 {
     /// <summary>
-    /// The SDK's component. No platform client is installed here: IsClientValid is false, and a
-    /// share or a user-info request answers its handler with Fail ("not available here").
+    /// The SDK's component. WeChat is installed, QQ is not. A share is reported and kept in
+    /// Shared, then answers its handler with Fail; a user-info request answers Fail ("not available here").
     /// </summary>
     public class ShareSDK : MonoBehaviour
     {
@@ -17,13 +21,16 @@ namespace cn.sharesdk.unity3d
 
         private int reqID;
 
+        /// <summary>What was handed to the SDK to share: the platform and the content's parameters.</summary>
+        public static readonly List<KeyValuePair<PlatformType, Hashtable>> Shared = new List<KeyValuePair<PlatformType, Hashtable>>();
+
         public void InitSDK(string appKey, string appSecret)
         {
         }
 
         public bool IsClientValid(PlatformType type)
         {
-            return false;
+            return type == PlatformType.WeChat || type == PlatformType.WeChatMoments;
         }
 
         public int GetUserInfo(PlatformType type)
@@ -38,19 +45,30 @@ namespace cn.sharesdk.unity3d
 
         public int ShareContent(PlatformType type, ShareContent content)
         {
-            return Answer(shareHandler, type);
+            Report(type, content);
+            return Answer(shareHandler, type, type + ": nothing is sent from here");
         }
 
+        /// <summary>The user picks the first platform of the list.</summary>
         public int ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
         {
             PlatformType type = platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat;
-            return Answer(shareHandler, type);
+            Report(type, content);
+            return Answer(shareHandler, type, type + ": nothing is sent from here");
         }
 
-        private int Answer(EventHandler handler, PlatformType type)
+        private static void Report(PlatformType type, ShareContent content)
+        {
+            Shared.Add(new KeyValuePair<PlatformType, Hashtable>(type, content.shareParams));
+            Console.Error.WriteLine("[ShareSDK] would share to " + type + ": " + string.Join(" | ",
+                new[] { "title", "text", "url", "titleUrl", "imageUrl", "imagePath", "comment" }
+                    .Where(k => content.shareParams.ContainsKey(k)).Select(k => k + "=" + content.shareParams[k])));
+        }
+
+        private int Answer(EventHandler handler, PlatformType type, string message = null)
         {
             reqID++;
-            string message = type + " is not available here";
+            message = message ?? type + " is not available here";
             Debug.Log("[ShareSDK] " + message);
             if (handler != null)
             {

@@ -84,9 +84,9 @@ namespace SuperScrollView
             // ask for its list as soon as it is enabled.
             bool prefabActive = prefab.activeSelf;
             prefab.SetActive(false);
+            // The copy keeps its "(Clone)" name, as the widget leaves it.
             GameObject go = Instantiate(prefab, ContentTransform, false);
             prefab.SetActive(prefabActive);
-            go.name = itemPrefabName;
             LoopListViewItem2 item = go.GetComponent<LoopListViewItem2>();
             if (item == null)
             {

@@ -1,4 +1,4 @@
-// Stand-in for the WebViewObject native web view (gree/unity-webview): records the URL it is asked to show; nothing is fetched or rendered here.
+// Stand-in for the WebViewObject native web view (gree/unity-webview): records and reports (on the error output) the URL it is asked to show; nothing is fetched or rendered here.
 using System;
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public class WebViewObject : MonoBehaviour
     public void LoadURL(string url)
     {
         this.url = url;
-        Debug.Log("[WebView] " + url);
+        Console.Error.WriteLine("[WebView] " + url);
     }
 
     public void EvaluateJS(string js)
