@@ -46,6 +46,8 @@ namespace Player
                     + " prefabGameDetailsDlg=@Prefabs/UI/GameDetailsDlg prefabSearchDlg=@Prefabs/UI/SearchDlg prefabWebViewDlg=@Prefabs/UI/WebView",
                 "/Canvas/UIRoot/ReUseUI/OtherPlayer: OtherPlayerDlg verticalValues.avatar=ImageVBg/Avatar verticalValues.head=ImageVBg/Head verticalValues.tName=ImageVBg/Name verticalValues.tMeili=ImageVBg/Meili verticalValues.titleBg=ImageVBg/TitleBg verticalValues.tTitle=ImageVBg/TitleBg/Title verticalValues.imageVIP=ImageVBg/VIP",
                 "/Canvas/UIRoot/ReUseUI/OtherPlayer/ImageVBg/ImageScrollView/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/OtherPlayerItem SG.InitOnStart",
+                "/Canvas/UIRoot/ReUseUI/OtherPlayer/ImageVBg/Avatar: Image AsyncImageDownload",
+                "/Canvas/UIRoot/ReUseUI/OtherPlayer/ImageVBg/Head: RectangleImage AsyncImageDownload",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg m_view=ScrollRect player_drop=FilterGroup/Player time_drop=FilterGroup/Time difficulty_drop=FilterGroup/Difficulty"
                     + " emptyBg=EmptyBg transFilterGroup=FilterGroup",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/EmptyBg: ",
@@ -99,7 +101,8 @@ namespace Player
                 "/Canvas/Personal: PersonalDlg userData=Info/Name,Info/Exp,Info/Meili,Info/Gold,Info/Diamond,Info/Standings,Info/Win,Info/Total,Info/Score,Info/Escape,Info/Level,Info/Title"
                     + " userHead=Head musicBtn=Music AudioBtn=Audio",
                 "/Canvas/Personal/Head: RectangleImage AsyncImageDownload",
-                "!/Canvas/Personal/Nickname: ",
+                // the nickname dialog is found by GameObject.Find when it opens: the page holds it shown
+                "/Canvas/Personal/Nickname: ",
                 "/Canvas/Personal/Nickname/ImageBG/InputField: InputField",
                 "!/Canvas/Personal/ChangeHead: AvatarChangeDlg buttonClose=BtnClose buttonGo=BtnGo preview=Preview diamondCost=Cost",
                 "/Canvas/Personal/ChangeHead/Cost: Text",
@@ -107,6 +110,8 @@ namespace Player
                 "/Canvas/TitleOption/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItem SG.InitOnStart",
                 "/Canvas/OtherPlayer: OtherPlayerDlg verticalValues.avatar=ImageVBg/Avatar verticalValues.head=ImageVBg/Head verticalValues.tName=ImageVBg/Name verticalValues.tMeili=ImageVBg/Meili verticalValues.titleBg=ImageVBg/TitleBg verticalValues.tTitle=ImageVBg/TitleBg/Title verticalValues.imageVIP=ImageVBg/VIP",
                 "/Canvas/OtherPlayer/ImageVBg/ImageScrollView/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/OtherPlayerItem SG.InitOnStart",
+                "/Canvas/OtherPlayer/ImageVBg/Avatar: Image AsyncImageDownload",
+                "/Canvas/OtherPlayer/ImageVBg/Head: RectangleImage AsyncImageDownload",
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",

@@ -87,6 +87,21 @@ namespace GameServer
         // game id -> user id -> 1 recommends, -1 does not
         readonly Dictionary<int, Dictionary<int, int>> recommendations = new Dictionary<int, Dictionary<int, int>>();
 
+        /// <summary>Puts a news item on top of the feed: a web page, or with a game id the battle report whose record file is at url.</summary>
+        public NewsItem AddNews(string title, string url, int gameId = 0)
+        {
+            lock (Sync)
+            {
+                NewsItem n = new NewsItem
+                {
+                    Id = News.Count == 0 ? 1 : News.Max(x => x.Id) + 1, Title = title, Url = url, Type = gameId > 0 ? 2 : 1, GameId = gameId,
+                    Owner = "桌游小编", Date = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.f"),
+                };
+                News.Insert(0, n);
+                return n;
+            }
+        }
+
         /// <summary>The uploaded file at that address (null when there is none).</summary>
         public byte[] Upload(string url)
         {
@@ -213,7 +228,8 @@ namespace GameServer
 
         static JsonNode NewsJson(NewsItem n) => new JsonObject
         {
-            ["id"] = n.Id, ["infoTitle"] = n.Title, ["infoTitleImageUrl"] = n.ImageUrl, ["infoUrl"] = n.Url, ["infoOwnerId"] = 0,
+            // a battle report's record address goes encrypted, as the client decrypts it
+            ["id"] = n.Id, ["infoTitle"] = n.Title, ["infoTitleImageUrl"] = n.ImageUrl, ["infoUrl"] = n.Type == 1 ? n.Url : Des.Encrypt(n.Url), ["infoOwnerId"] = 0,
             ["infoOwner"] = n.Owner, ["infoCreateDate"] = n.Date, ["commentNum"] = 0, ["infoType"] = n.Type, ["gameid"] = n.GameId,
         };
 

@@ -14,6 +14,7 @@ namespace GameServer
             "  end ROOMID          the game in that room is over: the room waits again\n" +
             "  release VERSION [URL] tell clients older than VERSION of that release\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
+            "  news TITLE URL [GAMEID] a news item: a web page, or with GAMEID the battle report whose record is at URL\n" +
             "  rooms | users | help | quit";
 
         public static int Main(string[] args)
@@ -96,6 +97,14 @@ namespace GameServer
                         return "account " + a[1] + " exists";
                     User u = server.AddUser(a[1], a[2], a.Length > 3 ? a[3] : a[1]);
                     return $"user {u.Id} {u.Account} {u.Nickname}";
+                }
+                case "news":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 3)
+                        return "news TITLE URL [GAMEID]";
+                    NewsItem n = server.AddNews(a[1], a[2], a.Length > 3 ? int.Parse(a[3]) : 0);
+                    return $"news {n.Id} {(n.Type == 1 ? "page" : "battle report of " + GameInfo.NameOf(n.GameId))}: {n.Title}";
                 }
                 case "rooms":
                     lock (server.Sync)
