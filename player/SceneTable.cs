@@ -101,6 +101,8 @@ namespace Player
                 "/Canvas/Personal: PersonalDlg userData=Info/Name,Info/Exp,Info/Meili,Info/Gold,Info/Diamond,Info/Standings,Info/Win,Info/Total,Info/Score,Info/Escape,Info/Level,Info/Title"
                     + " userHead=Head musicBtn=Music AudioBtn=Audio",
                 "/Canvas/Personal/Head: RectangleImage AsyncImageDownload",
+                "/Canvas/Personal/Music: Image Button ToggleButtonController",
+                "/Canvas/Personal/Audio: Image Button ToggleButtonController",
                 // the nickname dialog is found by GameObject.Find when it opens: the page holds it shown
                 "/Canvas/Personal/Nickname: ",
                 "/Canvas/Personal/Nickname/ImageBG/InputField: InputField",
