@@ -463,7 +463,8 @@ namespace Player
             ["Prefabs/TitleItem"] = "TitleItem textName=Name imgBtn=Button",
             ["Prefabs/OtherPlayerItem"] = "OtherPlayerItem",
             ["Prefabs/UI/GameDetailsDlg"] = "GameDetailsDlg imgIcon=Icon imgCover=Cover txtName=Name txtDetail=Detail txtDescription=Description txtRecommendNum=Recommend/Num"
-                + " txtUnRecommendNum=UnRecommend/Num btnStart=BtnStart AsyncImageDownload",
+                + " txtUnRecommendNum=UnRecommend/Num btnStart=BtnStart txtCommentNum=CommentNum inputComment=Comment/Input commentRoot=Comments commentItem=@Prefabs/CommentItem AsyncImageDownload",
+            ["Prefabs/CommentItem"] = "; TextName: Text; TextContent: Text; TextTime: Text",
             ["Prefabs/UI/SearchDlg"] = "SearchDlg buttonCleanInput=ImageTop/BtnClean inputSearch=ImageTop/InputSearch m_view=ScrollRect; ScrollRect: ScrollRect m_Content=Viewport/Content LoopListView2"
                 + "; ScrollRect/Viewport/Content/GameItem: GameItem m_buttonUI=Button imgIcon=Icon txtName=Name txtDetail=Detail AsyncImageDownload LoopListViewItem2"
                 + "; ScrollRect/Viewport/Content/InfoItem: InfoItemUI m_buttonUI=Button AsyncImageDownload LoopListViewItem2; ScrollRect/Viewport/Content/InfoItem/TextName: Text",

@@ -1,9 +1,11 @@
+using System.Collections;
 using UnityEngine;
+using UnityEngine.Networking;
 using UnityEngine.UI;
 using LitJson;
 
 /// <summary>
-/// 桌游详情界面：介绍、评分、推荐，可打开视频/规则，可启动游戏
+/// 桌游详情界面：介绍、评分、推荐、玩家评论，可打开视频/规则，可启动游戏
 /// </summary>
 public class GameDetailsDlg : MonoBehaviour
 {
@@ -25,10 +27,19 @@ public class GameDetailsDlg : MonoBehaviour
     Text txtUnRecommendNum;
     [SerializeField]
     GameObject btnStart;
+    [SerializeField]
+    Text txtCommentNum;
+    [SerializeField]
+    InputField inputComment;
+    [SerializeField]
+    Transform commentRoot;      //评论列表
+    [SerializeField]
+    GameObject commentItem;     //评论项预设，子节点 TextName、TextContent、TextTime
 
     void Start()
     {
         Refresh();
+        StartCoroutine(RequestComments());
     }
 
     private void Refresh()
@@ -44,6 +55,7 @@ public class GameDetailsDlg : MonoBehaviour
         txtDescription.text = data.gameDescription;
         // 只有平台可玩的游戏可以启动
         btnStart.SetActive(data.gameBelongType == 1 && NetManager.Instance().systemConfigData.isOpenGame);
+        txtCommentNum.text = data.commentNum.ToString();
         RefreshRecommendNum();
     }
 
@@ -121,6 +133,98 @@ public class GameDetailsDlg : MonoBehaviour
         describeData.recommendNum = (int)data["recommendNum"];
         describeData.unRecommendNum = (int)data["unRecommendNum"];
         RefreshRecommendNum();
+    }
+
+    public void Onclick_Comment()
+    {
+        if (!UIRootManager.Instance.CheckLogin(gameObject)) return;
+
+        string comment = inputComment.text.Trim();
+        if (comment.Length == 0)
+        {
+            CommonFunc.ShowMessage("评论内容不能为空");
+            return;
+        }
+        StartCoroutine(SendComment(comment));
+    }
+
+    IEnumerator SendComment(string comment)
+    {
+        GameItemData data = NetManager.Instance().userData.DescribeData;
+        WWWForm form = new WWWForm();
+        form.AddField("version", Application.version);
+        form.AddField("boardGameId", data.id);
+        form.AddField("userid", NetManager.Instance().userData.userid);
+        form.AddField("comment", comment);
+        UnityWebRequest www = UnityWebRequest.Post(WebManager.BoardDomain + WebManager.CommentOnBoardGame, form);
+        www.timeout = WebManager.TimeOut;
+        yield return www.SendWebRequest();
+        JsonData jsonData = GetAnswer(www);
+        www.Dispose();
+        if (jsonData == null)
+        {
+            yield break;
+        }
+
+        inputComment.text = string.Empty;
+        data.commentNum++;
+        txtCommentNum.text = data.commentNum.ToString();
+        CommonFunc.ShowMessage("评论成功");
+        StartCoroutine(RequestComments());
+    }
+
+    /// <summary>
+    /// 评论列表，最新的在前
+    /// </summary>
+    IEnumerator RequestComments()
+    {
+        GameItemData data = NetManager.Instance().userData.DescribeData;
+        WWWForm form = new WWWForm();
+        form.AddField("version", Application.version);
+        form.AddField("boardGameId", data.id);
+        form.AddField("page", 1);
+        form.AddField("limit", 15);
+        UnityWebRequest www = UnityWebRequest.Post(WebManager.BoardDomain + WebManager.GetBoardGameComments, form);
+        www.timeout = WebManager.TimeOut;
+        yield return www.SendWebRequest();
+        JsonData jsonData = GetAnswer(www);
+        www.Dispose();
+        if (jsonData == null)
+        {
+            yield break;
+        }
+
+        foreach (Transform child in commentRoot)
+        {
+            Destroy(child.gameObject);
+        }
+        JsonData content = jsonData[CommonDefine.data][CommonDefine.content];
+        for (int i = 0; i < content.Count; i++)
+        {
+            GameObject item = Instantiate(commentItem, commentRoot, false);
+            item.SetActive(true);
+            item.transform.Find("TextName").GetComponent<Text>().text = (string)content[i]["nickname"];
+            item.transform.Find("TextContent").GetComponent<Text>().text = (string)content[i]["comment"];
+            item.transform.Find("TextTime").GetComponent<Text>().text = (string)content[i]["createDate"];
+        }
+    }
+
+    //请求成功时返回数据，失败时提示原因
+    JsonData GetAnswer(UnityWebRequest www)
+    {
+        if (www.isNetworkError || www.isHttpError)
+        {
+            CommonFunc.ShowMessage("网络异常，请稍后再试~!");
+            return null;
+        }
+
+        JsonData jsonData = JsonMapper.ToObject(www.downloadHandler.text);
+        if ((int)jsonData[CommonDefine.status] != (int)WebStatus.Success)
+        {
+            CommonFunc.ShowMessage((string)jsonData[CommonDefine.msg]);
+            return null;
+        }
+        return jsonData;
     }
 
     internal static void CreatGameDetailsDlg(Transform transCall, Transform transParent, GameObject prefab)

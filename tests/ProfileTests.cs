@@ -286,7 +286,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AGamesDetailsAreRecommendedOnceByALoggedInPlayerAndKeptForTheNextVisit()
+        public void AGamesDetailsTakeALoggedInPlayersRecommendationAndCommentAndKeepThemForTheNextVisit()
         {
             const string Details = "/Canvas/UIRoot/ReUseUI/GameDetailsDlg";
             using (var game = new Game())
@@ -313,6 +313,17 @@ namespace Tests
                 game.Wait(1);
                 Assert.Contains("Num [Text \"1\"]", Show(game, Details + "/Recommend"));
                 Assert.Contains("Num [Text \"0\"]", Show(game, Details + "/UnRecommend"));
+
+                // a comment: an empty one is refused, a said one heads the list
+                Player.Commands.Type(Details + "/Comment/Input", " ");
+                game.Run("call " + Details + " GameDetailsDlg.Onclick_Comment");
+                Says(game, "评论内容不能为空");
+                game.Run("type " + Details + "/Comment/Input 城堡拼起来真好玩");
+                game.Run("call " + Details + " GameDetailsDlg.Onclick_Comment");
+                Says(game, "评论成功");
+                game.Wait(1);
+                Assert.Contains("TextContent [Text \"城堡拼起来真好玩\"]", Show(game, Details + "/Comments"));
+                Assert.Contains("CommentNum [Text \"1\"]", Show(game, Details));
                 game.Run("call " + Details + " GameDetailsDlg.Onclick_Return");
                 game.Wait(0.5f);
                 Assert.True(game.Find("/Canvas/UIRoot/MainPanel").activeSelf);
@@ -322,6 +333,7 @@ namespace Tests
                 game.Run("click \"" + GameList + "/GameItem(Clone)/Button\"");
                 game.Wait(1);
                 Assert.Equal(1, NetManager.Instance().userData.DescribeData.recommendStatus);
+                Assert.Contains("TextName [Text \"alice\"]", Show(game, Details + "/Comments"));
                 game.Run("call " + Details + " GameDetailsDlg.Onclick_Recommend -1");
                 game.Wait(1);
                 Assert.Contains("Num [Text \"0\"]", Show(game, Details + "/Recommend"));

@@ -86,6 +86,8 @@ namespace GameServer
         readonly Dictionary<int, HashSet<int>> heldHonors = new Dictionary<int, HashSet<int>>();
         // game id -> user id -> 1 recommends, -1 does not
         readonly Dictionary<int, Dictionary<int, int>> recommendations = new Dictionary<int, Dictionary<int, int>>();
+        // game id -> its comments, oldest first
+        readonly Dictionary<int, List<JsonObject>> comments = new Dictionary<int, List<JsonObject>>();
 
         /// <summary>Puts a news item on top of the feed: a web page, or with a game id the battle report whose record file is at url.</summary>
         public NewsItem AddNews(string title, string url, int gameId = 0)
@@ -207,6 +209,7 @@ namespace GameServer
             item["gameGrade"] = c.Grade;
             item["gameDescription"] = c.Description;
             item["gameIntro"] = c.Description;
+            item["commentNum"] = comments.TryGetValue(g.Id, out List<JsonObject> said) ? said.Count : 0;
             item["recommendStatus"] = votes != null && votes.TryGetValue(userId, out int mine) ? mine : 0;
             item["recommendNum"] = votes?.Values.Count(v => v == 1) ?? 0;
             item["unRecommendNum"] = votes?.Values.Count(v => v == -1) ?? 0;
@@ -287,6 +290,31 @@ namespace GameServer
                             .Select(g => (JsonNode)GameItemJson(g)).ToArray())
                         : new JsonArray(News.Where(n => cond.Length > 0 && n.Title.Contains(cond)).Select(NewsJson).ToArray());
                     return Services.Plain(new JsonObject { ["type"] = type, ["page"] = 1, ["content"] = content });
+                }
+                case "encyclopaedia/GetBoardGameComments":
+                {
+                    int page = Math.Max(1, F("page", 1));
+                    int limit = Math.Max(1, F("limit", 15));
+                    comments.TryGetValue(F("boardGameId"), out List<JsonObject> said);
+                    JsonArray content = new JsonArray((said ?? new List<JsonObject>()).AsEnumerable().Reverse().Skip((page - 1) * limit).Take(limit)
+                        .Select(x => x.DeepClone()).ToArray());
+                    return Services.Plain(new JsonObject { ["page"] = page, ["content"] = content });
+                }
+                case "encyclopaedia/CommentOnBoardGame":
+                {
+                    GameInfo g = GameInfo.Get(F("boardGameId"));
+                    string text = form.TryGetValue("comment", out string t) ? t.Trim() : "";
+                    if (g == null)
+                        return Services.Fail("游戏不存在");
+                    if (!users.TryGetValue(F("userid", -1), out User u))
+                        return Services.Fail("请先登录");
+                    if (text.Length == 0)
+                        return Services.Fail("评论内容不能为空");
+                    if (!comments.TryGetValue(g.Id, out List<JsonObject> said))
+                        comments[g.Id] = said = new List<JsonObject>();
+                    said.Add(new JsonObject { ["userid"] = u.Id, ["nickname"] = u.Nickname, ["comment"] = text, ["createDate"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm") });
+                    Log($"user {u.Nickname}({u.Id}) comments on {g.Name}: {text}");
+                    return Services.Plain(new JsonObject { ["commentNum"] = said.Count });
                 }
                 case "advertising/GetAds":
                     return Services.Plain(new JsonArray(Ads.Select(a => a.DeepClone()).ToArray()));
