@@ -230,10 +230,10 @@ namespace Tests
                 GameServer.User alice = LogIn(game, "alice");
                 string code = "WD" + alice.Id;
                 Assert.Contains("邀请码：" + code, Show(game, Personal + "/NavigationBar/PersonalData/Text"));
-                cn.sharesdk.unity3d.ShareSDK.Shared.Clear();
+                cn.sharesdk.unity3d.ShareSDK.SharedContents.Clear();
                 game.Run("call " + Personal + " MainUI_PersonalDlg.Onclick_Share");
                 game.Wait(0.5f);
-                var shared = cn.sharesdk.unity3d.ShareSDK.Shared.Single();
+                var shared = cn.sharesdk.unity3d.ShareSDK.SharedContents.Single();
                 Assert.Equal(cn.sharesdk.unity3d.PlatformType.WeChat, shared.Key);
                 Assert.Contains(code, (string)shared.Value["comment"]);
                 Assert.Equal("http://wd.boardgame-service.example/download", shared.Value["url"]);

@@ -175,11 +175,13 @@ namespace GameServer
                     string url = Services.Str(q, "iconurl");
                     if (!uploads.ContainsKey(url))
                         return Services.Fail("头像不存在");
-                    if (me.Stone < IconCost)
+                    // a VIP changes it for free
+                    int cost = IsVip(me.Id) ? 0 : IconCost;
+                    if (me.Stone < cost)
                         return Services.Fail("宝石不足");
-                    me.Stone -= IconCost;
+                    me.Stone -= cost;
                     me.IconUrl = url;
-                    Log($"user {me.Nickname}({me.Id}) wears the icon {url} ({IconCost} diamonds)");
+                    Log($"user {me.Nickname}({me.Id}) wears the icon {url} ({cost} diamonds)");
                     return Services.Ok();
                 }
                 case "GetAllUserHonor":

@@ -1,5 +1,6 @@
 // Stand-in for the ShareSDK social-share SDK (Mob.com, cn.sharesdk.unity3d): the phone has a WeChat client but nothing leaves this
-// machine: a share is reported (what would be shared, on the error output) and answers that it failed; sign-in is not available.
+// machine: a share is reported (what would be shared, on the error output) and answers that it failed (a test may play a shared
+// post); sign-in is not available.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,7 +11,8 @@ namespace cn.sharesdk.unity3d
 {
     /// <summary>
     /// The SDK's component. WeChat is installed, QQ is not. A share is reported and kept in
-    /// Shared, then answers its handler with Fail; a user-info request answers Fail ("not available here").
+    /// SharedContents, then answers its handler with Fail (Success when a test plays a shared post);
+    /// a user-info request answers Fail ("not available here").
     /// </summary>
     public class ShareSDK : MonoBehaviour
     {
@@ -19,10 +21,13 @@ namespace cn.sharesdk.unity3d
         public EventHandler shareHandler;
         public EventHandler showUserHandler;
 
+        /// <summary>Set only by a test playing the platforms: a share is posted (answers Success).</summary>
+        public static bool SharedByTest;
+
         private int reqID;
 
         /// <summary>What was handed to the SDK to share: the platform and the content's parameters.</summary>
-        public static readonly List<KeyValuePair<PlatformType, Hashtable>> Shared = new List<KeyValuePair<PlatformType, Hashtable>>();
+        public static readonly List<KeyValuePair<PlatformType, Hashtable>> SharedContents = new List<KeyValuePair<PlatformType, Hashtable>>();
 
         public void InitSDK(string appKey, string appSecret)
         {
@@ -46,7 +51,7 @@ namespace cn.sharesdk.unity3d
         public int ShareContent(PlatformType type, ShareContent content)
         {
             Report(type, content);
-            return Answer(shareHandler, type, type + ": nothing is sent from here");
+            return SharedByTest ? Shared(type) : Answer(shareHandler, type, type + ": nothing is sent from here");
         }
 
         /// <summary>The user picks the first platform of the list.</summary>
@@ -54,12 +59,23 @@ namespace cn.sharesdk.unity3d
         {
             PlatformType type = platforms != null && platforms.Length > 0 ? platforms[0] : PlatformType.WeChat;
             Report(type, content);
-            return Answer(shareHandler, type, type + ": nothing is sent from here");
+            return SharedByTest ? Shared(type) : Answer(shareHandler, type, type + ": nothing is sent from here");
+        }
+
+        private int Shared(PlatformType type)
+        {
+            reqID++;
+            Debug.Log("[ShareSDK] shared to " + type);
+            if (shareHandler != null)
+            {
+                shareHandler(reqID, ResponseState.Success, type, new Hashtable());
+            }
+            return reqID;
         }
 
         private static void Report(PlatformType type, ShareContent content)
         {
-            Shared.Add(new KeyValuePair<PlatformType, Hashtable>(type, content.shareParams));
+            SharedContents.Add(new KeyValuePair<PlatformType, Hashtable>(type, content.shareParams));
             Console.Error.WriteLine("[ShareSDK] would share to " + type + ": " + string.Join(" | ",
                 new[] { "title", "text", "url", "titleUrl", "imageUrl", "imagePath", "comment" }
                     .Where(k => content.shareParams.ContainsKey(k)).Select(k => k + "=" + content.shareParams[k])));
