@@ -78,6 +78,13 @@ namespace Player
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/AccountLine/Account: InputField",
                 "/Canvas/UIRoot/ReUseUI/Login/LoginPanel/PasswordLine/Password: InputField",
                 "!/Canvas/UIRoot/ReUseUI/OtherPlayer: ",
+                "!/Canvas/UIRoot/ReUseUI/RecommendRecord: RecommendRecordDlg btnNew=ButtonNew btnHot=ButtonHot",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonNew: Image Button",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonNew/Text: Text",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot: Image Button",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/ButtonHot/Text: Text",
+                "/Canvas/UIRoot/ReUseUI/RecommendRecord/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RecommendRecordItem SG.InitOnStart",
+                "!/Canvas/UIRoot/ReUseUI/RecommendRecord/Share: ShareRecordDlg",
                 "/Canvas/UIRoot/PopWindow: ",
                 "!/Canvas/Personal: ",
                 "/Canvas/UIRoot: UIRootManager prefabUnlockGameDlg=@Prefabs/UI/UnlockGameDlg",
@@ -118,6 +125,22 @@ namespace Player
                 "/Canvas/OtherPlayer/ImageVBg/Head: RectangleImage AsyncImageDownload",
                 "!/Canvas/OtherPlayer: ",
                 "!/Canvas/NotEnoughGold: NotEnoughGoldDlg",
+                "!/Canvas/Achievement: AchievementDlg total=ImageBg/TextTotal",
+                "/Canvas/Achievement/ImageBg/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/AchievementItem SG.InitOnStart",
+                "!/Canvas/Rank: RankDlg btns=ImageTop/ButtonMeili,ImageTop/ButtonScore,ImageTop/ButtonBattleScore",
+                "/Canvas/Rank/ImageTop/ButtonMeili: Image Button",
+                "/Canvas/Rank/ImageTop/ButtonScore: Image Button",
+                "/Canvas/Rank/ImageTop/ButtonBattleScore: Image Button",
+                "/Canvas/Rank/ImageBg/TextInfo: Text",
+                "/Canvas/Rank/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RankItem SG.InitOnStart",
+                "!/Canvas/RecordInfo: RecordInfoDlg recordInfoItemPrefab=@Prefabs/RecordInfoItem askDlg=AskDlg onListDlg=OnListDlg",
+                "/Canvas/RecordInfo/Scroll View: ScrollRect",
+                "!/Canvas/RecordInfo/AskDlg: ",
+                "/Canvas/RecordInfo/AskDlg/TextContent: Text",
+                "!/Canvas/RecordInfo/OnListDlg: ",
+                "/Canvas/RecordInfo/OnListDlg/InputField: InputField",
+                "/Canvas/RecordInfo/OnListDlg/TextTip: Text",
+                "!/Canvas/RecordInfo/Share: ShareRecordDlg",
                 "/Canvas/GameTitleCache: GameTitleCache",
                 "!/Canvas/BuyRoomCard: BuyRoomCardDlg inputField=InputField",
                 "!/Canvas/Personal/StoneExchangeGoldDlg: StoneExchangeGoldDlg inputField=ImageBG/InputField",
@@ -263,26 +286,41 @@ namespace Player
                 "/Main Camera: Camera",
                 "/Game/SpriteManager: SpriteManager",
                 "/Game/AudioManager: Duel_AudioManager",
-                "/Canvas/PanelPlayerOpponentInfo: Duel_PanelPlayerInfo AsyncImageDownload",
-                "/Canvas/PanelPlayerSelfInfo: Duel_PanelPlayerInfo AsyncImageDownload",
+                "/Canvas/PanelPlayerOpponentInfo: AsyncImageDownload Duel_PanelPlayerInfo panelPlayerWondersCard=PanelPage/Wonders panelPlayerEraCard=PanelPage/Card panelPlayerDevelopCard=PanelPage/Develop",
+                "/Canvas/PanelPlayerOpponentInfo/PanelPage/Wonders: Duel_PanelPlayerWondersCard panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard playerDiff=oppo",
+                "/Canvas/PanelPlayerSelfInfo: AsyncImageDownload Duel_PanelPlayerInfo panelPlayerWondersCard=PanelPage/Wonders panelPlayerEraCard=PanelPage/Card panelPlayerDevelopCard=PanelPage/Develop",
+                "/Canvas/PanelPlayerSelfInfo/PanelPage/Wonders: Duel_PanelPlayerWondersCard panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard playerDiff=self",
+            }.Concat(new[] { "Opponent", "Self" }.SelectMany(side => new[] {
+                "/Canvas/PanelPlayer" + side + "Info/PanelPage/Card: Duel_PanelPlayerEraCard",
+            }.Concat(Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayer" + side + "Info/PanelPage/Develop/" + i + "/Image: Image")))).Concat(new[] {
                 "!/Canvas/GameGuide: Duel_Guide",
+            }).Concat(Enumerable.Range(0, 17).Select(i => "!/Canvas/GameGuide/Step_" + i + ": ")).Concat(new[] {
                 "!/Canvas/PanelGuideNotice: Duel_PanelGuideNotice",
                 "!/Canvas/PanelBuildEraCard: Duel_PanelBuildEraCard",
                 "!/Canvas/PanelConfirmWonderFoundation: Duel_PanelConfirmWonderFoundation",
                 "!/Canvas/PanelSelectWonderCard: Duel_PanelSelectWonderCard",
                 "!/Canvas/PanelSeeOrBuildWonderCard: Duel_PanelSeeOrBuildWonderCard",
                 "!/Canvas/PanelBuildDevelopCard: Duel_PanelBuildDevelopCard",
+            }).Concat(Enumerable.Range(0, 5).SelectMany(i => new[] {
+                "/Canvas/PanelBuildDevelopCard/Content/RightDevelop/Slot" + i + "/Image" + i + ": Image",
+                "/Canvas/PanelBuildDevelopCard/Content/RightDevelop/Slot" + i + "/ImageCircle: Image",
+            })).Concat(new[] {
                 "!/Canvas/PanelSelectNewEraPlayerStart: Duel_PanelSelectNewEraPlayerStart",
                 "!/Canvas/PanelSeeOrBuildEraCards: Duel_PanelSeeOrBuildEraCards",
                 "!/Canvas/PanelGameOver: Duel_PanelGameOver",
                 "!/Canvas/PanelAdmitGameDefeat: Duel_PanelAdmitGameDefeat",
                 "!/Canvas/PanelGameActionHint: Duel_PanelGameActionHint",
-                "/Game: Duel_Game panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
+                // the table card prefab: its face (EraCard) and highlight are its own children
+                "!/DuelPrefabs/TableEraCard: BoxCollider2D Duel_TableEraCard eraCard=EraCard highLightObject=HighLight",
+                "/DuelPrefabs/TableEraCard/EraCard: SpriteRenderer Duel_EraCard",
+                "/DuelPrefabs/TableEraCard/HighLight: SpriteRenderer",
+                "/Game/ResourceRoot: Duel_ResourceRoot prefab_TableEraCard=/DuelPrefabs/TableEraCard",
+                "/Game: Duel_Game resourceRoot=ResourceRoot panelPlayerOpponentInfo=/Canvas/PanelPlayerOpponentInfo panelPlayerSelfInfo=/Canvas/PanelPlayerSelfInfo " +
                     "panelSelectWonderCard=/Canvas/PanelSelectWonderCard panelBuildEraCard=/Canvas/PanelBuildEraCard " +
                     "panelSeeOrBuildWonderCard=/Canvas/PanelSeeOrBuildWonderCard panelBuildDevelopCard=/Canvas/PanelBuildDevelopCard " +
                     "panelSelectNewEraPlayerStart=/Canvas/PanelSelectNewEraPlayerStart panelSeeOrBuildEraCards=/Canvas/PanelSeeOrBuildEraCards " +
                     "panelGameOver=/Canvas/PanelGameOver panelAdmitGameDefeat=/Canvas/PanelAdmitGameDefeat panelGameActionHint=/Canvas/PanelGameActionHint",
-            },
+            }).ToArray(),
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
@@ -495,6 +533,15 @@ namespace Player
             ["Prefabs/UI/GameOver"] = "GameOverDlg",
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
+            ["Prefabs/AchievementItem"] = "AchievementItem achName=TextName content=TextContent title=TextReward progress=TextProgress btn=ButtonGet icon=ImageReward progressBar=ProgressBar",
+            ["Prefabs/RankItem"] = "RankItem AsyncImageDownload; TextName: Text; TextNum: Text; TextScore: Text; ImageHead: Image; ImageCup: Image",
+            ["Prefabs/RecordInfoItem"] = "RecordInfoItem Image; ButtonStore: Image Button; ImageStatus: Image; TextDate: Text; TextNewList: Text; TextHotList: Text" +
+                string.Concat(Enumerable.Range(0, 5).Select(i => "; Rows/" + i + "/TextName: Text; Rows/" + i + "/TextScore: Text; !Rows/" + i + "/ImageMe: Image")),
+            ["Prefabs/RecommendRecordItem"] = "RecommendRecordItem imgBg=ImageBg imgIcon=ImageIcon imgPlayerHeader1=Player1/ImageHead imgPlayerHeader2=Player2/ImageHead" +
+                " imgResult1=Player1/ImageResult imgResult2=Player2/ImageResult txtTitle=TextTitle txtDate=TextDate txtPlayerName1=Player1/TextName" +
+                " txtPlayerName2=Player2/TextName txtStanding1=Player1/TextStanding txtStanding2=Player2/TextStanding txtInfo=TextInfo" +
+                "; Player1/ImageHead: RectangleImage AsyncImageDownload; Player2/ImageHead: RectangleImage AsyncImageDownload",
+            ["Prefabs/UI/WatchShareRelayDlg"] = "WatchShareRelayDlg TextBy=TextBy Icon=Icon Time=Time Name=Name",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
         };
 
@@ -536,6 +583,8 @@ namespace Player
             EngineHost.NotInScenes.Add("GameOver");
             // a Dominion card's face ("front") is only ever the card prefab's own child, or one lifted out while dragged
             EngineHost.NotInScenes.Add("front");
+            // the shop panel is the Shop scene's own: the other scenes' canvases hold none
+            EngineHost.NotInScenes.Add("Shop");
             // the info page's ad carousel is an item its list makes; the scene holds none
             EngineHost.NotInScenes.Add("Ads(Clone)");
             // Dominion's end panel: a row for each of at most 4 players, and the 3 awards (exp, gold, standing)
@@ -618,7 +667,7 @@ namespace Player
             }
             if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
             {
-                info.SetValue(owner, Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                info.SetValue(owner, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, path) : Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                 return;
             }
             info.SetValue(owner, Target(info.FieldType, path, from));
@@ -645,6 +694,8 @@ namespace Player
 
         static object Target(Type type, string path, GameObject from)
         {
+            // an empty element is a slot the scene leaves unset
+            if (path.Length == 0) return null;
             // @PATH is the Resources asset at PATH
             if (path.StartsWith("@") && !(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return Resources.Load(path.Substring(1), type);
             GameObject target = path.StartsWith("@") ? (GameObject)Resources.Load(path.Substring(1)) : Make(path, from);
@@ -693,11 +744,14 @@ namespace Player
             GameObject prefab = new GameObject(name);
             string[] parts = components.Split(';');
             Fill(prefab, parts[0]);
-            // "; CHILD/PATH: Component ..." builds a child of the prefab
+            // "; CHILD/PATH: Component ..." builds a child of the prefab ("; !CHILD/PATH: ..." an inactive one)
             foreach (string child in parts.Skip(1))
             {
                 int colon = child.IndexOf(':');
-                Fill(Make(child.Substring(0, colon).Trim(), prefab), child.Substring(colon + 1));
+                string path = child.Substring(0, colon).Trim();
+                GameObject go = Make(path.TrimStart('!'), prefab);
+                Fill(go, child.Substring(colon + 1));
+                if (path.StartsWith("!")) go.SetActive(false);
             }
             return prefab;
         }
