@@ -522,7 +522,7 @@ namespace Player
             ["Prefabs/UI/SetTitleDlg"] = "SetTitleDlg; ImageBG/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItemInPK SG.InitOnStart",
             ["Prefabs/TitleItemInPK"] = "TitleItemInPK textName=Name imgBtn=Button",
             ["Prefabs/TitleItem"] = "TitleItem textName=Name imgBtn=Button",
-            ["Prefabs/OtherPlayerItem"] = "OtherPlayerItem",
+            ["Prefabs/OtherPlayerItem"] = "OtherPlayerItem AsyncImageDownload; ImageHead: RectangleImage",
             ["Prefabs/UI/GameDetailsDlg"] = "GameDetailsDlg imgIcon=Icon imgCover=Cover txtName=Name txtDetail=Detail txtDescription=Description txtRecommendNum=Recommend/Num"
                 + " txtUnRecommendNum=UnRecommend/Num btnStart=BtnStart txtCommentNum=CommentNum inputComment=Comment/Input commentRoot=Comments commentItem=@Prefabs/CommentItem AsyncImageDownload",
             ["Prefabs/CommentItem"] = "; TextName: Text; TextContent: Text; TextTime: Text",

@@ -131,6 +131,8 @@ namespace Tests
                 game.Run("call " + Personal + " MainUI_PersonalDlg.Onclick_CreatChooseAlbumCamera");
                 Says(game, "很抱歉图片识别不了，请更换图片~！");
                 Assert.Null(game.Find(PopWindow + "/ConfirmChangeAvatar"));
+                // the refusal's box goes first (a message shown in the frame the old box goes would go with it)
+                Assert.True(game.WaitFor(() => game.Find("/Canvas/messageBox") == null, 5));
 
                 XLPhotos.photoPath = Picture(400, 300);
                 game.Run("call " + Personal + " MainUI_PersonalDlg.Onclick_CreatChooseAlbumCamera");
