@@ -19,6 +19,7 @@ namespace GameServer
             "  racestate RACEID STATE [USERID...]  1 starts the race, 2 ends it with those users ranked first, second...\n" +
             "  give ACCOUNT GOLD DIAMONDS  add to that user's balances\n" +
             "  lock GAMEID GOLD DIAMONDS   that game must be unlocked for that price\n" +
+            "  news TITLE URL [GAMEID] a news item: a web page, or with GAMEID the battle report whose record is at URL\n" +
             "  rooms | users | help | quit";
 
         public static int Main(string[] args)
@@ -151,6 +152,14 @@ namespace GameServer
                         return "lock GAMEID GOLD DIAMONDS";
                     server.LockGame(int.Parse(a[1]), int.Parse(a[2]), int.Parse(a[3]));
                     return GameInfo.NameOf(int.Parse(a[1])) + " is locked until bought";
+                }
+                case "news":
+                {
+                    string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (a.Length < 3)
+                        return "news TITLE URL [GAMEID]";
+                    NewsItem n = server.AddNews(a[1], a[2], a.Length > 3 ? int.Parse(a[3]) : 0);
+                    return $"news {n.Id} {(n.Type == 1 ? "page" : "battle report of " + GameInfo.NameOf(n.GameId))}: {n.Title}";
                 }
                 case "rooms":
                     lock (server.Sync)
