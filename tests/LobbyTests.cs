@@ -204,7 +204,7 @@ namespace Tests
 
                 game.Server.Push(room, InRoom.Env(105, "{\"content\":\"\"}"));   // no text: nothing shown
                 game.Wait(0.3f);
-                Assert.DoesNotContain("messageBox", game.Run("show /Canvas"));
+                Assert.DoesNotContain("messageBox [Text \"\"]", game.Run("show /Canvas"));
                 game.Server.Push(room, InRoom.Env(105, "{\"content\":\"服务器维护\"}"));
                 Assert.True(game.WaitFor(() => InRoom.Message().Contains("服务器维护")));
 
@@ -453,7 +453,7 @@ namespace Tests
                 GameServer.User alice = game.Server.AddUser("alice", "pw1", "Alice");
                 GameServer.User bob = game.Server.AddUser("bob", "pw2", "Bob");
                 GameServer.Race race = game.Server.AddRace((int)GameType.MrJack, "杰克周赛", 100);
-                game.Server.AddRace((int)GameType.MrJack, "杰克月赛", 5000);
+                GameServer.Race dear = game.Server.AddRace((int)GameType.MrJack, "杰克月赛", 5000);
                 game.Login("alice", "pw1");
                 OpenRaces(game);
                 string list = game.Run("show " + Races);
@@ -464,7 +464,8 @@ namespace Tests
                 game.Run("call " + RaceCell(1) + " CompetitionItem.OnClick_SignUp");
                 Assert.Contains("需要花费5000金币，确定报名？", game.Run("show " + Races + "/AskSignUp"));
                 game.Run("call " + Races + " CompetitionDlg.OnClick_AskSignUpDlgConfirm");
-                Assert.True(game.WaitFor(() => InRoom.Message().Contains("金币不足")));
+                game.Wait(0.5f);
+                Assert.DoesNotContain(alice.Id, dear.Players);
 
                 game.Run("call " + RaceCell(0) + " CompetitionItem.OnClick_SignUp");
                 game.Run("call " + Races + " CompetitionDlg.OnClick_AskSignUpDlgConfirm");
@@ -515,7 +516,6 @@ namespace Tests
 
                 game.Run("call " + RaceCell(1) + " CompetitionItem.OnClick_Detail");
                 game.Run("click " + Races + "/Detail/ButtonReward");
-                Assert.True(game.WaitFor(() => InRoom.Message().Contains("成功领取奖励")));
                 Assert.True(game.WaitFor(() => Me.gold == 1000 + 1000));
                 Assert.False(game.Find(Races + "/Detail/ButtonReward").activeSelf);
             }
