@@ -171,9 +171,22 @@ namespace Player
             },
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/UIMain: MrJack_PanelMainUIController",
-                "/MrJack_Map: MrJack_Map",
-                "/SoundManager: MrJack_SoundManager AudioSource",
+                // the UI's layers; the game panel (the map) is the prefab MrJack/Prefabs/UI/UIGamePanel added to the bottom layer
+                "/UIMain/Camera: Camera",
+                "/UIMain/Camera/Canvas: Canvas CanvasScaler",
+                "/UIMain/Camera/Canvas/PanelMain: MrJack_PanelMainUIController _speakBtn=PanelTop/ButtonSpeak _louderBtn=PanelTop/ButtonLouder",
+                "/UIMain/Camera/Canvas/PanelMain/PanelBackground: ",
+                "/UIMain/Camera/Canvas/PanelMain/PanelBottom: ",
+                "/UIMain/Camera/Canvas/PanelMain/PanelTop: ",
+                "/UIMain/Camera/Canvas/PanelMain/PanelTop/ButtonSpeak: Image Button",
+                "/UIMain/Camera/Canvas/PanelMain/PanelTop/ButtonLouder: Image Button",
+                "/UIMain/Camera/Canvas/PanelMain/PanelMask: Image",
+                "!/UIMain/Camera/Canvas/PanelMain/PanelCanoperate: Image",
+                "!/UIMain/Camera/Canvas/PanelMain/PanelPopupWindow: ",
+                "/UIMain/Camera/Canvas/PanelMain/PanelPopupTip: ",
+                "/UIMain/Camera/Canvas/PanelMain/PanelToast: ",
+                "!/UIMain/Camera/Canvas/PanelMain/PanelDebug: ",
+                "/SoundManager: MrJack_SoundManager efxSource=Efx musicSource=Music",
             },
             ["Dominion"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController Dominion_GameProcedure cardPrefabs=" + string.Join(",", Enum.GetNames(typeof(CardKind)).Select(c => "/DominionCards/" + c)),
@@ -458,6 +471,7 @@ namespace Player
                 string name = prefab.Key.Substring(prefab.Key.LastIndexOf('/') + 1), components = prefab.Value;
                 EngineHost.RegisterResource(prefab.Key, () => MakePrefab(name, components));
             }
+            MrJack_Prefabs.Register();
         }
 
         static void Build(string[] lines)

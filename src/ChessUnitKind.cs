@@ -28,8 +28,8 @@ public enum ChessUnitKind
     cap0 = 15,
     cap1 = 16,
 
-    //警戒线
-    PoliceBoardA = 17,
-    PoliceBoardB = 18,
-    PoliceBoardEmpty = 19
+    //警戒线（重连数据中 19、20 是放好的警戒线，21 是空的警戒线位置）
+    PoliceBoardA = 19,
+    PoliceBoardB = 20,
+    PoliceBoardEmpty = 21
 }

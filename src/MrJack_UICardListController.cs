@@ -168,7 +168,7 @@ public class MrJack_UICardListController : MonoBehaviour {
 
         // Only the inspector sees the culprit's face. The other side sees the card back and a
         // neutral message.
-        if (MrJack_GameDefaultManager.Instance._roleKind == RoleKind.Detective) {
+        if (MrJack_GameDefaultManager.Instance._roleKind == ROLE_KIND.INSPECTOR) {
             mNewCard.transform.Find("back").gameObject.SetActive(false);
             mNewCard.transform.Find("front").gameObject.SetActive(true);
 

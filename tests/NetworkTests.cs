@@ -99,7 +99,7 @@ namespace Tests
                     game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
                     bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
                     Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
-                    Assert.True(bob.WaitFor("/MrJack_Map/bg_border/RoomInfo", "杰克房"));
+                    Assert.True(bob.WaitFor("/UIMain/Camera/Canvas/PanelMain/PanelBottom/UIGamePanel/bg_border/RoomInfo", "杰克房"));
 
                     // the server's game part: a pushed message reaches MrJack's handler
                     int roomId = Me.curRoomData.roomid;

@@ -125,6 +125,7 @@ namespace UnityEngine
         internal static int AssetArrayLength = 64;
 
         internal static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>();
+        internal static readonly HashSet<string> Empty = new HashSet<string>();
 
         static int LengthFor(FieldInfo f, Type element)
         {
@@ -157,6 +158,7 @@ namespace UnityEngine
             object v = f.GetValue(owner);
             if (typeof(Object).IsAssignableFrom(ft))
             {
+                if (Empty.Contains(f.DeclaringType.Name + "." + f.Name)) return;
                 if (v == null || !Object.IsAlive((Object)v)) f.SetValue(owner, Make(ft, owner, f.Name, depth));
                 return;
             }

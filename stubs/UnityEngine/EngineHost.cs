@@ -30,6 +30,9 @@ namespace UnityEngine
         /// <summary>Length of the placeholder array or list made for one field, named "Class.field" (e.g. "Art_PanelTable.objectBidPos").</summary>
         public static void SetPlaceholderLength(string classDotField, int length) => Placeholders.Lengths[classDotField] = length;
 
+        /// <summary>A serialized object field, "Class.field", that the scenes leave empty: it stays null instead of getting a placeholder.</summary>
+        public static void LeaveEmpty(string classDotField) => Placeholders.Empty.Add(classDotField);
+
         /// <summary>Transform.Find / GetChild / GameObject.Find make placeholders for what does not exist
         /// (never inside a scene builder, where they answer null as in Unity).</summary>
         public static bool MakePlaceholders { get => Life.s_MakePlaceholders; set => Life.s_MakePlaceholders = value; }
