@@ -292,11 +292,11 @@ namespace Player
 
         static UnityEngine.Object ConfirmWindow()
         {
-            GameObject window = Panel("UIConfirmWindow", typeof(RectTransform));
-            Child(window, "LabelText", typeof(Text));
-            Child(window, "ConfirmBtn", typeof(Image), typeof(Button));
-            Child(window, "CancelBtn", typeof(Image), typeof(Button));
-            window.AddComponent<UIConfirmWindowController>();
+            GameObject window = Panel("UIConfirmWindow", typeof(RectTransform), typeof(UIConfirmWindowController));
+            var script = window.GetComponent<UIConfirmWindowController>();
+            script._labelText = Child(window, "LabelText", typeof(Text)).GetComponent<Text>();
+            script._confirmBtn = Child(window, "ConfirmBtn", typeof(Image), typeof(Button)).GetComponent<Button>();
+            script._cancelBtn = Child(window, "CancelBtn", typeof(Image), typeof(Button)).GetComponent<Button>();
             return window;
         }
 

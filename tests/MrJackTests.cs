@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using System.Linq;
+using LitJson;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests
+{
+    public class MrJackTests
+    {
+        const string Panel = "/UIMain/Camera/Canvas/PanelMain";
+        const string Map = Panel + "/PanelBottom/UIGamePanel";
+        const string Cards = Panel + "/PanelTop/UICardListPanel";
+        const string Tiles = Map + "/map_root_mask/map_root/map/";
+        const string Chess = Map + "/map_root_mask/map_root/chess/";
+        readonly ITestOutputHelper output;
+        public MrJackTests(ITestOutputHelper output) { this.output = output; }
+
+        /// <summary>The server's part: a room message of the game (code 300), from the server.</summary>
+        static void Push(Game game, string body)
+        {
+            var msg = new JsonData();
+            msg["code"] = 300;
+            msg["body"] = body;
+            msg["fromserver"] = true;
+            game.Server.Push(NetManager.Instance().userData.curRoomData.roomid, msg.ToJson());
+        }
+
+        static string[] Actions(List<string> sent, string action)
+        {
+            lock (sent) return sent.Where(t => t.Contains("\\\"action\\\":\\\"" + action + "\\\"")).ToArray();
+        }
+
+        static MrJack_ChessUnit Piece(Game game, string name) => game.Find(Chess + name).GetComponent<MrJack_ChessUnit>();
+
+        static int TileOf(Game game, string name) => Piece(game, name)._standAtMapTransform.GetComponent<MrJack_MapUnit>()._mapNumber;
+
+        /// <summary>The robot room from the Hall's AI button; the server makes this player Jack and the robot the detective.</summary>
+        static int StartRobotGame(Game game, List<string> sent)
+        {
+            MrJack_GameDefaultManager.Instance = null;
+            game.EnterHall(7);
+            game.Server.RoomMessage += (r, u, t) => { lock (sent) sent.Add(t); };
+            Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+            game.WaitForScene("MrJack");
+            game.Wait(1);
+            int me = NetManager.Instance().userData.userid;
+            Push(game, "{\"action\":\"allocation_role\",\"userid\":\"" + me + "\",\"jack_cards\":\"3,1,5,2,8,4,7,6\"}");
+            return me;
+        }
+
+        [Fact]
+        public void RobotRoomJackDrawsHisIdentityMovesSmithAndALampAndEndsTheRound()
+        {
+            using (var game = new Game())
+            {
+                var sent = new List<string>();
+                int me = StartRobotGame(game, sent);
+                game.Wait(2.5f);
+                Assert.Contains("IdentityTxt [Text \"本局你的身份是: 杰克\"]", Player.Commands.Show(Panel + "/PanelPopupTip"));
+                Assert.Contains("RivalNameTxt [Text \"机器人\"]", Player.Commands.Show(Map + "/Left_bar"));
+                game.Wait(2);
+
+                // Jack draws his identity from the face-down cards: Miss Stealthy; only he sees its face
+                Player.Commands.Click(Cards + "/InnocentCardList/CardList/Miss_Stealthy/back");
+                game.Wait(6);
+                Assert.Single(Actions(sent, "jack_choose_card"), t => t.Contains("\\\"jack_choose_card\\\":6"));
+                Assert.Equal(ChessUnitKind.Miss_Stealthy, MrJack_GameDefaultManager.Instance._jackChessUnitKind);
+                Assert.Contains("JackRole\n    JackCard\n      front", Player.Commands.Show(Map + "/Left_bar/JackCard"));
+
+                // the server deals the day's cards; the robot (detective) plays Holmes and walks him one step
+                Push(game, "{\"action\":\"system_allocation_card\",\"userid\":\"0\",\"game_cards\":\"1,4,2,6,3,5,7,8\"}");
+                game.Wait(3);
+                Assert.Contains("Text [Text \"对手正在选择中......\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
+                Push(game, "{\"action\":\"player_choosed_card\",\"userid\":\"0\",\"player_choosed_card\":1}");
+                game.Wait(4);
+                Push(game, "{\"action\":\"search_route\",\"userid\":\"0\",\"move_chess\":1,\"route_form\":1,\"chess_kind\":\"person\"}");
+                game.Wait(1);
+                Push(game, "{\"action\":\"move_chess\",\"userid\":\"0\",\"move_chess\":1,\"target_position\":39,\"chess_kind\":\"person\",\"IsGoodlayCall\":0}");
+                game.Wait(3);
+                Assert.Equal(39, TileOf(game, "Sherlock_Holmes"));
+                Push(game, "{\"action\":\"end_round\",\"userid\":\"0\",\"day\":1,\"round\":2,\"isAddedDay\":0}");
+                game.Wait(3);
+
+                // Jack's pick: Holmes is played already, John Smith is taken; he moves first, then his skill
+                Assert.Contains("Text [Text \"请选择本天的第一张角色卡\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/Sherlock_Holmes/front");
+                game.Wait(1);
+                Assert.Empty(Actions(sent, "player_choosed_card"));
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/John_Smith/front");
+                game.Wait(4);
+                Assert.Single(Actions(sent, "player_choosed_card"), t => t.Contains("\\\"player_choosed_card\\\":4"));
+                Assert.Contains("选择一个路灯，将其移动到一个熄灭的路灯处", Player.Commands.Show(Panel + "/PanelPopupWindow/MessageBox"));
+                Player.Commands.Click(Panel + "/PanelPopupWindow/MessageBox/MainBox/CancelBtn");
+                game.Wait(2);
+                Assert.Single(Actions(sent, "search_route"));
+                // an exit is not on his way (and he is not Jack): the click does nothing
+                Player.Commands.Click(Tiles + "0");
+                game.Wait(1);
+                Assert.Empty(Actions(sent, "move_chess"));
+                Player.Commands.Click(Tiles + "40");
+                game.Wait(4);
+                Assert.Single(Actions(sent, "move_chess"), t => t.Contains("\\\"target_position\\\":40,\\\"move_chess\\\":4,\\\"chess_kind\\\":\\\"person\\\""));
+                Assert.Equal(40, TileOf(game, "John_Smith"));
+
+                // the lamps blink: light 6 goes to the dark holder 105; then the round can end
+                Assert.Contains("select_effect", Player.Commands.Show(Chess + "light6"));
+                Player.Commands.Click(Chess + "light6");
+                game.Wait(2);
+                Assert.Contains(Actions(sent, "search_route_result"), t => t.Contains("\\\"search_route_result\\\":\\\"11,105\\\""));
+                Player.Commands.Click(Tiles + "105");
+                game.Wait(3);
+                Assert.Equal(105, TileOf(game, "light6"));
+                Assert.Equal("light6", game.Find(Tiles + "105").GetComponent<MrJack_MapUnit>()._putOnObject.name);
+                Assert.Contains("EndRoundBtn [Button]", Player.Commands.Show(Map + "/Right_bar"));
+                Player.Commands.Click(Map + "/Right_bar/EndRoundBtn");
+                game.Wait(1);
+                Assert.Single(Actions(sent, "end_round"), t => t.Contains("\\\"day\\\":1,\\\"round\\\":3,\\\"isAddedDay\\\":0"));
+
+                // the robot gives up: the game ends with Jack's win
+                Push(game, "{\"action\":\"game_end\",\"userid\":\"0\",\"winner\":0,\"overtype\":0,\"exp_" + me + "\":10,\"gold_" + me + "\":20,\"stand_" + me + "\":15}");
+                game.Wait(3);
+                string end = Player.Commands.Show(Panel + "/PanelPopupWindow/UIEndGamePanel");
+                output.WriteLine(end);
+                Assert.Contains("杰克成功逃走，杰克胜利！", end);
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
+                Player.Commands.Click(Panel + "/PanelPopupWindow/UIEndGamePanel/BtnRoot/ConfirmButton");
+                game.WaitForScene("Hall");
+                Assert.Equal("Hall", game.Scene);
+            }
+        }
+
+        static UserData Me => NetManager.Instance().userData;
+
+        static string GameCell() => "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[" +
+            Me.fightList.FindIndex(g => g.gameLaunchId == (int)GameType.MrJack) + "]\"";
+
+        [Fact]
+        public void OnlineTheDetectiveWalksHolmesOntoASuspectAndTheWrongCatchLosesTheGame()
+        {
+            using (var game = new Game())
+            {
+                MrJack_GameDefaultManager.Instance = null;
+                int alice = game.Server.AddUser("alice", "pw1", "Alice").Id;
+                int bob = game.Server.AddUser("bob", "pw2", "Bob").Id;
+                var sent = new List<string>();
+                game.Server.RoomMessage += (r, u, t) => { lock (sent) sent.Add(t); };
+                using (PlayerProcess bobPlayer = game.StartPlayer())
+                {
+                    bobPlayer.Login("bob", "pw2");
+                    game.Login("alice", "pw1");
+                    Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                    // Bob's room in the Hall; Alice joins it
+                    bobPlayer.Call(GameCell(), "PKGameItem.OnClick_Start");
+                    Assert.True(bobPlayer.WaitFor("/Canvas/Hall", "ImageTitle"));
+                    bobPlayer.Call("/Canvas/Hall", "HallDlg.OnClick_CreatRoom");
+                    bobPlayer.Type("/Canvas/CreateRoom/ImageBG/subRoot/InputFieldRoomName", "杰克房");
+                    bobPlayer.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
+                    Assert.True(bobPlayer.WaitFor("/Canvas/Room/ImageTop/Title", "杰克房"));
+                    game.Run("call " + GameCell() + " PKGameItem.OnClick_Start");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Hall/ScrollView/m_Content").Contains("杰克房")));
+                    game.WaitFor(() => Time.time > 2.5f);
+                    game.Run("call /Canvas/Hall/ScrollView/m_Content/RoomItem RoomItem.OnClick_EnterRoom");
+                    Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("Bob")));
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    bobPlayer.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+                    Assert.True(bobPlayer.WaitFor(Map + "/bg_border/RoomInfo", "杰克房"));
+                    game.Wait(1);
+
+                    // the server makes Bob Jack; he draws Miss Stealthy, which Alice does not see
+                    Push(game, "{\"action\":\"allocation_role\",\"userid\":\"" + bob + "\",\"jack_cards\":\"3,1,5,2,8,4,7,6\"}");
+                    game.Wait(2.5f);
+                    Assert.Contains("本局你的身份是: 警探", Player.Commands.Show(Panel + "/PanelPopupTip"));
+                    Assert.True(bobPlayer.WaitFor(Panel + "/PanelPopupTip", "本局你的身份是: 杰克"));
+                    game.Wait(2);
+                    Assert.True(bobPlayer.WaitFor(Cards + "/InnocentCardList/CardList/Miss_Stealthy", "back"));
+                    bobPlayer.Wait(3);
+                    bobPlayer.Click(Cards + "/InnocentCardList/CardList/Miss_Stealthy/back");
+                    Assert.True(game.WaitFor(() => MrJack_GameDefaultManager.Instance._jackChessUnitKind == ChessUnitKind.Miss_Stealthy));
+                    game.Wait(5);
+                    Assert.Contains("JackRole\n    JackCard\n      back", Player.Commands.Show(Map + "/Left_bar/JackCard"));
+
+                    // the day's cards; the detective plays Holmes, whose way the server sends
+                    Push(game, "{\"action\":\"system_allocation_card\",\"userid\":\"0\",\"game_cards\":\"1,4,2,6,3,5,7,8\"}");
+                    game.Wait(3);
+                    Assert.Contains("Text [Text \"请选择本天的第一张角色卡\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
+                    Player.Commands.Click(Cards + "/RoleCardList/CardList/Sherlock_Holmes/front");
+                    game.Wait(4);
+                    Push(game, "{\"action\":\"search_route\",\"userid\":\"" + alice + "\",\"move_chess\":1,\"route_form\":1,\"chess_kind\":\"person\"}");
+                    game.Wait(1);
+
+                    // John Smith stands on his way: the detective is asked first; a no sends nothing, a yes walks there and accuses him
+                    Player.Commands.Click(Tiles + "57");
+                    game.Wait(1);
+                    Assert.Contains("你确定要检查约翰·史密斯的身份吗？", Player.Commands.Show(Panel + "/PanelPopupTip/UIConfirmWindow"));
+                    Player.Commands.Click(Panel + "/PanelPopupTip/UIConfirmWindow/CancelBtn");
+                    game.Wait(1);
+                    Assert.Empty(Actions(sent, "move_chess"));
+                    Player.Commands.Click(Tiles + "57");
+                    game.Wait(1);
+                    Player.Commands.Click(Panel + "/PanelPopupTip/UIConfirmWindow/ConfirmBtn");
+                    game.Wait(4);
+
+                    Assert.Single(Actions(sent, "move_chess"), t => t.Contains("\\\"target_position\\\":57,\\\"move_chess\\\":1"));
+                    Assert.Single(Actions(sent, "catch_jack"), t => t.Contains("\\\"target_chess\\\":4"));
+                    Assert.Equal(57, TileOf(game, "Sherlock_Holmes"));
+
+                    // the server: the wrong man; Jack wins
+                    Push(game, "{\"action\":\"game_end\",\"userid\":\"" + alice + "\",\"winner\":0,\"overtype\":1,\"stand_" + alice + "\":-15,\"stand_" + bob + "\":15}");
+                    game.Wait(2);
+                    string end = Player.Commands.Show(Panel + "/PanelPopupWindow/UIEndGamePanel");
+                    Assert.Contains("bg_game_lose", end);
+                    Assert.Contains("未能抓到真正的杰克，杰克胜利！", end);
+                    // Bob's client plays the same messages in turn (the move, then the end)
+                    Assert.True(bobPlayer.WaitFor(Panel + "/PanelPopupWindow/UIEndGamePanel", "bg_game_win", 20, 2));
+                    Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
+                    Assert.DoesNotContain("Exception", bobPlayer.Errors);
+                }
+            }
+        }
+    }
+}
