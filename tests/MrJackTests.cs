@@ -77,9 +77,9 @@ namespace Tests
                 game.Wait(4);
                 Push(game, "{\"action\":\"search_route\",\"userid\":\"0\",\"move_chess\":1,\"route_form\":1,\"chess_kind\":\"person\"}");
                 game.Wait(1);
-                Push(game, "{\"action\":\"move_chess\",\"userid\":\"0\",\"move_chess\":1,\"target_position\":39,\"chess_kind\":\"person\",\"IsGoodlayCall\":0}");
+                Push(game, "{\"action\":\"move_chess\",\"userid\":\"0\",\"move_chess\":1,\"target_position\":41,\"chess_kind\":\"person\",\"IsGoodlayCall\":0}");
                 game.Wait(3);
-                Assert.Equal(39, TileOf(game, "Sherlock_Holmes"));
+                Assert.Equal(41, TileOf(game, "Sherlock_Holmes"));
                 Push(game, "{\"action\":\"end_round\",\"userid\":\"0\",\"day\":1,\"round\":2,\"isAddedDay\":0}");
                 game.Wait(3);
 
@@ -122,7 +122,6 @@ namespace Tests
                 Push(game, "{\"action\":\"game_end\",\"userid\":\"0\",\"winner\":0,\"overtype\":0,\"exp_" + me + "\":10,\"gold_" + me + "\":20,\"stand_" + me + "\":15}");
                 game.Wait(3);
                 string end = Player.Commands.Show(Panel + "/PanelPopupWindow/UIEndGamePanel");
-                output.WriteLine(end);
                 Assert.Contains("杰克成功逃走，杰克胜利！", end);
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
                 Player.Commands.Click(Panel + "/PanelPopupWindow/UIEndGamePanel/BtnRoot/ConfirmButton");
@@ -218,6 +217,59 @@ namespace Tests
                     Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
                     Assert.DoesNotContain("Exception", bobPlayer.Errors);
                 }
+            }
+        }
+
+        [Fact]
+        public void AfterAReconnectTheServersSnapshotRestoresTheBoardAndThePickGoesOn()
+        {
+            using (var game = new Game())
+            {
+                var sent = new List<string>();
+                int me = StartRobotGame(game, sent);
+                game.Wait(4);
+
+                // the room's channel comes back after a loss: the game asks the server for its state
+                EngineHost.Build(() => NetManager.Instance().RecoverGame());
+                Assert.True(game.WaitFor(() => Actions(sent, "request_gameinfo").Length > 0));
+
+                // the third day's second round, Jack's: Holmes, Smith and Lestrade are cleared, two lamps are out
+                string locations = string.Join(",", new[] { "1,41", "2,78", "3,68", "4,40", "5,61", "6,37", "7,23", "8,93", "11,94", "12,101", "13,22", "14,105",
+                    "15,88", "16,29", "19,17", "20,99", "21,107", "21,9" }.Select(l => "{\"chess_num\":" + l.Split(',')[0] + ",\"map_num\":" + l.Split(',')[1] + "}"));
+                var sync = new JsonData();
+                sync["code"] = 100;
+                sync["fromserver"] = true;
+                sync["body"] = "{\"userid\":" + me + ",\"jack_name\":\"" + me + "\",\"canoperate\":1,\"jack_choose_card\":6,\"game_cards\":\"1,4,2,6,3,5,7,8\"," +
+                    "\"choosed_cards\":[{\"card\":1,\"isjack\":0}],\"day\":3,\"round\":2,\"jack_expose\":0,\"jack_cards\":\"3,1,5,2,8,4,7,6\"," +
+                    "\"jack_suspect_list\":\"2,3,6,7,8\",\"detective_suspect_list\":\"2,3,6,7,8\",\"locations\":[" + locations + "]," +
+                    "\"john_H_Waston_angle_index\":1,\"status\":2}";
+                game.Server.Push(Me.curRoomData.roomid, sync.ToJson());
+                game.Wait(3);
+                Assert.Equal(41, TileOf(game, "Sherlock_Holmes"));
+                Assert.Equal("Sherlock_Holmes", game.Find(Tiles + "41").GetComponent<MrJack_MapUnit>()._standOnRole.name);
+                Assert.Equal("John_Smith", game.Find(Tiles + "40").GetComponent<MrJack_MapUnit>()._standOnRole.name);
+                Assert.DoesNotContain("light1", Player.Commands.Show(Map + "/map_root_mask/map_root/chess"));
+                Assert.DoesNotContain("light2", Player.Commands.Show(Map + "/map_root_mask/map_root/chess"));
+                Assert.Equal(90, MrJack_GameDefaultManager.Instance._John_H_WastonAngle);
+                string bar = Player.Commands.Show(Map + "/Right_bar/RoundDetail");
+                Assert.Contains("Text [Text \"第三天\"]", bar);
+                Assert.Contains("Text [Text \"第四天\"]", bar);
+                string suspects = Player.Commands.Show(Map + "/Left_bar/Suspect/SuspectList");
+                Assert.DoesNotContain("Sherlock_Holmes", suspects);
+                Assert.DoesNotContain("Inspector_Lestrade", suspects);
+                Assert.Contains("Miss_Stealthy", suspects);
+                Assert.True(Piece(game, "John_Smith")._isExclude);
+                Assert.Contains("JackRole\n    JackCard\n      front", Player.Commands.Show(Map + "/Left_bar/JackCard"));
+
+                // Jack's pick goes on: the card played this day is refused, another one is sent
+                Assert.Contains("Text [Text \"请选择本天的第一张角色卡\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/Sherlock_Holmes/front");
+                game.Wait(1);
+                Assert.Empty(Actions(sent, "player_choosed_card"));
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/Miss_Stealthy/front");
+                game.Wait(1);
+                Assert.Single(Actions(sent, "player_choosed_card"), t => t.Contains("\\\"player_choosed_card\\\":6"));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
             }
         }
     }
