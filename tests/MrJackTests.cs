@@ -272,5 +272,119 @@ namespace Tests
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
             }
         }
+
+        [Fact]
+        public void RobotRoomDetectiveUndoesAMoveTurnsWatsonsLampCallsWithGoodleyEndsTheDayAndGivesUp()
+        {
+            using (var game = new Game())
+            {
+                var sent = new List<string>();
+                MrJack_GameDefaultManager.Instance = null;
+                game.EnterHall(7);
+                game.Server.RoomMessage += (r, u, t) => { lock (sent) sent.Add(t); };
+                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                game.WaitForScene("MrJack");
+                game.Wait(1);
+                int me = Me.userid;
+                // the robot is Jack and draws Jeremy Bert; the day's cards: Watson, Gull, Bert, Goodley
+                Push(game, "{\"action\":\"allocation_role\",\"userid\":\"0\",\"jack_cards\":\"3,1,5,2,8,4,7,6\"}");
+                game.Wait(5);
+                Push(game, "{\"action\":\"jack_choose_card\",\"userid\":\"0\",\"jack_choose_card\":8}");
+                game.Wait(5);
+                Push(game, "{\"action\":\"system_allocation_card\",\"userid\":\"0\",\"game_cards\":\"2,7,8,3,1,4,5,6\"}");
+                game.Wait(3);
+
+                // giving up waits for the first day's end
+                Player.Commands.Click(Map + "/Right_bar/SettingBtn");
+                game.Wait(1);
+                Player.Commands.Click(Panel + "/PanelPopupWindow/GameOptionsPanel/GiveUpBtn/Button");
+                game.Wait(1);
+                Assert.Contains("第一天结束后才可以认输", Player.Commands.Show("/Canvas/messageBox"));
+                Player.Commands.Click(Panel + "/PanelPopupWindow/GameOptionsPanel/CloseBtn");
+                game.Wait(1);
+                Assert.Empty(Actions(sent, "player_give_up"));
+
+                // Watson walks one step, the move is taken back, he walks to 76 and turns his lamp to 150 degrees
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/John_H_Watson/front");
+                game.Wait(4);
+                Push(game, "{\"action\":\"search_route\",\"userid\":\"" + me + "\",\"move_chess\":2,\"route_form\":1,\"chess_kind\":\"person\"}");
+                game.Wait(1);
+                Player.Commands.Click(Tiles + "77");
+                game.Wait(3);
+                Assert.Equal(77, TileOf(game, "John_H_Watson"));
+                Player.Commands.Click(Map + "/Right_bar/CancelBtn");
+                game.Wait(3);
+                Assert.Single(Actions(sent, "cancel_move"), t => t.Contains("\\\"start_num\\\":78,\\\"end_num\\\":77"));
+                Assert.Equal(78, TileOf(game, "John_H_Watson"));
+                Player.Commands.Click(Tiles + "76");
+                game.Wait(3);
+                Assert.Equal(76, TileOf(game, "John_H_Watson"));
+                Assert.Contains("150 [Button]", Player.Commands.Show(Chess + "John_H_Watson/RotateAngle"));
+                Player.Commands.Click(Chess + "John_H_Watson/RotateAngle/150");
+                game.Wait(2);
+                Assert.Single(Actions(sent, "john_H_Waston_rotate"), t => t.Contains("\\\"john_H_Waston_angle_index\\\":2"));
+                Assert.Equal(new[] { "59", "68" }, MrJack_GameDefaultManager.Instance._John_H_WastonExposeList.Select(t => t.name).ToArray());
+                Player.Commands.Click(Map + "/Right_bar/EndRoundBtn");
+                game.Wait(3);
+
+                // the robot's Gull changes places with Bert; Bert's manhole cover goes to well 3
+                Push(game, "{\"action\":\"player_choosed_card\",\"userid\":\"0\",\"player_choosed_card\":7}");
+                game.Wait(4);
+                Push(game, "{\"action\":\"gull_exchange\",\"userid\":\"0\",\"move_chess\":8}");
+                game.Wait(3);
+                Assert.Equal(93, TileOf(game, "Sir_William_Gull"));
+                Assert.Equal(23, TileOf(game, "Jeremy_Bert"));
+                Push(game, "{\"action\":\"end_round\",\"userid\":\"0\",\"day\":1,\"round\":3,\"isAddedDay\":0}");
+                game.Wait(3);
+                Push(game, "{\"action\":\"player_choosed_card\",\"userid\":\"0\",\"player_choosed_card\":8}");
+                game.Wait(4);
+                Push(game, "{\"action\":\"search_route\",\"userid\":\"0\",\"move_chess\":15,\"route_form\":0,\"chess_kind\":\"thing\"}");
+                game.Wait(1);
+                Assert.Contains(Actions(sent, "search_route_result"), t => t.Contains("\\\"search_route_result\\\":\\\"3,25,45,59,83,111\\\""));
+                Push(game, "{\"action\":\"move_chess\",\"userid\":\"0\",\"move_chess\":15,\"target_position\":3,\"chess_kind\":\"thing\",\"IsGoodlayCall\":0}");
+                game.Wait(3);
+                Assert.Equal("cap0", game.Find(Tiles + "3").GetComponent<MrJack_MapUnit>()._putOnObject.name);
+                Assert.Null(game.Find(Tiles + "88").GetComponent<MrJack_MapUnit>()._putOnObject);
+                Push(game, "{\"action\":\"end_round\",\"userid\":\"0\",\"day\":1,\"round\":4,\"isAddedDay\":0}");
+                game.Wait(3);
+
+                // Goodley calls first: Holmes comes two steps nearer him, one step is left
+                Assert.Contains("Text [Text \"请选择本天的第二张角色卡\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
+                Player.Commands.Click(Cards + "/RoleCardList/CardList/Sergeant_Goodley/front");
+                game.Wait(4);
+                Player.Commands.Click(Panel + "/PanelPopupWindow/MessageBox/MainBox/ConfirmBtn");
+                game.Wait(2);
+                Player.Commands.Click(Chess + "Sherlock_Holmes");
+                game.Wait(2);
+                Assert.Single(Actions(sent, "light_goodlay_call"), t => t.Contains("\\\"steps\\\":{\\\"0\\\":58,\\\"1\\\":59,\\\"2\\\":50}"));
+                Player.Commands.Click(Tiles + "58");
+                game.Wait(4);
+                Assert.Contains(Actions(sent, "move_chess"), t => t.Contains("\\\"target_position\\\":58,\\\"move_chess\\\":1,\\\"chess_kind\\\":\\\"person\\\",\\\"IsGoodlayCall\\\":1,\\\"movenum\\\":2"));
+                Assert.Equal(58, TileOf(game, "Sherlock_Holmes"));
+                Assert.Equal(1, MrJack_GameDefaultManager.Instance._totalSteps);
+
+                // the day ends: Bert stands by two lamps, so Jack is seen and the suspects out of sight are cleared; lamp 1 goes out
+                Push(game, "{\"action\":\"end_round\",\"userid\":\"" + me + "\",\"day\":2,\"round\":1,\"isAddedDay\":1}");
+                game.Wait(9);
+                Assert.Single(Actions(sent, "suspect_list"), t => t.Contains("\\\"suspect_list\\\":\\\"6\\\",\\\"jack_expose\\\":1"));
+                Assert.Contains("Jeremy_Bert", Player.Commands.Show(Map + "/Left_bar/Suspect/SuspectList"));
+                Assert.DoesNotContain("Miss_Stealthy", Player.Commands.Show(Map + "/Left_bar/Suspect/SuspectList"));
+                Assert.True(Piece(game, "Miss_Stealthy")._isExclude);
+                Assert.DoesNotContain("light1", Player.Commands.Show(Map + "/map_root_mask/map_root/chess"));
+                Assert.Contains("Text [Text \"第一天\"]", Player.Commands.Show(Map + "/Right_bar/RoundDetail/OddRoundTitle"));
+
+                // now giving up is asked and sent; the robot room is left for the Hall
+                Player.Commands.Click(Map + "/Right_bar/SettingBtn");
+                game.Wait(1);
+                Player.Commands.Click(Panel + "/PanelPopupWindow/GameOptionsPanel/GiveUpBtn");
+                game.Wait(1);
+                Assert.Contains("确定要认输么？", Player.Commands.Show(Panel + "/PanelPopupTip/UIConfirmWindow"));
+                Player.Commands.Click(Panel + "/PanelPopupTip/UIConfirmWindow/ConfirmBtn");
+                game.WaitForScene("Hall");
+                Assert.Single(Actions(sent, "player_give_up"));
+                Assert.Equal("Hall", game.Scene);
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
+            }
+        }
     }
 }
