@@ -43,10 +43,22 @@ namespace Tests
 
         static int TileOf(Game game, string name) => Piece(game, name)._standAtMapTransform.GetComponent<MrJack_MapUnit>()._mapNumber;
 
+        /// <summary>
+        /// The game as a fresh app holds it: its manager and its static events, which a scene dropped by an earlier test's
+        /// reset (no OnDestroy) would still hold, are cleared.
+        /// </summary>
+        static void FreshGame()
+        {
+            MrJack_GameDefaultManager.Instance = null;
+            foreach (System.Type type in new[] { typeof(MrJack_RoleCard), typeof(MrJack_JohnRotateAngle), typeof(UIConfirmWindowController) })
+                foreach (var field in type.GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static))
+                    if (typeof(System.Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
+        }
+
         /// <summary>The robot room from the Hall's AI button; the server makes this player Jack and the robot the detective.</summary>
         static int StartRobotGame(Game game, List<string> sent)
         {
-            MrJack_GameDefaultManager.Instance = null;
+            FreshGame();
             game.EnterHall(7);
             game.Server.RoomMessage += (r, u, t) => { lock (sent) sent.Add(t); };
             Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
@@ -159,7 +171,7 @@ namespace Tests
         {
             using (var game = new Game())
             {
-                MrJack_GameDefaultManager.Instance = null;
+                FreshGame();
                 int alice = game.Server.AddUser("alice", "pw1", "Alice").Id;
                 int bob = game.Server.AddUser("bob", "pw2", "Bob").Id;
                 var sent = new List<string>();
@@ -350,7 +362,7 @@ namespace Tests
             using (var game = new Game())
             {
                 var sent = new List<string>();
-                MrJack_GameDefaultManager.Instance = null;
+                FreshGame();
                 game.EnterHall(7);
                 game.Server.RoomMessage += (r, u, t) => { lock (sent) sent.Add(t); };
                 Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
