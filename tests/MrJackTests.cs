@@ -3,7 +3,6 @@ using System.Linq;
 using LitJson;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
@@ -14,8 +13,6 @@ namespace Tests
         const string Cards = Panel + "/PanelTop/UICardListPanel";
         const string Tiles = Map + "/map_root_mask/map_root/map/";
         const string Chess = Map + "/map_root_mask/map_root/chess/";
-        readonly ITestOutputHelper output;
-        public MrJackTests(ITestOutputHelper output) { this.output = output; }
 
         /// <summary>The server's part: a room message of the game (code 300), from the server.</summary>
         static void Push(Game game, string body)
