@@ -179,8 +179,11 @@ namespace Player
                 "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
                 "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
                 "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
-                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3",
-            },
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map",
+                // the guide's three pages and their steps
+                "!/Root/UI/Canvas/Guide: ",
+            }.Concat(new[] { 3, 11, 4 }.SelectMany((steps, page) => new[] { "!/Root/UI/Canvas/Guide/P" + page + ": " }
+                .Concat(Enumerable.Range(0, steps).Select(step => "!/Root/UI/Canvas/Guide/P" + page + "/" + step + ": ")))).ToArray(),
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/UIMain: MrJack_PanelMainUIController",
@@ -432,6 +435,8 @@ namespace Player
             ["Prefabs/UI/LoadReplay"] = "LoadReplay",
             ["Prefabs/UI/Replay"] = "ReplayDlg",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
+            // a park map: its sixteen squares row by row (child 0/0)
+            ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
@@ -457,7 +462,7 @@ namespace Player
             ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
-            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_GameControl.Prefab_Cards"] = 19,
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_MapChooseControl.theResourcesImage"] = 16, ["BearsPark_MapControl.chooseSides"] = 4, ["BearsPark_GameControl.Prefab_Cards"] = 19,
         };
 
         public static void Register()

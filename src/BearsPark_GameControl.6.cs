@@ -14,6 +14,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
     /// </summary>
     void StartGuide()
     {
+        guideDatas = BearsPark_GuideDatas.pages;
         meSeat = 1;
         watchSeat = meSeat;
         InitGameScene();

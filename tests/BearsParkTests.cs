@@ -12,14 +12,14 @@ namespace Tests
         readonly ITestOutputHelper output;
         public BearsParkTests(ITestOutputHelper output) { this.output = output; }
 
-        static void EnterHall(Game game)
+        static void EnterHall(Game game, bool guideSeen = true)
         {
             game.Server.AddUser("bear", "pw", "Bear");
             game.Wait(2);
             Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "bear", "pw", "0");
             game.Wait(2);
             NetManager.Instance().userData.gameid = (int)GameType.BearsPark;
-            PlayerPrefs.SetInt("BearsPark", 1);
+            if (guideSeen) PlayerPrefs.SetInt("BearsPark", 1);
             Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
             game.Wait(1);
         }
@@ -79,6 +79,91 @@ namespace Tests
                 Assert.Equal("正在查看" + (2 - meSeat) + "号玩家", gc.text_watch.text);
                 Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_CloseWatch");
                 Assert.False(gc.view_watch.activeSelf);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("BearsPark")));
+            }
+        }
+
+        static T Under<T>(GameObject root, System.Func<T, bool> which) => root.GetComponentsInChildren<T>(true).First(which);
+
+        [Fact]
+        public void TheGuideTakesACardPutsItTurnedJoinsAMapAndFinishesIt()
+        {
+            using (var game = new Game())
+            {
+                // a first entry into the game starts its guide
+                EnterHall(game, false);
+                Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
+                game.Wait(1);
+                Assert.Equal(GameMode.Guide, BearsPark_GameSettingControl.Instance().mode);
+                var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                System.Func<BearsPark_PlayerBean> me = () => gc.players[1].bean;     // each page seats the user again
+                Assert.Equal("Bear", me().nickname);
+                System.Func<string> step = () => gc.guideIndex + "/" + gc.guideStep + (gc.ChildGameObjec.activeSelf ? "" : "-");
+                System.Action<System.Func<BearsPark_CardChooseControl, bool>> take = which => {
+                    var card = Under(gc.view_cards, which);
+                    card.Btn_Click();
+                    card.Btn_ChooseBtn_Click();
+                };
+
+                // page 0: the tier-1 piles; only the food street is taken
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                Assert.Equal("0/1", step());
+                take(c => c.bean.type == 1);
+                Assert.Empty(me().cards_wc);
+                take(c => c.bean.type == 3);
+                game.Wait(2);
+                Assert.Single(me().cards_foodStreet);
+                Assert.Equal("0/2-", step());
+
+                // page 1: the card from the hand, turned upright (the seventh turn is its last), put down the left column
+                Player.Commands.Call("/Root", "BearsPark_GameControl.ShowGuidePage", "1");
+                Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => c.bean.type == 3).Btn_Click();
+                Assert.Equal("1/1", step());
+                var held = Under<BearsPark_CardControl>(gc.gameObject, c => c.bean.type == 3);
+                for (int i = 0; i < 8; i++) { held.Touch_Up_Bind(null); game.Wait(0.3f); }
+                Assert.Equal(7, held.bean.rotateIndex);
+                Assert.Equal("1/2", step());
+                Assert.True(held.btn_Sure.activeSelf);
+                held.Btn_Sure_Click();
+                game.Wait(1);
+                Assert.Equal(new[] { 1, 4 }, Field<List<int>>(gc, "canChooseResource"));
+                Assert.Equal(new[] { true, true, true, false }, me().finishedMaps[0].pices.Where(p => p.xy[0] == 0).Select(p => p.filled));
+
+                // the rewards: another food street, then map 5 from pile 1 joined on the right
+                gc.ShowGuideStep(3);
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                take(c => c.bean.type == 3);
+                game.Wait(2);
+                Assert.Equal("1/6", step());
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_map_Click");
+                var pile = Under<BearsPark_MapChooseControl>(gc.view_map, c => c.mapIndex == 1);
+                pile.Btn_Click();
+                pile.Btn_ChooseBtn_Click();
+                game.Wait(2);
+                Assert.Equal("1/9", step());
+                var start = gc.players[1].maps[0];
+                start.Btn_ChooseSide_Click(1);
+                Assert.Equal("1/9", step());
+                start.Btn_ChooseSide_Click(4);
+                Assert.Equal("1/10", step());
+                Under<BearsPark_MapControl>(gc.gameObject, m => m != start && m.bean.type == 5).Btn_Sure_Click();
+                Assert.Equal(new[] { 1, 0 }, me().finishedMaps.Last().placeXy);
+                Assert.Equal(new[] { 4, 0 }, me().finishedMaps.Last().pices[0].mapXy);
+
+                // page 2: one turn upright fills the last column; the map is full and the guide's results follow
+                game.Wait(1);
+                Assert.Equal("2/0", step());
+                Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => c.bean.type == 3).Btn_Click();
+                held = Under<BearsPark_CardControl>(gc.gameObject, c => c.bean.type == 3 && c.btn_Cancel.activeSelf);
+                held.Touch_Up_Bind(null);
+                game.Wait(0.5f);
+                held.Touch_Up_Bind(null);     // a second turn is refused
+                game.Wait(0.5f);
+                Assert.Equal(1, held.bean.rotateIndex);
+                held.Btn_Sure_Click();
+                Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 8));
+                Assert.True(me().finishedMaps[0].isFull);
+                Assert.Equal(3, me().scoreCards.Single().score);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("BearsPark")));
             }
         }
