@@ -121,7 +121,11 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
             return;
         }
         hand.Add(bean);
-        RefreshCardsView();
+        // The hand below the board is the local player's own.
+        if (seatNum == meSeat)
+        {
+            RefreshCardsView();
+        }
 
         BearsPark_PlayerControl player = players[seatNum];
         GameObject cardUI = CreateAUICard(bean);

@@ -272,6 +272,51 @@ namespace Tests
         }
 
         [Fact]
+        public void ReplayOfOnesOwnRecordPlaysTheTableTheTurnsAndTheEnd()
+        {
+            using (var game = new Game())
+            {
+                EnterHall(game);
+                int me = NetManager.Instance().userData.userid;
+                // the record as this user's table got it: the room, its join, the table synced to the user, two turns, the end
+                var cards = BearsPark_GameDatas.cards;
+                var table = new BearsPark_RecoverBean
+                {
+                    playerId = me, seatNum = 1, currentSeatNum = 0, actionType = 1,
+                    gameBean = new BearsPark_GameBean
+                    {
+                        wcCards = Copy(cards.Where(c => c.type == 1)), playgrounds = Copy(cards.Where(c => c.type == 2)),
+                        foodStreets = Copy(cards.Where(c => c.type == 3)), rivers = Copy(cards.Where(c => c.type == 4)),
+                        houses_bjx = new List<BearsPark_CardBean>(), houses_xm = new List<BearsPark_CardBean>(), houses_gbx = new List<BearsPark_CardBean>(),
+                        houses_wwx = new List<BearsPark_CardBean>(), fences = new List<BearsPark_CardBean>(), maps1 = Copy(BearsPark_GameDatas.normalMapList.Take(6)),
+                        maps2 = Copy(BearsPark_GameDatas.normalMapList.Skip(6)), goldCardBeansList = Copy(BearsPark_GameDatas.goldList.Take(3)),
+                        scoreCards = new List<BearsPark_ScoreCardBean> { new BearsPark_ScoreCardBean { score = 1 } },
+                    },
+                    playerBeans = new[] { 0, 1 }.Select(seat => new BearsPark_PlayerBean { seatNum = seat }).ToList(),
+                };
+                var over = new BearsPark_GameOverBean { useStep = 2, useTimeSeconds = 60, players = new List<BearsPark_GameOverPlayerBean> {
+                    new BearsPark_GameOverPlayerBean { playerId = me, nickname = "Bear", score = 9, sortnum = 1, isWin = 1, skinUrlList = new List<string> { "s" } },
+                    new BearsPark_GameOverPlayerBean { playerId = -7, nickname = "Cub", score = 5, sortnum = 2, skinUrlList = new List<string> { "s" } } } };
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gameid\":" + (int)GameType.BearsPark + "}",
+                    Push(101, "{\"roomid\":5}"), Push(100, table),
+                    Push(5, new BearsPark_ActionBean { seatNum = 0, actionType = 2, cardType = 2 }), Push(4, "{\"code\":1,\"seatNum\":1}"),
+                    Push(5, new BearsPark_ActionBean { seatNum = 1, actionType = 2, cardType = 4 }), Push(125, over),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bearspark-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.BearsPark, false));
+                Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
+                var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                Assert.True(game.WaitFor(() => gc.players[0].bean.cards_playerground.Count == 1, 15));
+                Assert.True(game.WaitFor(() => gc.players[1].bean.cards_river.Count == 1, 15));
+                Assert.Contains("等待2号玩家执行", game.Run("show /Root/toast"));
+                Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 15));
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TwoRobotsPlayAGameToItsEnd()
         {
             var messages = new List<BearsPark_MessageBean>();
