@@ -371,8 +371,11 @@ namespace Player
                     + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
                     + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
                     + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
-                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
-            },
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3 guideView=Canvas/RootScale/Guide",
+                // the tutorial's two pages and their steps
+                "!/Root/Canvas/RootScale/Guide: ",
+            }.Concat(new[] { 4, 8 }.SelectMany((steps, page) => new[] { "!/Root/Canvas/RootScale/Guide/P" + page + ": " }
+                .Concat(Enumerable.Range(0, steps).Select(step => "!/Root/Canvas/RootScale/Guide/P" + page + "/" + step + ": ")))).ToArray(),
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Spice_SpriteManager",
@@ -463,6 +466,9 @@ namespace Player
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
             ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_MapChooseControl.theResourcesImage"] = 16, ["BearsPark_MapControl.chooseSides"] = 4, ["BearsPark_GameControl.Prefab_Cards"] = 19,
+            ["Gizmos_PayBallsControl.btn_changes"] = 4, ["Gizmos_PayBallsControl.btn_doubles"] = 4, ["Gizmos_PayBallsControl.btn_chooseBalls"] = 3,
+            ["Gizmos_PayBallsControl.btn_chooseViewBalls"] = 4, ["Gizmos_PayBallsControl.sprite_balls"] = 4, ["Gizmos_PayBallsControl.text_blackNums"] = 2,
+            ["Gizmos_PayBallsControl.text_blueNums"] = 2, ["Gizmos_PayBallsControl.text_yellowNums"] = 2, ["Gizmos_PayBallsControl.text_redNums"] = 2,
         };
 
         public static void Register()

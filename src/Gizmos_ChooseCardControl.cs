@@ -39,6 +39,12 @@ public class Gizmos_ChooseCardControl : MonoBehaviour
     {
         theMaster.audioPlayer.playSound(theMaster.sound_btn);
 
+        // The tutorial's card is to be built, so reserving it is refused there.
+        if (AlvaraBaseGameControl.mode == RunMode.Tutorial)
+        {
+            return;
+        }
+
         if (this.orderAction != null)
         {
             orderAction();
@@ -51,6 +57,12 @@ public class Gizmos_ChooseCardControl : MonoBehaviour
     {
         theMaster.audioPlayer.playSound(theMaster.sound_buildBtn);
 
+        // In the tutorial building moves the guide on to the payment steps.
+        if (AlvaraBaseGameControl.mode == RunMode.Tutorial)
+        {
+            theMaster.ShowGuideStep();
+        }
+
         if (buildAction != null)
         {
             buildAction();
@@ -62,6 +74,11 @@ public class Gizmos_ChooseCardControl : MonoBehaviour
     public void Btn_Close_Click()
     {
         theMaster.audioPlayer.playSound(theMaster.sound_btn);
+
+        if (AlvaraBaseGameControl.mode == RunMode.Tutorial)
+        {
+            return;
+        }
 
         CloseView();
     }

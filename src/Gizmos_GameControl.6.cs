@@ -6,12 +6,10 @@ using UnityEngine;
 public partial class Gizmos_GameControl : AlvaraBaseGameControl
 {
 	/// <summary>
-	/// The guide pages are the sync messages filled in on the scene's game control.
+	/// The guide pages are the sync messages of the tables the tutorial's pages open on.
 	/// </summary>
 	public override void InitGuideData() {
-		if(guideDatas == null) {
-			guideDatas = new string[0];
-		}
+		guideDatas = Gizmos_GuideDatas.pages;
 	}
 
 	/// <summary>

@@ -13,14 +13,14 @@ namespace Tests
         public GizmosTests(ITestOutputHelper output) { this.output = output; }
 
         /// <summary>Logs in and enters the game's Hall the way the lobby does (tutorial already seen).</summary>
-        static void EnterHall(Game game)
+        static void EnterHall(Game game, bool guideSeen = true)
         {
             game.Server.AddUser("gizmo", "pw", "Gizmo");
             game.Wait(2);
             Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "gizmo", "pw", "0");
             game.Wait(2);
             NetManager.Instance().userData.gameid = (int)GameType.Gizmos;
-            PlayerPrefs.SetInt("Gizmos", 1);
+            if (guideSeen) PlayerPrefs.SetInt("Gizmos", 1);
             Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
             game.Wait(1);
         }
@@ -63,6 +63,65 @@ namespace Tests
                 WaitForMyTurn(game, gc);
                 Assert.True(Stock(robot) > robotBefore);
                 Assert.Equal(balls, me.BallNum);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Gizmos")));
+            }
+        }
+
+        static Gizmos_CardControl Card(Gizmos_GameControl gc, int from, int index = 0) =>
+            gc.GetComponentsInChildren<Gizmos_CardControl>().First(c => c.cardFrom == from && (from > 4 || c.showCardIndex == index));
+
+        [Fact]
+        public void TheTutorialResearchesFilesTakesABallThenPaysWithAConversionAndASplit()
+        {
+            using (var game = new Game())
+            {
+                // a first entry into the game starts its tutorial
+                EnterHall(game, false);
+                Assert.True(game.WaitFor(() => game.Scene == "Gizmos"));
+                game.Wait(1);
+                Assert.Equal(RunMode.Tutorial, AlvaraBaseGameControl.mode);
+                var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+                System.Func<Gizmos_PlayerBean> me = () => gc.playerControls[0].playerBean;
+                System.Func<string> step = () => gc.guideIndex + "/" + gc.guideStep + (gc.ChildGameObjec.activeSelf ? "" : "-");
+                Assert.Equal("0/0", step());
+
+                // page 0: the tier-2 pile is researched (a shown card is refused first), the first card found filed, then a ball taken
+                gc.ShowGuideStep();
+                Card(gc, 1).Btn_Click();
+                Assert.Equal("0/1", step());
+                Card(gc, 6).Btn_Click();
+                Assert.Equal("0/2", step());
+                Assert.True(gc.searchCardsControl.gameObject.activeSelf);
+                gc.searchCardsControl.Btn_Close_Click();
+                Assert.True(gc.searchCardsControl.gameObject.activeSelf);
+                gc.searchCardsControl.Btn_Order_Click();
+                Assert.True(game.WaitFor(() => gc.guideStep == 3, 5));
+                Assert.Single(me().wantCards);
+                Assert.Equal(2, me().wantCards[0].level);
+                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)[0]", "Gizmos_BallControl.Btn_Click");
+                Assert.True(game.WaitFor(() => gc.guideIndex == 1, 5));
+                Assert.Equal("1/0", step());
+
+                // page 1: the tier-3 card 94 wants four yellow; one blue and two yellow are held
+                gc.ShowGuideStep();
+                Card(gc, 3, 0).Btn_Click();
+                Assert.Equal("1/2", step());
+                gc.chooseCardControl.Btn_Order_Click();
+                Assert.Empty(me().wantCards);
+                gc.chooseCardControl.Btn_Build_Click();
+                Assert.Equal("1/3", step());
+                Assert.True(gc.payBallsControl.gameObject.activeSelf);
+                gc.payBallsControl.Btn_Change_Click(0);
+                Assert.Equal("1/3", step());
+                gc.payBallsControl.Btn_Change_Click(1);
+                gc.payBallsControl.Btn_ChooseBall_Click(1);
+                Assert.Equal("1/5", step());
+                gc.payBallsControl.Btn_Double_Click(2);
+                Assert.Equal("1/6", step());
+                gc.payBallsControl.Btn_Build_Click();
+                Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/GameOver") != null, 8));
+                Assert.Contains(me().wantCards.Concat(me().orderCards), c => c.id == 94);
+                Assert.Equal(0, me().blue + me().yellow);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Gizmos")));
             }
         }
