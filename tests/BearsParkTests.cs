@@ -311,6 +311,12 @@ namespace Tests
                 Assert.True(game.WaitFor(() => gc.players[0].bean.cards_playerground.Count == 1, 15));
                 Assert.True(game.WaitFor(() => gc.players[1].bean.cards_river.Count == 1, 15));
                 Assert.Contains("等待2号玩家执行", game.Run("show /Root/toast"));
+                // the viewer takes no card from the piles
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                var pile = Under<BearsPark_CardChooseControl>(gc.view_cards, c => true);
+                pile.Btn_Click();
+                pile.Btn_ChooseBtn_Click();
+                Assert.Equal(2, Hand(gc.players[0].bean) + Hand(gc.players[1].bean));
                 Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 15));
                 System.IO.File.Delete(file);
             }
