@@ -290,6 +290,33 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMastersFilingAfterAResearchSetsOffTheStartCardsRandomBall()
+        {
+            var messages = new List<AlvaraBaseMessageBean>();
+            var master = new Gizmos_Master { mode = 1 };
+            master.callback_SendMsg = m => messages.Add(JsonMapper.ToObject<AlvaraBaseMessageBean>(m));
+            var seats = Enumerable.Range(0, 2).Select(i => new AlvaraBasePlayerBean { isrobot = i == 1, playerId = i, seatNum = i, nickname = "P" + i, skinUrlList = new List<string> { "s" } }).ToList();
+            master.StartMaster(seats);
+            System.Action<int, Gizmos_PlayerActionBean> act = (seat, a) => { a.playerSeat = seat; master.ReceiveMessage(JsonMapper.ToJson(new AlvaraBaseMessageBean { code = 301, body = JsonMapper.ToJson(a) })); };
+            var me = ((List<Gizmos_PlayerBean>)typeof(Gizmos_Master).GetField("playerBeans", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(master))[0];
+            Assert.Equal("0", messages.Last().body);
+
+            // the robot acting out of turn is ignored
+            int sent = messages.Count;
+            act(1, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 1, cardIndex = 0 });
+            Assert.Equal(sent, messages.Count);
+
+            // a research in the tier-2 pile, then the found card filed: the start card gives a random ball
+            act(0, new Gizmos_PlayerActionBean { actionType = 5, cardFrom = 6 });
+            act(0, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 6, cardIndex = 0 });
+            Assert.Equal(2, me.wantCards.Single().level);
+            Assert.Equal(1, me.BallNum);
+            var random = JsonMapper.ToObject<Gizmos_PlayerActionBean>(messages.Last().body);
+            Assert.Equal(4, random.actionType);
+            Assert.Equal(0, random.playerSeat);
+        }
+
+        [Fact]
         public void TwoRobotsPlayAGameToItsEnd()
         {
             var messages = new List<AlvaraBaseMessageBean>();
