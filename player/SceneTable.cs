@@ -279,8 +279,11 @@ namespace Player
                 "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
                 "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
                 "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
-                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3",
-            },
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map",
+                // the guide's three pages and their steps
+                "!/Root/UI/Canvas/Guide: ",
+            }.Concat(new[] { 3, 11, 4 }.SelectMany((steps, page) => new[] { "!/Root/UI/Canvas/Guide/P" + page + ": " }
+                .Concat(Enumerable.Range(0, steps).Select(step => "!/Root/UI/Canvas/Guide/P" + page + "/" + step + ": ")))).ToArray(),
             ["MrJack"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 // the UI's layers; the game panel (the map) is the prefab MrJack/Prefabs/UI/UIGamePanel added to the bottom layer
@@ -511,8 +514,11 @@ namespace Player
                     + " image_canChooseNum=flag_chooseNum/Count/Num image_canOrderNum=flag_orderNum/Count/Num image_canSearchNum=flag_searchNum/Count/Num"
                     + " buff_buildCard2Minus1Ball=buff_buildCard2Minus1Ball buff_buildOrderCardMinus1Ball=buff_buildOrderCardMinus1Ball buff_buildSearchCardMinus1Ball=buff_buildSearchCardMinus1Ball"
                     + " buff_freeBuildCard1Num=buff_freeBuildCard1Num flag_chooseNum=flag_chooseNum flag_orderNum=flag_orderNum flag_searchNum=flag_searchNum"
-                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3",
-            },
+                    + " playerControls=Canvas/RootScale/Player0,Canvas/RootScale/Player1,Canvas/RootScale/Player2,Canvas/RootScale/Player3 guideView=Canvas/RootScale/Guide",
+                // the tutorial's two pages and their steps
+                "!/Root/Canvas/RootScale/Guide: ",
+            }.Concat(new[] { 4, 8 }.SelectMany((steps, page) => new[] { "!/Root/Canvas/RootScale/Guide/P" + page + ": " }
+                .Concat(Enumerable.Range(0, steps).Select(step => "!/Root/Canvas/RootScale/Guide/P" + page + "/" + step + ": ")))).ToArray(),
             ["SpiceRoad"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Spice_SpriteManager",
@@ -613,6 +619,8 @@ namespace Player
                 "; Player1/ImageHead: RectangleImage AsyncImageDownload; Player2/ImageHead: RectangleImage AsyncImageDownload",
             ["Prefabs/UI/WatchShareRelayDlg"] = "WatchShareRelayDlg TextBy=TextBy Icon=Icon Time=Time Name=Name",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
+            // a park map: its sixteen squares row by row (child 0/0)
+            ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
@@ -638,7 +646,10 @@ namespace Player
             ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
-            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_GameControl.Prefab_Cards"] = 19,
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_MapChooseControl.theResourcesImage"] = 16, ["BearsPark_MapControl.chooseSides"] = 4, ["BearsPark_GameControl.Prefab_Cards"] = 19,
+            ["Gizmos_PayBallsControl.btn_changes"] = 4, ["Gizmos_PayBallsControl.btn_doubles"] = 4, ["Gizmos_PayBallsControl.btn_chooseBalls"] = 3,
+            ["Gizmos_PayBallsControl.btn_chooseViewBalls"] = 4, ["Gizmos_PayBallsControl.sprite_balls"] = 4, ["Gizmos_PayBallsControl.text_blackNums"] = 2,
+            ["Gizmos_PayBallsControl.text_blueNums"] = 2, ["Gizmos_PayBallsControl.text_yellowNums"] = 2, ["Gizmos_PayBallsControl.text_redNums"] = 2,
         };
 
         public static void Register()

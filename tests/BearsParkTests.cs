@@ -12,14 +12,14 @@ namespace Tests
         readonly ITestOutputHelper output;
         public BearsParkTests(ITestOutputHelper output) { this.output = output; }
 
-        static void EnterHall(Game game)
+        static void EnterHall(Game game, bool guideSeen = true)
         {
             game.Server.AddUser("bear", "pw", "Bear");
             game.Wait(2);
             Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "bear", "pw", "0");
             game.Wait(2);
             NetManager.Instance().userData.gameid = (int)GameType.BearsPark;
-            PlayerPrefs.SetInt("BearsPark", 1);
+            if (guideSeen) PlayerPrefs.SetInt("BearsPark", 1);
             Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
             game.Wait(1);
         }
@@ -79,6 +79,91 @@ namespace Tests
                 Assert.Equal("正在查看" + (2 - meSeat) + "号玩家", gc.text_watch.text);
                 Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_CloseWatch");
                 Assert.False(gc.view_watch.activeSelf);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("BearsPark")));
+            }
+        }
+
+        static T Under<T>(GameObject root, System.Func<T, bool> which) => root.GetComponentsInChildren<T>(true).First(which);
+
+        [Fact]
+        public void TheGuideTakesACardPutsItTurnedJoinsAMapAndFinishesIt()
+        {
+            using (var game = new Game())
+            {
+                // a first entry into the game starts its guide
+                EnterHall(game, false);
+                Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
+                game.Wait(1);
+                Assert.Equal(GameMode.Guide, BearsPark_GameSettingControl.Instance().mode);
+                var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                System.Func<BearsPark_PlayerBean> me = () => gc.players[1].bean;     // each page seats the user again
+                Assert.Equal("Bear", me().nickname);
+                System.Func<string> step = () => gc.guideIndex + "/" + gc.guideStep + (gc.ChildGameObjec.activeSelf ? "" : "-");
+                System.Action<System.Func<BearsPark_CardChooseControl, bool>> take = which => {
+                    var card = Under(gc.view_cards, which);
+                    card.Btn_Click();
+                    card.Btn_ChooseBtn_Click();
+                };
+
+                // page 0: the tier-1 piles; only the food street is taken
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                Assert.Equal("0/1", step());
+                take(c => c.bean.type == 1);
+                Assert.Empty(me().cards_wc);
+                take(c => c.bean.type == 3);
+                game.Wait(2);
+                Assert.Single(me().cards_foodStreet);
+                Assert.Equal("0/2-", step());
+
+                // page 1: the card from the hand, turned upright (the seventh turn is its last), put down the left column
+                Player.Commands.Call("/Root", "BearsPark_GameControl.ShowGuidePage", "1");
+                Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => c.bean.type == 3).Btn_Click();
+                Assert.Equal("1/1", step());
+                var held = Under<BearsPark_CardControl>(gc.gameObject, c => c.bean.type == 3);
+                for (int i = 0; i < 8; i++) { held.Touch_Up_Bind(null); game.Wait(0.3f); }
+                Assert.Equal(7, held.bean.rotateIndex);
+                Assert.Equal("1/2", step());
+                Assert.True(held.btn_Sure.activeSelf);
+                held.Btn_Sure_Click();
+                game.Wait(1);
+                Assert.Equal(new[] { 1, 4 }, Field<List<int>>(gc, "canChooseResource"));
+                Assert.Equal(new[] { true, true, true, false }, me().finishedMaps[0].pices.Where(p => p.xy[0] == 0).Select(p => p.filled));
+
+                // the rewards: another food street, then map 5 from pile 1 joined on the right
+                gc.ShowGuideStep(3);
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                take(c => c.bean.type == 3);
+                game.Wait(2);
+                Assert.Equal("1/6", step());
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_map_Click");
+                var pile = Under<BearsPark_MapChooseControl>(gc.view_map, c => c.mapIndex == 1);
+                pile.Btn_Click();
+                pile.Btn_ChooseBtn_Click();
+                game.Wait(2);
+                Assert.Equal("1/9", step());
+                var start = gc.players[1].maps[0];
+                start.Btn_ChooseSide_Click(1);
+                Assert.Equal("1/9", step());
+                start.Btn_ChooseSide_Click(4);
+                Assert.Equal("1/10", step());
+                Under<BearsPark_MapControl>(gc.gameObject, m => m != start && m.bean.type == 5).Btn_Sure_Click();
+                Assert.Equal(new[] { 1, 0 }, me().finishedMaps.Last().placeXy);
+                Assert.Equal(new[] { 4, 0 }, me().finishedMaps.Last().pices[0].mapXy);
+
+                // page 2: one turn upright fills the last column; the map is full and the guide's results follow
+                game.Wait(1);
+                Assert.Equal("2/0", step());
+                Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => c.bean.type == 3).Btn_Click();
+                held = Under<BearsPark_CardControl>(gc.gameObject, c => c.bean.type == 3 && c.btn_Cancel.activeSelf);
+                held.Touch_Up_Bind(null);
+                game.Wait(0.5f);
+                held.Touch_Up_Bind(null);     // a second turn is refused
+                game.Wait(0.5f);
+                Assert.Equal(1, held.bean.rotateIndex);
+                held.Btn_Sure_Click();
+                Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 8));
+                Assert.True(me().finishedMaps[0].isFull);
+                Assert.Equal(3, me().scoreCards.Single().score);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("BearsPark")));
             }
         }
@@ -183,6 +268,57 @@ namespace Tests
                     game.Server.Push(roomId, Push(125, over));
                     Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null));
                 }
+            }
+        }
+
+        [Fact]
+        public void ReplayOfOnesOwnRecordPlaysTheTableTheTurnsAndTheEnd()
+        {
+            using (var game = new Game())
+            {
+                EnterHall(game);
+                int me = NetManager.Instance().userData.userid;
+                // the record as this user's table got it: the room, its join, the table synced to the user, two turns, the end
+                var cards = BearsPark_GameDatas.cards;
+                var table = new BearsPark_RecoverBean
+                {
+                    playerId = me, seatNum = 1, currentSeatNum = 0, actionType = 1,
+                    gameBean = new BearsPark_GameBean
+                    {
+                        wcCards = Copy(cards.Where(c => c.type == 1)), playgrounds = Copy(cards.Where(c => c.type == 2)),
+                        foodStreets = Copy(cards.Where(c => c.type == 3)), rivers = Copy(cards.Where(c => c.type == 4)),
+                        houses_bjx = new List<BearsPark_CardBean>(), houses_xm = new List<BearsPark_CardBean>(), houses_gbx = new List<BearsPark_CardBean>(),
+                        houses_wwx = new List<BearsPark_CardBean>(), fences = new List<BearsPark_CardBean>(), maps1 = Copy(BearsPark_GameDatas.normalMapList.Take(6)),
+                        maps2 = Copy(BearsPark_GameDatas.normalMapList.Skip(6)), goldCardBeansList = Copy(BearsPark_GameDatas.goldList.Take(3)),
+                        scoreCards = new List<BearsPark_ScoreCardBean> { new BearsPark_ScoreCardBean { score = 1 } },
+                    },
+                    playerBeans = new[] { 0, 1 }.Select(seat => new BearsPark_PlayerBean { seatNum = seat }).ToList(),
+                };
+                var over = new BearsPark_GameOverBean { useStep = 2, useTimeSeconds = 60, players = new List<BearsPark_GameOverPlayerBean> {
+                    new BearsPark_GameOverPlayerBean { playerId = me, nickname = "Bear", score = 9, sortnum = 1, isWin = 1, skinUrlList = new List<string> { "s" } },
+                    new BearsPark_GameOverPlayerBean { playerId = -7, nickname = "Cub", score = 5, sortnum = 2, skinUrlList = new List<string> { "s" } } } };
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gameid\":" + (int)GameType.BearsPark + "}",
+                    Push(101, "{\"roomid\":5}"), Push(100, table),
+                    Push(5, new BearsPark_ActionBean { seatNum = 0, actionType = 2, cardType = 2 }), Push(4, "{\"code\":1,\"seatNum\":1}"),
+                    Push(5, new BearsPark_ActionBean { seatNum = 1, actionType = 2, cardType = 4 }), Push(125, over),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bearspark-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.BearsPark, false));
+                Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
+                var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                Assert.True(game.WaitFor(() => gc.players[0].bean.cards_playerground.Count == 1, 15));
+                Assert.True(game.WaitFor(() => gc.players[1].bean.cards_river.Count == 1, 15));
+                Assert.Contains("等待2号玩家执行", game.Run("show /Root/toast"));
+                // the viewer takes no card from the piles
+                Player.Commands.Call("/Root", "BearsPark_GameControl.Btn_Card1_Click");
+                var pile = Under<BearsPark_CardChooseControl>(gc.view_cards, c => true);
+                pile.Btn_Click();
+                pile.Btn_ChooseBtn_Click();
+                Assert.Equal(2, Hand(gc.players[0].bean) + Hand(gc.players[1].bean));
+                Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 15));
+                System.IO.File.Delete(file);
             }
         }
 
