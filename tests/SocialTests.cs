@@ -310,13 +310,17 @@ namespace Tests
             using (var game = new Game())
             {
                 InRoom.LogIn(game, GameType.Dominion);
-                InRoom.Create(game, 2);
+                int room = InRoom.Create(game, 2);
                 game.Run("call /Canvas/Room RoomDlg.OnClick_Invite");
                 Assert.True(game.Find("/Canvas/Room/InviteType").activeSelf);
-                // no link service here: MobLink makes no id for the room, and the code gives up before sharing
+                // MobLink keeps the room under a link id; the share carries that link, and WeChat answers that nothing was sent
                 game.Run("call /Canvas/Room RoomDlg.OnClick_InviteType_WeChatFriend");
                 Assert.False(game.Find("/Canvas/Room/InviteType").activeSelf);
-                Assert.Contains("邀请失败，请稍后再试！", InRoom.Message());
+                var shared = cn.sharesdk.unity3d.ShareSDK.SharedContents.Last();
+                Assert.Equal(cn.sharesdk.unity3d.PlatformType.WeChat, shared.Key);
+                string mobid = ((string)shared.Value["titleUrl"]).Substring("https://link.boardgame.example/".Length);
+                Assert.Equal(room.ToString(), com.moblink.unity3d.MobLink.Scenes[mobid].customParams["roomid"]);
+                Assert.Contains("分享失败~！", InRoom.Message());
             }
         }
 

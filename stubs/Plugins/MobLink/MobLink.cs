@@ -1,4 +1,5 @@
-// Stand-in for the MobLink deep-link SDK (Mob.com, com.moblink.unity3d): records the scene asked for; no link service here, so no mob id is made.
+// Stand-in for the MobLink deep-link SDK (Mob.com, com.moblink.unity3d): keeps each scene asked for under a mob id of its own; no link is published from here.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace com.moblink.unity3d
@@ -7,16 +8,18 @@ namespace com.moblink.unity3d
     {
         public delegate void GetMobIdHandler(string mobid, string errorInfo);
 
-        private static MobLinkScene lastScene;
+        /// <summary>The scenes that ids were made for, by mob id.</summary>
+        public static readonly Dictionary<string, MobLinkScene> Scenes = new Dictionary<string, MobLinkScene>();
 
-        /// <summary>Records the scene and answers with no mob id and the reason.</summary>
+        /// <summary>Keeps the scene under a new mob id and answers with it.</summary>
         public static void getMobId(MobLinkScene scene, GetMobIdHandler handler)
         {
-            lastScene = scene;
-            Debug.Log("[MobLink] getMobId " + (scene == null ? "" : scene.path) + ": not available here");
+            string mobid = "m" + (Scenes.Count + 1).ToString("x6");
+            Scenes[mobid] = scene;
+            Debug.Log("[MobLink] getMobId " + (scene == null ? "" : scene.path) + ": " + mobid);
             if (handler != null)
             {
-                handler(null, "MobLink is not available here");
+                handler(mobid, null);
             }
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the MobLink deep-link SDK (Mob.com, com.moblink.unity3d): records the scene asked for; no link service here, so no mob id is made.
+// Stand-in for the MobLink deep-link SDK (Mob.com, com.moblink.unity3d): a place in the app that a link opens.
 using System.Collections;
 
 namespace com.moblink.unity3d
