@@ -174,6 +174,99 @@ namespace Tests
             }
         }
     
+        // a room of that many seats and that game mode, seated by the user (seat 0) and others, loaded as the server's start loads it
+        static Stones.StonesGame OnlineRoom(Game game, int maxNum, int gameMode, int teamMode, out int room, out int[] users, out System.Collections.Generic.List<string> sent)
+        {
+            InRoom.LogIn(game, GameType.Stones);
+            WebSendMessage.Instance().SendCreateRoomService("房间", gameMode, -1, teamMode, maxNum, 60, string.Empty);
+            NetManager.Instance().room = null;
+            InRoom.WaitFor(game, () => NetManager.Instance().room != null && game.Find("/Canvas/Room")?.activeSelf == true);
+            lock (game.Server.Sync) room = game.Server.Rooms.Last().Id;
+            users = new int[maxNum];
+            users[0] = InRoom.UserId;
+            for (int seat = 1; seat < maxNum; seat++)
+            {
+                users[seat] = game.Server.AddUser("1380000000" + (seat + 1), "secret", "玩家" + seat).Id;
+                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = users[seat], nickName = "玩家" + seat, seatNum = seat });
+            }
+            var list = sent = new System.Collections.Generic.List<string>();
+            game.Server.RoomMessage += (r, u, m) => { lock (list) list.Add(m); };
+            EngineHost.Build(() =>
+            {
+                NetRecvMsgStones.ResetBeforeLoadStones(GameMode.Online);
+                SwitchScene.nextSceneName = GameType.Stones.ToString();
+                SceneManager.LoadScene("Switch");
+            });
+            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+            game.Wait(0.5f);
+            return game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+        }
+
+        // the guide's first table as the server deals it, with stones and nobles for that many players
+        static string Deal(int stones, int nobles)
+        {
+            var table = LitJson.JsonMapper.ToObject<Stones.SynData>(Stones.DataResources.instance().guideStrings[0]).game;
+            table.cardList.levelOne.InsertRange(0, table.frontCard.GetRange(8, 4));
+            table.cardList.levelTwo.InsertRange(0, table.frontCard.GetRange(4, 4));
+            table.cardList.levelThree.InsertRange(0, table.frontCard.GetRange(0, 4));
+            table.chips = new Stones.StonesBean { white = stones, blue = stones, green = stones, red = stones, brown = stones, gold = 5 };
+            table.nobleList = Stones.DataResources.instance().nobleDatas.GetRange(0, nobles);
+            return LitJson.JsonMapper.ToJson(table);
+        }
+
+        static Stones.Player Seat(Stones.StonesGame control, int userid) =>
+            ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == userid);
+
+        [Fact]
+        public void TwoOnTwoRoomSeatsFourAndPlaysTheRoundInTheServersOrder()
+        {
+            using (var game = new Game())
+            {
+                var control = OnlineRoom(game, 4, 0, 1, out int room, out int[] users, out var sent);
+                Assert.Equal(4, ((GameObject[])Field(control, "players")).Length);
+                // a surrender is only offered to one of two players
+                Assert.False(control.btn_surrender.activeSelf);
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, Deal(7, 5)));
+                for (int seat = 1; seat < 4; seat++)
+                {
+                    game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[seat] + ",\"seatnum\":" + seat + "}"));
+                    if (seat == 1)
+                    {
+                        // out of turn the user takes nothing
+                        Assert.True(InRoom.WaitFor(game, () => (int)Field(control, "index_turn") == 1, 10));
+                        Player.Commands.Click(TableStone(15));
+                        game.Wait(1);
+                        Assert.Empty(Seat(control, users[0]).actionBean.stones_click);
+                    }
+                    game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[seat] + ",\"action\":2,\"red\":2}"));
+                }
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[0] + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 20), State(control));
+                // the others' moves as the server passed them: two reds each, of seven on the table
+                Assert.Equal(new[] { 2, 2, 2 }, users.Skip(1).Select(u => Seat(control, u).bean.stones.red));
+                Assert.Equal(5, Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.Noble>().Length);
+                // the last red, a white and a blue
+                Player.Commands.Click(TableStone(18));
+                game.Wait(1);
+                Player.Commands.Click(TableStone(15));
+                game.Wait(1);
+                Player.Commands.Click(TableStone(16));
+                game.Wait(1);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"white\\\":1") && m.Contains("\\\"blue\\\":1") && m.Contains("\\\"red\\\":1"));
+
+                // the server's result: the team of seats 1 and 3 first
+                string Line(int seat, int score) => "{\"userid\":" + users[seat] + ",\"nickname\":\"" + seat + "\",\"seatnum\":" + seat + ",\"score\":" + score + "}";
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":0,\"gamecosttime\":600,\"countor\":9,\"playerlist\":[" + Line(1, 16) + "," + Line(3, 9) + "," + Line(0, 12) + "," + Line(2, 8) + "]}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "End", 10));
+                var rows = control.view_gameOver.GetComponent<Stones.GameResult>().playerResultGroup.transform;
+                Assert.Equal(new[] { "玩家1", "玩家3", "甲", "玩家2" }, Enumerable.Range(0, 4).Select(i => rows.GetChild(i).GetChild(3).GetComponent<UnityEngine.UI.Text>().text));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
         [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {

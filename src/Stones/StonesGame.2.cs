@@ -240,6 +240,7 @@ namespace Stones
                                        Tweener tweenNum = playerChooseCard(thePlayer, cResult.cardid);
                                        tweenNum.onComplete = () =>
                                        {
+                                           playerChoosed(thePlayer);
                                            printLevelOneFrontCardData();
                                            printLevelTwoFrontCardData();
                                            if (shouldShowTop3)
@@ -252,6 +253,7 @@ namespace Stones
                                     Tweener tweenNum = playerChooseCard(thePlayer, cResult.cardid);
                                     tweenNum.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printLevelOneFrontCardData();
                                         printLevelTwoFrontCardData();
                                         if (shouldShowTop3)
@@ -307,6 +309,7 @@ namespace Stones
                                         }
                                         theStoneSe1.onComplete = () =>
                                         {
+                                            playerChoosed(thePlayer);
                                             printCapacity();
                                             printSecondStoneData();
                                         };
@@ -342,6 +345,7 @@ namespace Stones
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printCapacity();
                                         printSecondStoneData();
                                     };
@@ -367,6 +371,7 @@ namespace Stones
                                         }
                                         tweenOrder.onComplete = () =>
                                         {
+                                            playerChoosed(thePlayer);
                                             printLevelOneFrontCardData();
                                             printLevelTwoFrontCardData();
                                             if (shouldShowTop3)
@@ -383,6 +388,7 @@ namespace Stones
                                     }
                                     tweenOrder.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printLevelOneFrontCardData();
                                         printLevelTwoFrontCardData();
                                         if (shouldShowTop3)
@@ -443,6 +449,7 @@ namespace Stones
                                        }
                                        tweenOrder2.onComplete = () =>
                                        {
+                                           playerChoosed(thePlayer);
                                            printLevelOneFrontCardData();
                                            printLevelTwoFrontCardData();
                                            if (shouldShowTop3)
@@ -480,6 +487,7 @@ namespace Stones
                                     }
                                     tweenOrder2.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printLevelOneFrontCardData();
                                         printLevelTwoFrontCardData();
                                         if (shouldShowTop3)
@@ -578,6 +586,7 @@ namespace Stones
                                         }
                                         tweenOrder3.onComplete = () =>
                                        {
+                                           playerChoosed(thePlayer);
                                            printLevelOneFrontCardData();
                                            printLevelTwoFrontCardData();
                                            if (shouldShowTop3)
@@ -594,6 +603,7 @@ namespace Stones
                                     }
                                     tweenOrder3.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printLevelOneFrontCardData();
                                         printLevelTwoFrontCardData();
                                         if (shouldShowTop3)
@@ -721,6 +731,7 @@ namespace Stones
                                             }
                                             theStoneSe1.onComplete = () =>
                                             {
+                                                playerChoosed(thePlayer);
                                                 printEastCapacity();
                                                 printSecondEastStoneData();
                                             };
@@ -757,6 +768,7 @@ namespace Stones
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printEastCapacity();
                                     };
                                 }
@@ -774,6 +786,7 @@ namespace Stones
                                         Tweener tweenOrder3 = playerChooseEastCard(thePlayer, cResult.cardid);
                                         tweenOrder3.onComplete = () =>
                                         {
+                                            playerChoosed(thePlayer);
                                             printLevelOneEastFrontCardData();
                                             printLevelTwoEastFrontCardData();
                                             if (shouldShowTop3)
@@ -786,6 +799,7 @@ namespace Stones
                                     Tweener tweenOrder3 = playerChooseCard(thePlayer, cResult.cardid);
                                     tweenOrder3.onComplete = () =>
                                     {
+                                        playerChoosed(thePlayer);
                                         printLevelOneEastFrontCardData();
                                         printLevelTwoEastFrontCardData();
                                         if (shouldShowTop3)
@@ -828,6 +842,7 @@ namespace Stones
                                             }
                                             tweenOrder3.onComplete = () =>
                                             {
+                                                playerChoosed(thePlayer);
                                                 printLevelOneEastFrontCardData();
                                                 printLevelTwoEastFrontCardData();
                                                 if (shouldShowTop3)
@@ -844,6 +859,7 @@ namespace Stones
                                         }
                                         tweenOrder3.onComplete = () =>
                                         {
+                                            playerChoosed(thePlayer);
                                             printLevelOneEastFrontCardData();
                                             printLevelTwoEastFrontCardData();
                                             if (shouldShowTop3)
