@@ -268,6 +268,47 @@ namespace Tests
         }
 
         [Fact]
+        public void SurrenderIsAskedTwiceSentAsCode13RefusedTooEarlyThenEndsTheGame()
+        {
+            using (var game = new Game())
+            {
+                var control = OnlineRoom(game, 2, 0, 0, out int room, out int[] users, out var sent);
+                System.Func<string> toast = () => control.toast.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text;
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, Deal(4, 3)));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[1] + ",\"seatnum\":1}"));
+                Assert.True(InRoom.WaitFor(game, () => (int)Field(control, "index_turn") == 1, 10));
+
+                // the alert: cancelled it sends nothing
+                Assert.True(control.btn_surrender.activeSelf);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_SurrenderGame");
+                Assert.True(control.view_SureSurrender.activeSelf);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_CancelSurrender_Click");
+                Assert.False(control.view_SureSurrender.activeSelf);
+                game.Wait(1);
+                Assert.Empty(InRoom.Codes(sent, 13));
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_SurrenderGame");
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_SureSurrender_Click");
+                game.Wait(1);
+                Assert.Contains(InRoom.Codes(sent, 13), m => m.Contains("\"body\":\"" + users[0] + "\""));
+
+                // too early: the server says how long to wait, and only to the one who asked
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_SURRENDER, "{\"playerId\":" + users[0] + ",\"leftTime\":3725}"));
+                Assert.True(InRoom.WaitFor(game, () => toast() == "1小时2分5秒才允许认输"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_SURRENDER, "{\"playerId\":" + users[1] + ",\"leftTime\":60}"));
+                game.Wait(1);
+                Assert.Equal("1小时2分5秒才允许认输", toast());
+
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":" + users[0] + ",\"gamecosttime\":3725,\"countor\":1,\"playerlist\":[{\"userid\":" + users[1] + ",\"nickname\":\"乙\",\"seatnum\":1,\"score\":0,\"standings\":10},{\"userid\":" + users[0] + ",\"nickname\":\"甲\",\"seatnum\":0,\"score\":0,\"standings\":-10}]}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "End", 10));
+                Assert.Equal("你认输了", toast());
+                Assert.Equal("-10", control.view_gameOver.transform.GetChild(0).GetChild(3).GetChild(2).GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("本局游戏历时1小时2分钟5秒   1轮次", control.view_gameOver.transform.GetChild(0).GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {
             using (var game = new Game())
