@@ -214,6 +214,13 @@ namespace Tests
             return LitJson.JsonMapper.ToJson(table);
         }
 
+        // the player's path of an object among siblings of the same name
+        static string PathOf(GameObject go)
+        {
+            var same = go.transform.parent.Cast<Transform>().Where(t => t.name == go.name).ToList();
+            return EngineHost.PathOf(go.transform.parent.gameObject) + "/" + go.name + "[" + same.IndexOf(go.transform) + "]";
+        }
+
         static Stones.Player Seat(Stones.StonesGame control, int userid) =>
             ((GameObject[])Field(control, "players")).Select(p => p.GetComponent<Stones.Player>()).First(p => p.bean.userid == userid);
 
@@ -304,6 +311,86 @@ namespace Tests
                 Assert.Equal("你认输了", toast());
                 Assert.Equal("-10", control.view_gameOver.transform.GetChild(0).GetChild(3).GetChild(2).GetComponent<UnityEngine.UI.Text>().text);
                 Assert.Equal("本局游戏历时1小时2分钟5秒   1轮次", control.view_gameOver.transform.GetChild(0).GetChild(1).GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
+        public void ThreePlayersGemsAboveTenAreGivenBackThenACardBringingTwoNoblesLetsTheUserChooseOne()
+        {
+            using (var game = new Game())
+            {
+                var control = OnlineRoom(game, 3, 0, 0, out int room, out int[] users, out var sent);
+                var data = Stones.DataResources.instance();
+                // the server's table: 9 gems, 4 white, 3 blue and 4 green cards; nobles white+blue, blue+green, green+red, red+brown
+                var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(5, 4));
+                var sync = new Stones.SynData
+                {
+                    game = table, userid = users[0], action = 8, timeout = 60, firstseat = 0,
+                    player = new Stones.PlayerBean { userid = users[0], seatnum = 0 },
+                    players = Enumerable.Range(0, 3).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat }).ToList(),
+                };
+                sync.game.nobleList = new[] { 0, 2, 4, 6 }.Select(i => data.nobleDatas[i]).ToList();
+                sync.players[0].chips = new Stones.StonesBean { white = 2, blue = 1, green = 2, red = 2, brown = 2 };
+                sync.players[0].white = new[] { 20, 25, 30, 35 }.Select(i => data.level1CardDatas[i]).ToList();
+                sync.players[0].blue = new[] { 21, 26, 31 }.Select(i => data.level1CardDatas[i]).ToList();
+                sync.players[0].green = new[] { 22, 27, 32, 37 }.Select(i => data.level1CardDatas[i]).ToList();
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                var me = Seat(control, users[0]);
+
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                Assert.Equal(12, me.bean.stones.allStoneNum());
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[0] + ",\"action\":2,\"white\":1,\"blue\":1,\"green\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PUllSTONE, users[0].ToString()));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PullStones", 10), State(control));
+
+                // no gold to give back; two whites bring the gems to ten, a third gem is not taken
+                Player.Commands.Click(EngineHost.PathOf(control.stoneBox_gold));
+                Player.Commands.Click(EngineHost.PathOf(control.stoneBox_white));
+                Player.Commands.Click(EngineHost.PathOf(control.stoneBox_white));
+                Player.Commands.Click(EngineHost.PathOf(control.stoneBox_blue));
+                game.Wait(1);
+                Assert.Equal(new[] { 1, 2, 3, 2, 2, 0 }, new[] { me.bean.stones.white, me.bean.stones.blue, me.bean.stones.green, me.bean.stones.red, me.bean.stones.brown, me.bean.stones.gold });
+                Assert.True(control.btn_submit.activeSelf);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"action\\\":6") && m.Contains("\\\"white\\\":2") && m.Contains("\\\"blue\\\":0"));
+                Assert.Equal(6, ((System.Collections.Generic.List<GameObject>)Field(control, "whiteStones")).Count);
+
+                // next round: the blue card of level 1 (white, green, brown 1, red 2) brings white+blue and blue+green at once
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[0] + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                var blueCard = Player.Commands.Find("/Canvas/Root/showCardsLayer").GetComponentsInChildren<Stones.Card>().First(c => c.name == "Prefab_card(Clone)" && c.bean.id == data.level1CardDatas[6].id);
+                Player.Commands.Click(PathOf(blueCard.gameObject));
+                game.Wait(1);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(2);
+                Assert.Equal(4, me.bean.blueCards.Count);
+                Assert.Empty(me.bean.nobles);
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[0] + ",\"action\":1,\"cardid\":9}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKNOBEL, users[0].ToString()));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "ChooseNoble", 10), State(control));
+                var offered = control.view_chooseNoble.GetComponentsInChildren<Stones.Noble>();
+                Assert.Equal(new[] { 1, 3 }, offered.Select(n => n.bean.id).OrderBy(i => i));
+                // a noble not due stays where it is
+                var notDue = Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.Noble>().First(n => n.bean.id == 5);
+                Player.Commands.Click(PathOf(notDue.gameObject));
+                Assert.Equal("ChooseNoble", State(control));
+                var chosen = offered.First(n => n.bean.id == 3);
+                Player.Commands.Click(PathOf(chosen.gameObject));
+                game.Wait(2);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"action\\\":5") && m.Contains("\\\"cardid\\\":" + chosen.index + ","));
+                Assert.False(control.view_chooseNoble.activeSelf);
+                Assert.Equal(3, me.bean.nobles.Single().id);
+                Assert.Equal(3, me.bean.score);
+                Assert.Contains(Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.Noble>(), n => n.bean.id == 1);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
