@@ -396,6 +396,56 @@ namespace Tests
         }
 
         [Fact]
+        public void CityRoomDealsTheServersCitiesAndTheUserChoosesOneOfTwoDue()
+        {
+            using (var game = new Game())
+            {
+                // the room's game mode 1: the cities (终极成就)
+                var control = OnlineRoom(game, 2, 1, 0, out int room, out int[] users, out var sent);
+                Assert.Equal(Stones.StoneGameVersion.CityExpand, Stones.GameRuleSetting.instance().stoneVersion);
+                var data = Stones.DataResources.instance();
+                var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(4, 0));
+                table.cityList = new System.Collections.Generic.List<Stones.CityCardBean>
+                {
+                    new Stones.CityCardBean { id = 11, score = 16, white = 4 },
+                    new Stones.CityCardBean { id = 12, score = 16, blue = 4 },
+                    new Stones.CityCardBean { id = 13, score = 16, red = 5 },
+                };
+                // the user at 16 points with 4 white and 4 blue cards: two cities are due, the red one not
+                var sync = new Stones.SynData
+                {
+                    game = table, userid = users[0], action = 8, timeout = 60, firstseat = 0,
+                    player = new Stones.PlayerBean { userid = users[1], seatnum = 1 },
+                    players = Enumerable.Range(0, 2).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat }).ToList(),
+                };
+                sync.players[0].score = 16;
+                sync.players[0].white = new[] { 20, 25, 30, 35 }.Select(i => data.level1CardDatas[i]).ToList();
+                sync.players[0].blue = new[] { 21, 26, 31, 36 }.Select(i => data.level1CardDatas[i]).ToList();
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
+                Assert.True(InRoom.WaitFor(game, () => Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.CityCard>().Length == 3, 10));
+                Assert.Empty(Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.Noble>());
+
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKNOBEL, users[0].ToString()));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "ChooseNoble", 10), State(control));
+                var offered = control.view_chooseNoble.GetComponentsInChildren<Stones.CityCard>();
+                Assert.Equal(new[] { 11, 12 }, offered.Select(c => c.bean.id).OrderBy(i => i));
+                // the red city is not due: its click does nothing
+                var notDue = Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.CityCard>().Single();
+                Player.Commands.Click(PathOf(notDue.gameObject));
+                Assert.Equal("ChooseNoble", State(control));
+                var chosen = offered.First(c => c.bean.id == 12);
+                Player.Commands.Click(PathOf(chosen.gameObject));
+                game.Wait(2);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\"code\":9") && m.Contains("\\\"action\\\":5") && m.Contains("\\\"cardid\\\":" + chosen.index + ","));
+                var me = Seat(control, users[0]);
+                Assert.Equal(12, me.bean.citys.Single().id);
+                Assert.True(me.bean.isGetCityCard);
+                Assert.Equal(2, Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.CityCard>().Length);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {
             using (var game = new Game())
