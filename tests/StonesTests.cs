@@ -446,6 +446,50 @@ namespace Tests
         }
 
         [Fact]
+        public void TotemRoomShowsTheSkillsAndTheSkillsExtraGemRefusesTheNamedColour()
+        {
+            using (var game = new Game())
+            {
+                // the room's game mode 4: the skills (领悟图腾)
+                var control = OnlineRoom(game, 2, 4, 0, out int room, out int[] users, out var sent);
+                Assert.Equal(Stones.StoneGameVersion.TradeWayExpand, Stones.GameRuleSetting.instance().stoneVersion);
+                var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(4, 3));
+                table.skillList = Enumerable.Range(1, 5).Select(id => new Stones.SkillCardBean { id = id, white = id == 1 ? 3 : 0, blue = id == 2 ? 3 : 0, green = id == 3 ? 3 : 0, red = id == 4 ? 3 : 0, brown = id == 5 ? 3 : 0 }).ToList();
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table)));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[0] + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                Assert.Equal(5, ((GameObject[])Field(control, "showSkills")).Length);
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+
+                // the skill gives one more gem, not a white
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[0] + ",\"action\":2,\"white\":1,\"blue\":1,\"green\":1}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_CHOOSEEXTSTONE, "{\"userid\":" + users[0] + ",\"reject\":1}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "ChooseExtStone", 10), State(control));
+                var me = Seat(control, users[0]);
+                Player.Commands.Click(TableStone(15));
+                game.Wait(1);
+                Assert.Empty(me.actionBean.stones_click);
+                Assert.Equal("请选择其他宝石", control.toast.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+                Player.Commands.Click(TableStone(18));
+                game.Wait(1);
+                Assert.True(control.btn_submit.activeSelf);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"action\\\":13") && m.Contains("\\\"red\\\":1") && m.Contains("\\\"white\\\":0"));
+                Assert.Equal(new[] { 1, 1, 1, 1, 0 }, new[] { me.bean.stones.white, me.bean.stones.blue, me.bean.stones.green, me.bean.stones.red, me.bean.stones.brown });
+                Assert.Equal("Wait", State(control));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {
             using (var game = new Game())
