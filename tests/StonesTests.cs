@@ -490,6 +490,49 @@ namespace Tests
         }
 
         [Fact]
+        public void EastBoardRoomDealsEighteenCardsAndTakesGemsFromItsOwnPiles()
+        {
+            using (var game = new Game())
+            {
+                // the room's game mode 3: the new battlefield (全新战场), a board with a row of its own cards
+                var control = OnlineRoom(game, 2, 3, 0, out int room, out int[] users, out var sent);
+                Assert.Equal(Stones.StoneGameVersion.EastDoorExpand, Stones.GameRuleSetting.instance().stoneVersion);
+                var data = Stones.DataResources.instance();
+                var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(4, 3));
+                System.Func<System.Collections.Generic.List<Stones.CardBean>, System.Collections.Generic.List<Stones.CardBean>> doubles = deck =>
+                    LitJson.JsonMapper.ToObject<System.Collections.Generic.List<Stones.CardBean>>(LitJson.JsonMapper.ToJson(deck.GetRange(0, 4))).Select(c => { c.fnum = 2; return c; }).ToList();
+                table.cardList.levelOneEast = doubles(data.level1CardDatas.GetRange(30, 4));
+                table.cardList.levelTwoEast = doubles(data.level2CardDatas.GetRange(20, 4));
+                table.cardList.levelThreeEast = doubles(data.level3CardDatas.GetRange(10, 4));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_START, "{}"));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DEALCARD, LitJson.JsonMapper.ToJson(table)));
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_PRO_PICKCARD, "{\"userid\":" + users[0] + ",\"seatnum\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                Assert.True(control.cardGroup_east.activeSelf);
+                Assert.False(control.cardGroup.activeSelf);
+                var shown = (GameObject[])Field(control, "showCards");
+                Assert.Equal(18, shown.Count(c => c != null));
+                Assert.Equal(2, shown[16].GetComponent<Stones.Card>().bean.fnum);
+
+                // a double card of the east row costs gems the user has not got
+                Player.Commands.Click(PathOf(shown[16]));
+                game.Wait(1);
+                Assert.Equal("宝石不足", control.toast.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+                foreach (int stone in new[] { 15, 16, 17 })
+                {
+                    Player.Commands.Click(TableStone(stone));
+                    game.Wait(1);
+                }
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(1);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"action\\\":2") && m.Contains("\\\"white\\\":1") && m.Contains("\\\"green\\\":1"));
+                Assert.Equal(3, Seat(control, users[0]).bean.stones.allStoneNum());
+                Assert.Equal("3/10", control.cardGroup_east.transform.GetChild(35).GetChild(0).GetChild(0).GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {
             using (var game = new Game())
