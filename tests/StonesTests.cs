@@ -533,6 +533,50 @@ namespace Tests
         }
 
         [Fact]
+        public void FortressRoomsAwardRoundTakesOnlyTheCardTheUserHoldsWithThreeFortresses()
+        {
+            using (var game = new Game())
+            {
+                // the room's game mode 2: the fortresses (元素争夺)
+                var control = OnlineRoom(game, 2, 2, 0, out int room, out int[] users, out var sent);
+                Assert.Equal(Stones.StoneGameVersion.HonourExPand, Stones.GameRuleSetting.instance().stoneVersion);
+                var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(4, 3));
+                table.frontCard[9].fortresses = new System.Collections.Generic.List<int> { users[0], users[0], users[0] };
+                table.frontCard[10].fortresses = new System.Collections.Generic.List<int> { users[1] };
+                // the server's resync: the user's award round (17) with gems for any level 1 card
+                var sync = new Stones.SynData
+                {
+                    game = table, userid = users[0], action = 17, timeout = 10, firstseat = 0,
+                    player = new Stones.PlayerBean { userid = users[0], seatnum = 0 },
+                    players = Enumerable.Range(0, 2).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat, fortresses = 3 }).ToList(),
+                };
+                sync.players[0].chips = new Stones.StonesBean { white = 2, blue = 2, green = 2, red = 2, brown = 2 };
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
+                Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
+                Assert.Equal("请执行奖励回合", control.toast.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+                var shown = (GameObject[])Field(control, "showCards");
+                var me = Seat(control, users[0]);
+
+                // a card without the user's three fortresses is not taken
+                Player.Commands.Click(PathOf(shown[8]));
+                game.Wait(1);
+                Assert.Null(me.actionBean.card_click);
+                Player.Commands.Click(PathOf(shown[9]));
+                game.Wait(1);
+                Player.Commands.Call("/Canvas/Root", "Stones.StonesGame.Btn_Submit_Click");
+                game.Wait(2);
+                lock (sent) Assert.Contains(sent, m => m.Contains("\\\"action\\\":11") && m.Contains("\\\"cardid\\\":9,"));
+                Assert.Equal(1, me.bean.blueCards.Count);
+
+                // the other player puts a fortress on the card in slot 4
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[1] + ",\"action\":8,\"cardid\":4}"));
+                Assert.True(InRoom.WaitFor(game, () => ((GameObject[])Field(control, "showCards"))[4].GetComponent<Stones.Card>().bean.fortresses.Contains(users[1]), 10));
+                Assert.Equal(2, Seat(control, users[1]).bean.fortressNum);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
+            }
+        }
+
+        [Fact]
         public void ReplayDealsTheRecordedTableAndPlaysAMoveToTheEnd()
         {
             using (var game = new Game())
