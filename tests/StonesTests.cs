@@ -130,6 +130,7 @@ namespace Tests
                 game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
                 // the room as the lobby holds it once the second player sits and the server starts the game
                 NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                SeatOnServer(game, room, other, "乙", 1);
                 EngineHost.Build(() =>
                 {
                     NetRecvMsgStones.ResetBeforeLoadStones(GameMode.Online);
@@ -188,6 +189,7 @@ namespace Tests
             {
                 users[seat] = game.Server.AddUser("1380000000" + (seat + 1), "secret", "玩家" + seat).Id;
                 NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = users[seat], nickName = "玩家" + seat, seatNum = seat });
+                SeatOnServer(game, room, users[seat], "玩家" + seat, seat);
             }
             var list = sent = new System.Collections.Generic.List<string>();
             game.Server.RoomMessage += (r, u, m) => { lock (list) list.Add(m); };
@@ -197,9 +199,15 @@ namespace Tests
                 SwitchScene.nextSceneName = GameType.Stones.ToString();
                 SceneManager.LoadScene("Switch");
             });
-            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
+            Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones" && NetManager.Instance().netRecvMsg.gameRecvMsg is NetRecvMsgStones));
             game.Wait(0.5f);
             return game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
+        }
+
+        // the server's room holds the other player too, so a refresh of the room's members keeps them
+        static void SeatOnServer(Game game, int room, int userid, string nickname, int seat)
+        {
+            lock (game.Server.Sync) game.Server.GetRoom(room).Members.Add(new GameServer.Member { UserId = userid, Nickname = nickname, Seat = seat, Ready = true });
         }
 
         // the guide's first table as the server deals it, with stones and nobles for that many players
