@@ -318,7 +318,8 @@ namespace Tests
                 Assert.False(game.Find("/Canvas/Room/InviteType").activeSelf);
                 var shared = cn.sharesdk.unity3d.ShareSDK.SharedContents.Last();
                 Assert.Equal(cn.sharesdk.unity3d.PlatformType.WeChat, shared.Key);
-                string mobid = ((string)shared.Value["titleUrl"]).Substring("https://link.boardgame.example/".Length);
+                const string Link = "https://link.boardgame.example/";
+                string mobid = shared.Value.Values.OfType<string>().First(v => v.StartsWith(Link)).Substring(Link.Length);
                 Assert.Equal(room.ToString(), com.moblink.unity3d.MobLink.Scenes[mobid].customParams["roomid"]);
                 Assert.Contains("分享失败~！", InRoom.Message());
             }
