@@ -193,8 +193,28 @@ namespace Player
             },
             ["CatanIsland"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Root: CatanIsland.GameControl",
-            },
+                "/Root/Canvas: Canvas",
+                "!/Root/Canvas/toast: Image", "/Root/Canvas/toast/Text: Text",
+                "/Root/Canvas/Players/P0: CatanPlayerControl", "/Root/Canvas/Players/P1: CatanPlayerControl",
+                "/Root/Canvas/Players/P2: CatanPlayerControl", "/Root/Canvas/Players/P3: CatanPlayerControl",
+                "!/Root/Canvas/ViewBuyResource/img_bank: Image", "!/Root/Canvas/ViewBuyResource/img_own: Image",
+                "/Root/Canvas/ViewBuyResource/img_own/0: ", "/Root/Canvas/ViewBuyResource/img_own/1: Text m_Text=0",
+                "/Root/Canvas/ViewBuyResource/text_percent: Text", "/Root/Canvas/ViewBuyResource/Btn_Sure: Image Button",
+            }.Concat(Enumerable.Range(0, 6).Select(i => "!/Root/Canvas/ViewBuyResource/Icons/" + i + ": Image")).Concat(
+                // a count button: its digit sprites (child 0) and its label (child 1)
+                new[] { "ViewBuyResource/Btns", "ViewBuyResource/Copys", "ViewChooseResources/Btns", "ViewChooseResources/Copys" }.SelectMany(list => Enumerable.Range(1, 5).SelectMany(i => new[] {
+                (list.EndsWith("Resources/Copys") ? "!" : "") + "/Root/Canvas/" + list + "/" + i + ": Image Button",
+                "/Root/Canvas/" + list + "/" + i + "/0: ", "/Root/Canvas/" + list + "/" + i + "/1: Text m_Text=0",
+            }))).Concat(new[] {
+                "/Root/Canvas/ViewChooseResources/Titles/0: ", "/Root/Canvas/ViewChooseResources/Titles/1: ", "/Root/Canvas/ViewChooseResources/Titles/2: ",
+                "/Root/Canvas/ViewChooseResources/text_info: Text", "/Root/Canvas/ViewChooseResources/Btn_Sure: Image Button",
+                "/Root/Canvas/ViewChooseResources/Btn_Cancel: Image Button",
+                "/CatanPrefabs/countNum: Image",
+                "!/Root/Canvas/ViewBuyResource: ViewBuyResourceControl Btns=Btns/* Btn_Copys=Copys/* img_bank=img_bank text_percent=text_percent img_own=img_own Btn_Sure=Btn_Sure chooseIcons=Icons/* gameControl=/Root",
+                "!/Root/Canvas/ViewChooseResources: ViewChooseResourcesControl Btns=Btns/* Btn_Copys=Copys/* titleView=Titles text_info=text_info Btn_Sure=Btn_Sure Btn_Cancel=Btn_Cancel gameControl=/Root",
+                "/Root: CatanIsland.GameControl Prefab_countNum=/CatanPrefabs/countNum playerControls=Canvas/Players/* toast=Canvas/toast watchPosition=Canvas/watchPosition"
+                    + " view_buyResource=Canvas/ViewBuyResource view_chooseResources=Canvas/ViewChooseResources",
+            }).ToArray(),
             ["BearsPark"] = new[] {
                 // four seats and their parks; a park holds its maps (child 0) and its cards (child 1)
                 "/Root/Maps/M0/0: ", "/Root/Maps/M0/1: ", "/Root/Maps/M1/0: ", "/Root/Maps/M1/1: ",
@@ -485,6 +505,7 @@ namespace Player
         public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
         {
             ["Cita_SpriteManager.heroSprites"] = 9,
+            ["CatanIsland.GameControl.countNums"] = 10,
             ["Cita_SpriteManager.cardSprites"] = 30,
             ["Spice_SpriteManager.traderCardDesign"] = 45,
             ["Spice_SpriteManager.scoreCardDesign"] = 36,
