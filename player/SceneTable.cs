@@ -300,8 +300,16 @@ namespace Player
                 "/Game: Art_Game panelPlayers=Players/*",
             }).ToArray(),
             ["Santorini"] = new[] {
-                "/Root: Santorini.GameControl",
-            },
+                "/Root/UILayer/Canvas: Canvas",
+                "!/Root/UILayer/Canvas/toast: Image", "/Root/UILayer/Canvas/toast/Text: Text",
+                "/Root/UILayer/Canvas/Heads/0: Image", "/Root/UILayer/Canvas/Heads/1: Image",
+            }.Concat(Enumerable.Range(0, 4).SelectMany(i => new[] {
+                // two pieces a seat, each with its owner's name
+                "/Root/Pieces/" + i + ": Santorini.PlayerControl playerIndex=" + i / 2 + " nickName=NickName",
+                "!/Root/Pieces/" + i + "/NickName: Text",
+            })).Concat(new[] {
+                "/Root: Santorini.GameControl playerControls=Pieces/* playerHeads=UILayer/Canvas/Heads/* toast=UILayer/Canvas/toast watchPosition=UILayer/Canvas/watchPosition",
+            }).ToArray(),
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Santorini
 {
@@ -78,7 +79,27 @@ namespace Santorini
             {
                 piece.bean = players.Find(p => p.seatNum == piece.playerIndex);
                 piece.isMe = piece.playerIndex == meSeat;
+                piece.InCallBack = this.ShowPieceNickName;
+                piece.OutCallBack = this.HidePieceNickName;
             }
+        }
+
+        /// <summary>
+        /// A piece pressed or pointed at shows its player's nickname until it is let go.
+        /// </summary>
+        void ShowPieceNickName(PlayerControl piece)
+        {
+            if (piece.bean == null)
+            {
+                return;
+            }
+            piece.nickName.GetComponent<Text>().text = piece.bean.nickname;
+            piece.nickName.SetActive(true);
+        }
+
+        void HidePieceNickName(PlayerControl piece)
+        {
+            piece.nickName.SetActive(false);
         }
 
         /// <summary>
