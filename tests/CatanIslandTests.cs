@@ -139,5 +139,74 @@ namespace Tests
                 Assert.Equal(new[] { false, true, false, false, false }, Enumerable.Range(0, 5).Select(i => game.Find(Buy + "/Icons/" + i).activeSelf).ToArray());
             }
         }
+
+        [Fact]
+        public void SinglePlayerFromTheHallSeatsTheUserFirstWithNoTurnToTrade()
+        {
+            using (var game = new Game())
+            {
+                PlayerPrefs.SetInt("CatanIsland", 1);
+                game.EnterHall((int)GameType.CatanIsland);
+                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                game.WaitForScene("CatanIsland");
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<GameControl>();
+                Assert.Equal((GameMode.Single, 3), (control.mode, GameSettingControl.Instance().playerNum));
+                Assert.Equal((0, "tester"), (control.meSeat, control.playerControls[0].bean.nickname));
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
+                Assert.False(game.Find(Buy).activeSelf);
+                Assert.Equal("还没轮到你", Toast(control));
+            }
+        }
+
+        [Fact]
+        public void AFirstEntryStartsTheGuideWithTheUserSeated()
+        {
+            using (var game = new Game())
+            {
+                game.EnterHall((int)GameType.CatanIsland);
+                game.WaitForScene("CatanIsland");
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<GameControl>();
+                Assert.Equal((GameMode.Guide, 0, "tester"), (control.mode, control.meSeat, control.playerControls[0].bean.nickname));
+            }
+        }
+
+        [Fact]
+        public void ReplayShowsTheRecordedActionsAndOpensNoPickerForTheViewer()
+        {
+            using (var game = new Game())
+            {
+                game.Wait(0.5f);
+                // the record of a game the user played at seat 0: the replay plays it without input
+                EngineHost.Build(() =>
+                {
+                    NetManager.Instance().userData.userid = 501;
+                    NetManager.Instance().userData.gameid = (int)GameType.CatanIsland;
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 501, nickName = "甲", seatNum = 0 });
+                    NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
+                    NetRecvMsgCatan.ResetBeforeLoadCatan(GameMode.History);
+                    SwitchScene.nextSceneName = GameType.CatanIsland.ToString();
+                    SceneManager.LoadScene("Switch");
+                });
+                Assert.True(WaitFor(game, () => game.Scene == "CatanIsland"));
+                game.Wait(0.5f);
+                var control = game.Find("/Root").GetComponent<GameControl>();
+                System.Action<int, string> replay = (code, body) => EngineHost.Build(() => NetManager.Instance().netRecvMsg.RecvMessageInGame(Env(code, body)));
+                replay(100, Table(501, 0, (0, 501, new[] { 4, 0, 2, 0, 2 }, new int[0]), (1, 502, new[] { 0, 3, 0, 0, 0 }, new[] { 2 })));
+                replay(201, "{\"nextSeatNum\":0,\"actionType\":9}");
+                game.Wait(2.5f);
+                Assert.False(game.Find(Choose).activeSelf);
+                Assert.Equal("等待1号玩家执行", Toast(control));
+                replay(202, "{\"seatNum\":0,\"actionType\":9,\"castoff\":[1,1,3,5]}");
+                replay(202, "{\"seatNum\":1,\"actionType\":6,\"castoff\":[2,2],\"resource\":[4]}");
+                replay(125, "{\"winnerId\":502,\"playerlist\":[]}");
+                game.Wait(7);
+                Assert.Equal(new[] { 2, 0, 1, 0, 1 }, new[] { control.playerControls[0].wood, control.playerControls[0].brick, control.playerControls[0].sheep, control.playerControls[0].rice, control.playerControls[0].stone });
+                Assert.Equal((1, 1), (control.playerControls[1].brick, control.playerControls[1].rice));
+                Assert.Equal("乙 获胜", Toast(control));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("CatanIsland")));
+            }
+        }
     }
 }
