@@ -129,7 +129,7 @@ namespace Santorini
                 Vector3 targetPisition = this.GetAimPisitionFromUserId(receiveGiftData.targetuserid);
                 if (targetPisition != Vector3.zero)
                 {
-                    giftDlg.StartCatanSendGiftAnim(targetPisition, receiveGiftData.giftid);
+                    giftDlg.StartSantoriniSendGiftAnim(targetPisition, receiveGiftData.giftid);
                 }
             }
         }
