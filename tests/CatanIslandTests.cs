@@ -178,10 +178,10 @@ namespace Tests
             using (var game = new Game())
             {
                 game.Wait(0.5f);
-                // the record of a game the user played at seat 0: the replay plays it without input
+                // the record of two players' game, replayed by one who watched it: no seat, no input
                 EngineHost.Build(() =>
                 {
-                    NetManager.Instance().userData.userid = 501;
+                    NetManager.Instance().userData.userid = 900;
                     NetManager.Instance().userData.gameid = (int)GameType.CatanIsland;
                     NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 501, nickName = "甲", seatNum = 0 });
                     NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
@@ -193,7 +193,7 @@ namespace Tests
                 game.Wait(0.5f);
                 var control = game.Find("/Root").GetComponent<GameControl>();
                 System.Action<int, string> replay = (code, body) => EngineHost.Build(() => NetManager.Instance().netRecvMsg.RecvMessageInGame(Env(code, body)));
-                replay(100, Table(501, 0, (0, 501, new[] { 4, 0, 2, 0, 2 }, new int[0]), (1, 502, new[] { 0, 3, 0, 0, 0 }, new[] { 2 })));
+                replay(100, Table(900, 0, (0, 501, new[] { 4, 0, 2, 0, 2 }, new int[0]), (1, 502, new[] { 0, 3, 0, 0, 0 }, new[] { 2 })));
                 replay(201, "{\"nextSeatNum\":0,\"actionType\":9}");
                 game.Wait(2.5f);
                 Assert.False(game.Find(Choose).activeSelf);

@@ -203,11 +203,11 @@ namespace CatanIsland
         }
 
         /// <summary>
-        /// 交易: the bank trade is opened in this player's turn only.
+        /// 交易: the bank trade is opened in this player's turn only (a spectator has no seat).
         /// </summary>
         public void Btn_Trade_Click()
         {
-            if (this.actionSeat != this.meSeat || this.mode == GameMode.History)
+            if (this.meSeat < 0 || this.actionSeat != this.meSeat || this.mode == GameMode.History)
             {
                 this.ShowToast("还没轮到你");
                 return;
