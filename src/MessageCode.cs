@@ -3,7 +3,6 @@
 /// </summary>
 public enum MessageCode
 {
-    FlushRoomPlayers = 1,       //刷新房间玩家
     DataSync = 100,             //数据同步
     Start = 101,                //游戏开始
     ReadyService = 102,         //准备
@@ -22,4 +21,5 @@ public enum MessageCode
     DoubleSex = 117,
     Reenter = 118,
     AlreadyInGame = 119,        //已进入游戏场景
+    FlushRoomPlayers = 120,     //刷新房间玩家
 }

@@ -255,7 +255,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Art);
                 int room = InRoom.Create(game, 3);
                 // the room's three players are others: I only watch
-                game.Server.Push(room, InRoom.Env(1, Members()));
+                game.Server.Push(room, InRoom.Env(120, Members()));
                 game.Wait(0.5f);
                 game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":10}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Art"));
@@ -288,7 +288,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":3,\"maxnum\":3,\"timeout\":45,\"status\":1,\"gameid\":10}");
-                list.Add(InRoom.Env(1, Members()));
+                list.Add(InRoom.Env(120, Members()));
                 list.Add(InRoom.Env(201, "{\"nextPlayerId\":100101,\"season\":1,\"initHand\":" + Hands + "}"));
                 list.Add(InRoom.Env(210, "{\"playerId\":100101,\"card\":[2]}"));
                 list.Add(InRoom.Env(203, "{\"nextPlayerId\":100102,\"playerId\":100101,\"auctionWay\":2,\"auctionPrice\":0,\"auctionCard\":[2]}"));

@@ -37,7 +37,7 @@ namespace Tests
             UserIds = Enumerable.Range(0, players).Select(i => i == 0 && seated ? me : 20001 + i).ToArray();
             string list = string.Join(",", UserIds.Select((id, i) => "{\"userid\":" + id + ",\"nickname\":\"" + (UserIds[i] == me ? "Alice" : "P" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i
                 + ",\"isready\":true,\"isonline\":true,\"title\":\"\",\"isvip\":false,\"isrobot\":false,\"skinurl\":[\"http://cdn.example/skin/0.png\"],\"level\":1,\"exp\":0,\"standings\":0}"));
-            Push(1, "{\"playerlist\":[" + list + "]}");
+            Push(120, "{\"playerlist\":[" + list + "]}");
             Push(101, "{\"roomid\":" + RoomId + ",\"gameid\":" + (int)gameType + "}");
             game.Wait(3);
             Assert.Equal(gameType.ToString(), game.Scene);

@@ -199,7 +199,7 @@ namespace Tests
             game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
             InRoom.LogIn(game, GameType.Carcassonne);
             int room = InRoom.Create(game, 2);
-            game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":" + InRoom.UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + InRoom.UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
                 "{\"userid\":-201,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
             game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
@@ -297,7 +297,7 @@ namespace Tests
                 lock (game.Server.Sync) room = game.Server.Rooms.Last().Id;
                 string[] names = { "甲", "乙", "丙", "丁" };
                 int[] ids = { me, -201, -202, -203 };
-                game.Server.Push(room, Env(1, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "{\"userid\":" + ids[i] +
+                game.Server.Push(room, Env(120, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, 4).Select(i => "{\"userid\":" + ids[i] +
                     ",\"nickname\":\"" + names[i] + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true}")) + "]}"));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
@@ -354,7 +354,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":60,\"status\":1,\"gameid\":1,\"gamemode\":0}");
-                list.Add(Env(1, "{\"playerlist\":[{\"userid\":11,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                list.Add(Env(120, "{\"playerlist\":[{\"userid\":11,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
                     "{\"userid\":12,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
                 list.Add(Env(221, "{\"roundCard\":\"11,0,4\"}"));
                 list.Add(Env(220, "{\"gameRound\":0,\"cardover\":false,\"roundData\":\"11,4,0,1,0,-1\"}"));
@@ -384,7 +384,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Carcassonne);
                 int room = InRoom.Create(game, 2);
                 // the seats hold two other players: this user watches
-                game.Server.Push(room, Env(1, "{\"playerlist\":[{\"userid\":-301,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":-301,\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
                     "{\"userid\":-302,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));

@@ -295,7 +295,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Citadels);
                 int room = InRoom.Create(game, 4);
                 // the four seats hold others: this user watches
-                game.Server.Push(room, Env(1, "{\"playerlist\":[" + string.Join(",", new[] { 21, 22, 23, 24 }.Select((id, seat) =>
+                game.Server.Push(room, Env(120, "{\"playerlist\":[" + string.Join(",", new[] { 21, 22, 23, 24 }.Select((id, seat) =>
                     "{\"userid\":" + id + ",\"nickname\":\"乙" + seat + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
                 game.Server.GetRoom(room).Status = 1;
                 // as the lobby enters a room already playing: the scene through Switch, then the game asked for

@@ -37,7 +37,7 @@ namespace Tests
             InRoom.LogIn(game, GameType.Dominion);
             int me = InRoom.UserId;
             int room = InRoom.Create(game, others.Length + 1);
-            game.Server.Push(room, InRoom.Env(1, Members(me, others)));
+            game.Server.Push(room, InRoom.Env(120, Members(me, others)));
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":9}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
             game.Wait(0.5f);
@@ -118,7 +118,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Dominion);
                 int room = InRoom.Create(game, 2);
                 // the seats are two others: this user only watches
-                game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, InRoom.Env(120, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
                 game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":9}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Dominion"));
                 game.Wait(0.5f);
@@ -153,7 +153,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":60,\"status\":1,\"gameid\":9}");
-                list.Add(InRoom.Env(1, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                list.Add(InRoom.Env(120, "{\"playerlist\":[{\"userid\":-201,\"nickname\":\"乙0\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true},{\"userid\":-202,\"nickname\":\"乙1\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
                 list.Add(InRoom.Env(700, Start(-201, -201, -202)));
                 list.Add(InRoom.Env(706, "{\"userid\":-201,\"goldnum\":3,\"nowactionuserid\":-201}"));
                 list.Add(InRoom.Env(703, "{\"userid\":-201,\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":-201}"));

@@ -49,7 +49,7 @@ namespace Tests
         {
             InRoom.LogIn(game, GameType.Duel);
             int room = InRoom.Create(game, 2), me = InRoom.UserId;
-            game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[" + Member(me, "甲", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
+            game.Server.Push(room, InRoom.Env(120, "{\"playerlist\":[" + Member(me, "甲", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
             game.Wait(0.5f);
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Duel + "}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Duel"));
@@ -207,7 +207,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Duel);
                 int room = InRoom.Create(game, 2), a = 100098;
                 // the room's two players are others: I only watch
-                game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[" + Member(a, "丙", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
+                game.Server.Push(room, InRoom.Env(120, "{\"playerlist\":[" + Member(a, "丙", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
                 game.Wait(0.5f);
                 game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Duel + "}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Duel"));
@@ -243,7 +243,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gameid\":" + (int)GameType.Duel + "}");
-                list.Add(InRoom.Env(1, "{\"playerlist\":[" + Member(a, "丙", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
+                list.Add(InRoom.Env(120, "{\"playerlist\":[" + Member(a, "丙", 0) + "," + Member(Oppo, "乙", 1) + "]}"));
                 list.Add(InRoom.Env(350, "{\"playerId\":" + a + ",\"wonders\":[1,2,3,4,5,6,7,8],\"develops\":[401,402,403,404,405],\"turn\":1}"));
                 list.Add(InRoom.Env(351, "{\"playerId\":" + a + ",\"turn\":-1,\"confirmId\":" + a + ",\"cardNo\":[1,2]}"));
                 list.Add(InRoom.Env(352, "{\"playerId\":" + a + ",\"eraAge\":1,\"conflictIndicator\":0,\"eraData\":" + Era1With109 + "}"));

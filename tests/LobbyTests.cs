@@ -371,7 +371,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Uno);
                 int room = InRoom.Create(game, 3);
                 int me = InRoom.UserId;
-                game.Server.Push(room, InRoom.Env(1, "{\"playerlist\":[" + string.Join(",", new[] { me, -201, -202 }.Select((u, i) =>
+                game.Server.Push(room, InRoom.Env(120, "{\"playerlist\":[" + string.Join(",", new[] { me, -201, -202 }.Select((u, i) =>
                     "{\"userid\":" + u + ",\"nickname\":\"" + (u == me ? "甲" : "乙" + i) + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true,\"skinurl\":[\"\"]}")) + "]}"));
                 game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));

@@ -67,7 +67,7 @@ namespace Tests
         {
             InRoom.LogIn(game, GameType.LoveLetter);
             int room = InRoom.Create(game, others.Length + 1);
-            game.Server.Push(room, InRoom.Env(1, Members(InRoom.UserId, others)));
+            game.Server.Push(room, InRoom.Env(120, Members(InRoom.UserId, others)));
             game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":13}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "LoveLetter"));
             game.Wait(0.5f);
@@ -174,7 +174,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.LoveLetter);
                 int room = InRoom.Create(game, 2);
                 // two others hold the seats: this user watches
-                game.Server.Push(room, InRoom.Env(1, Members(-201, -202)));
+                game.Server.Push(room, InRoom.Env(120, Members(-201, -202)));
                 game.Server.Push(room, InRoom.Env(101, "{\"roomid\":" + room + ",\"gameid\":13}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "LoveLetter"));
                 game.Wait(0.5f);
@@ -202,7 +202,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":60,\"status\":1,\"gameid\":13}");
-                list.Add(InRoom.Env(1, Members(-201, -202)));
+                list.Add(InRoom.Env(120, Members(-201, -202)));
                 list.Add(InRoom.Env(1000, Deal(1, -201, new[] { -201, -202 }, new[] { 3, 1 }, "[0,0]")));
                 list.Add(InRoom.Env(1005, "{\"userid\":-201,\"cardcode\":6}"));
                 list.Add(InRoom.Env(1007, "{\"nowactionuserid\":-201,\"playerhandcards\":{\"-201\":[3,6]}}"));

@@ -43,7 +43,7 @@ namespace Tests
         }
 
         /// <summary>The room's players as the server flushes them: (userid, nickname) in seat order.</summary>
-        static string Seats(params object[] players) => InRoom.Env(1, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, players.Length / 2).Select(i =>
+        static string Seats(params object[] players) => InRoom.Env(120, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, players.Length / 2).Select(i =>
             "{\"userid\":" + players[2 * i] + ",\"nickname\":\"" + players[2 * i + 1] + "\",\"iconurl\":\"\",\"seatnum\":" + i + ",\"isready\":true,\"isonline\":true,"
             + "\"title\":\"\",\"isvip\":false,\"isrobot\":false,\"skinurl\":[],\"level\":1,\"exp\":0,\"standings\":0}")) + "]}");
 

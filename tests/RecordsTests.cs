@@ -26,7 +26,7 @@ namespace Tests
         {
             InRoom.LogIn(game, GameType.Uno);
             int room = InRoom.Create(game, 3), me = InRoom.UserId;
-            game.Server.Push(room, Env(1, Members(me)));
+            game.Server.Push(room, Env(120, Members(me)));
             game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
             game.Wait(0.5f);
@@ -121,7 +121,7 @@ namespace Tests
                 // ten more games in the same room, each ended by the server
                 for (int i = 0; i < 10; i++)
                 {
-                    game.Server.Push(room, Env(1, Members(me)));
+                    game.Server.Push(room, Env(120, Members(me)));
                     game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
                     game.Server.Push(room, Env(302, "{\"userid\":-201}"));
                     game.Server.EndGame(room, new Dictionary<int, int> { [me] = i });

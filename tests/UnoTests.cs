@@ -172,7 +172,7 @@ namespace Tests
                 InRoom.LogIn(game, GameType.Uno);
                 int room = InRoom.Create(game, 3);
                 int me = InRoom.UserId;
-                game.Server.Push(room, Env(1, Members(me)));
+                game.Server.Push(room, Env(120, Members(me)));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
                 game.Wait(0.5f);
@@ -222,7 +222,7 @@ namespace Tests
             {
                 InRoom.LogIn(game, GameType.Uno);
                 int room = InRoom.Create(game, 3);
-                game.Server.Push(room, Env(1, Others()));
+                game.Server.Push(room, Env(120, Others()));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":16}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Uno"));
                 game.Wait(0.5f);
@@ -253,7 +253,7 @@ namespace Tests
                 var list = NetManager.Instance().userData.replayNetMsgList;
                 list.Clear();
                 list.Add("{\"roomid\":5,\"nownum\":3,\"maxnum\":3,\"timeout\":20,\"status\":1,\"gameid\":16}");
-                list.Add(Env(1, Others()));
+                list.Add(Env(120, Others()));
                 list.Add(Env(301, Deal));
                 list.Add(Env(302, "{\"userid\":-201}"));
                 list.Add(Env(304, "{\"userid\":-201,\"cardid\":3,\"drawcardidlist\":\"[]\",\"unodrawcards\":\"\"}"));

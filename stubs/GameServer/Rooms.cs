@@ -118,7 +118,7 @@ namespace GameServer
     public partial class Server
     {
         // MessageCode numbers of src/MessageCode.cs
-        public const int FlushRoomPlayers = 1, DataSync = 100, StartCode = 101, ReadyCode = 102, KickCode = 103, SendGiftCode = 104,
+        public const int FlushRoomPlayers = 120, DataSync = 100, StartCode = 101, ReadyCode = 102, KickCode = 103, SendGiftCode = 104,
             ShowServerMsg = 105, CheckRoomStatus = 106, VoiceMemberIDChange = 107, ChatInRoom = 108, CompetitionScore = 109,
             AlreadyInGame = 119;
 
