@@ -290,6 +290,44 @@ namespace Tests
         }
 
         [Fact]
+        public void ReplayOfARecordPlaysTheStartTheTurnsAndTheEnd()
+        {
+            using (var game = new Game())
+            {
+                EnterHall(game);
+                int me = NetManager.Instance().userData.userid;
+                // the record as the server keeps it: the room, its player list, the game's start, the start cards, two turns, the end
+                var datas = new Gizmos_Datas();
+                string seats = "{\"playerlist\":[" + string.Join(",", new[] { me, -7 }.Select((id, seat) => "{\"userid\":" + id + ",\"nickname\":\"" + (id == me ? "Gizmo" : "Cog")
+                    + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true,\"skinurl\":[\"s\"]}")) + "]}";
+                var over = new Gizmos_GameOverBean { useStep = 2, useTime = 60, players = new[] { -7, me }.Select((id, i) => new Gizmos_PlayerBean { playerId = id, nickname = id == me ? "Gizmo" : "Cog", score = 5 - i, sortnum = i + 1, skinUrlList = new List<string> { "s" } }).ToList() };
+                string record = string.Join("\n", new[] {
+                    "{\"roomid\":5,\"nownum\":2,\"maxnum\":2,\"timeout\":45,\"status\":1,\"gameid\":" + (int)GameType.Gizmos + "}", Push(120, seats),
+                    Push(1, new Gizmos_GameDataBean { cards1 = datas.cards1, cards2 = datas.cards2, cards3 = datas.cards3, boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList() }),
+                    Push(2, datas.cardsStart.GetRange(0, 2)),
+                    Push(3, "0"), Push(4, new Gizmos_PlayerActionBean { playerSeat = 0, actionType = 1, chooseBallIndex = 0 }), Push(4, new Gizmos_PlayerActionBean { playerSeat = 0, actionType = 7 }),
+                    Push(3, "1"), Push(4, new Gizmos_PlayerActionBean { playerSeat = 1, actionType = 1, chooseBallIndex = 2 }), Push(4, new Gizmos_PlayerActionBean { playerSeat = 1, actionType = 7 }),
+                    Push(125, over),
+                });
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "gizmos-record-" + System.Guid.NewGuid().ToString("N") + ".txt");
+                System.IO.File.WriteAllText(file, record);
+                EngineHost.Build(() => CommonFunc.StartLoadReplay("file://" + file, (int)GameType.Gizmos, false));
+                Assert.True(game.WaitFor(() => game.Scene == "Gizmos"));
+                var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+                Assert.Equal(RunMode.Replay, AlvaraBaseGameControl.mode);
+                Assert.Equal("Cog", gc.playerControls[1].label_nickname.text);
+                Assert.True(game.WaitFor(() => gc.playerControls[0].playerBean.BallNum == 1, 20));
+                // the viewer takes no ball
+                Player.Commands.Call("/Root/layer_activeShow/Prefab_Ball(Clone)[0]", "Gizmos_BallControl.Btn_Click");
+                Assert.True(game.WaitFor(() => gc.playerControls[1].playerBean.BallNum == 1, 20));
+                Assert.Equal(1, gc.playerControls[0].playerBean.BallNum);
+                Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/GameOver") != null, 20));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Gizmos")));
+                System.IO.File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void TheMastersFilingAfterAResearchSetsOffTheStartCardsRandomBall()
         {
             var messages = new List<AlvaraBaseMessageBean>();
