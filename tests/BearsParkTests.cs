@@ -218,28 +218,25 @@ namespace Tests
                     BearsPark_PlayerBean robBean = gc.players.First(p => p.bean.seatNum == other).bean;
                     Assert.Equal("Bob", robBean.nickname);
 
-                    // the server syncs the table (its code 1 is the lobby's player list) and asks Bob
+                    // the server starts the game (the piles, a start map and a tier-1 card each) and asks Bob
                     int roomId = NetManager.Instance().userData.curRoomData.roomid;
                     var cards = BearsPark_GameDatas.cards;
-                    var table = new BearsPark_RecoverBean
+                    var start = new BearsPark_GameBean
                     {
-                        playerId = NetManager.Instance().userData.userid, seatNum = me, currentSeatNum = other,
-                        gameBean = new BearsPark_GameBean
-                        {
-                            wcCards = Copy(cards.Where(c => c.type == 1)), playgrounds = Copy(cards.Where(c => c.type == 2)),
-                            foodStreets = Copy(cards.Where(c => c.type == 3)), rivers = Copy(cards.Where(c => c.type == 4)),
-                            houses_bjx = Copy(cards.Where(c => c.type == 5)), houses_xm = Copy(cards.Where(c => c.type == 6)),
-                            houses_gbx = Copy(cards.Where(c => c.type == 7)), houses_wwx = Copy(cards.Where(c => c.type == 8)),
-                            fences = Copy(BearsPark_GameDatas.cards_fence), maps1 = Copy(BearsPark_GameDatas.normalMapList.Take(6)),
-                            maps2 = Copy(BearsPark_GameDatas.normalMapList.Skip(6)), goldCardBeansList = Copy(BearsPark_GameDatas.goldList.Take(3)),
-                            scoreCards = new List<BearsPark_ScoreCardBean> { new BearsPark_ScoreCardBean { score = 1 } },
-                        },
-                        playerBeans = new[] { 0, 1 }.Select(seat => new BearsPark_PlayerBean { seatNum = seat, finishedMaps = Copy(BearsPark_GameDatas.StartMapList.Skip(seat).Take(1)) }).ToList(),
+                        wcCards = Copy(cards.Where(c => c.type == 1)), playgrounds = Copy(cards.Where(c => c.type == 2)),
+                        foodStreets = Copy(cards.Where(c => c.type == 3)), rivers = Copy(cards.Where(c => c.type == 4)),
+                        houses_bjx = Copy(cards.Where(c => c.type == 5)), houses_xm = Copy(cards.Where(c => c.type == 6)),
+                        houses_gbx = Copy(cards.Where(c => c.type == 7)), houses_wwx = Copy(cards.Where(c => c.type == 8)),
+                        fences = Copy(BearsPark_GameDatas.cards_fence), maps1 = Copy(BearsPark_GameDatas.normalMapList.Take(6)),
+                        maps2 = Copy(BearsPark_GameDatas.normalMapList.Skip(6)), goldCardBeansList = Copy(BearsPark_GameDatas.goldList.Take(3)),
+                        scoreCards = new List<BearsPark_ScoreCardBean> { new BearsPark_ScoreCardBean { score = 1 } },
                     };
-                    foreach (var p in table.playerBeans) p.finishedMaps[0].placeXy = new[] { 0, 0 };
-                    game.Server.Push(roomId, Push(100, table));
+                    game.Server.Push(roomId, Push(1, start));
+                    game.Server.Push(roomId, Push(2, "[1,2]"));
+                    game.Server.Push(roomId, Push(3, "[1,1]"));
                     game.Server.Push(roomId, Push(4, "{\"code\":1,\"seatNum\":" + other + "}"));
                     game.Wait(2);
+                    Assert.Single(robBean.finishedMaps);
                     // not her turn: a tier-1 card is not taken and nothing is sent
                     game.Run("call /Root BearsPark_GameControl.Btn_Card1_Click");
                     game.Run("call Prefab_ChooseCard(Clone) BearsPark_CardChooseControl.Btn_Click");

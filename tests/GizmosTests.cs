@@ -252,14 +252,15 @@ namespace Tests
                     int me = gc.meSeat, other = 1 - me;
                     Assert.Equal("Bob", gc.playerControls[other].label_nickname.text);
 
-                    // the server syncs the table (the room code 1 is the lobby's player list, so a
-                    // running table comes as a data sync) and asks Bob to act
+                    // the server starts the game (rows, balls, a start card each) and asks Bob to act
                     int roomId = NetManager.Instance().userData.curRoomData.roomid;
-                    var table = Table(NetManager.Instance().userData.userid, other, gc);
-                    game.Server.Push(roomId, Push(100, table));
+                    var datas = new Gizmos_Datas();
+                    game.Server.Push(roomId, Push(1, new Gizmos_GameDataBean { cards1 = datas.cards1, cards2 = datas.cards2, cards3 = datas.cards3, boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList() }));
+                    game.Server.Push(roomId, Push(2, datas.cardsStart.GetRange(0, 2)));
                     game.Server.Push(roomId, Push(3, other.ToString()));
                     game.Wait(3);
                     Assert.Contains("等待" + (other + 1) + "号玩家执行", game.Run("show /Root/toast"));
+                    Assert.Equal(1, gc.playerControls[other].playerBean.CardNum);
                     // not her turn: her click on a ball is refused and nothing is sent
                     game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
                     game.Wait(1);
