@@ -12,18 +12,6 @@ namespace Tests
         readonly ITestOutputHelper output;
         public BearsParkTests(ITestOutputHelper output) { this.output = output; }
 
-        static void EnterHall(Game game, bool guideSeen = true)
-        {
-            game.Server.AddUser("bear", "pw", "Bear");
-            game.Wait(2);
-            Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "bear", "pw", "0");
-            game.Wait(2);
-            NetManager.Instance().userData.gameid = (int)GameType.BearsPark;
-            if (guideSeen) PlayerPrefs.SetInt("BearsPark", 1);
-            Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
-            game.Wait(1);
-        }
-
         static T Field<T>(BearsPark_GameControl gc, string name) =>
             (T)typeof(BearsPark_GameControl).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gc);
 
@@ -41,7 +29,7 @@ namespace Tests
         {
             using (var game = new Game())
             {
-                EnterHall(game);
+                InRoom.EnterHall(game, GameType.BearsPark, "bear", "Bear");
                 Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
                 game.Wait(4);
                 Assert.Equal("BearsPark", game.Scene);
@@ -91,7 +79,7 @@ namespace Tests
             using (var game = new Game())
             {
                 // a first entry into the game starts its guide
-                EnterHall(game, false);
+                InRoom.EnterHall(game, GameType.BearsPark, "bear", "Bear", false);
                 Assert.True(game.WaitFor(() => game.Scene == "BearsPark"));
                 game.Wait(1);
                 Assert.Equal(GameMode.Guide, BearsPark_GameSettingControl.Instance().mode);
@@ -273,7 +261,7 @@ namespace Tests
         {
             using (var game = new Game())
             {
-                EnterHall(game);
+                InRoom.EnterHall(game, GameType.BearsPark, "bear", "Bear");
                 int me = NetManager.Instance().userData.userid;
                 // the record as this user's table got it: the room, its join, the table synced to the user, two turns, the end
                 var cards = BearsPark_GameDatas.cards;

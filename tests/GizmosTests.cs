@@ -12,19 +12,6 @@ namespace Tests
         readonly ITestOutputHelper output;
         public GizmosTests(ITestOutputHelper output) { this.output = output; }
 
-        /// <summary>Logs in and enters the game's Hall the way the lobby does (tutorial already seen).</summary>
-        static void EnterHall(Game game, bool guideSeen = true)
-        {
-            game.Server.AddUser("gizmo", "pw", "Gizmo");
-            game.Wait(2);
-            Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", "gizmo", "pw", "0");
-            game.Wait(2);
-            NetManager.Instance().userData.gameid = (int)GameType.Gizmos;
-            if (guideSeen) PlayerPrefs.SetInt("Gizmos", 1);
-            Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
-            game.Wait(1);
-        }
-
         static int Stock(Gizmos_PlayerBean b) => b.BallNum + b.CardNum + b.wantCards.Count;
 
         static void WaitForMyTurn(Game game, Gizmos_GameControl gc)
@@ -38,7 +25,7 @@ namespace Tests
         {
             using (var game = new Game())
             {
-                EnterHall(game);
+                InRoom.EnterHall(game, GameType.Gizmos, "gizmo", "Gizmo");
                 Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
                 game.Wait(4);
                 Assert.Equal("Gizmos", game.Scene);
@@ -76,7 +63,7 @@ namespace Tests
             using (var game = new Game())
             {
                 // a first entry into the game starts its tutorial
-                EnterHall(game, false);
+                InRoom.EnterHall(game, GameType.Gizmos, "gizmo", "Gizmo", false);
                 Assert.True(game.WaitFor(() => game.Scene == "Gizmos"));
                 game.Wait(1);
                 Assert.Equal(RunMode.Tutorial, AlvaraBaseGameControl.mode);
@@ -295,7 +282,7 @@ namespace Tests
         {
             using (var game = new Game())
             {
-                EnterHall(game);
+                InRoom.EnterHall(game, GameType.Gizmos, "gizmo", "Gizmo");
                 int me = NetManager.Instance().userData.userid;
                 // the record as the server keeps it: the room, its player list, the game's start, the start cards, two turns, the end
                 var datas = new Gizmos_Datas();

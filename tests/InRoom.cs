@@ -22,6 +22,19 @@ namespace Tests
             game.Wait(1);
         }
 
+        /// <summary>Logs that account in and enters the game's Hall as the download's end does (its guide first unless seen).</summary>
+        public static void EnterHall(Game game, GameType gameType, string account, string nickname, bool guideSeen = true)
+        {
+            game.Server.AddUser(account, "pw", nickname);
+            game.Wait(2);
+            Player.Commands.Call("/Canvas/UIRoot/ReUseUI/Login", "LoginDlg.OnClick_Login", "1", account, "pw", "0");
+            game.Wait(2);
+            NetManager.Instance().userData.gameid = (int)gameType;
+            if (guideSeen) PlayerPrefs.SetInt(gameType.ToString(), 1);
+            Player.Commands.Call("/Canvas/UIRoot", "UIRootManager.AfterDownloadAction", "false");
+            game.Wait(1);
+        }
+
         /// <summary>Creates a room in the Hall (the Hall's own request) and returns its id once the room channel has it.</summary>
         public static int Create(Game game, int maxNum)
         {
