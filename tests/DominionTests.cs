@@ -8,15 +8,6 @@ namespace Tests
 {
     public class DominionTests
     {
-        static void Push(Game game, int code, string body)
-        {
-            var msg = new JsonData();
-            msg["code"] = code;
-            msg["body"] = body;
-            msg["fromserver"] = true;
-            game.Server.Push(NetManager.Instance().userData.curRoomData.roomid, msg.ToJson());
-        }
-
 
         /// <summary>The room's seats as the server lists them: me first, then the others.</summary>
         static string Members(int me, params int[] others) => "{\"playerlist\":[" + string.Join(",", new[] { me }.Concat(others).Select((u, i) =>
@@ -367,7 +358,7 @@ namespace Tests
                 Assert.Equal("Dominion", game.Scene);
                 game.Wait(2);   // the room's channel is joined
                 int me = NetManager.Instance().userData.userid;
-                Push(game, 700, "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[{\"userid\":" + me + ",\"seatNum\":0,\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"seatNum\":1,\"handCardList\":[127,127,127,127,130],\"readyCardList\":[127,127,127,130,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}],\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
+                InRoom.Push(game, 700, "{\"actioncards\":[101,104,107,108,111,115,119,121,124,126],\"actioncardsnum\":[10,10,10,10,10,10,10,10,10,10],\"goldcards\":[127,128,129],\"goldcardsnum\":[46,40,30],\"pointcards\":[130,131,132,133],\"pointcardsnum\":[8,8,8,10],\"players\":[{\"userid\":" + me + ",\"seatNum\":0,\"handCardList\":[127,127,127,130,130],\"readyCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"seatNum\":1,\"handCardList\":[127,127,127,127,130],\"readyCardList\":[127,127,127,130,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}],\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
                 game.Wait(5);
                 Assert.Contains("ZiDongDaChuQianBi [Button]", Player.Commands.Show("/Canvas/UIRoot/Actions"));
                 Assert.NotNull(game.Find("/Canvas/HandCardRoot/Copper"));
@@ -381,7 +372,7 @@ namespace Tests
                 // all treasures out: the server counts 3 coins
                 Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
                 Assert.Single(Sent(game, sent, 706));
-                Push(game, 706, "{\"userid\":" + me + ",\"goldnum\":3,\"actionnum\":1,\"buynum\":1,\"nowactionuserid\":" + me + ",\"players\":[{\"userid\":" + me + ",\"handCardList\":[130,130],\"shownCardList\":[127,127,127],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"handCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}]}");
+                InRoom.Push(game, 706, "{\"userid\":" + me + ",\"goldnum\":3,\"actionnum\":1,\"buynum\":1,\"nowactionuserid\":" + me + ",\"players\":[{\"userid\":" + me + ",\"handCardList\":[130,130],\"shownCardList\":[127,127,127],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3},{\"userid\":0,\"handCardList\":[127,127,127,127,130],\"allCardList\":[127,127,127,127,127,127,127,130,130,130],\"pointNum\":3}]}");
                 game.Wait(3);
 
                 // a Province costs 8: not bought with 3 coins
@@ -390,16 +381,16 @@ namespace Tests
                 Assert.DoesNotContain(sent, t => t.Contains("\"code\":703"));
                 Player.Commands.Click("/Canvas/CashCardRoot/Silver/front");
                 Assert.Contains("\\\"cardcode\\\":128", Assert.Single(Sent(game, sent, 703)));
-                Push(game, 703, "{\"userid\":" + me + ",\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":" + me + "}");
+                InRoom.Push(game, 703, "{\"userid\":" + me + ",\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":" + me + "}");
                 game.Wait(2);
                 Assert.Contains("Num [Text \"39\"]", Player.Commands.Show("/Canvas/CashCardRoot/Silver"));
 
                 // end of the turn; the robot's turn; the robot ends the game ahead
                 Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_JIESHUGOUMAI");
                 Assert.Single(Sent(game, sent, 712));
-                Push(game, 712, "{\"nowactionuserid\":0,\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
+                InRoom.Push(game, 712, "{\"nowactionuserid\":0,\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
                 game.Wait(1);
-                Push(game, 799, "{\"usersort\":[0," + me + "],\"players\":[{\"userid\":0,\"nickname\":\"机器人\",\"iconurl\":\"\"},{\"userid\":" + me + ",\"nickname\":\"tester\",\"iconurl\":\"\"}],\"gameinfo\":\"{\\\"userpoints\\\":{\\\"0\\\":9,\\\"" + me + "\\\":3}}\",\"userturnnums\":{\"0\":12,\"" + me + "\":12},\"exp_" + me + "\":5,\"gold_" + me + "\":-20}");
+                InRoom.Push(game, 799, "{\"usersort\":[0," + me + "],\"players\":[{\"userid\":0,\"nickname\":\"机器人\",\"iconurl\":\"\"},{\"userid\":" + me + ",\"nickname\":\"tester\",\"iconurl\":\"\"}],\"gameinfo\":\"{\\\"userpoints\\\":{\\\"0\\\":9,\\\"" + me + "\\\":3}}\",\"userturnnums\":{\"0\":12,\"" + me + "\":12},\"exp_" + me + "\":5,\"gold_" + me + "\":-20}");
                 game.WaitFor(() => game.Find("/Canvas/GameEnd") != null && game.Find("/Canvas/GameEnd").activeSelf);
                 string end = Player.Commands.Show("/Canvas/GameEnd");
                 Assert.Contains("Text [Text \"机器人\"]\n    ScoreText [Text \"9分 12回合\"]", end);

@@ -74,6 +74,10 @@ namespace Tests
         public static string Env(int code, string body) =>
             LitJson.JsonMapper.ToJson(new LitJson.JsonData { ["code"] = code, ["body"] = body, ["fromserver"] = true });
 
+        /// <summary>Sends a server message to the player's current room.</summary>
+        public static void Push(Game game, int code, string body) =>
+            game.Server.Push(NetManager.Instance().userData.curRoomData.roomid, Env(code, body));
+
         public static string Message() => Player.Commands.Show("/Canvas/messageBox");
     }
 }

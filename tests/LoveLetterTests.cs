@@ -10,15 +10,6 @@ namespace Tests
 {
     public class LoveLetterTests
     {
-        static void Push(Game game, int code, string body)
-        {
-            var msg = new JsonData();
-            msg["code"] = code;
-            msg["body"] = body;
-            msg["fromserver"] = true;
-            game.Server.Push(NetManager.Instance().userData.curRoomData.roomid, msg.ToJson());
-        }
-
         static void Invoke(GameObject go, string component, string method, params object[] args)
         {
             Component c = go.GetComponents<Component>().First(x => x != null && x.GetType().Name == component);
@@ -46,10 +37,10 @@ namespace Tests
             Assert.Equal("LoveLetter", game.Scene);
             game.Wait(2);   // the room's channel is joined
             int me = NetManager.Instance().userData.userid;
-            Push(game, 1000, "{\"gamenum\":1,\"paiduicards\":[1,1,2,3,5,6,7,1,1,2,4],\"removecard\":[8],\"removecardfortwo\":[1,3,5],\"playerhandcards\":{\"" + me + "\":[1],\"0\":[4]},\"playerscore\":[0,0],\"playerisout\":[0,0],\"playeriswudi\":[0,0],\"nowactionuserid\":" + me + "}");
+            InRoom.Push(game, 1000, "{\"gamenum\":1,\"paiduicards\":[1,1,2,3,5,6,7,1,1,2,4],\"removecard\":[8],\"removecardfortwo\":[1,3,5],\"playerhandcards\":{\"" + me + "\":[1],\"0\":[4]},\"playerscore\":[0,0],\"playerisout\":[0,0],\"playeriswudi\":[0,0],\"nowactionuserid\":" + me + "}");
             game.Wait(3);
-            Push(game, 1005, "{\"userid\":" + me + ",\"cardcode\":3}");
-            Push(game, 1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[1,3],\"0\":[4]}}");
+            InRoom.Push(game, 1005, "{\"userid\":" + me + ",\"cardcode\":3}");
+            InRoom.Push(game, 1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[1,3],\"0\":[4]}}");
             game.Wait(2);
             return me;
         }
@@ -270,9 +261,9 @@ namespace Tests
                 Assert.Contains(sent, t => t.Contains("\"code\":1002") && t.Contains("\\\"cardcode\\\":1,\\\"touserid\\\":0,\\\"tocardcode\\\":5"));
 
                 // the server: the guess was wrong; the robot plays its Handmaid, the round ends by comparing, the robot wins the game
-                Push(game, 1006, "{\"userid\":" + me + ",\"cardcode\":1,\"touserid\":0,\"tocardcode\":5,\"chupaicards\":[1],\"playerhandcards\":{\"" + me + "\":[3],\"0\":[4]}}");
+                InRoom.Push(game, 1006, "{\"userid\":" + me + ",\"cardcode\":1,\"touserid\":0,\"tocardcode\":5,\"chupaicards\":[1],\"playerhandcards\":{\"" + me + "\":[3],\"0\":[4]}}");
                 game.Wait(3);
-                Push(game, 1099, "{\"time\":300,\"turnnum\":9,\"exp_" + me + "\":5,\"gold_" + me + "\":-20,\"stand_" + me + "\":0,\"players\":[{\"nickname\":\"tester\",\"userid\":" + me + ",\"iconurl\":\"\",\"skinurl\":[]},{\"nickname\":\"机器人\",\"userid\":0,\"iconurl\":\"\",\"skinurl\":[]}],\"playerscore\":[3,7],\"sort_" + me + "\":2,\"sort_0\":1}");
+                InRoom.Push(game, 1099, "{\"time\":300,\"turnnum\":9,\"exp_" + me + "\":5,\"gold_" + me + "\":-20,\"stand_" + me + "\":0,\"players\":[{\"nickname\":\"tester\",\"userid\":" + me + ",\"iconurl\":\"\",\"skinurl\":[]},{\"nickname\":\"机器人\",\"userid\":0,\"iconurl\":\"\",\"skinurl\":[]}],\"playerscore\":[3,7],\"sort_" + me + "\":2,\"sort_0\":1}");
                 game.WaitFor(() => game.Find("/Canvas/GameRoot/GameOver") != null);
                 string end = Player.Commands.Show("/Canvas/GameRoot/GameOver");
                 Assert.Contains("nickname0 [Text \"机器人\"]", end);
