@@ -409,8 +409,14 @@ namespace Player
                 // two pieces a seat, each with its owner's name
                 "/Root/Pieces/" + i + ": Santorini.PlayerControl playerIndex=" + i / 2 + " nickName=NickName",
                 "!/Root/Pieces/" + i + "/NickName: Text",
+            })).Concat(Enumerable.Range(0, 25).SelectMany(i => new[] {
+                // the board's spaces (row * 5 + column), each with its three levels and its dome
+                "/Root/Board/" + i + ": Image Button",
+                "!/Root/Board/" + i + "/1: Image", "!/Root/Board/" + i + "/2: Image", "!/Root/Board/" + i + "/3: Image", "!/Root/Board/" + i + "/Dome: Image",
             })).Concat(new[] {
-                "/Root: Santorini.GameControl playerControls=Pieces/* playerHeads=UILayer/Canvas/Heads/* toast=UILayer/Canvas/toast watchPosition=UILayer/Canvas/watchPosition",
+                "!/Root/UILayer/Canvas/GameOver: Image", "/Root/UILayer/Canvas/GameOver/Winner: Text",
+                "/Root: Santorini.GameControl playerControls=Pieces/* playerHeads=UILayer/Canvas/Heads/* toast=UILayer/Canvas/toast watchPosition=UILayer/Canvas/watchPosition"
+                    + " spaces=Board/* panel_gameOver=UILayer/Canvas/GameOver text_winner=UILayer/Canvas/GameOver/Winner",
             }).ToArray(),
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",

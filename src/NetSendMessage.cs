@@ -17,6 +17,7 @@ public class NetSendMessage
     private NetSendMsgMillionsOfDollars _millionsOfDollars;
     private NetSendMsgMrJack _mrJack;
     private NetSendMsgSaboteur _saboteur;
+    private NetSendMsgSantorini _santorini;
     private NetSendMsgSpiceRoad _spiceRoad;
     private NetSendMsgUno _uno;
 
@@ -31,6 +32,7 @@ public class NetSendMessage
     public NetSendMsgMillionsOfDollars millionsOfDollars { get { if (_millionsOfDollars == null) _millionsOfDollars = new NetSendMsgMillionsOfDollars(); return _millionsOfDollars; } }
     public NetSendMsgMrJack mrJack { get { if (_mrJack == null) _mrJack = new NetSendMsgMrJack(); return _mrJack; } }
     public NetSendMsgSaboteur saboteur { get { if (_saboteur == null) _saboteur = new NetSendMsgSaboteur(); return _saboteur; } }
+    public NetSendMsgSantorini santorini { get { if (_santorini == null) _santorini = new NetSendMsgSantorini(); return _santorini; } }
     public NetSendMsgSpiceRoad spiceRoad { get { if (_spiceRoad == null) _spiceRoad = new NetSendMsgSpiceRoad(); return _spiceRoad; } }
     public NetSendMsgUno uno { get { if (_uno == null) _uno = new NetSendMsgUno(); return _uno; } }
 

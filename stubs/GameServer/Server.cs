@@ -154,7 +154,8 @@ namespace GameServer
 
         /// <summary>
         /// A client's room message: the lobby codes the server owns are answered here; recover requests are answered
-        /// from the last pushed DataSync; everything else goes to everyone in the room, the sender too (a chat room echoes).
+        /// from the last pushed DataSync; everything else goes to everyone in the room, the sender too (a chat room echoes),
+        /// Santorini's moves as the server's own.
         /// </summary>
         internal void OnRoomMessage(int userId, Room r, string text, Action<string> reply)
         {
@@ -219,6 +220,15 @@ namespace GameServer
                     {
                         Log($"room {r.Id}: {who} asks to recover (code {code}): push the game state for userid {userId} (DataSync, code 100)");
                     }
+                    return;
+                }
+
+                // Santorini's placements and moves (src/Santorini/GameControl.cs: 301, 302) are played by the
+                // clients, each keeping the board: the server relays them to the room as its own messages
+                if (r.GameId == 12 && (code == 301 || code == 302) && body != null)
+                {
+                    Log($"room {r.Id}: {who} -> relayed {Shorten(text)}");
+                    SendRoom(r, Envelope(code, body));
                     return;
                 }
 
