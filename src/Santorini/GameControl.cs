@@ -116,7 +116,8 @@ namespace Santorini
                     foreach (AlvaraJavaGameOverPlayerBean result in gameOverBean.gameresults)
                     {
                         PlayerBean winner = players.Find(p => p.playerId == result.userid);
-                        if (result.iswin == 1 && winner != null)
+                        // A game already ended on the board keeps its own words.
+                        if (result.iswin == 1 && winner != null && this.turnSeat >= 0)
                         {
                             this.GameOver(winner.seatNum, "");
                         }
@@ -194,7 +195,7 @@ namespace Santorini
             }
             if (placed && !playerControls.Exists(p => p.canMove))
             {
-                this.GameOver(1 - seat, (seat + 1) + "号玩家无路可走，");
+                this.GameOver(1 - seat, this.SeatName(seat) + " 无路可走，");
                 return;
             }
             if (seat != this.meSeat || this.mode == GameMode.History)
@@ -208,9 +209,14 @@ namespace Santorini
         void GameOver(int winnerSeat, string reason)
         {
             this.turnSeat = -1;
-            PlayerBean winner = players.Find(p => p.seatNum == winnerSeat);
-            this.text_winner.text = reason + (winner != null ? winner.nickname : (winnerSeat + 1) + "号玩家") + " 获胜";
+            this.text_winner.text = reason + this.SeatName(winnerSeat) + " 获胜";
             this.panel_gameOver.SetActive(true);
+        }
+
+        string SeatName(int seat)
+        {
+            PlayerBean player = players.Find(p => p.seatNum == seat);
+            return player != null ? player.nickname : (seat + 1) + "号玩家";
         }
 
         /// <summary>
@@ -252,7 +258,7 @@ namespace Santorini
         /// <summary>
         /// 能否移动: to a neighbouring space at most one level higher, with no piece and no dome.
         /// </summary>
-        public bool CanMoveTo(PlayerControl piece, int space)
+        bool CanMoveTo(PlayerControl piece, int space)
         {
             return IsNeighbour(piece.playerChooseIndex, space) && PieceOn(space) == null
                 && levels[space] != Level_Dome && levels[space] <= levels[piece.playerChooseIndex] + 1;
@@ -262,7 +268,7 @@ namespace Santorini
         /// 能否建造: next to the moved piece, on a space with no other piece and no dome; the space it
         /// left is free.
         /// </summary>
-        public bool CanBuildAt(PlayerControl piece, int moved, int space)
+        bool CanBuildAt(PlayerControl piece, int moved, int space)
         {
             PlayerControl other = PieceOn(space);
             return IsNeighbour(moved, space) && (other == null || other == piece) && levels[space] != Level_Dome;
