@@ -17,6 +17,8 @@ namespace Player
                 if (line == "quit") return 0;
                 string output = Run(line);
                 if (output != null) Console.WriteLine(output);
+                // Application.Quit ends the app (its scripts have had OnApplicationQuit)
+                if (EngineHost.QuitRequested) return 0;
             }
             return 0;
         }

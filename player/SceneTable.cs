@@ -590,7 +590,7 @@ namespace Player
             ["Prefabs/UI/BindInvitor"] = "BindInvitorDlg; ImageBG/InputField/InputFieldInvitationCode: InputField",
             ["Prefabs/UI/ChangePasswordDlg"] = "ChangePasswordDlg; ImageBG/InputField/InputFieldOldPwd: InputField" +
                 "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
-            ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg",
+            ["Prefabs/UI/BindPhoneSetPwdDlg"] = "BindPhoneSetPwdDlg; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",
             ["Prefabs/UI/Update"] = "UpdateDlg; ImageBG/Btn/ButtonLater: Button; BtnClose: Button",
             ["Prefabs/UI/FindPwd"] = "FindPwdDlg phoneNumber=ImageBG/InputField/InputFieldMobileNum codeInput=ImageBG/InputField/VerificationCode" +
                 "; ImageBG/InputField/InputFieldPwd: InputField; ImageBG/InputField/InputFieldPwdAg: InputField",

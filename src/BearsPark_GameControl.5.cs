@@ -142,7 +142,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
     /// </summary>
     private void SendMsg(string msg)
     {
-        if (BearsPark_GameSettingControl.Instance().mode == GameMode.Single)
+        if (BearsPark_GameSettingControl.Instance().mode == GameMode.SinglePlay)
         {
             singleMaster.ReceiveMessage(msg);
         }

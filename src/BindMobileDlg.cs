@@ -59,7 +59,7 @@ public class BindMobileDlg : VerificationCodeDlg
     public void RespondRequest(JsonData jsonData)
     {
         NetManager.Instance().userData.phonenum = strBindNum;
-        if (WebManager.Instance().loginType != "1")
+        if (PlayerPrefs.GetString("logintype", string.Empty) != "1")
         {
             UIRootManager.Instance.CreatBindPwd();
         }

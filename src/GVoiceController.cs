@@ -91,7 +91,7 @@ public class GVoiceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing unless sVoiceEngine was assigned first. If SetAppInfo or Init fails, IsInited
+    /// Does nothing unless GCloudVoice gives sVoiceEngine. If SetAppInfo or Init fails, IsInited
     /// stays false and every later voice call returns early.
     /// </summary>
     public void Setup()

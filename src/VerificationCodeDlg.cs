@@ -133,6 +133,7 @@ public abstract class VerificationCodeDlg : MonoBehaviour
     public void GetVerificationCodeFailed()
     {
         Debug.Log("获取验证码失败");
+        CancelInvoke("CountDown");
         getCodeBtn.interactable = true;
         getCodeBtn.transform.Find("Text").GetComponent<Text>().text = "获取验证码";
         countDownText.text = string.Empty;

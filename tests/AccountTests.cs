@@ -201,9 +201,11 @@ namespace Tests
                 Assert.False(game.Find("/Canvas/UIRoot/PopWindow/Update").activeSelf);
 
                 game.Server.Release["downloadurl"] = "http://download.example/app";
+                game.Server.Release["ismust"] = 1;
                 Player.Commands.Boot();
                 game.WaitFor(() => game.Scene == "Login");
                 game.Wait(0.5f);
+                Assert.DoesNotContain("ButtonLater", game.Run("show /Canvas/UIRoot/PopWindow/Update"));
                 game.Run("call /Canvas/UIRoot/PopWindow/Update UpdateDlg.OnClick_UpdateNow");
                 Assert.Contains("http://download.example/app", EngineHost.OpenedUrls);
             }
@@ -231,13 +233,113 @@ namespace Tests
                 Assert.Null(game.Find("/Canvas/UIRoot/ReUseUI/SetupDlg"));
                 game.Run("key Escape");
                 Assert.Contains("确定要退出应用吗？", game.Run("show /Canvas/UIRoot/PopWindow/ConfirmDlg"));
+                Assert.True(NetManager.Instance().IsLoudspeakerClientConnected());
                 game.Run("call /Canvas/UIRoot/PopWindow/ConfirmDlg ConfirmDlg.OnClick_Confirm");
+                Assert.False(NetManager.Instance().IsLoudspeakerClientConnected());   // OnApplicationQuit closed the channels
                 game.Wait(0.5f);
                 Assert.True(EngineHost.QuitRequested);
                 Assert.False(user.Active);
             }
         }
     
+        [Fact]
+        public void ALoginShowsNoToastAndReportsThePhonesLocation()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            System.Environment.SetEnvironmentVariable("UNITY_LOCATION", "31.25,121.5");
+            try
+            {
+                using (var game = new Game())
+                {
+                    game.Server.Logged += line => { lock (log) log.Add(line); };
+                    GameServer.User user = game.Server.AddUser("13800000006", "pw6666", "walker");
+                    game.Login("13800000006", "pw6666");
+                    Assert.Null(Message(game));
+                    lock (log) Assert.Contains("user " + user.Id + " is at 31.25,121.5", log);
+                }
+            }
+            finally { System.Environment.SetEnvironmentVariable("UNITY_LOCATION", null); }
+        }
+
+        [Fact]
+        public void AfterARefusedSmsCodeTheNextCountdownRunsOnceASecond()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("13800000008", "pw", "known");
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_Register");
+                game.Wait(0.5f);
+                game.Run("type " + Fields + "InputFieldMobileNum 13800000008");
+                game.Run("call " + Register + " RegisterDlg.SendCode");
+                game.Wait(1);
+                Assert.Equal("该手机号已注册", Message(game));
+                game.Run("type " + Fields + "InputFieldMobileNum 13800000009");
+                game.Run("call " + Register + " RegisterDlg.SendCode");
+                game.Wait(10);
+                Assert.Contains("\"50s\"", game.Run("show " + Register));
+            }
+        }
+
+        const string Setup = "/Canvas/UIRoot/ReUseUI/SetupDlg", Bind = "/Canvas/UIRoot/PopWindow/BindMobileDlg", SetPwd = "/Canvas/UIRoot/PopWindow/BindPhoneSetPwdDlg";
+
+        static void BindPhone(Game game, string phone)
+        {
+            game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 4");
+            game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Personal MainUI_PersonalDlg.Onclick_Setting");
+            game.Wait(0.5f);
+            game.Run("call " + Setup + " SetupDlg.OnClick_BindMoblie");
+            game.Run("type " + Bind + "/ImageBG/InputField/InputFieldMobileNum " + phone);
+            game.Run("call " + Bind + " BindMobileDlg.SendCode");
+            game.Wait(1);
+            game.Run("type " + Bind + "/ImageBG/InputField/VerificationCode " + game.Server.SmsCode(phone));
+            game.Run("call " + Bind + " BindMobileDlg.OnClick_Confirm");
+            game.Wait(1);
+        }
+
+        [Fact]
+        public void AnAccountLoggedInWithItsPasswordAtTheStartBindsAPhoneWithoutBeingAskedForAPassword()
+        {
+            using (var game = new Game())
+            {
+                game.Server.AddUser("starter", "pw7777", "starter");
+                game.Login("starter", "pw7777");
+                game.Restart();
+                game.WaitFor(() => NetManager.Instance().userData.userid > 0);
+                BindPhone(game, "13800000077");
+                Assert.Equal("13800000077", game.Server.FindUser("starter").Phone);
+                Assert.Null(game.Find(SetPwd));
+            }
+        }
+
+        [Fact]
+        public void AQQAccountThatBindsAPhoneSetsAPasswordThatLogsInWithThatPhone()
+        {
+            using (var game = new Game())
+            {
+                OpenLoginPanel(game);
+                game.Run("call /Canvas/UIRoot/ReUseUI/Login LoginDlg.OnClick_Login 2 qq-openid-2 123456 1");
+                game.Wait(1);
+                game.Run("type /Canvas/UIRoot/PopWindow/Nickname/nicknameInputF qqer");
+                game.Run("call /Canvas/UIRoot/PopWindow/Nickname SetNicknameDlg.OnClick_SetNickname");
+                game.Wait(2);
+                BindPhone(game, "13800000088");
+                game.Run("type " + SetPwd + "/ImageBG/InputField/InputFieldPwd qq8888");
+                game.Run("type " + SetPwd + "/ImageBG/InputField/InputFieldPwdAg qq8888");
+                game.Run("call " + SetPwd + " BindPhoneSetPwdDlg.OnClick_Confirm");
+                game.Wait(1);
+                Assert.Equal("密码设置成功", Message(game));
+
+                game.Restart();
+                game.WaitFor(() => NetManager.Instance().userData.userid > 0);
+                Assert.Equal("qqer", NetManager.Instance().userData.nickname);   // the QQ login goes on at the start
+                PlayerPrefs.DeleteKey("logintype");   // no saved login: the phone logs in by hand
+                game.Restart();
+                game.Login("13800000088", "qq8888");
+                Assert.Equal("qqer", NetManager.Instance().userData.nickname);
+            }
+        }
+
         [Fact]
         public void HallMusicAndSoundTogglesAreSavedAcrossARestart()
         {

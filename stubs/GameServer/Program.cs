@@ -13,7 +13,7 @@ namespace GameServer
             "  louder USERID JSON  send JSON on that user's loudspeaker channel\n" +
             "  mipush USERID JSON  push {\"description\":..,\"extra\":{..}} to that user's device (MiPush)\n" +
             "  end ROOMID [USERID:SCORE ...]  the game in that room is over (its record kept with those scores): the room waits again\n" +
-            "  release VERSION [URL] tell clients older than VERSION of that release\n" +
+            "  release VERSION [URL] [ISMUST]  tell clients older than VERSION of that release (ISMUST 1: they must take it)\n" +
             "  adduser ACCOUNT PASSWORD [NICKNAME]\n" +
             "  race GAMEID TITLE [GOLD]  open a race of that game for sign-up (GOLD to sign up)\n" +
             "  racestate RACEID STATE [USERID...]  1 starts the race, 2 ends it with those users ranked first, second...\n" +
@@ -99,8 +99,8 @@ namespace GameServer
                 {
                     string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     if (a.Length < 2)
-                        return "release VERSION [DOWNLOADURL]";
-                    server.Release = new System.Text.Json.Nodes.JsonObject { ["version"] = a[1], ["updateinfo"] = "版本 " + a[1], ["downloadurl"] = a.Length > 2 ? a[2] : "", ["ismust"] = 0, ["size"] = 0 };
+                        return "release VERSION [DOWNLOADURL] [ISMUST]";
+                    server.Release = new System.Text.Json.Nodes.JsonObject { ["version"] = a[1], ["updateinfo"] = "版本 " + a[1], ["downloadurl"] = a.Length > 2 ? a[2] : "", ["ismust"] = a.Length > 3 ? int.Parse(a[3]) : 0, ["size"] = 0 };
                     return "clients older than " + a[1] + " are told of it";
                 }
                 case "adduser":

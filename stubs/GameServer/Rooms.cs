@@ -19,6 +19,8 @@ namespace GameServer
         public string Title = "";
         public string InvitationCode = "";
         public int Sex;
+        // how the account registered: 1 phone, 2 QQ, 3 WeChat
+        public int LoginType = 1;
         // whether the app is in front (ChangeActiveService)
         public bool Active = true;
         public int Gold = 1000;

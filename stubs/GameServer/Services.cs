@@ -271,6 +271,7 @@ namespace GameServer
                         UpdateInvite(q);
                         return Services.Ok();
                     case "UpdateLocationService":
+                        Log($"user {uid} is at {Services.Str(q, "latitude")},{Services.Str(q, "longitude")}");
                         return Services.Ok();
                 }
 
@@ -294,7 +295,8 @@ namespace GameServer
                         return users.TryGetValue(target, out User t) ? Services.Ok(UserJson(t)) : Services.Fail("用户不存在");
                     }
                     case "ModifyPwdService":
-                        if (Services.Str(q, "oldpwd") != me.PasswordMd5)
+                        // a QQ/WeChat account had no password of its own: it sets one after binding a phone
+                        if (!ThirdParty(me.LoginType) && Services.Str(q, "oldpwd") != me.PasswordMd5)
                             return Services.Fail("原密码错误");
                         me.PasswordMd5 = Services.Str(q, "newpwd");
                         Log($"user {me.Nickname}({me.Id}) changes the password");
@@ -550,7 +552,8 @@ namespace GameServer
                 Log($"login: {account}: login type {loginType} (guest) is not available");
                 return Services.Fail("暂不支持该登录方式，请使用手机号登录");
             }
-            User u = users.Values.FirstOrDefault(x => x.Account == account);
+            // a phone bound to an account logs in to it too
+            User u = users.Values.FirstOrDefault(x => x.Account == account) ?? (loginType == 1 ? users.Values.FirstOrDefault(x => x.Phone == account) : null);
             if (u == null && ThirdParty(loginType))
             {
                 // a QQ/WeChat account the platform has not seen yet: the client asks a nickname and registers it
@@ -562,7 +565,8 @@ namespace GameServer
                 Log($"login: {account}: no such account");
                 return Services.Fail("账号不存在，请先注册");
             }
-            if (u.PasswordMd5 != Services.Str(q, "password"))
+            // a QQ/WeChat account logging in with its platform is checked there (its password may be one set since)
+            if (!(ThirdParty(loginType) && u.LoginType == loginType) && u.PasswordMd5 != Services.Str(q, "password"))
             {
                 Log($"login: {account}: wrong password");
                 return Services.Fail("密码错误");
@@ -590,6 +594,7 @@ namespace GameServer
             checkedPhones.Remove(account);
             User u = CreateUser(account, Services.Str(q, "password"), Services.Str(q, "nickname"));
             u.Sex = Services.Int(q, "sex");
+            u.LoginType = loginType;
             // the code of the player who invited this one
             u.InvitationCode = Services.Str(q, "invitationcode");
             Log($"register: {u.Nickname}({u.Id}) account {account}");

@@ -65,11 +65,15 @@ namespace GameServer
             }
             lock (Sync)
             {
-                if (!users.TryGetValue(Services.Int(q, "userid", -1), out User me))
+                // the login names the user as the game's "gameuserid", the other services as "userid"
+                if (!users.TryGetValue(Services.Int(q, "userid", Services.Int(q, "gameuserid", -1)), out User me))
                     return GangsdkAnswer(0, "请先登录");
                 int friendId = Services.Int(q, "friendid", -1);
                 switch (service)
                 {
+                    case "user/LoginService":
+                        Log($"gangsdk login: {me.Nickname}({me.Id})");
+                        return GangsdkAnswer(1, "");
                     case "friend/AddFriendForGameService":
                         if (!users.TryGetValue(friendId, out User f))
                             return GangsdkAnswer(0, "该玩家不存在");

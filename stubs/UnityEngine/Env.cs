@@ -125,8 +125,10 @@ namespace UnityEngine
             logMessageReceivedThreaded?.Invoke(condition, stack, type);
         }
 
-        public static void OpenURL(string url) { s_OpenedUrls.Add(url); Debug.Log("OpenURL: " + url); }
-        public static void Quit() { s_QuitRequested = true; }
+        // no browser: the URL it would open is printed
+        public static void OpenURL(string url) { s_OpenedUrls.Add(url); Console.Error.WriteLine("[OpenURL] " + url); }
+        // as Unity ends the app: OnApplicationQuit goes to the scripts; the host (the player) exits on the flag
+        public static void Quit() { if (s_QuitRequested) return; s_QuitRequested = true; EngineHost.SendApplicationQuit(); }
 
         internal static void Reset()
         {
@@ -188,13 +190,20 @@ namespace UnityEngine
         public float altitude { get; internal set; }
     }
 
-    // No location device: the service stays stopped and never becomes enabled by the user.
+    // No location device: the position is the setting UNITY_LOCATION ("LATITUDE,LONGITUDE[,ALTITUDE]"); without it the user never enabled the service.
     public class LocationService
     {
-        public bool isEnabledByUser => false;
+        static string Setting => Environment.GetEnvironmentVariable("UNITY_LOCATION");
+        public bool isEnabledByUser => !string.IsNullOrEmpty(Setting);
         public LocationServiceStatus status { get; private set; } = LocationServiceStatus.Stopped;
-        public LocationInfo lastData => default(LocationInfo);
-        public void Start() { status = LocationServiceStatus.Failed; }
+        public LocationInfo lastData { get; private set; }
+        public void Start()
+        {
+            string[] v = Setting?.Split(',') ?? new string[0];
+            status = v.Length >= 2 ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+            if (v.Length >= 2) lastData = new LocationInfo { latitude = Number(v[0]), longitude = Number(v[1]), altitude = v.Length > 2 ? Number(v[2]) : 0 };
+        }
+        static float Number(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
         public void Stop() { status = LocationServiceStatus.Stopped; }
     }
 
