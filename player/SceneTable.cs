@@ -272,12 +272,27 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/Root/Canvas: Canvas",
                 "!/Root/Canvas/toast: Image", "/Root/Canvas/toast/Text: Text",
-                "/Root/Canvas/Players/P0: CatanPlayerControl", "/Root/Canvas/Players/P1: CatanPlayerControl",
-                "/Root/Canvas/Players/P2: CatanPlayerControl", "/Root/Canvas/Players/P3: CatanPlayerControl",
+                // the board's hexagons, corners and sides are made from the server's map
+                "/Root/Canvas/Board: ",
+                "/Root/Canvas/text_dices: Text", "!/Root/Canvas/Btn_Dice: Image Button", "!/Root/Canvas/Btn_EndTurn: Image Button",
+                "/Root/Canvas/Btn_Surrender: Image Button", "/Root/Canvas/Btn_Exit: Image Button",
+                "!/Root/Canvas/view_SureExit: Image", "!/Root/Canvas/view_SureSurrender: Image",
+                "!/Root/Canvas/view_gameOver: Image", "/Root/Canvas/view_gameOver/text_winner: Text",
+                "/Root/Canvas/view_gameOver/text_useTime: Text", "/Root/Canvas/view_gameOver/text_useRound: Text",
+            }.Concat(Enumerable.Range(0, 4).SelectMany(i => new[] {
+                // a seat's panel (name, score, cards in hand, knights used, its turn) and its row in the result
+                "/Root/Canvas/Players/P" + i + ": CatanPlayerControl text_nickname=Name text_score=Score text_resourceNum=ResourceNum text_knight=Knight flag_turn=Turn",
+                "/Root/Canvas/Players/P" + i + "/Name: Text", "/Root/Canvas/Players/P" + i + "/Score: Text", "/Root/Canvas/Players/P" + i + "/ResourceNum: Text",
+                "/Root/Canvas/Players/P" + i + "/Knight: Text", "!/Root/Canvas/Players/P" + i + "/Turn: Image",
+                "/Root/Canvas/view_gameOver/Players/" + i + "/0: Text", "/Root/Canvas/view_gameOver/Players/" + i + "/1: Text",
+            })).Concat(Enumerable.Range(1, 5).SelectMany(i => new[] {
+                // the user's hand: resources wood to stone, cards knight to victory point
+                "/Root/Canvas/Hand/Resources/" + i + ": Text", "/Root/Canvas/Hand/Cards/" + i + ": Text Button",
+            })).Concat(new[] {
                 "!/Root/Canvas/ViewBuyResource/img_bank: Image", "!/Root/Canvas/ViewBuyResource/img_own: Image",
                 "/Root/Canvas/ViewBuyResource/img_own/0: ", "/Root/Canvas/ViewBuyResource/img_own/1: Text m_Text=0",
                 "/Root/Canvas/ViewBuyResource/text_percent: Text", "/Root/Canvas/ViewBuyResource/Btn_Sure: Image Button",
-            }.Concat(Enumerable.Range(0, 6).Select(i => "!/Root/Canvas/ViewBuyResource/Icons/" + i + ": Image")).Concat(
+            }).Concat(Enumerable.Range(0, 6).Select(i => "!/Root/Canvas/ViewBuyResource/Icons/" + i + ": Image")).Concat(
                 // a count button: its digit sprites (child 0) and its label (child 1)
                 new[] { "ViewBuyResource/Btns", "ViewBuyResource/Copys", "ViewChooseResources/Btns", "ViewChooseResources/Copys" }.SelectMany(list => Enumerable.Range(1, 5).SelectMany(i => new[] {
                 (list.EndsWith("Resources/Copys") ? "!" : "") + "/Root/Canvas/" + list + "/" + i + ": Image Button",
@@ -290,7 +305,13 @@ namespace Player
                 "!/Root/Canvas/ViewBuyResource: ViewBuyResourceControl Btns=Btns/* Btn_Copys=Copys/* img_bank=img_bank text_percent=text_percent img_own=img_own Btn_Sure=Btn_Sure chooseIcons=Icons/* gameControl=/Root",
                 "!/Root/Canvas/ViewChooseResources: ViewChooseResourcesControl Btns=Btns/* Btn_Copys=Copys/* titleView=Titles text_info=text_info Btn_Sure=Btn_Sure Btn_Cancel=Btn_Cancel gameControl=/Root",
                 "/Root: CatanIsland.GameControl Prefab_countNum=/CatanPrefabs/countNum playerControls=Canvas/Players/* toast=Canvas/toast watchPosition=Canvas/watchPosition"
-                    + " view_buyResource=Canvas/ViewBuyResource view_chooseResources=Canvas/ViewChooseResources",
+                    + " view_buyResource=Canvas/ViewBuyResource view_chooseResources=Canvas/ViewChooseResources"
+                    + " board=Canvas/Board Prefab_hexagon=@CatanIsland/Hexagon Prefab_corner=@CatanIsland/Corner Prefab_side=@CatanIsland/Side"
+                    + " hand=Canvas/Hand text_resources=Canvas/Hand/Resources/* text_cards=Canvas/Hand/Cards/* text_dices=Canvas/text_dices"
+                    + " btn_dice=Canvas/Btn_Dice btn_endTurn=Canvas/Btn_EndTurn btn_surrender=Canvas/Btn_Surrender btn_exit=Canvas/Btn_Exit"
+                    + " view_SureExit=Canvas/view_SureExit view_SureSurrender=Canvas/view_SureSurrender view_gameOver=Canvas/view_gameOver"
+                    + " text_winner=Canvas/view_gameOver/text_winner text_useTime=Canvas/view_gameOver/text_useTime text_useRound=Canvas/view_gameOver/text_useRound"
+                    + " playerInfos=Canvas/view_gameOver/Players/*",
             }).ToArray(),
             ["BearsPark"] = new[] {
                 // four seats and their parks; a park holds its maps (child 0) and its cards (child 1)
@@ -646,6 +667,10 @@ namespace Player
                 " txtPlayerName2=Player2/TextName txtStanding1=Player1/TextStanding txtStanding2=Player2/TextStanding txtInfo=TextInfo" +
                 "; Player1/ImageHead: RectangleImage AsyncImageDownload; Player2/ImageHead: RectangleImage AsyncImageDownload",
             ["Prefabs/UI/WatchShareRelayDlg"] = "WatchShareRelayDlg TextBy=TextBy Icon=Icon Time=Time Name=Name",
+            // a hexagon of the Catan board: its dice number and the robber; a corner (village, city) and a side (road) to build on
+            ["CatanIsland/Hexagon"] = "Image Button; Num: Text; !Robber: Image",
+            ["CatanIsland/Corner"] = "Image Button",
+            ["CatanIsland/Side"] = "Image Button",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
             // a park map: its sixteen squares row by row (child 0/0)
             ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
@@ -655,7 +680,8 @@ namespace Player
         public static readonly Dictionary<string, int> Lengths = new Dictionary<string, int>
         {
             ["Cita_SpriteManager.heroSprites"] = 9,
-            ["CatanIsland.GameControl.countNums"] = 10,
+            ["CatanIsland.GameControl.countNums"] = 10, ["CatanIsland.GameControl.hexagonSprites"] = 6,
+            ["CatanIsland.GameControl.villageSprites"] = 4, ["CatanIsland.GameControl.citySprites"] = 4, ["CatanIsland.GameControl.roadSprites"] = 4,
             ["Cita_SpriteManager.cardSprites"] = 30,
             ["Spice_SpriteManager.traderCardDesign"] = 45,
             ["Spice_SpriteManager.scoreCardDesign"] = 36,

@@ -19,7 +19,7 @@ namespace Tests
 
         /// <summary>The table the server restores: each seat's resources by type (wood..stone) and the ports it reaches.</summary>
         static string Table(int me, int awaited, params (int seat, int id, int[] resource, int[] ports)[] seats) =>
-            "{\"playerId\":" + me + ",\"currentSeatNum\":" + awaited + ",\"actionType\":3,\"playerTableInfos\":[" + string.Join(",", seats.Select(s =>
+            "{\"playerId\":" + me + ",\"currentSeatNum\":" + awaited + ",\"actionType\":6,\"playerTableInfos\":[" + string.Join(",", seats.Select(s =>
                 "{\"seatNum\":" + s.seat + ",\"playerId\":" + s.id + ",\"resource\":[" + string.Join(",", s.resource) + "],\"reachPorts\":[" + string.Join(",", s.ports) + "]}")) + "]}";
 
         /// <summary>A room of two as the lobby holds it once the server starts the game: the scene loads Online.</summary>

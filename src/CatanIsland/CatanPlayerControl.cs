@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace CatanIsland
 {
@@ -9,6 +10,12 @@ namespace CatanIsland
     /// </summary>
     public class CatanPlayerControl : MonoBehaviour
     {
+        public Text text_nickname;
+        public Text text_score;
+        public Text text_resourceNum;//手里的资源数
+        public Text text_knight;//用过的骑士
+        public GameObject flag_turn;//轮到他
+
         [HideInInspector]
         public PlayerBean bean = new PlayerBean();
 
@@ -28,5 +35,18 @@ namespace CatanIsland
         /// </summary>
         [HideInInspector]
         public List<int> reachPorts = new List<int>();
+
+        /// <summary>
+        /// The seat's name, score, the number of its resource cards and knights used, and whether
+        /// it is awaited.
+        /// </summary>
+        public void RefreshView(int resourceNum, bool isTurn)
+        {
+            text_nickname.text = bean.nickname;
+            text_score.text = bean.score.ToString();
+            text_resourceNum.text = resourceNum.ToString();
+            text_knight.text = bean.usedKnight.ToString();
+            flag_turn.SetActive(isTurn);
+        }
     }
 }
