@@ -40,6 +40,214 @@ namespace Tests
             return (room, UserId, other, game.Find("/Root").GetComponent<GameControl>());
         }
 
+        const string PK = "\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content/PKGameItem[4]\"", RoomList = "/Canvas/Hall/ScrollView/m_Content";
+
+        /// <summary>The server's map: hexagon i's resource (0 the desert) and dice number.</summary>
+        static readonly int[] Resources = { 1, 2, 3, 4, 5, 1, 4, 5, 3, 0, 2, 1, 4, 3, 2, 5, 4, 1, 3 }, Numbers = { 6, 8, 5, 9, 6, 10, 4, 3, 11, 0, 3, 8, 10, 9, 12, 5, 2, 11, 4 };
+
+        static string Pices() => "[" + string.Join(",", Enumerable.Range(0, 19).Select(i =>
+            "{\"hexagonIndex\":" + i + ",\"hexagonResource\":" + Resources[i] + ",\"diceResourceNum\":" + Numbers[i] + "}")) + "]";
+
+        static int[] Hand(CatanPlayerControl p) => new[] { p.wood, p.brick, p.sheep, p.rice, p.stone };
+
+        /// <summary>The last action a player sent.</summary>
+        static PlayerActionBean Sent(List<string> sent) => LitJson.JsonMapper.ToObject<PlayerActionBean>(LitJson.JsonMapper.ToObject<MessageBean>(Codes(sent, 301).Last()).body);
+
+        /// <summary>A player process leaves its first entry's guide for CatanIsland's Hall.</summary>
+        static void EnterCatanHall(PlayerProcess player, string account)
+        {
+            player.Login(account, "pw");
+            Assert.True(player.WaitFor("\"/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect/m_Content\"", "坎探岛"));
+            player.Call(PK, "PKGameItem.OnClick_Start");
+            player.Wait(3);
+            player.Call("/Root", "CatanIsland.GameControl.Btn_SureExit_Click");
+            Assert.True(player.WaitFor(RoomList, "RoomItem"));
+            player.Wait(2.5f);
+        }
+
+        [Fact]
+        public void OnlineGameOfTwoRunsToItsEndAWatcherSeesItAndItsRecordReplays()
+        {
+            using (var game = new Game())
+            {
+                LogIn(game, GameType.CatanIsland);
+                int room = Create(game, 2), me = UserId;
+                int bobId = game.Server.AddUser("bob", "pw", "乙").Id, carolId = game.Server.AddUser("carol", "pw", "丙").Id;
+                var sent = Record(game);
+                System.Action<int, int> ask = (seat, type) => game.Server.Push(room, Env(201, "{\"nextSeatNum\":" + seat + ",\"actionType\":" + type + "}"));
+                System.Action<string> done = body => { game.Server.Push(room, Env(202, body)); game.Wait(0.5f); };
+                using (PlayerProcess bob = game.StartPlayer())
+                using (PlayerProcess carol = game.StartPlayer())
+                {
+                    // Bob joins the room from the Hall; both ready: the game starts
+                    EnterCatanHall(bob, "bob");
+                    bob.Call(RoomList + "/RoomItem", "RoomItem.OnClick_EnterRoom");
+                    Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "甲"));
+                    Assert.True(WaitFor(game, () => game.Run("show /Canvas/Room/PlayerInfoRoot").Contains("乙")));
+                    game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+                    bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+                    Assert.True(WaitFor(game, () => game.Scene == "CatanIsland", 10));
+                    Assert.True(bob.WaitFor("/Root/Canvas", "Players"));
+                    game.Wait(1);
+                    var control = game.Find("/Root").GetComponent<GameControl>();
+                    CatanPlayerControl alice = control.playerControls[0], them = control.playerControls[1];
+                    Assert.Equal((0, "乙"), (control.meSeat, them.bean.nickname));
+                    Assert.True(game.Find("/Root/Canvas/Btn_Surrender").activeSelf);
+
+                    // the map; the opening: a village and a road each, in the order 0 1 1 0, free
+                    game.Server.Push(room, Env(GameControl.Code_GameStart, "{\"resourceAndIndex\":" + Pices() + "}"));
+                    game.Wait(0.5f);
+                    Assert.Equal(19 + 54 + 72, game.Find("/Root/Canvas/Board").transform.childCount);
+                    Assert.True(game.Find("/Root/Canvas/Board/H9/Robber").activeSelf);
+                    Assert.Contains("Num [Text \"6\"]", game.Run("show /Root/Canvas/Board/H0"));
+                    ask(0, 3);
+                    game.Wait(0.5f);
+                    game.Run("click /Root/Canvas/Board/C1");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 1));
+                    Assert.Equal((3, 1, 0), (Sent(sent).actionType, Sent(sent).position, Sent(sent).seatNum));
+                    done("{\"seatNum\":0,\"actionType\":3,\"position\":1}");
+                    ask(0, 5);
+                    game.Wait(0.5f);
+                    game.Run("click /Root/Canvas/Board/S0");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 2));
+                    done("{\"seatNum\":0,\"actionType\":5,\"position\":0}");
+                    ask(1, 3);
+                    bob.Wait(1);
+                    bob.Call("/Root", "CatanIsland.GameControl.Btn_Corner_Click", "12");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 3));
+                    Assert.Equal((3, 12, 1), (Sent(sent).actionType, Sent(sent).position, Sent(sent).seatNum));
+                    foreach (string body in new[] { "\"seatNum\":1,\"actionType\":3,\"position\":12", "\"seatNum\":1,\"actionType\":5,\"position\":13",
+                        "\"seatNum\":1,\"actionType\":3,\"position\":9", "\"seatNum\":1,\"actionType\":5,\"position\":8",
+                        "\"seatNum\":0,\"actionType\":3,\"position\":3", "\"seatNum\":0,\"actionType\":5,\"position\":3" })
+                    {
+                        ask(body.Contains("\"seatNum\":0") ? 0 : 1, body.Contains(":3,") ? 3 : 5);
+                        done("{" + body + "}");
+                    }
+                    // the second villages gave the hexagons around them: wood, rice, stone; brick, stone, wood
+                    Assert.Equal(new[] { 1, 0, 0, 1, 1 }, Hand(alice));
+                    Assert.Equal(new[] { 1, 1, 0, 0, 1 }, Hand(them));
+                    Assert.Contains("[Image villageSprites1]", game.Run("show /Root/Canvas/Board/C9"));
+
+                    // Alice's turn: a 6 (her two villages on the wood, both on the stone with Bob's)
+                    ask(0, 2);
+                    game.Wait(0.5f);
+                    Assert.True(game.Find("/Root/Canvas/Btn_Dice").activeSelf);
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Dice_Click");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 4));
+                    Assert.Equal(2, Sent(sent).actionType);
+                    done("{\"seatNum\":0,\"actionType\":2,\"dices\":[2,4]}");
+                    ask(0, 6);
+                    game.Wait(0.5f);
+                    Assert.Equal("2+4=6", game.Find("/Root/Canvas/text_dices").GetComponent<Text>().text);
+                    Assert.Equal(new[] { 3, 0, 0, 1, 2 }, Hand(alice));
+                    Assert.Equal("2", game.Find("/Root/Canvas/Hand/Resources/5").GetComponent<Text>().text);
+                    // a city wants two rice and three stone: refused, nothing sent
+                    game.Run("click /Root/Canvas/Board/C3");
+                    game.Wait(0.5f);
+                    Assert.Equal("资源不足", Toast(control));
+                    Assert.Equal(4, Codes(sent, 301).Length);
+                    // two wood at her wood port for a brick, then a road
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
+                    Player.Commands.Call(Buy, "CatanIsland.ViewBuyResourceControl.ResourceClick", "2");
+                    Player.Commands.Call(Buy, "CatanIsland.ViewBuyResourceControl.ResourceCopyClick", "1");
+                    Assert.Equal("2:1", game.Find(Buy + "/text_percent").GetComponent<Text>().text);
+                    Player.Commands.Call(Buy, "CatanIsland.ViewBuyResourceControl.Btn_sure_Click");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 5));
+                    done("{\"seatNum\":0,\"actionType\":6,\"castoff\":[1,1],\"resource\":[2]}");
+                    game.Run("click /Root/Canvas/Board/S1");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 6));
+                    Assert.Equal((5, 1), (Sent(sent).actionType, Sent(sent).position));
+                    done("{\"seatNum\":0,\"actionType\":5,\"position\":1}");
+                    Assert.Equal(new[] { 0, 0, 0, 1, 2 }, Hand(alice));
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_EndTurn_Click");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 7));
+                    Assert.Equal(12, Sent(sent).actionType);
+
+                    // Bob's turn: an 8 (a brick each), his road
+                    ask(1, 2);
+                    bob.Wait(1);
+                    bob.Call("/Root", "CatanIsland.GameControl.Btn_Dice_Click");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 8));
+                    Assert.Equal((2, 1), (Sent(sent).actionType, Sent(sent).seatNum));
+                    done("{\"seatNum\":1,\"actionType\":2,\"dices\":[4,4]}");
+                    ask(1, 6);
+                    bob.Wait(1);
+                    bob.Call("/Root", "CatanIsland.GameControl.Btn_Side_Click", "14");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 9));
+                    done("{\"seatNum\":1,\"actionType\":5,\"position\":14}");
+                    Assert.Equal(new[] { 0, 1, 0, 0, 2 }, Hand(them));
+                    Assert.True(bob.WaitFor("/Root/Canvas/Players/P1", "ResourceNum [Text \"3\"]"));
+
+                    // Carol enters the running room: she watches, the server restores the table for her
+                    EnterCatanHall(carol, "carol");
+                    carol.Call(RoomList + "/RoomItem", "RoomItem.OnClick_EnterRoom");
+                    Assert.True(carol.WaitFor("/Root/Canvas", "Players", 10));
+                    carol.Wait(1);
+                    string tables = string.Join(",", control.playerControls.Take(2).Select(p => LitJson.JsonMapper.ToJson(new PlayerBean
+                    {
+                        seatNum = p.bean.seatNum, playerId = p.bean.playerId, road = p.bean.road, village = p.bean.village, cities = p.bean.cities,
+                        resource = Hand(p).ToList(), reachPorts = p.reachPorts, cards = new List<CardBean>(),
+                    })));
+                    game.Server.Push(room, Env(100, "{\"playerId\":" + carolId + ",\"currentSeatNum\":0,\"actionType\":2,\"robberStay\":9,\"hexagonInfo\":"
+                        + Pices() + ",\"playerTableInfos\":[" + tables + "]}"));
+                    Assert.True(carol.WaitFor("/Root/Canvas/Board/C9", "villageSprites1"));
+                    Assert.Contains("roadSprites0", carol.Show("/Root/Canvas/Board/S1"));
+                    Assert.DoesNotContain("Hand", carol.Show("/Root/Canvas"));
+
+                    // Alice's turn: a 7, the robber to the stone where Bob has a village, a stone robbed from him
+                    ask(0, 2);
+                    game.Wait(0.5f);
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Dice_Click");
+                    done("{\"seatNum\":0,\"actionType\":2,\"dices\":[3,4]}");
+                    ask(0, 11);
+                    game.Wait(0.5f);
+                    game.Run("click /Root/Canvas/Board/H4");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 11));
+                    Assert.Equal((11, 4), (Sent(sent).actionType, Sent(sent).position));
+                    done("{\"seatNum\":0,\"actionType\":11,\"position\":4}");
+                    ask(0, 7);
+                    game.Wait(0.5f);
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Player_Click", "1");
+                    Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 12));
+                    Assert.Equal((7, 1, bobId), (Sent(sent).actionType, Sent(sent).robPlayerSeat, Sent(sent).robPlayerId));
+                    done("{\"seatNum\":0,\"actionType\":7,\"robPlayerSeat\":1,\"castoff\":[5]}");
+                    Assert.Equal((3, 1), (alice.stone, them.stone));
+                    Assert.True(carol.WaitFor("/Root/Canvas/Board/H4", "Robber"));
+                    Assert.True(carol.WaitFor("/Root/Canvas/Players/P1", "ResourceNum [Text \"2\"]"));
+
+                    // Bob's turn: a 10 from the wood; he gives up: the server ends the game
+                    ask(1, 2);
+                    done("{\"seatNum\":1,\"actionType\":2,\"dices\":[5,5]}");
+                    Assert.Equal(1, them.wood);
+                    bob.Call("/Root", "CatanIsland.GameControl.Btn_SurrenderGame");
+                    bob.Call("/Root", "CatanIsland.GameControl.Btn_SureSurrender_Click");
+                    Assert.True(WaitFor(game, () => Codes(sent, GameControl.Code_Surrender).Length == 1));
+                    game.Server.Push(room, Env(125, "{\"surrenderPlayerId\":" + bobId + ",\"winnerId\":" + me + ",\"gameround\":4,\"gamecosttime\":300,\"playerlist\":[{\"playerId\":" + me
+                        + ",\"score\":2},{\"playerId\":" + bobId + ",\"score\":2}]}"));
+                    game.Server.EndGame(room, new Dictionary<int, int> { [me] = 2, [bobId] = 1 });
+                    game.Wait(0.5f);
+                    Assert.Equal(("甲 获胜", "4轮", "5分0秒"), (control.text_winner.text, control.text_useRound.text, control.text_useTime.text));
+                    Assert.True(carol.WaitFor("/Root/Canvas/view_gameOver", "甲 获胜"));
+                    carol.Call("/Root", "CatanIsland.GameControl.Btn_SureExit_Click");
+                    Assert.True(carol.WaitFor(RoomList, "RoomItem"));
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_SureExit_Click");
+                    Assert.True(WaitFor(game, () => game.Scene == "Hall"));
+                }
+
+                // the record replays the game to its end
+                int record;
+                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.CatanIsland, false));
+                Assert.True(WaitFor(game, () => game.Scene == "CatanIsland" && game.Find("/Root/Canvas/Board/H0") != null, 20));
+                var replay = game.Find("/Root").GetComponent<GameControl>();
+                Assert.True(WaitFor(game, () => replay.view_gameOver.activeSelf, 300));
+                Assert.Equal(new[] { 0, 1, 0, 1, 3, 1, 1, 0, 0, 1 }, Hand(replay.playerControls[0]).Concat(Hand(replay.playerControls[1])));
+                Assert.Equal(new[] { 0, 1, 3 }, replay.playerControls[0].bean.road.OrderBy(r => r).ToArray());
+                Assert.True(game.Find("/Root/Canvas/Board/H4/Robber").activeSelf);
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("CatanIsland")));
+            }
+        }
+
         [Fact]
         public void OnlineTradeWithTheBankIsSentAndTheServersResultChangesTheHand()
         {
