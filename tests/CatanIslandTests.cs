@@ -50,6 +50,8 @@ namespace Tests
 
         static int[] Hand(CatanPlayerControl p) => new[] { p.wood, p.brick, p.sheep, p.rice, p.stone };
 
+        static string Cards(CatanPlayerControl p) => string.Join(",", Hand(p));
+
         /// <summary>The last action a player sent.</summary>
         static PlayerActionBean Sent(List<string> sent) => LitJson.JsonMapper.ToObject<PlayerActionBean>(LitJson.JsonMapper.ToObject<MessageBean>(Codes(sent, 301).Last()).body);
 
@@ -345,6 +347,154 @@ namespace Tests
                 // the view shows the brick port only
                 Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
                 Assert.Equal(new[] { false, true, false, false, false }, Enumerable.Range(0, 5).Select(i => game.Find(Buy + "/Icons/" + i).activeSelf).ToArray());
+            }
+        }
+
+        /// <summary>A running table the server restores: the map with the robber, each seat's hand (wood..stone), buildings and cards.</summary>
+        static string Board(int me, int awaited, int actionType, int robber, params PlayerBean[] seats) =>
+            "{\"playerId\":" + me + ",\"currentSeatNum\":" + awaited + ",\"actionType\":" + actionType + ",\"robberStay\":" + robber
+            + ",\"hexagonInfo\":" + Pices() + ",\"playerTableInfos\":" + LitJson.JsonMapper.ToJson(seats) + "}";
+
+        static PlayerBean Seat(int seat, int id, int[] hand, int[] villages, int[] roads, int[] cities = null, params int[] cards) => new PlayerBean
+        {
+            seatNum = seat, playerId = id, resource = hand.ToList(), village = villages.ToList(), road = roads.ToList(), cities = (cities ?? new int[0]).ToList(),
+            cards = cards.Select(c => new CardBean { cardType = c, canUse = true }).ToList(), reachPorts = new List<int>(),
+        };
+
+        static string Score(Game game, int seat) => game.Find("/Root/Canvas/Players/P" + seat + "/Score").GetComponent<Text>().text;
+
+        [Fact]
+        public void InTheTurnABuildKeepsItsDistanceJoinsTheRoadsAndIsPaidAndTheLongestRoadScores()
+        {
+            using (var game = new Game())
+            {
+                var (room, me, other, control) = StartOnline(game);
+                var sent = Record(game);
+                System.Action<string> done = body => { game.Server.Push(room, Env(202, body)); game.Wait(0.5f); };
+                // her village on the corner 1 and four roads from the corner 0 round the first hexagon, one to Bob's village
+                game.Server.Push(room, Env(100, Board(me, 0, 6, 9, Seat(0, me, new[] { 3, 3, 1, 3, 3 }, new[] { 1 }, new[] { 0, 1, 2, 3, 9 }), Seat(1, other, new int[5], new[] { 9 }, new[] { 8 }))));
+                game.Wait(0.5f);
+                Assert.Equal(("1", 4), (Score(game, 0), control.playerControls[0].bean.roadLength));
+                // next to her village; off her roads; a road on through Bob's village; a village on his
+                foreach (var (piece, refused) in new[] { ("C2", "村庄之间至少隔一条路"), ("C10", "村庄要连着自己的道路"), ("S21", "道路要连着自己的建筑或道路"), ("C9", "这里已有建筑") })
+                {
+                    game.Run("click /Root/Canvas/Board/" + piece);
+                    Assert.Equal(refused, Toast(control));
+                }
+                game.Wait(0.5f);
+                Assert.Empty(Codes(sent, 301));
+
+                // the fifth road in a line: the longest road's two points
+                game.Run("click /Root/Canvas/Board/S4");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 1));
+                Assert.Equal((5, 4), (Sent(sent).actionType, Sent(sent).position));
+                done("{\"seatNum\":0,\"actionType\":5,\"position\":4}");
+                Assert.Equal(("3", "2,2,1,3,3"), (Score(game, 0), Cards(control.playerControls[0])));
+                // a village on her road, her first village made a city; a second city is too dear
+                game.Run("click /Root/Canvas/Board/C3");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 2));
+                done("{\"seatNum\":0,\"actionType\":3,\"position\":3}");
+                game.Run("click /Root/Canvas/Board/C1");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 3));
+                Assert.Equal((4, 1), (Sent(sent).actionType, Sent(sent).position));
+                done("{\"seatNum\":0,\"actionType\":4,\"position\":1}");
+                Assert.Equal(new[] { 1, 1, 0, 0, 0 }, Hand(control.playerControls[0]));
+                Assert.Equal(("5", "[Image citySprites0]"), (Score(game, 0), game.Run("show /Root/Canvas/Board/C1").Trim().Substring(3).Replace(" [Button]", "")));
+                game.Run("click /Root/Canvas/Board/C3");
+                game.Wait(0.5f);
+                Assert.Equal("资源不足", Toast(control));
+                Assert.Equal(3, Codes(sent, 301).Length);
+            }
+        }
+
+        [Fact]
+        public void TheOpeningsVillageIsFreeAndNeedsNoRoadItsRoadJoinsIt()
+        {
+            using (var game = new Game())
+            {
+                var (room, me, other, control) = StartOnline(game);
+                var sent = Record(game);
+                game.Server.Push(room, Env(100, Board(me, 0, 3, 9, Seat(0, me, new int[5], new int[0], new int[0]), Seat(1, other, new int[5], new[] { 9 }, new[] { 8 }))));
+                game.Wait(0.5f);
+                // beside Bob's village: refused; a road before the village, or the dice: refused
+                game.Run("click /Root/Canvas/Board/C8");
+                Assert.Equal("村庄之间至少隔一条路", Toast(control));
+                game.Run("click /Root/Canvas/Board/S2");
+                Assert.Equal("现在不能建造道路", Toast(control));
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Dice_Click");
+                Assert.Equal("现在不能掷骰子", Toast(control));
+                game.Run("click /Root/Canvas/Board/C3");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 1));
+                game.Server.Push(room, Env(202, "{\"seatNum\":0,\"actionType\":3,\"position\":3}"));
+                game.Server.Push(room, Env(201, "{\"nextSeatNum\":0,\"actionType\":5}"));
+                game.Wait(0.5f);
+                // the road: not off Bob's, on to her village
+                game.Run("click /Root/Canvas/Board/S21");
+                Assert.Equal("道路要连着自己的建筑或道路", Toast(control));
+                game.Run("click /Root/Canvas/Board/S2");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 2));
+                Assert.Equal((5, 2), (Sent(sent).actionType, Sent(sent).position));
+                game.Server.Push(room, Env(202, "{\"seatNum\":0,\"actionType\":5,\"position\":2}"));
+                game.Wait(0.5f);
+                Assert.Equal(new int[5], Hand(control.playerControls[0]));
+                Assert.Equal("1", Score(game, 0));
+            }
+        }
+
+        [Fact]
+        public void TheDiceGiveACityTwoButNothingUnderTheRobberWhoRobsOnlyByItAndACardIsUsedOnceATurn()
+        {
+            using (var game = new Game())
+            {
+                var (room, me, other, control) = StartOnline(game);
+                var sent = Record(game);
+                System.Action<int, int> ask = (seat, type) => { game.Server.Push(room, Env(201, "{\"nextSeatNum\":" + seat + ",\"actionType\":" + type + "}")); game.Wait(0.5f); };
+                System.Action<string> done = body => { game.Server.Push(room, Env(202, body)); game.Wait(0.5f); };
+                // her city on the wood and the stone (6 both), Bob's village on the stone; her monopoly, knight and victory point
+                game.Server.Push(room, Env(100, Board(me, 0, 2, 9, Seat(0, me, new int[5], new int[0], new[] { 2 }, new[] { 3 }, 2, 1, 5), Seat(1, other, new[] { 2, 0, 0, 0, 1 }, new[] { 9 }, new[] { 8 }))));
+                game.Wait(0.5f);
+                Assert.Equal("3", Score(game, 0));
+                done("{\"seatNum\":0,\"actionType\":2,\"dices\":[3,3]}");
+                Assert.Equal(("2,0,0,0,2", 2), (Cards(control.playerControls[0]), control.playerControls[1].stone));
+
+                // the robber: not left on the desert, then to the stone; no rob of herself nor an empty seat
+                ask(0, 11);
+                game.Run("click /Root/Canvas/Board/H9");
+                Assert.Equal("强盗要移到别的地块", Toast(control));
+                game.Run("click /Root/Canvas/Board/H4");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 1));
+                done("{\"seatNum\":0,\"actionType\":11,\"position\":4}");
+                ask(0, 7);
+                foreach (string seat in new[] { "0", "2" })
+                {
+                    Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Player_Click", seat);
+                    Assert.Equal("不能抢夺这个玩家", Toast(control));
+                }
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Player_Click", "1");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 2));
+                done("{\"seatNum\":0,\"actionType\":7,\"robPlayerSeat\":1,\"castoff\":[5]}");
+
+                // a monopoly on wood takes Bob's two; a second card this turn, or the victory point, is refused
+                ask(0, 6);
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Card_Click", "5");
+                Assert.Equal("没有可用的这种卡牌", Toast(control));
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Card_Click", "2");
+                Assert.Equal("垄断", game.Find(Choose + "/text_info").GetComponent<Text>().text);
+                Player.Commands.Call(Choose, "CatanIsland.ViewChooseResourcesControl.ResourceClick", "1");
+                Player.Commands.Call(Choose, "CatanIsland.ViewChooseResourcesControl.Btn_sure_Click");
+                Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 3));
+                Assert.Equal((10, 2, "1"), (Sent(sent).actionType, Sent(sent).cardIndex, string.Join(",", Sent(sent).resource)));
+                done("{\"seatNum\":0,\"actionType\":10,\"cardIndex\":2,\"resource\":[1]}");
+                Assert.Equal(("4,0,0,0,3", 0), (Cards(control.playerControls[0]), control.playerControls[1].wood));
+                Assert.Equal("0", game.Find("/Root/Canvas/Hand/Cards/2").GetComponent<Text>().text);
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Card_Click", "1");
+                Assert.Equal("现在不能用卡牌", Toast(control));
+
+                // Bob's 6: the robbed stone gives nothing, the wood still two to her city
+                ask(1, 2);
+                done("{\"seatNum\":1,\"actionType\":2,\"dices\":[1,5]}");
+                Assert.Equal(("6,0,0,0,3", 1), (Cards(control.playerControls[0]), control.playerControls[1].stone));
+                Assert.Equal(3, Codes(sent, 301).Length);
             }
         }
 

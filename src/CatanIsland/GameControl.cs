@@ -104,6 +104,7 @@ namespace CatanIsland
         void Start()
         {
             mode = GameSettingControl.Instance().mode;
+            InitMapShape();
             foreach (CatanPlayerControl player in playerControls)
             {
                 this.ClearPlayerBuilds(player.bean);
@@ -245,6 +246,7 @@ namespace CatanIsland
             {
                 this.BuildBoard(recoverBean.hexagonInfo, recoverBean.robberStay);
             }
+            this.RefreshScores();
             this.isReady = true;
             ServerPlayerActionBean serverActionBean = new ServerPlayerActionBean();
             serverActionBean.nextSeatNum = recoverBean.currentSeatNum;
@@ -1069,7 +1071,6 @@ namespace CatanIsland
         /// </summary>
         void BuildBoard(List<PiceBean> pices, int robberStay)
         {
-            InitMapShape();
             this.hexagons = new List<PiceBean>(pices);
             this.hexagons.Sort((a, b) => a.hexagonIndex.CompareTo(b.hexagonIndex));
             this.robberStay = robberStay >= 0 ? robberStay : this.hexagons.FindIndex(p => p.hexagonResource == 0);
