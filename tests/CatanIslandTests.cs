@@ -474,8 +474,10 @@ namespace Tests
                 Assert.True(WaitFor(game, () => Codes(sent, 301).Length == 2));
                 done("{\"seatNum\":0,\"actionType\":7,\"robPlayerSeat\":1,\"castoff\":[5]}");
 
-                // a monopoly on wood takes Bob's two; a second card this turn, or the victory point, is refused
+                // Bob drops out: a notice, her turn goes on; a monopoly on wood takes his two; a second card this turn, or the victory point, is refused
                 ask(0, 6);
+                ask(1, 13);
+                Assert.Equal(("2号玩家掉线了", false), (Toast(control), control.playerControls[1].bean.isonline));
                 Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Card_Click", "5");
                 Assert.Equal("没有可用的这种卡牌", Toast(control));
                 Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Card_Click", "2");

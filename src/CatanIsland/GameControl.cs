@@ -262,6 +262,14 @@ namespace CatanIsland
         /// </summary>
         void NextPlayerAction(ServerPlayerActionBean serverActionBean)
         {
+            // 13 掉线, 14 上线, 15 超时托管: a notice of that seat; the action awaited stays
+            if (serverActionBean.actionType >= 13)
+            {
+                CatanPlayerControl player = playerControls[serverActionBean.nextSeatNum];
+                player.bean.isonline = serverActionBean.actionType != 13;
+                this.ShowToast((serverActionBean.nextSeatNum + 1) + "号玩家" + (serverActionBean.actionType == 13 ? "掉线了" : serverActionBean.actionType == 14 ? "上线了" : "超时，已托管"));
+                return;
+            }
             if (serverActionBean.actionType == 2)
             {
                 this.cardUsed = false;
