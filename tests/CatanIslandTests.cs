@@ -29,6 +29,8 @@ namespace Tests
             int room = Create(game, 2);
             int other = game.Server.AddUser("13800000002", "secret", "乙").Id;
             NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+            // the server's room holds him too, so a refresh of the room's members keeps him
+            lock (game.Server.Sync) game.Server.GetRoom(room).Members.Add(new GameServer.Member { UserId = other, Nickname = "乙", Seat = 1, Ready = true });
             EngineHost.Build(() =>
             {
                 NetRecvMsgCatan.ResetBeforeLoadCatan(GameMode.Online);
@@ -287,6 +289,14 @@ namespace Tests
                 game.Server.Push(room, Env(202, "{\"seatNum\":0,\"playerId\":" + me + ",\"actionType\":6,\"castoff\":[1,1,1],\"resource\":[5]}"));
                 game.Wait(0.5f);
                 Assert.Equal((2, 4), (control.playerControls[0].wood, control.playerControls[0].stone));
+
+                // a surrender asked too early: the server tells how long is left
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_SurrenderGame");
+                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_SureSurrender_Click");
+                Assert.True(WaitFor(game, () => Codes(sent, GameControl.Code_Surrender).Length == 1));
+                game.Server.Push(room, Env(GameControl.Code_SurrenderTime, "{\"playerId\":" + me + ",\"leftTime\":30}"));
+                game.Wait(0.5f);
+                Assert.Equal("30秒后才允许认输", Toast(control));
 
                 game.Server.Push(room, Env(125, "{\"winnerId\":" + other + ",\"playerlist\":[]}"));
                 game.Wait(0.5f);

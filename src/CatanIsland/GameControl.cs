@@ -533,9 +533,9 @@ namespace CatanIsland
         /// </summary>
         void RefreshScores()
         {
-            foreach (CatanPlayerControl player in playerControls)
+            for (int seat = 0; seat < playerControls.Count; seat++)
             {
-                player.bean.roadLength = this.RoadLength(player.bean.seatNum);
+                playerControls[seat].bean.roadLength = this.RoadLength(seat);
             }
             if (this.longestRoadSeat >= 0 && playerControls[this.longestRoadSeat].bean.roadLength < 5)
             {
