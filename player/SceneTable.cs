@@ -104,7 +104,7 @@ namespace Player
             },
             ["Hall"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
-                "/Canvas/Hall: HallDlg scrollView=ScrollView",
+                "/Canvas/Hall: HallDlg scrollView=ScrollView ruleIntroducePrefab=@Prefabs/UI/WebViewDlg_New",
                 "/Canvas/Hall/ScrollView: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/RoomItem SG.InitOnStart DragScrollView",
                 "/Canvas/Hall/Top/ImageBG/ImageTrump/NotificationHall: NotificationAnimation",
                 "!/Canvas/Hall/AskInputPwd: ",
@@ -618,7 +618,7 @@ namespace Player
                 "; Info/ToggleGroup: ToggleGroup; Info/ToggleGroup/Friend: Toggle m_Group=..; Info/ToggleGroup/Recent: Toggle m_Group=.. m_IsOn=false",
             ["Prefabs/InvitePlayerItem"] = "InvitePlayerItemUI Toggle AsyncImageDownload",
             ["Prefabs/UI/ConfirmDlg"] = "ConfirmDlg",
-            ["Prefabs/UI/WebViewDlg_New"] = "WebViewDlg_New",
+            ["Prefabs/UI/WebViewDlg_New"] = "WebViewDlg_New textTitle=NavBar/Title navBar=NavBar loadingImage=NavBar/Loading; WebView: ",
             ["Prefabs/UI/LoudspeakerInGame"] = "LoudspeakerInGame msgRoot=MsgRoot copy=MsgRoot/Copy btn=ButtonEnterRoom; ButtonEnterRoom: Button",
             // the profile's and the content's dialogs, list cells and comment rows
             ["Prefabs/UI/NicknameChange"] = "NicknameChangeDlg buttonClose=BtnClose buttonGo=BtnGo inputField=ImageBG/InputField diamondCost=DiamondCost; DiamondCost/Text: Text",

@@ -429,6 +429,7 @@ namespace Tests
                 game.Run("call /Canvas/Hall HallDlg.OnClick_Rule");
                 game.Wait(0.5f);
                 Assert.Equal("http://cdn.example/game/rule/7.html", game.Find("/Canvas/RuleIntroduce").GetComponent<WebViewDlg_New>().Url);
+                Assert.Empty(EngineHost.Exceptions);
                 Assert.False(game.Find("/Canvas/Hall").activeSelf);
                 game.Run("call /Canvas/RuleIntroduce WebViewDlg_New.ReturnBtnClick");
                 game.Wait(0.5f);

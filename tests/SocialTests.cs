@@ -284,6 +284,7 @@ namespace Tests
                 game.Wait(0.5f);
                 Assert.Contains("周末活动", game.Run("show /Canvas/WebView"));
                 Assert.Equal("http://news.example/event", game.Find("/Canvas/WebView").GetComponent<WebViewDlg_New>().Url);
+                Assert.Empty(EngineHost.Exceptions);
 
                 // a battle report of a game this version doesn't know is refused; one of a known game loads its replay
                 string report = DESEncrypt.Encrypt("http://cdn.example/record/1.txt");
