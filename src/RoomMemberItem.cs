@@ -38,10 +38,10 @@ public class RoomMemberItem : MonoBehaviour {
 			}
 			return;
 		}
-		GameObject obj = GameObject.Find("Canvas/Room/ImageGift");
+		GameObject obj = GameObject.Find("Canvas/Room");
 		if (obj == null)
 			return;
-		GiftDlg showGift = obj.GetComponent<GiftDlg>();
+		GiftDlg showGift = obj.transform.Find("ImageGift").GetComponent<GiftDlg>();
 		if(showGift != null)
 		{
 			showGift.ShowDialogGift(roomMemberData.userid);

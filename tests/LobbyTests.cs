@@ -150,7 +150,9 @@ namespace Tests
                 Assert.Contains("只有房主可以踢人", game.Run("show /Canvas/messageBox"));
                 Assert.Equal(2, game.Server.Rooms.Single().Members.Count);
 
-                // Bob, the owner, kicks Alice: she is told and is back in the hall
+                // Bob, the owner, opens his own seat's dialog and closes it, then kicks Alice: she is told and is back in the hall
+                bob.Call(Seats + "/0", "RoomMemberItem.OnClick_Avatar");
+                bob.Click("/Canvas/Room/ImageGift");
                 bob.Call(Seats + "/1", "RoomMemberItem.OnClick_Avatar");
                 bob.Call("/Canvas/Room/ImageGift", "GiftDlg.OnClick_Kick");
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/messageBox").Contains("您已经被踢出房间")));
