@@ -10,7 +10,7 @@ public class FriendListDlg : MonoBehaviour
     [SerializeField]
     private Transform content;
     [SerializeField]
-    private GameObject prefabFriendItem;    //列表项：Head/Avatar、Head/Nickname
+    private GameObject prefabFriendItem;    //列表项：Head/Avatar、Head/Nickname、Follow
     [SerializeField]
     private InputField inputFriendID;
 
@@ -27,6 +27,7 @@ public class FriendListDlg : MonoBehaviour
             obj.GetComponent<AsyncImageDownload>().SetAsyncRectangleImage(bean.iconurl, portrait);
             obj.transform.Find("Head/Nickname").GetComponent<Text>().text = bean.nickname;
             obj.GetComponent<Button>().onClick.AddListener(() => OnClick_Chat(bean));
+            obj.transform.Find("Follow").GetComponent<Button>().onClick.AddListener(() => OnClick_Follow(bean));
         }
     }
 
@@ -36,6 +37,13 @@ public class FriendListDlg : MonoBehaviour
         AudioManager.Instance().PlayBtnClick();
         FriendData.Instance().curChatFriend = bean;
         WebSendMessage.Instance().SendGangsdkGetFriendMessageRequest(bean.friendid);
+    }
+
+    //跟随该好友：请求他所在的房间，返回后进入该房间
+    private void OnClick_Follow(FriendData.FriendBean bean)
+    {
+        AudioManager.Instance().PlayBtnClick();
+        WebSendMessage.Instance().SendGetUserRoomInfoService(bean.gameuserid);
     }
 
     public void OnClick_AddFriend()

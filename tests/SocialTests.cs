@@ -248,8 +248,19 @@ namespace Tests
             {
                 bob.Login("bob", "pw");
                 game.Login("alice", "pw");
-                int bobId = game.Server.FindUser("bob").Id;
-                game.Run("call /WebSendMessage WebSendMessage.SendGetUserRoomInfoService " + bobId);
+                // Alice adds Bob by his id on her friend list, opens it again and follows Bob from his line
+                const string Friends = ReUseUI + "/FriendList(Clone)";
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 3");
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend FriendDlg.OnClick_FriendList");
+                Assert.True(game.WaitFor(() => game.Find(Friends) != null));
+                Player.Commands.Type(Friends + "/inputFriendID", game.Server.FindUser("bob").Id.ToString());
+                Player.Commands.Call(Friends, "FriendListDlg.OnClick_AddFriend");
+                Assert.True(game.WaitFor(() => InRoom.Message().Contains("添加好友成功")));
+                Player.Commands.Call(Friends, "FriendListDlg.OnClick_Return");
+                game.Run("call /Canvas/UIRoot/MainPanel/UpPanel/Gang/Friend FriendDlg.OnClick_FriendList");
+                Assert.True(game.WaitFor(() => Player.Commands.Show(Friends).Contains("bob")));
+                const string Follow = Friends + "/content/prefabFriendItem(Clone)/Follow";
+                Player.Commands.Click(Follow);
                 Assert.True(game.WaitFor(() => InRoom.Message().Contains("当前用户不在游戏房间")));
 
                 Assert.True(bob.WaitFor(null, "PKGameItem"));
@@ -260,7 +271,7 @@ namespace Tests
                 bob.Call("/Canvas/CreateRoom", "CreateRoomDlg.OnClick_Create");
                 Assert.True(bob.WaitFor("/Canvas/Room/ImageTop/Title", "跟我来"));
 
-                game.Run("call /WebSendMessage WebSendMessage.SendGetUserRoomInfoService " + bobId);
+                Player.Commands.Click(Follow);
                 Assert.True(game.WaitFor(() => game.Scene == "Hall"));
                 Assert.True(game.WaitFor(() => game.Run("show /Canvas/Room/ImageTop/Title").Contains("跟我来")));
                 Assert.True(bob.WaitFor("/Canvas/Room/PlayerInfoRoot", "alice"));
