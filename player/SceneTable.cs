@@ -134,7 +134,7 @@ namespace Player
                 "!/Canvas/Personal/ChangeHead: AvatarChangeDlg buttonClose=BtnClose buttonGo=BtnGo preview=Preview diamondCost=Cost",
                 "/Canvas/Personal/ChangeHead/Cost: Text",
                 "!/Canvas/TitleOption: TitleDlg",
-                "/Canvas/TitleOption/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItem SG.InitOnStart",
+                "/Canvas/TitleOption/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItem m_Content=Content SG.InitOnStart",
                 "/Canvas/OtherPlayer: OtherPlayerDlg verticalValues.avatar=ImageVBg/Avatar verticalValues.head=ImageVBg/Head verticalValues.tName=ImageVBg/Name verticalValues.tMeili=ImageVBg/Meili verticalValues.titleBg=ImageVBg/TitleBg verticalValues.tTitle=ImageVBg/TitleBg/Title verticalValues.imageVIP=ImageVBg/VIP",
                 "/Canvas/OtherPlayer/ImageVBg/ImageScrollView/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/OtherPlayerItem SG.InitOnStart",
                 "/Canvas/OtherPlayer/ImageVBg/Avatar: Image AsyncImageDownload",
@@ -623,7 +623,7 @@ namespace Player
             // the profile's and the content's dialogs, list cells and comment rows
             ["Prefabs/UI/NicknameChange"] = "NicknameChangeDlg buttonClose=BtnClose buttonGo=BtnGo inputField=ImageBG/InputField diamondCost=DiamondCost; DiamondCost/Text: Text",
             ["Prefabs/UI/ConfirmChangeAvatar"] = "AvatarChangeDlg buttonClose=BtnClose buttonGo=BtnGo preview=Preview diamondCost=Cost; Cost: Text",
-            ["Prefabs/UI/SetTitleDlg"] = "SetTitleDlg; ImageBG/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItemInPK SG.InitOnStart",
+            ["Prefabs/UI/SetTitleDlg"] = "SetTitleDlg; ImageBG/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/TitleItemInPK m_Content=Content SG.InitOnStart",
             ["Prefabs/TitleItemInPK"] = "TitleItemInPK textName=Name imgBtn=Button",
             ["Prefabs/TitleItem"] = "TitleItem textName=Name imgBtn=Button",
             ["Prefabs/OtherPlayerItem"] = "OtherPlayerItem AsyncImageDownload; ImageHead: RectangleImage",

@@ -160,7 +160,7 @@ namespace Tests
             {
                 GameServer.User alice = LogIn(game, "alice");
                 game.Server.GiveHonor(alice.Id, 3);
-                string titles = PopWindow + "/SetTitleDlg/ImageBG/Loop Vertical Scroll Rect/m_Content";
+                string titles = PopWindow + "/SetTitleDlg/ImageBG/Loop Vertical Scroll Rect/Content";
                 game.Run("call " + Personal + " MainUI_PersonalDlg.Onclick_ChangeTitle");
                 game.Wait(1);
                 string list = Show(game, titles);
@@ -171,6 +171,15 @@ namespace Tests
                 Says(game, "称号设置成功");
                 Assert.Contains("宝石大亨", Show(game, UserInfo + "/ButtonTitle"));
                 Assert.Equal("宝石大亨", alice.Title);
+
+                // opened again, the worn title is chosen; choosing another leaves that one alone chosen, and it is sent
+                game.Run("call " + Personal + " MainUI_PersonalDlg.Onclick_ChangeTitle");
+                game.Wait(1);
+                Assert.Contains("btnOn", Show(game, titles + "/TitleItemInPK[1]"));
+                game.Run("call \"" + titles + "/TitleItemInPK[0]\" TitleItemInPK.OnClick_Choose");
+                Assert.Contains("btnOff", Show(game, titles + "/TitleItemInPK[1]"));
+                game.Run("call " + PopWindow + "/SetTitleDlg SetTitleDlg.OnClick_Go");
+                Assert.True(game.WaitFor(() => alice.Title == "桌游新人"));
 
                 // the title worn is one no longer held (not in the list): nothing is chosen, confirming sends nothing
                 lock (game.Server.Sync) alice.Title = "常胜将军";
@@ -186,7 +195,7 @@ namespace Tests
                 // the "none" entry takes the title off
                 game.Run("call /Canvas/Personal PersonalDlg.OnClick_Title");
                 game.Wait(1);
-                game.Run("call \"/Canvas/TitleOption/Loop Vertical Scroll Rect/m_Content/TitleItem[2]\" TitleItem.OnClick_Choose");
+                game.Run("call \"/Canvas/TitleOption/Loop Vertical Scroll Rect/Content/TitleItem[2]\" TitleItem.OnClick_Choose");
                 game.Run("call /Canvas/TitleOption TitleDlg.OnClick_Confirm");
                 Says(game, "称号设置成功");
                 Assert.Equal("", alice.Title);

@@ -56,7 +56,10 @@ namespace SG
                 return;
             }
             Pool pool = new Pool();
-            pool.prefab = prefab;
+            // the copies are made from a hidden copy, so each wakes (Awake) when it is first taken, not when the pool is made
+            pool.prefab = Instantiate(prefab, transform, false);
+            pool.prefab.SetActive(false);
+            pool.prefab.name = prefab.name;
             poolDict[poolName] = pool;
             AddObjects(poolName, pool, size < 1 ? 1 : size);
         }
