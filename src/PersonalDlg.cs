@@ -103,6 +103,13 @@ public class PersonalDlg : ChangeAvatar
         AudioManager.Instance().PlayBtnClick();
 
         Transform nickname = transform.Find("StoneExchangeGoldDlg");
+        //兑换窗口关闭或兑换成功后会删除自己，再次打开时重新创建
+        if (nickname == null)
+        {
+            nickname = Instantiate(Resources.Load<GameObject>("Prefabs/UI/StoneExchangeGoldDlg")).transform;
+            nickname.name = "StoneExchangeGoldDlg";
+            nickname.SetParent(transform, false);
+        }
         nickname.gameObject.SetActive(true);
     }
 

@@ -155,6 +155,26 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void OnTheHallsPersonalPageTheExchangeOpensAgainAfterAnExchange()
+        {
+            const string Dlg = "/Canvas/Personal/StoneExchangeGoldDlg";
+            using (var game = new Game())
+            {
+                GameServer.User user = game.EnterHall((int)GameType.Dominion, "trader");
+                user.Stone = 30;
+                game.Run("call /Canvas/HallBottom HallBottomDlg.OnClick_Personal");
+                foreach (int left in new[] { 20, 10 })
+                {
+                    game.Run("call /Canvas/Personal PersonalDlg.OnClick_AddGold");
+                    game.Run("type " + Dlg + "/ImageBG/InputField 10");
+                    game.Run("call " + Dlg + " StoneExchangeGoldDlg.Go_Onclick");
+                    Assert.True(game.WaitFor(() => user.Stone == left && game.Find(Dlg) == null));
+                }
+                Assert.Equal(1000 + 20 * GameServer.Server.StoneExGoldRate, user.Gold);
+            }
+        }
+
         const string Cells = "\"/Canvas/Shop/Loop Vertical Scroll Rect/m_Content/SkinInfoItem[{0}]\"";
 
         [Fact]
