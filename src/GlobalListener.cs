@@ -386,8 +386,7 @@ public class GlobalListener : MonoBehaviour {
         sharesdk.shareHandler = new ShareSDK.EventHandler(ShareScroeResultHandler);
         //分享
         GameUISharePopUp gamesharePopUp = gameObject.GetComponent<GameUISharePopUp>();
-        // Adds Share on every call without removing it, so repeated shares may run Share more than
-        // once per screenshot.
+        gamesharePopUp.Shareaction -= Share;
         gamesharePopUp.Shareaction += Share;
         gamesharePopUp.ScreenShot();
     }

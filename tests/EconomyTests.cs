@@ -399,12 +399,15 @@ namespace Tests
                     Assert.Contains("今日观看广告次数已用完", Message(game));
                     Assert.Equal(GameServer.Server.AdStones, user.Stone);
 
+                    cn.sharesdk.unity3d.ShareSDK.SharedContents.Clear();
                     game.Run("call /Canvas/GameOver GameOverDlg.OnClick_GameShared");
                     game.Wait(1);
                     Assert.Contains("获取奖励成功", Message(game));
                     Assert.Equal(1000 + GameServer.Server.ShareRewardGold, user.Gold);
+                    // the second share is posted once
                     game.Run("call /Canvas/GameOver GameOverDlg.OnClick_GameShared");
                     game.Wait(1);
+                    Assert.Equal(2, cn.sharesdk.unity3d.ShareSDK.SharedContents.Count);
                     Assert.Equal(1000 + GameServer.Server.ShareRewardGold, user.Gold);
                 }
                 finally
