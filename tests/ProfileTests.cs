@@ -149,6 +149,8 @@ namespace Tests
                 Assert.True(uploaded.LoadImage(png));
                 Assert.Equal((200, 150), (uploaded.width, uploaded.height));
                 Assert.Equal(alice.IconUrl, NetManager.Instance().userData.iconurl);
+                // the page wears it, fetched from the address the server handed out
+                Assert.True(game.WaitFor(() => game.Find(UserInfo + "/Avatar").GetComponent<CircleImage>().sprite?.texture.width == 200));
                 XLPhotos.photoPath = null;
             }
         }

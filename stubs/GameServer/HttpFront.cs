@@ -105,9 +105,10 @@ namespace GameServer
                             return;
                         int status;
                         string body;
+                        byte[] file = null;
                         try
                         {
-                            body = Services.Handle(server, req, out status);
+                            body = Services.Handle(server, req, out status, out file);
                         }
                         catch (Exception e)
                         {
@@ -115,10 +116,10 @@ namespace GameServer
                             status = 500;
                             body = "{\"status\":2,\"msg\":\"服务器异常\",\"data\":null}";
                         }
-                        byte[] bytes = Encoding.UTF8.GetBytes(body);
+                        byte[] bytes = file ?? Encoding.UTF8.GetBytes(body);
                         bool close = req.Headers.TryGetValue("Connection", out string conn) && conn.Equals("close", StringComparison.OrdinalIgnoreCase);
                         string head = $"HTTP/1.1 {status} {(status == 200 ? "OK" : status == 404 ? "Not Found" : "Error")}\r\n" +
-                                      "Content-Type: application/json; charset=utf-8\r\n" +
+                                      "Content-Type: " + (file != null ? "image/png" : "application/json; charset=utf-8") + "\r\n" +
                                       $"Content-Length: {bytes.Length}\r\n" +
                                       (close ? "Connection: close\r\n" : "Connection: keep-alive\r\n") + "\r\n";
                         byte[] h = Encoding.ASCII.GetBytes(head);

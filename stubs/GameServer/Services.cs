@@ -40,9 +40,11 @@ namespace GameServer
         // WebStatus numbers of src/WebStatus.cs
         const int Failed = 0, Success = 1, ServerError = 2, UserUnRegist = 3;
 
-        public static string Handle(Server server, HttpRequest req, out int status)
+        /// <summary>The answer's text, or in file an uploaded file's bytes.</summary>
+        public static string Handle(Server server, HttpRequest req, out int status, out byte[] file)
         {
             status = 200;
+            file = null;
             string path = req.Path;
             int i;
             if ((i = path.IndexOf("/waoapi/", StringComparison.Ordinal)) >= 0)
@@ -57,6 +59,8 @@ namespace GameServer
                 return server.MiPush(path.Substring(i + 8), req.Form());
             if ((i = path.IndexOf("/record/", StringComparison.Ordinal)) >= 0)
                 return server.RecordFile(path.Substring(i + 8), out status);
+            if ((i = path.IndexOf("/upload/icon/", StringComparison.Ordinal)) >= 0 && (file = server.Upload(Server.IconHost + path.Substring(i + 13))) != null)
+                return "";
             status = 404;
             return "{}";
         }
