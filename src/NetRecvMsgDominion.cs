@@ -435,27 +435,50 @@ public class NetRecvMsgDominion : NetRecvMsgBase
         MessageEndCallback();
     }
 
-    //回合结束，轮到下一个玩家
+    //回合结束，轮到下一个玩家：打出的牌进弃牌堆；显示的座位（自己或观战的）结束回合或换了视角时，手牌也进弃牌堆，再发新的手牌
     private void Recv_OVERTURN(MessageBaseBean msg)
     {
         JsonData data = JsonMapper.ToObject(msg.body);
-        RefreshAllGameData(data);
-        // A spectator follows the player picked for the next turn.
-        if (Dominion_Data.runMode == Dominion_RunMode.Watch)
+        Dominion_Animation anim = GetAnimation();
+        int overUserid = Dominion_Data.Instance().NowActionUserid;
+        bool newHand = IsShownUser(overUserid) || (Dominion_Data.runMode == Dominion_RunMode.Watch && Dominion_Data.Instance().nextwatchUserid != Dominion_Data.Instance().watchUserid);
+        Action turn = () =>
         {
-            Dominion_Data.Instance().watchUserid = Dominion_Data.Instance().nextwatchUserid;
-        }
-        GameObject canvas = GameObject.Find("Canvas");
-        if (canvas != null)
-        {
-            Dominion_Animation anim = canvas.GetComponent<Dominion_Animation>();
+            RefreshAllGameData(data);
+            // A spectator follows the player picked for the next turn.
+            if (Dominion_Data.runMode == Dominion_RunMode.Watch)
+            {
+                Dominion_Data.Instance().watchUserid = Dominion_Data.Instance().nextwatchUserid;
+            }
+            if (anim == null)
+            {
+                MessageEndCallback();
+                return;
+            }
+            anim.ChangeAbandonCardWithUserid(overUserid);
+            anim.transAbandonRoot.GetComponent<Dominion_AbandonController>().ChangeTopImage(overUserid);
             Dominion_UIRootController uiRoot = anim.transUIRoot.GetComponent<Dominion_UIRootController>();
-            uiRoot.ChangeTurn(Dominion_Data.Instance().NowActionUserid);
-            uiRoot.UI_RefreshPlayerData();
-            anim.handCtrl.HandCardStatus = Dominion_Data.Instance().isOpenInteraction ? HandCardStatus.DaPai : HandCardStatus.OutTurn;
-            uiRoot.ShowActionButton(Dominion_Data.Instance().NowActionPlayerData);
+            Action end = () =>
+            {
+                uiRoot.ChangeTurn(Dominion_Data.Instance().NowActionUserid);
+                uiRoot.UI_RefreshPlayerData();
+                anim.handCtrl.HandCardStatus = Dominion_Data.Instance().isOpenInteraction ? HandCardStatus.DaPai : HandCardStatus.OutTurn;
+                uiRoot.ShowActionButton(Dominion_Data.Instance().NowActionPlayerData);
+                MessageEndCallback();
+            };
+            if (newHand)
+            {
+                anim.pro.DealCards(end);
+                return;
+            }
+            end();
+        };
+        if (anim == null)
+        {
+            turn();
+            return;
         }
-        MessageEndCallback();
+        anim.ClearShownCard(anim.transAbandonRoot, newHand ? (Action)(() => anim.ClearHandCard(turn)) : turn);
     }
 
     //游戏结束

@@ -68,6 +68,39 @@ namespace Tests
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
             }
         }
+        [Fact]
+        public void TurnEndsDiscardThePlayedAndHeldCardsAndDealTheNewHandForThreeTurns()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, true, -201), me = InRoom.UserId;
+                // my first turn: the coins are played, a Silver bought; the turn ends with a new hand of 4 Coppers and an Estate
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
+                Sent(game, sent, 706);
+                InRoom.Push(game, 706, "{\"userid\":" + me + ",\"goldnum\":3,\"actionnum\":1,\"buynum\":1,\"nowactionuserid\":" + me + "," + Seats(me, "[130,130]", "[127,127,127,127,130]", "[]") + "}");
+                InRoom.Push(game, 703, "{\"userid\":" + me + ",\"cardcode\":128,\"goldnum\":0,\"buynum\":0,\"goldcardsnum\":[46,39,30],\"nowactionuserid\":" + me + "}");
+                InRoom.Push(game, 712, "{\"nowactionuserid\":-201,\"actionnum\":1,\"buynum\":1,\"goldnum\":0," + Seats(me, "[127,127,127,127,130]", "[]", "[128,127,127,127,130,130]") + "}");
+                game.Wait(6);
+                Assert.Equal(0, game.Find("/Canvas/ShownCardRoot").transform.childCount);
+                Assert.Contains("Num [Text \"4\"]", Player.Commands.Show("/Canvas/HandCardRoot/Copper"));
+                Assert.NotNull(game.Find("/Canvas/transAbandonRoot/Estate"));
+                // 乙1's turn: its Village goes to the discard at its end, my hand stays
+                InRoom.Push(game, 702, "{\"userid\":-201,\"cardcode\":107,\"actionnum\":2,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":-201}");
+                InRoom.Push(game, 712, "{\"nowactionuserid\":" + me + ",\"actionnum\":1,\"buynum\":1,\"goldnum\":0}");
+                game.Wait(6);
+                Assert.Equal(0, game.Find("/Canvas/ShownCardRoot").transform.childCount);
+                Assert.Equal(2, game.Find("/Canvas/HandCardRoot").transform.childCount);
+                // my second turn plays the new hand's four Coppers
+                Player.Commands.Call("/Canvas/UIRoot", "Dominion_UIRootController.Send_DAJIN");
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 706).Length == 2, 3));
+                InRoom.Push(game, 706, "{\"userid\":" + me + ",\"goldnum\":4,\"actionnum\":1,\"buynum\":1,\"nowactionuserid\":" + me + "}");
+                game.Wait(3);
+                Assert.Contains("Num [Text \"4\"]", Player.Commands.Show("/Canvas/ShownCardRoot/Copper"));
+                Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("Dominion"));
+            }
+        }
+
         static string GameOver(int first, int second) => "{\"usersort\":[" + first + "," + second + "],\"players\":[{\"userid\":" + first + ",\"nickname\":\"乙1\",\"iconurl\":\"\"},{\"userid\":" + second + ",\"nickname\":\"甲\",\"iconurl\":\"\"}]," +
             "\"gameinfo\":\"{\\\"userpoints\\\":{\\\"" + first + "\\\":6,\\\"" + second + "\\\":3}}\",\"userturnnums\":{\"" + first + "\":4,\"" + second + "\":4},\"exp_" + first + "\":8,\"exp_" + second + "\":2}";
 
