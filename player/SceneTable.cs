@@ -572,7 +572,11 @@ namespace Player
             .Concat(new[] {
                 "/Canvas/PanelTable: Spice_PanelTable tableTraderCardList=" + string.Join(",", Enumerable.Range(0, 6).Select(i => "TraderCards/Card" + i)) +
                     " tableScoreCardList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "ScoreCards/Card" + i)),
-                "/Game: Spice_Game panelTable=/Canvas/PanelTable panelPlayerList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
+                // the top bar: leaving (watch, tutorial, replay) or admitting defeat (two players), whichever the mode offers
+                "/Canvas/PanelTop: Spice_PanelTop objectQuit=BtnQuit objectAdmitDefeat=BtnAdmitDefeat",
+                "!/Canvas/PanelTop/BtnQuit: Image Button",
+                "!/Canvas/PanelTop/BtnAdmitDefeat: Image Button",
+                "/Game: Spice_Game panelTop=/Canvas/PanelTop panelTable=/Canvas/PanelTable panelPlayerList=" + string.Join(",", Enumerable.Range(0, 5).Select(i => "/Canvas/PanelPlayers/PanelPlayer" + i)),
             }).ToArray(),
         };
 

@@ -184,6 +184,30 @@ namespace Tests
             }
         }
         [Fact]
+        public void OnlineTwoSeatsAdmitDefeatFromTheTopPanel()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                InRoom.LogIn(game, GameType.SpiceRoad);
+                int room = InRoom.Create(game, 2), me = InRoom.UserId;
+                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":21,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":19}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "SpiceRoad"));
+                game.Wait(0.5f);
+                Assert.Equal(RunMode.Online, Spice_Game.runMode);
+                game.Server.Push(room, Env(301, "{\"playerDatas\":[{\"userid\":" + me + ",\"nickName\":\"甲\",\"seatNum\":0,\"spiceGroup\":{\"yellow_num\":3},\"traderCards\":[1,2]}," +
+                    "{\"userid\":21,\"nickName\":\"乙\",\"seatNum\":1,\"actionNo\":1,\"spiceGroup\":{\"yellow_num\":4},\"traderCards\":[1,2]}],\"tableData\":" + Table(31, 18, 9, 29, 35, 40) + "}"));
+                game.Wait(6);
+                Assert.True(Active("/Canvas/PanelTop/BtnAdmitDefeat"));
+                Assert.False(Active("/Canvas/PanelTop/BtnQuit"));
+                Call("/Canvas/PanelTop", "Spice_PanelTop.OnClickedAdmitDefeat");
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 312).Length == 1));
+            }
+        }
+
+        [Fact]
         public void WatchingShowsTheServersTableAndPlaysAndTakesNoInput()
         {
             using (var game = new Game())
@@ -223,6 +247,10 @@ namespace Tests
                 Assert.False(Active("/Game/panelActionCard"));
                 lock (sent) Assert.DoesNotContain(sent, m => (int)LitJson.JsonMapper.ToObject(m)["code"] > 300 && (int)LitJson.JsonMapper.ToObject(m)["code"] != 320);
                 Assert.Empty(EngineHost.Exceptions);
+                // the watcher leaves from the top panel
+                Assert.False(Active("/Canvas/PanelTop/BtnAdmitDefeat"));
+                Call("/Canvas/PanelTop", "Spice_PanelTop.OnClickedQuit");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
             }
         }
 
