@@ -396,9 +396,13 @@ namespace Player
             ["Art"] = new[] {
                 "/Canvas: Canvas CanvasScaler CanvasController",
                 "/SpriteManager: Art_SpriteManager",
-                "!/Game/panelBidLandDialog: Art_PanelBidLandDialog",
-                "/Game/panelBidLandDialog/scrollPrice: InfinityGridLayoutGroup",
-            }.Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
+                "!/Game/panelBidLandDialog: Art_PanelBidLandDialog scrollPrice=scrollView/scrollPrice",
+                // the price wheel: four rows that loop along its curves in a content as high as the prices; the content hangs
+                // from its top, a row stands on its bottom, and the row at the scroll view's centre is the price
+                "/Game/panelBidLandDialog/scrollView: RectTransform m_SizeDelta=300,180 Art_ScrollRectView m_Content=scrollPrice",
+                "/Game/panelBidLandDialog/scrollView/scrollPrice: RectTransform m_AnchorMin=0.5,0 m_AnchorMax=0.5,0 m_Pivot=0.5,1 InfinityGridLayoutGroup scrollRect=/Game/panelBidLandDialog/scrollView" +
+                    " scrollPriceItems=Item0,Item1,Item2,Item3 positionCurve=0:0,1:1 siblingCurve=0:0,0.5:0.75,1:0",
+            }.Concat(Enumerable.Range(0, 4).Select(i => "/Game/panelBidLandDialog/scrollView/scrollPrice/Item" + i + ": RectTransform m_AnchorMin=0.5,0 m_AnchorMax=0.5,0 Text Art_ScrollPriceItem")).Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
                 "/Game: Art_Game panelPlayers=Players/*",
             }).ToArray(),
             ["Santorini"] = new[] {
@@ -782,6 +786,9 @@ namespace Player
                 info.SetValue(owner, list);
                 return;
             }
+            // a vector takes X,Y and a curve its keys TIME:VALUE,TIME:VALUE...
+            if (info.FieldType == typeof(Vector2)) { info.SetValue(owner, new Vector2(Number(path.Split(',')[0]), Number(path.Split(',')[1]))); return; }
+            if (info.FieldType == typeof(AnimationCurve)) { info.SetValue(owner, new AnimationCurve(path.Split(',').Select(key => new Keyframe(Number(key.Split(':')[0]), Number(key.Split(':')[1]))).ToArray())); return; }
             if (!typeof(UnityEngine.Object).IsAssignableFrom(info.FieldType))
             {
                 info.SetValue(owner, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, path) : Convert.ChangeType(path, info.FieldType, System.Globalization.CultureInfo.InvariantCulture));
@@ -789,6 +796,8 @@ namespace Player
             }
             info.SetValue(owner, Target(info.FieldType, path, from));
         }
+
+        static float Number(string text) => float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
 
         // a serialized field of the class or of a base class (private ones of a base too: a Dropdown's under an XPDropdown)
         static System.Reflection.FieldInfo FieldOf(Type type, string name)

@@ -71,6 +71,25 @@ namespace Tests
         }
 
         [Fact]
+        public void SealedBidSendsThePriceSetOnTheWheel()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = RoomAtMyFirstAuction(game);
+                game.Server.Push(room, InRoom.Env(203, "{\"nextPlayerId\":-1,\"playerId\":100102,\"auctionWay\":3,\"auctionPrice\":0,\"auctionCard\":[8]}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find(Bid).activeSelf));
+                // the wheel opens at 1: dragged down near 19 rows it settles at 20, and 20 more make 40
+                Assert.True(EngineHost.Drag(game.Find(Bid + "/scrollView"), new Vector2(0, -19 * 90 + 30)));
+                game.Wait(1);
+                Player.Commands.Call(Bid, "Art_PanelBidLandDialog.OnClickBtnAdd20");
+                Player.Commands.Call(Bid, "Art_PanelBidLandDialog.Confirm_BidPrice");
+                game.Wait(0.3f);
+                Assert.Contains("{\\\"price\\\":40,\\\"bidModel\\\":0", Assert.Single(InRoom.Codes(sent, 302)));
+            }
+        }
+
+        [Fact]
         public void FixedPriceOfferIsRefusedAboveMyMoneyAndGivingUpSendsNoPrice()
         {
             using (var game = new Game())

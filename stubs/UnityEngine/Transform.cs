@@ -173,14 +173,26 @@ namespace UnityEngine
         public Vector2 sizeDelta { get => m_SizeDelta; set => m_SizeDelta = value; }
         public Vector2 pivot { get => m_Pivot; set => m_Pivot = value; }
 
-        // No layout is computed: the anchored position is the local position in the parent's plane.
+        // No layout is computed: the anchored position is the pivot's place from the anchors' reference point in the
+        // parent's rect (the anchors' point at the pivot's fraction), which is the parent's pivot while both are centred.
         public Vector2 anchoredPosition
         {
-            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y);
-            set => m_LocalPosition = new Vector3(value.x, value.y, m_LocalPosition.z);
+            get => new Vector2(m_LocalPosition.x, m_LocalPosition.y) - AnchorReference;
+            set { Vector2 p = AnchorReference + value; m_LocalPosition = new Vector3(p.x, p.y, m_LocalPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D { get => m_LocalPosition; set => m_LocalPosition = value; }
+        public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, m_LocalPosition.z); set { anchoredPosition = value; m_LocalPosition.z = value.z; } }
+
+        Vector2 AnchorReference
+        {
+            get
+            {
+                RectTransform p = m_Parent as RectTransform;
+                if (p == null) return Vector2.zero;
+                Rect r = p.rect;
+                return r.position + Vector2.Scale(r.size, m_AnchorMin + Vector2.Scale(m_AnchorMax - m_AnchorMin, m_Pivot));
+            }
+        }
 
         public Vector2 offsetMin
         {
