@@ -402,7 +402,8 @@ namespace Player
                 "/Game/panelBidLandDialog/scrollView: RectTransform m_SizeDelta=300,180 Art_ScrollRectView m_Content=scrollPrice",
                 "/Game/panelBidLandDialog/scrollView/scrollPrice: RectTransform m_AnchorMin=0.5,0 m_AnchorMax=0.5,0 m_Pivot=0.5,1 InfinityGridLayoutGroup scrollRect=/Game/panelBidLandDialog/scrollView" +
                     " scrollPriceItems=Item0,Item1,Item2,Item3 positionCurve=0:0,1:1 siblingCurve=0:0,0.5:0.75,1:0",
-            }.Concat(Enumerable.Range(0, 4).Select(i => "/Game/panelBidLandDialog/scrollView/scrollPrice/Item" + i + ": RectTransform m_AnchorMin=0.5,0 m_AnchorMax=0.5,0 Text Art_ScrollPriceItem")).Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
+            }.Concat(Enumerable.Range(0, 4).Select(i => "/Game/panelBidLandDialog/scrollView/scrollPrice/Item" + i + ": RectTransform m_AnchorMin=0.5,0 m_AnchorMax=0.5,0 Text Art_ScrollPriceItem"))
+            .Concat(Enumerable.Range(0, 5).Select(i => "/Game/Players/PanelPlayer" + i + ": Art_PanelPlayerInfo AsyncImageDownload")).Concat(new[] {
                 "/Game: Art_Game panelPlayers=Players/*",
             }).ToArray(),
             ["Santorini"] = new[] {
