@@ -416,10 +416,14 @@ namespace Player
                 "/Canvas: Canvas CanvasScaler",
                 "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot panelConfirmPrefab=/LLPrefabs/ConfirmPanel cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
                 "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
-                "/Canvas/GameRoot/PlayerRoot/0: LLPlayer",
-                "/Canvas/GameRoot/PlayerRoot/1: LLPlayer",
-                "/Canvas/GameRoot/PlayerRoot/2: LLPlayer",
-                "/Canvas/GameRoot/PlayerRoot/3: LLPlayer",
+                // the seats around the hand (at the centre), each a 200 by 200 trigger a dragged card is dropped on, lit while it is over it;
+                // with two players both move to the centre's height: seat 0 to (-600,0), seat 1 to (-200,0)
+                "/Canvas/GameRoot/PlayerRoot/0: LLPlayer RectTransform anchoredPosition=-600,-300 BoxCollider2D size=200,200",
+                "/Canvas/GameRoot/PlayerRoot/1: LLPlayer RectTransform anchoredPosition=-200,300 BoxCollider2D size=200,200",
+                "/Canvas/GameRoot/PlayerRoot/2: LLPlayer RectTransform anchoredPosition=200,300 BoxCollider2D size=200,200",
+                "/Canvas/GameRoot/PlayerRoot/3: LLPlayer RectTransform anchoredPosition=600,-300 BoxCollider2D size=200,200",
+                "!/Canvas/GameRoot/PlayerRoot/0/ImageSelect: Image", "!/Canvas/GameRoot/PlayerRoot/1/ImageSelect: Image",
+                "!/Canvas/GameRoot/PlayerRoot/2/ImageSelect: Image", "!/Canvas/GameRoot/PlayerRoot/3/ImageSelect: Image",
                 "/LLAudioManager: LLAudioManager AudioSource",
                 // the yes/no dialog that give up and return copy onto the game root
                 "/LLPrefabs/ConfirmPanel: Image",
@@ -758,6 +762,14 @@ namespace Player
                 owner = outer.GetValue(owner);
             }
             var info = FieldOf(owner.GetType(), names[names.Length - 1]);
+            // an engine component's vector (a RectTransform's anchoredPosition, a collider's size) takes x,y
+            var vector = owner.GetType().GetProperty(names[names.Length - 1]);
+            if (info == null && vector?.PropertyType == typeof(Vector2))
+            {
+                float[] xy = path.Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                vector.SetValue(owner, new Vector2(xy[0], xy[1]));
+                return;
+            }
             if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
             if (info.FieldType.IsArray)
             {

@@ -228,8 +228,10 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Show(SelfInfo + "/BtnMenu").Contains("TextGold [Text \"11\"]"), 8));
                 Assert.Empty(InRoom.Codes(sent, 301));
                 Assert.Empty(InRoom.Codes(sent, 302));
+                // leaving: the scene changes after the frame, so the button's click sound still plays
                 Player.Commands.Call("/Game", "Duel_Game.Btn_BackRoom");
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
+                Assert.Empty(EngineHost.Exceptions);
             }
         }
 

@@ -1,30 +1,18 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using LitJson;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Tests
 {
     public class LoveLetterTests
     {
-        static void Invoke(GameObject go, string component, string method, params object[] args)
-        {
-            Component c = go.GetComponents<Component>().First(x => x != null && x.GetType().Name == component);
-            MethodInfo m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            EngineHost.Build(() => m.Invoke(c, args));
-        }
-
         /// <summary>Drags a hand card onto a seat: the seat's trigger fires while the card is over it.</summary>
         static void DropOnSeat(Game game, string card, int seat)
         {
-            GameObject go = game.Find("/Canvas/GameRoot/handCardRoot/" + card);
-            var data = new PointerEventData(null);
-            Invoke(go, "LLCard", "OnBeginDrag", data);
-            Invoke(game.Find("/Canvas/GameRoot/PlayerRoot/" + seat), "LLPlayer", "OnTriggerEnter2D", go.GetComponent<Collider2D>());
-            Invoke(go, "LLCard", "OnEndDrag", data);
+            Vector3 by = game.Find("/Canvas/GameRoot/PlayerRoot/" + seat).transform.position - game.Find("/Canvas/GameRoot/handCardRoot/" + card).transform.position;
+            Player.Commands.Drag("/Canvas/GameRoot/handCardRoot/" + card, by.x, by.y);
         }
 
         /// <summary>Enters the robot room from the Hall's AI button; the server deals: me a Guard, the robot a Handmaid.</summary>
@@ -80,8 +68,7 @@ namespace Tests
                 Assert.Equal(LLRunMode.Net, LLData.runMode);
                 Assert.Equal("第1轮", Text(game, "/Canvas/GameRoot/RoundTextRoot/Text"));
                 // 乙1's turn: my Baron does not leave the hand
-                Invoke(game.Find("/Canvas/GameRoot/handCardRoot/Baron"), "LLCard", "OnBeginDrag", new PointerEventData(null));
-                Invoke(game.Find("/Canvas/GameRoot/handCardRoot/Baron"), "LLCard", "OnEndDrag", new PointerEventData(null));
+                DropOnSeat(game, "Baron", 2);
                 // 乙1 draws and plays a Handmaid on itself; then my turn: I draw a Prince
                 game.Server.Push(room, InRoom.Env(1005, "{\"userid\":-201,\"cardcode\":4}"));
                 game.Server.Push(room, InRoom.Env(1006, "{\"userid\":-201,\"cardcode\":4,\"chupaicards\":[4],\"playeriswudi\":[0,1,0],\"playerhandcards\":{\"-201\":[2]}}"));
@@ -153,6 +140,31 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(1099, GameOver(-201, me, "乙1", "甲")));
                 Assert.True(game.WaitFor(() => game.Find("/Canvas/GameRoot/GameOver") != null));
                 Assert.Contains("nickname0 [Text \"乙1\"]", Player.Commands.Show("/Canvas/GameRoot/GameOver"));
+            }
+        }
+
+        [Fact]
+        public void OnlineTheSeatACardIsDroppedOnLightsUntilTheCardLeavesIt()
+        {
+            using (var game = new Game())
+            {
+                var sent = InRoom.Record(game);
+                int room = OnlineRoom(game, -201), me = InRoom.UserId;
+                game.Server.Push(room, InRoom.Env(1000, Deal(1, me, new[] { me, -201 }, new[] { 5, 1 }, "[0,0]")));
+                game.Wait(3);
+                game.Server.Push(room, InRoom.Env(1005, "{\"userid\":" + me + ",\"cardcode\":4}"));
+                game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[5,4]}}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/Handmaid") != null, 10));
+                GameObject light = game.Find("/Canvas/GameRoot/PlayerRoot/1/ImageSelect");
+                Assert.False(light.activeSelf);
+                // the Handmaid takes no target: dropped on 乙1's seat it is played on no one, the seat lit beneath it
+                DropOnSeat(game, "Handmaid", 1);
+                Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 1002).Length > 0));
+                Assert.DoesNotContain("touserid", InRoom.Codes(sent, 1002)[0]);
+                Assert.True(light.activeSelf);
+                // played, the card leaves the seat
+                game.Server.Push(room, InRoom.Env(1006, "{\"userid\":" + me + ",\"cardcode\":4,\"chupaicards\":[4],\"playeriswudi\":[1,0],\"playerhandcards\":{\"" + me + "\":[5]}}"));
+                Assert.True(InRoom.WaitFor(game, () => !light.activeSelf, 5));
             }
         }
 
@@ -248,8 +260,7 @@ namespace Tests
                 Assert.Equal("你的回合，请出牌", game.Find("/Canvas/GameRoot/tipsRoot/Text").GetComponent<UnityEngine.UI.Text>().text);
 
                 // a Baron needs a target: let go away from every seat, it goes back to the hand
-                Invoke(game.Find("/Canvas/GameRoot/handCardRoot/Baron"), "LLCard", "OnBeginDrag", new PointerEventData(null));
-                Invoke(game.Find("/Canvas/GameRoot/handCardRoot/Baron"), "LLCard", "OnEndDrag", new PointerEventData(null));
+                Player.Commands.Drag("/Canvas/GameRoot/handCardRoot/Baron", 0, 200);
                 game.Wait(0.5f);
                 Assert.DoesNotContain(sent, t => t.Contains("\"code\":1002"));
 

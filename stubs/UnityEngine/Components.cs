@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: audio, camera, animator, renderers, colliders, canvas (state only; nothing is rendered or simulated).
+// Stand-in for the Unity engine: audio, camera, animator, renderers, colliders, canvas (state only; nothing is rendered or simulated but the triggers of a dragged 2D collider, EngineHost.Drag).
 using System;
 
 namespace UnityEngine
@@ -107,11 +107,22 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
+        // the box the collider covers, in its object's units (a circle's radius is not kept: it covers its point)
+        internal virtual Vector2 Box => Vector2.zero;
+
+        // the two colliders' boxes, placed and scaled with their objects, overlap (rotation is left out)
+        internal bool Overlaps(Collider2D other)
+        {
+            Vector3 a = transform.position, b = other.transform.position;
+            Vector2 sa = Vector2.Scale(Box, transform.lossyScale), sb = Vector2.Scale(other.Box, other.transform.lossyScale);
+            return Math.Abs(a.x - b.x) * 2 < Math.Abs(sa.x) + Math.Abs(sb.x) && Math.Abs(a.y - b.y) * 2 < Math.Abs(sa.y) + Math.Abs(sb.y);
+        }
     }
 
     public sealed class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
+        internal override Vector2 Box => size;
     }
 
     public sealed class CircleCollider2D : Collider2D

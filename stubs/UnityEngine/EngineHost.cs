@@ -137,6 +137,8 @@ namespace UnityEngine
         public static void Step()
         {
             if (InFrame) throw new InvalidOperationException("Step called inside a frame");
+            // a scene loaded between frames (by input the host gave) is there before the frame runs
+            LoadPendingScene();
             InFrame = true;
             try
             {
@@ -148,6 +150,7 @@ namespace UnityEngine
                     catch (Exception e) { Life.ReportException(e); }
                 }
                 Http.Poll();
+                Leave();
                 Life.RunStarts();
                 Life.RunMessage("Update");
                 try { FrameUpdate?.Invoke(); }
@@ -206,6 +209,7 @@ namespace UnityEngine
             Debug.unityLogger.logEnabled = true;
             FrameUpdate = null;
             EventSystem.current = null;
+            s_Touching.Clear();
             InFrame = false;
         }
 
@@ -312,7 +316,9 @@ namespace UnityEngine
             return handled;
         }
 
-        /// <summary>Drags the object by DELTA (screen units): begin-drag, drag, end-drag handlers.</summary>
+        /// <summary>Drags the object by DELTA (screen units): begin-drag, drag, end-drag handlers. As for 2D triggers in Unity,
+        /// where the dragged object's 2D collider comes to overlap another's both get OnTriggerEnter2D, and OnTriggerExit2D
+        /// in the frame they part.</summary>
         public static bool Drag(GameObject go, Vector2 delta)
         {
             if (go == null || !go.activeInHierarchy) return false;
@@ -329,12 +335,52 @@ namespace UnityEngine
                 data.position += delta;
                 handled = ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler) != null;
                 if (target != null) { ExecuteEvents.Execute(target, data, ExecuteEvents.dragHandler); handled = true; }
+                Leave();
+                Enter(target);
                 handled |= ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler) != null;
                 data.dragging = false;
                 if (down != null) ExecuteEvents.Execute(down, data, ExecuteEvents.pointerUpHandler);
             }
             catch (Exception e) { Life.ReportException(e); }
             return handled;
+        }
+
+        // pairs (a dragged collider, another's) in contact: each got OnTriggerEnter2D and gets OnTriggerExit2D when they part
+        static readonly List<(Collider2D, Collider2D)> s_Touching = new List<(Collider2D, Collider2D)>();
+
+        static bool Live(Collider2D c) => c != null && c.enabled && Life.IsLive(c.gameObject);
+
+        static void Send(string message, (Collider2D, Collider2D) pair)
+        {
+            Life.SendMessage(pair.Item1.gameObject, message, pair.Item2, true, SendMessageOptions.DontRequireReceiver);
+            Life.SendMessage(pair.Item2.gameObject, message, pair.Item1, true, SendMessageOptions.DontRequireReceiver);
+        }
+
+        // where the dragged object's enabled 2D colliders now overlap another live one, both sides get OnTriggerEnter2D
+        static void Enter(GameObject go)
+        {
+            if (go == null || !Life.IsLive(go)) return;
+            Collider2D[] mine = go.m_Components.OfType<Collider2D>().Where(Live).ToArray();
+            if (mine.Length == 0) return;
+            var others = Life.AllLive().Where(other => other != go).SelectMany(other => other.m_Components.OfType<Collider2D>().Where(Live)).ToArray();
+            foreach (Collider2D c in others)
+                foreach (Collider2D m in mine)
+                    if (m.Overlaps(c) && !s_Touching.Contains((m, c)))
+                    {
+                        s_Touching.Add((m, c));
+                        Send("OnTriggerEnter2D", (m, c));
+                    }
+        }
+
+        // each frame, as the physics step does: pairs that moved apart, or whose collider went off, get OnTriggerExit2D
+        static void Leave()
+        {
+            foreach (var pair in s_Touching.ToArray())
+                if (!Live(pair.Item1) || !Live(pair.Item2) || !pair.Item1.Overlaps(pair.Item2))
+                {
+                    s_Touching.Remove(pair);
+                    Send("OnTriggerExit2D", pair);
+                }
         }
 
         /// <summary>Types TEXT into the InputField on the object (or below it): text, onValueChanged, then onEndEdit.</summary>

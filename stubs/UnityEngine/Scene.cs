@@ -39,12 +39,11 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => s_Active;
 
 
-        // As in Unity the load happens at the end of the current frame.
+        // As in Unity the load happens at the end of the current frame (called between frames, before the next one).
 
         public static void LoadScene(string sceneName)
         {
             s_Pending = sceneName;
-            if (!EngineHost.InFrame && !s_Loading) EngineHost.LoadPendingScene();
         }
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex >= 0 && sceneBuildIndex < s_Order.Count ? s_Order[sceneBuildIndex] : sceneBuildIndex.ToString());
