@@ -67,7 +67,7 @@ namespace Tests
                 game.Wait(3);
                 Assert.Equal(LLRunMode.Net, LLData.runMode);
                 Assert.Equal("第1轮", Text(game, "/Canvas/GameRoot/RoundTextRoot/Text"));
-                // 乙1's turn: my Baron does not leave the hand
+                // 乙1's turn: my Baron dropped on 乙2 does not leave the hand
                 DropOnSeat(game, "Baron", 2);
                 // 乙1 draws and plays a Handmaid on itself; then my turn: I draw a Prince
                 game.Server.Push(room, InRoom.Env(1005, "{\"userid\":-201,\"cardcode\":4}"));
