@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace CatanIsland
 {
@@ -28,6 +29,11 @@ namespace CatanIsland
         int actionSeat = -1;
         int actionType;
 
+        /// <summary>
+        /// 单机与引导的模拟服务端
+        /// </summary>
+        GameMaster singleMaster;
+
         void Start()
         {
             mode = GameSettingControl.Instance().mode;
@@ -44,6 +50,7 @@ namespace CatanIsland
                 playerBean.nickname = NetManager.Instance().userData.nickname;
                 playerBean.iconurl = NetManager.Instance().userData.iconurl;
                 playerBean.seatNum = 0;
+                this.StartSingleGame();
             }
         }
 
@@ -200,6 +207,10 @@ namespace CatanIsland
                     this.ShowToast(player.bean.nickname + " 获胜");
                 }
             }
+            if (this.mode == GameMode.Guide)
+            {
+                Invoke("LeaveGuide", 3f);
+            }
         }
 
         /// <summary>
@@ -242,7 +253,51 @@ namespace CatanIsland
             MessageBean messageBean = new MessageBean();
             messageBean.code = 301;
             messageBean.body = JsonMapper.ToJson(actionBean);
+            if (this.mode == GameMode.Single || this.mode == GameMode.Guide)
+            {
+                singleMaster.ReceiveMessage(JsonMapper.ToJson(messageBean));
+                return;
+            }
             NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(messageBean));
+        }
+
+        /// <summary>
+        /// 单机与引导: the other seats are robots, the seats past playerNum are hidden, and the
+        /// game is played by the local referee, whose messages come in as the server's.
+        /// </summary>
+        void StartSingleGame()
+        {
+            List<AlvaraBasePlayerBean> playerBeans = new List<AlvaraBasePlayerBean>();
+            for (int i = 0; i < playerControls.Count; i++)
+            {
+                PlayerBean playerBean = playerControls[i].bean;
+                playerControls[i].gameObject.SetActive(i < GameSettingControl.Instance().playerNum);
+                if (i >= GameSettingControl.Instance().playerNum)
+                {
+                    continue;
+                }
+                if (i != this.meSeat)
+                {
+                    playerBean.playerId = i;
+                    playerBean.nickname = "机器人" + (i + 1) + "号";
+                    playerBean.seatNum = i;
+                }
+                playerBeans.Add(new AlvaraBasePlayerBean { playerId = playerBean.playerId, nickname = playerBean.nickname, iconUrl = playerBean.iconurl, seatNum = i, isrobot = i != this.meSeat });
+            }
+            singleMaster = new GameMaster
+            {
+                callback_SendMsg = this.ReceiveMessage,
+                mode = 1
+            };
+            singleMaster.StartMaster(playerBeans);
+        }
+
+        /// <summary>
+        /// 引导结束 back to the Hall.
+        /// </summary>
+        void LeaveGuide()
+        {
+            SceneManager.LoadScene("Hall");
         }
 
         /// <summary>
