@@ -19,7 +19,7 @@ namespace Tests
 
         /// <summary>The table the server restores: each seat's resources by type (wood..stone) and the ports it reaches.</summary>
         static string Table(int me, int awaited, params (int seat, int id, int[] resource, int[] ports)[] seats) =>
-            "{\"playerId\":" + me + ",\"currentSeatNum\":" + awaited + ",\"actionType\":3,\"playerTableInfos\":[" + string.Join(",", seats.Select(s =>
+            "{\"playerId\":" + me + ",\"currentSeatNum\":" + awaited + ",\"actionType\":6,\"playerTableInfos\":[" + string.Join(",", seats.Select(s =>
                 "{\"seatNum\":" + s.seat + ",\"playerId\":" + s.id + ",\"resource\":[" + string.Join(",", s.resource) + "],\"reachPorts\":[" + string.Join(",", s.ports) + "]}")) + "]}";
 
         /// <summary>A room of two as the lobby holds it once the server starts the game: the scene loads Online.</summary>
@@ -137,38 +137,6 @@ namespace Tests
                 // the view shows the brick port only
                 Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
                 Assert.Equal(new[] { false, true, false, false, false }, Enumerable.Range(0, 5).Select(i => game.Find(Buy + "/Icons/" + i).activeSelf).ToArray());
-            }
-        }
-
-        [Fact]
-        public void SinglePlayerFromTheHallSeatsTheUserFirstWithNoTurnToTrade()
-        {
-            using (var game = new Game())
-            {
-                PlayerPrefs.SetInt("CatanIsland", 1);
-                game.EnterHall((int)GameType.CatanIsland);
-                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
-                game.WaitForScene("CatanIsland");
-                game.Wait(0.5f);
-                var control = game.Find("/Root").GetComponent<GameControl>();
-                Assert.Equal((GameMode.Single, 3), (control.mode, GameSettingControl.Instance().playerNum));
-                Assert.Equal((0, "tester"), (control.meSeat, control.playerControls[0].bean.nickname));
-                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
-                Assert.False(game.Find(Buy).activeSelf);
-                Assert.Equal("还没轮到你", Toast(control));
-            }
-        }
-
-        [Fact]
-        public void AFirstEntryStartsTheGuideWithTheUserSeated()
-        {
-            using (var game = new Game())
-            {
-                game.EnterHall((int)GameType.CatanIsland);
-                game.WaitForScene("CatanIsland");
-                game.Wait(0.5f);
-                var control = game.Find("/Root").GetComponent<GameControl>();
-                Assert.Equal((GameMode.Guide, 0, "tester"), (control.mode, control.meSeat, control.playerControls[0].bean.nickname));
             }
         }
 

@@ -18,19 +18,19 @@ namespace CatanIsland
             switch (master.actionType)
             {
                 case 2:
-                    bool robbed = MapTool.hexagonCorners[master.robberStay].Exists(c => master.OwnerOf(c) == seat);
-                    if (robbed && !master.hasUsedCard && playerBean.cards.Exists(c => c.canUse && c.cardType == GameMaster.CardKnight))
+                    bool robbed = GameControl.hexagonCorners[master.robberStay].Any(c => master.OwnerOf(c) == seat);
+                    if (robbed && !master.hasUsedCard && playerBean.cards.Exists(c => c.canUse && c.cardType == GameControl.Card_Knight))
                     {
-                        return new PlayerActionBean { actionType = 10, cardIndex = GameMaster.CardKnight };
+                        return new PlayerActionBean { actionType = 10, cardIndex = GameControl.Card_Knight };
                     }
                     return new PlayerActionBean { actionType = 2 };
                 case 3:
-                    int corner = Enumerable.Range(0, MapTool.cornerEdges.Count).Where(master.CanPutVillage).OrderByDescending(c => CornerValue(master, c)).First();
+                    int corner = Enumerable.Range(0, GameControl.cornerSides.Count).Where(master.CanPutVillage).OrderByDescending(c => CornerValue(master, c)).First();
                     return new PlayerActionBean { actionType = 3, position = corner };
                 case 5:
                     if (master.isStartRound)
                     {
-                        return new PlayerActionBean { actionType = 5, position = MapTool.cornerEdges[master.lastVillage].Where(master.IsFreeEdge).OrderByDescending(e => BestCornerValue(master, e)).First() };
+                        return new PlayerActionBean { actionType = 5, position = GameControl.cornerSides[master.lastVillage].Where(master.IsFreeSide).OrderByDescending(e => BestCornerValue(master, e)).First() };
                     }
                     return new PlayerActionBean { actionType = 5, position = RoadToBuild(master, seat) };
                 case 7:
@@ -42,33 +42,33 @@ namespace CatanIsland
                     return ComputeRobber(master, seat);
             }
 
-            if (GameMaster.CanPay(playerBean, GameMaster.cityCost) && playerBean.village.Count > 0 && playerBean.cities.Count < 4)
+            if (GameMaster.CanPay(playerBean, GameControl.CityCost) && playerBean.village.Count > 0 && playerBean.cities.Count < 4)
             {
                 return new PlayerActionBean { actionType = 4, position = playerBean.village.OrderByDescending(c => CornerValue(master, c)).First() };
             }
             int villageCorner = VillageToBuild(master, seat);
-            if (GameMaster.CanPay(playerBean, GameMaster.villageCost) && villageCorner >= 0)
+            if (GameMaster.CanPay(playerBean, GameControl.VillageCost) && villageCorner >= 0)
             {
                 return new PlayerActionBean { actionType = 3, position = villageCorner };
             }
-            if (GameMaster.CanPay(playerBean, GameMaster.roadCost) && villageCorner < 0 && RoadToBuild(master, seat) >= 0)
+            if (GameMaster.CanPay(playerBean, GameControl.RoadCost) && villageCorner < 0 && RoadToBuild(master, seat) >= 0)
             {
                 return new PlayerActionBean { actionType = 5, position = RoadToBuild(master, seat) };
             }
-            if (GameMaster.CanPay(playerBean, GameMaster.cardCost) && master.cards.Count > 0)
+            if (GameMaster.CanPay(playerBean, GameControl.CardCost) && master.cards.Count > 0)
             {
                 return new PlayerActionBean { actionType = 10, cardIndex = 0 };
             }
-            if (!master.hasUsedCard && playerBean.cards.Exists(c => c.canUse && c.cardType == GameMaster.CardKnight))
+            if (!master.hasUsedCard && playerBean.cards.Exists(c => c.canUse && c.cardType == GameControl.Card_Knight))
             {
-                return new PlayerActionBean { actionType = 10, cardIndex = GameMaster.CardKnight };
+                return new PlayerActionBean { actionType = 10, cardIndex = GameControl.Card_Knight };
             }
-            List<int> want = playerBean.village.Count > 0 && playerBean.cities.Count < 4 && villageCorner < 0 ? GameMaster.cityCost
-                : (villageCorner >= 0 ? GameMaster.villageCost : GameMaster.roadCost);
+            List<int> want = playerBean.village.Count > 0 && playerBean.cities.Count < 4 && villageCorner < 0 ? GameControl.CityCost
+                : (villageCorner >= 0 ? GameControl.VillageCost : GameControl.RoadCost);
             List<int> missing = want.Distinct().SelectMany(type => Enumerable.Repeat(type, System.Math.Max(0, want.Count(t => t == type) - playerBean.resource[type - 1]))).ToList();
-            if (!master.hasUsedCard && missing.Count > 0 && playerBean.cards.Exists(c => c.canUse && c.cardType == GameMaster.CardHarvest))
+            if (!master.hasUsedCard && missing.Count > 0 && playerBean.cards.Exists(c => c.canUse && c.cardType == GameControl.Card_Harvest))
             {
-                return new PlayerActionBean { actionType = 10, cardIndex = GameMaster.CardHarvest, resource = new List<int> { missing[0], missing[missing.Count > 1 ? 1 : 0] } };
+                return new PlayerActionBean { actionType = 10, cardIndex = GameControl.Card_Harvest, resource = new List<int> { missing[0], missing[missing.Count > 1 ? 1 : 0] } };
             }
             PlayerActionBean trade = ComputeTrade(master, playerBean, want);
             if (trade != null && master.tradeCount < 3)
@@ -83,22 +83,22 @@ namespace CatanIsland
         /// </summary>
         static int CornerValue(GameMaster master, int corner)
         {
-            return MapTool.cornerHexagons[corner].Select(h => master.map.resourceAndIndex[h].diceResourceNum).Where(n => n > 0).Sum(n => 6 - System.Math.Abs(7 - n));
+            return GameControl.cornerHexagons[corner].Select(h => master.map.resourceAndIndex[h].diceResourceNum).Where(n => n > 0).Sum(n => 6 - System.Math.Abs(7 - n));
         }
 
-        static int BestCornerValue(GameMaster master, int edge)
+        static int BestCornerValue(GameMaster master, int side)
         {
-            return MapTool.edgeCorners[edge].Where(master.CanPutVillage).Select(c => CornerValue(master, c)).DefaultIfEmpty(0).Max();
+            return GameControl.sideCorners[side].Where(master.CanPutVillage).Select(c => CornerValue(master, c)).DefaultIfEmpty(0).Max();
         }
 
         static int VillageToBuild(GameMaster master, int seat)
         {
-            return Enumerable.Range(0, MapTool.cornerEdges.Count).Where(c => master.CanBuildVillage(seat, c)).OrderByDescending(c => CornerValue(master, c)).DefaultIfEmpty(-1).First();
+            return Enumerable.Range(0, GameControl.cornerSides.Count).Where(c => master.CanBuildVillage(seat, c)).OrderByDescending(c => CornerValue(master, c)).DefaultIfEmpty(-1).First();
         }
 
         static int RoadToBuild(GameMaster master, int seat)
         {
-            return Enumerable.Range(0, MapTool.edgeCorners.Count).Where(e => master.CanBuildRoad(seat, e)).OrderByDescending(e => BestCornerValue(master, e)).DefaultIfEmpty(-1).First();
+            return Enumerable.Range(0, GameControl.sideCorners.Count).Where(e => master.CanBuildRoad(seat, e)).OrderByDescending(e => BestCornerValue(master, e)).DefaultIfEmpty(-1).First();
         }
 
         /// <summary>
@@ -122,8 +122,8 @@ namespace CatanIsland
         /// </summary>
         static PlayerActionBean ComputeRobber(GameMaster master, int seat)
         {
-            int hexagon = Enumerable.Range(0, MapTool.HexagonCount).Where(h => h != master.robberStay && !MapTool.hexagonCorners[h].Exists(c => master.OwnerOf(c) == seat))
-                .OrderByDescending(h => MapTool.hexagonCorners[h].Count(c => master.OwnerOf(c) >= 0)).DefaultIfEmpty((master.robberStay + 1) % MapTool.HexagonCount).First();
+            int hexagon = Enumerable.Range(0, GameControl.hexagonCorners.Count).Where(h => h != master.robberStay && !GameControl.hexagonCorners[h].Any(c => master.OwnerOf(c) == seat))
+                .OrderByDescending(h => GameControl.hexagonCorners[h].Count(c => master.OwnerOf(c) >= 0)).DefaultIfEmpty((master.robberStay + 1) % GameControl.hexagonCorners.Count).First();
             return new PlayerActionBean { actionType = 11, position = hexagon };
         }
 

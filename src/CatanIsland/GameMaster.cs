@@ -16,15 +16,6 @@ namespace CatanIsland
     public class GameMaster : AlvaraBaseMaster
     {
         public const int WinScore = 10;
-        /// <summary>
-        /// 卡牌类型: 1 骑士, 2 垄断, 3 丰收, 4 道路, 5 分数; 0 in a card action buys one
-        /// </summary>
-        public const int CardKnight = 1, CardMonopoly = 2, CardHarvest = 3, CardRoad = 4, CardPoint = 5;
-
-        public static readonly List<int> roadCost = new List<int> { 1, 2 };
-        public static readonly List<int> villageCost = new List<int> { 1, 2, 3, 4 };
-        public static readonly List<int> cityCost = new List<int> { 4, 4, 5, 5, 5 };
-        public static readonly List<int> cardCost = new List<int> { 3, 4, 5 };
 
         public MapBean map;
         public int robberStay;
@@ -56,6 +47,7 @@ namespace CatanIsland
         {
             base.StartMaster(playerBeans);
             startTime = UnityEngine.Time.time;
+            GameControl.InitMapShape();
             foreach (AlvaraBasePlayerBean item in playerBeans)
             {
                 this.playerBeans.Add(new PlayerBean
@@ -80,7 +72,7 @@ namespace CatanIsland
             List<int> resources = RandomList(new List<int> { 1, 1, 1, 1, 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 5, 5, 5, 0 });
             List<int> numbers = RandomList(new List<int> { 2, 3, 3, 4, 4, 5, 5, 6, 6, 8, 8, 9, 9, 10, 10, 11, 11, 12 });
             map = new MapBean { resourceAndIndex = new List<PiceBean>() };
-            for (int i = 0; i < MapTool.HexagonCount; i++)
+            for (int i = 0; i < GameControl.hexagonCorners.Count; i++)
             {
                 PiceBean pice = new PiceBean { hexagonIndex = i, hexagonResource = resources[i] };
                 if (resources[i] == 0)
@@ -96,7 +88,7 @@ namespace CatanIsland
             }
             cards = new List<int>();
             int[] cardCopies = { 0, 14, 2, 2, 2, 5 };
-            for (int type = CardKnight; type <= CardPoint; type++)
+            for (int type = GameControl.Card_Knight; type <= GameControl.Card_VictoryPoint; type++)
             {
                 cards.AddRange(Enumerable.Repeat(type, cardCopies[type]));
             }
@@ -158,19 +150,19 @@ namespace CatanIsland
                         PutVillage(playerBean, actionBean);
                         return true;
                     }
-                    if (!inTurn || !CanBuildVillage(actionSeat, actionBean.position) || !CanPay(playerBean, villageCost))
+                    if (!inTurn || !CanBuildVillage(actionSeat, actionBean.position) || !CanPay(playerBean, GameControl.VillageCost))
                     {
                         return false;
                     }
-                    Pay(playerBean, villageCost);
+                    Pay(playerBean, GameControl.VillageCost);
                     PutVillage(playerBean, actionBean);
                     return true;
                 case 4://建造城市
-                    if (!inTurn || !playerBean.village.Contains(actionBean.position) || playerBean.cities.Count >= 4 || !CanPay(playerBean, cityCost))
+                    if (!inTurn || !playerBean.village.Contains(actionBean.position) || playerBean.cities.Count >= 4 || !CanPay(playerBean, GameControl.CityCost))
                     {
                         return false;
                     }
-                    Pay(playerBean, cityCost);
+                    Pay(playerBean, GameControl.CityCost);
                     playerBean.village.Remove(actionBean.position);
                     playerBean.cities.Add(actionBean.position);
                     SendAction(actionBean);
@@ -178,13 +170,13 @@ namespace CatanIsland
                     AskPlayerAction(actionSeat, 6);
                     return true;
                 case 5://建造一段路
-                    if (isStartRound && actionType == 5 && lastVillage != -1 && MapTool.cornerEdges[lastVillage].Contains(actionBean.position) && IsFreeEdge(actionBean.position))
+                    if (isStartRound && actionType == 5 && lastVillage != -1 && GameControl.cornerSides[lastVillage].Contains(actionBean.position) && IsFreeSide(actionBean.position))
                     {
                         PutRoad(playerBean, actionBean);
                         return true;
                     }
                     bool free = actionType == 5 && freeRoads > 0;
-                    if (!(inTurn || free) || !CanBuildRoad(actionSeat, actionBean.position) || !free && !CanPay(playerBean, roadCost))
+                    if (!(inTurn || free) || !CanBuildRoad(actionSeat, actionBean.position) || !free && !CanPay(playerBean, GameControl.RoadCost))
                     {
                         return false;
                     }
@@ -194,7 +186,7 @@ namespace CatanIsland
                     }
                     else
                     {
-                        Pay(playerBean, roadCost);
+                        Pay(playerBean, GameControl.RoadCost);
                     }
                     PutRoad(playerBean, actionBean);
                     return true;
@@ -222,7 +214,7 @@ namespace CatanIsland
                 case 10://用卡牌
                     return PlayCard(playerBean, actionBean);
                 case 11://移动强盗
-                    if (actionType != 11 || actionBean.position < 0 || actionBean.position >= MapTool.HexagonCount || actionBean.position == robberStay)
+                    if (actionType != 11 || actionBean.position < 0 || actionBean.position >= GameControl.hexagonCorners.Count || actionBean.position == robberStay)
                     {
                         return false;
                     }
@@ -303,7 +295,7 @@ namespace CatanIsland
                 }
                 foreach (PlayerBean playerBean in playerBeans)
                 {
-                    int num = MapTool.hexagonCorners[pice.hexagonIndex].Count(c => playerBean.village.Contains(c)) + 2 * MapTool.hexagonCorners[pice.hexagonIndex].Count(c => playerBean.cities.Contains(c));
+                    int num = GameControl.hexagonCorners[pice.hexagonIndex].Count(c => playerBean.village.Contains(c)) + 2 * GameControl.hexagonCorners[pice.hexagonIndex].Count(c => playerBean.cities.Contains(c));
                     playerBean.resource[pice.hexagonResource - 1] += num;
                 }
             }
@@ -367,14 +359,14 @@ namespace CatanIsland
             }
             if (actionBean.cardIndex == 0)
             {
-                if (actionType != 6 || cards.Count == 0 || !CanPay(playerBean, cardCost))
+                if (actionType != 6 || cards.Count == 0 || !CanPay(playerBean, GameControl.CardCost))
                 {
                     return false;
                 }
-                Pay(playerBean, cardCost);
+                Pay(playerBean, GameControl.CardCost);
                 actionBean.cardIndex = cards[cards.Count - 1];
                 cards.RemoveAt(cards.Count - 1);
-                actionBean.castoff = cardCost;
+                actionBean.castoff = GameControl.CardCost;
                 playerBean.cards.Add(new CardBean { cardType = actionBean.cardIndex, canUse = false });
                 SendAction(actionBean);
                 CountScore();
@@ -382,12 +374,12 @@ namespace CatanIsland
                 return true;
             }
             CardBean card = playerBean.cards.Find(c => c.cardType == actionBean.cardIndex && c.canUse);
-            if (card == null || hasUsedCard || card.cardType == CardPoint)
+            if (card == null || hasUsedCard || card.cardType == GameControl.Card_VictoryPoint)
             {
                 return false;
             }
-            if (card.cardType == CardMonopoly && (actionBean.resource == null || actionBean.resource.Count != 1)
-                || card.cardType == CardHarvest && (actionBean.resource == null || actionBean.resource.Count != 2)
+            if (card.cardType == GameControl.Card_Monopoly && (actionBean.resource == null || actionBean.resource.Count != 1)
+                || card.cardType == GameControl.Card_Harvest && (actionBean.resource == null || actionBean.resource.Count != 2)
                 || actionBean.resource != null && actionBean.resource.Exists(type => type < 1 || type > 5))
             {
                 return false;
@@ -396,26 +388,24 @@ namespace CatanIsland
             playerBean.cards.Remove(card);
             switch (card.cardType)
             {
-                case CardKnight:
+                case GameControl.Card_Knight:
                     playerBean.usedKnight++;
                     SendAction(actionBean);
                     CountScore();
                     AskPlayerAction(actionSeat, 11);
                     return true;
-                case CardMonopoly:
+                case GameControl.Card_Monopoly:
                     int type = actionBean.resource[0];
-                    actionBean.castoff = new List<int>();
                     foreach (PlayerBean other in playerBeans.Where(p => p != playerBean))
                     {
-                        actionBean.castoff.AddRange(Enumerable.Repeat(type, other.resource[type - 1]));
+                        playerBean.resource[type - 1] += other.resource[type - 1];
                         other.resource[type - 1] = 0;
                     }
-                    Gain(playerBean, actionBean.castoff);
                     break;
-                case CardHarvest:
+                case GameControl.Card_Harvest:
                     Gain(playerBean, actionBean.resource);
                     break;
-                case CardRoad:
+                case GameControl.Card_RoadBuilding:
                     freeRoads = CanBuildAnyRoad(actionSeat) ? 2 : 0;
                     break;
             }
@@ -427,12 +417,10 @@ namespace CatanIsland
         void PutVillage(PlayerBean playerBean, PlayerActionBean actionBean)
         {
             playerBean.village.Add(actionBean.position);
-            for (int i = 0; i < MapTool.portCorners.Count; i++)
+            int port;
+            if (GameControl.portCorners.TryGetValue(actionBean.position, out port) && !playerBean.reachPorts.Contains(port))
             {
-                if (MapTool.portCorners[i].Contains(actionBean.position) && !playerBean.reachPorts.Contains(MapTool.portTypes[i]))
-                {
-                    playerBean.reachPorts.Add(MapTool.portTypes[i]);
-                }
+                playerBean.reachPorts.Add(port);
             }
             if (isStartRound)
             {
@@ -440,7 +428,7 @@ namespace CatanIsland
                 // 第二个村庄 gives a card of each resource around it
                 if (playerBean.village.Count == 2)
                 {
-                    actionBean.resource = MapTool.cornerHexagons[actionBean.position].Select(h => map.resourceAndIndex[h].hexagonResource).Where(r => r > 0).ToList();
+                    actionBean.resource = GameControl.cornerHexagons[actionBean.position].Select(h => map.resourceAndIndex[h].hexagonResource).Where(r => r > 0).ToList();
                     Gain(playerBean, actionBean.resource);
                 }
             }
@@ -510,7 +498,7 @@ namespace CatanIsland
             mostRiderSeat = Leader(mostRiderSeat, p => p.usedKnight, 3);
             foreach (PlayerBean playerBean in playerBeans)
             {
-                playerBean.score = playerBean.village.Count + 2 * playerBean.cities.Count + playerBean.cards.Count(c => c.cardType == CardPoint)
+                playerBean.score = playerBean.village.Count + 2 * playerBean.cities.Count + playerBean.cards.Count(c => c.cardType == GameControl.Card_VictoryPoint)
                     + (longestRoadSeat == playerBean.seatNum ? 2 : 0) + (mostRiderSeat == playerBean.seatNum ? 2 : 0);
             }
             if (!isStartRound && playerBeans[turnSeat].score >= WinScore)
@@ -551,31 +539,31 @@ namespace CatanIsland
         public int RoadLength(int seat)
         {
             int longest = 0;
-            foreach (int edge in playerBeans[seat].road)
+            foreach (int side in playerBeans[seat].road)
             {
-                foreach (int corner in MapTool.edgeCorners[edge])
+                foreach (int corner in GameControl.sideCorners[side])
                 {
-                    longest = System.Math.Max(longest, RoadLengthFrom(seat, corner, new List<int> { edge }));
+                    longest = System.Math.Max(longest, RoadLengthFrom(seat, corner, new List<int> { side }));
                 }
             }
             return longest;
         }
 
-        int RoadLengthFrom(int seat, int corner, List<int> usedEdges)
+        int RoadLengthFrom(int seat, int corner, List<int> usedSides)
         {
-            int longest = usedEdges.Count;
+            int longest = usedSides.Count;
             if (OwnerOf(corner) >= 0 && OwnerOf(corner) != seat)
             {
                 return longest;
             }
-            foreach (int edge in MapTool.cornerEdges[corner])
+            foreach (int side in GameControl.cornerSides[corner])
             {
-                if (!playerBeans[seat].road.Contains(edge) || usedEdges.Contains(edge))
+                if (!playerBeans[seat].road.Contains(side) || usedSides.Contains(side))
                 {
                     continue;
                 }
-                int next = MapTool.edgeCorners[edge][0] == corner ? MapTool.edgeCorners[edge][1] : MapTool.edgeCorners[edge][0];
-                longest = System.Math.Max(longest, RoadLengthFrom(seat, next, new List<int>(usedEdges) { edge }));
+                int next = GameControl.sideCorners[side][0] == corner ? GameControl.sideCorners[side][1] : GameControl.sideCorners[side][0];
+                longest = System.Math.Max(longest, RoadLengthFrom(seat, next, new List<int>(usedSides) { side }));
             }
             return longest;
         }
@@ -594,7 +582,7 @@ namespace CatanIsland
         /// </summary>
         public bool CanPutVillage(int corner)
         {
-            return corner >= 0 && corner < MapTool.cornerEdges.Count && OwnerOf(corner) == -1 && MapTool.CornerNeighbours(corner).TrueForAll(c => OwnerOf(c) == -1);
+            return corner >= 0 && corner < GameControl.cornerSides.Count && OwnerOf(corner) == -1 && GameControl.cornerSides[corner].TrueForAll(side => OwnerOf(GameControl.sideCorners[side][0]) == -1 && OwnerOf(GameControl.sideCorners[side][1]) == -1);
         }
 
         /// <summary>
@@ -603,28 +591,28 @@ namespace CatanIsland
         /// </summary>
         public bool CanBuildVillage(int seat, int corner)
         {
-            return CanPutVillage(corner) && playerBeans[seat].village.Count < 5 && MapTool.cornerEdges[corner].Exists(e => playerBeans[seat].road.Contains(e));
+            return CanPutVillage(corner) && playerBeans[seat].village.Count < 5 && GameControl.cornerSides[corner].Exists(e => playerBeans[seat].road.Contains(e));
         }
 
-        public bool IsFreeEdge(int edge)
+        public bool IsFreeSide(int side)
         {
-            return edge >= 0 && edge < MapTool.edgeCorners.Count && !playerBeans.Exists(p => p.road.Contains(edge));
+            return side >= 0 && side < GameControl.sideCorners.Count && !playerBeans.Exists(p => p.road.Contains(side));
         }
 
         /// <summary>
         /// A road, fifteen at most, joins the seat's building or its road at a corner that no
         /// other seat builds on.
         /// </summary>
-        public bool CanBuildRoad(int seat, int edge)
+        public bool CanBuildRoad(int seat, int side)
         {
-            if (!IsFreeEdge(edge) || playerBeans[seat].road.Count >= 15)
+            if (!IsFreeSide(side) || playerBeans[seat].road.Count >= 15)
             {
                 return false;
             }
-            foreach (int corner in MapTool.edgeCorners[edge])
+            foreach (int corner in GameControl.sideCorners[side])
             {
                 int owner = OwnerOf(corner);
-                if (owner == seat || owner == -1 && MapTool.cornerEdges[corner].Exists(e => playerBeans[seat].road.Contains(e)))
+                if (owner == seat || owner == -1 && GameControl.cornerSides[corner].Exists(e => playerBeans[seat].road.Contains(e)))
                 {
                     return true;
                 }
@@ -634,7 +622,7 @@ namespace CatanIsland
 
         public bool CanBuildAnyRoad(int seat)
         {
-            return Enumerable.Range(0, MapTool.edgeCorners.Count).Any(e => CanBuildRoad(seat, e));
+            return Enumerable.Range(0, GameControl.sideCorners.Count).Any(e => CanBuildRoad(seat, e));
         }
 
         /// <summary>
@@ -662,7 +650,7 @@ namespace CatanIsland
         /// </summary>
         public List<int> RobbableSeats(int seat, int hexagon)
         {
-            return MapTool.hexagonCorners[hexagon].Select(c => OwnerOf(c)).Where(s => s >= 0 && s != seat && playerBeans[s].resource.Sum() > 0).Distinct().ToList();
+            return GameControl.hexagonCorners[hexagon].Select(c => OwnerOf(c)).Where(s => s >= 0 && s != seat && playerBeans[s].resource.Sum() > 0).Distinct().ToList();
         }
 
         public static bool CanPay(PlayerBean playerBean, List<int> cost)
