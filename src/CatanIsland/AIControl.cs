@@ -7,8 +7,8 @@ namespace CatanIsland
     /// 电脑玩家: answers what GameMaster asks of its seat with an action the rules allow. In its
     /// turn it builds what it can pay for (a city, a village, a road towards a free corner, a
     /// card), else plays a knight, a harvest for the next build's missing cards or trades towards
-    /// it (three trades a turn), else ends the turn. A knight is played before the dice when the robber stands by its own
-    /// building.
+    /// it (three trades a turn), else ends the turn. A knight is played before the dice when the
+    /// robber stands by its own building.
     /// </summary>
     public static class AIControl
     {
@@ -30,7 +30,7 @@ namespace CatanIsland
                 case 5:
                     if (master.isStartRound)
                     {
-                        return new PlayerActionBean { actionType = 5, position = GameControl.cornerSides[master.lastVillage].Where(master.IsFreeSide).OrderByDescending(e => BestCornerValue(master, e)).First() };
+                        return new PlayerActionBean { actionType = 5, position = GameControl.cornerSides[master.lastVillage].Where(master.IsFreeSide).OrderByDescending(side => BestCornerValue(master, side)).First() };
                     }
                     return new PlayerActionBean { actionType = 5, position = RoadToBuild(master, seat) };
                 case 7:
@@ -98,7 +98,7 @@ namespace CatanIsland
 
         static int RoadToBuild(GameMaster master, int seat)
         {
-            return Enumerable.Range(0, GameControl.sideCorners.Count).Where(e => master.CanBuildRoad(seat, e)).OrderByDescending(e => BestCornerValue(master, e)).DefaultIfEmpty(-1).First();
+            return Enumerable.Range(0, GameControl.sideCorners.Count).Where(side => master.CanBuildRoad(seat, side)).OrderByDescending(side => BestCornerValue(master, side)).DefaultIfEmpty(-1).First();
         }
 
         /// <summary>

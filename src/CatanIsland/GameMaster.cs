@@ -480,6 +480,8 @@ namespace CatanIsland
             hasUsedCard = false;
             freeRoads = 0;
             tradeCount = 0;
+            // ten points taken in another's turn win at the start of his own
+            CountScore();
             AskPlayerAction(turnSeat, 2);
         }
 
@@ -591,7 +593,7 @@ namespace CatanIsland
         /// </summary>
         public bool CanBuildVillage(int seat, int corner)
         {
-            return CanPutVillage(corner) && playerBeans[seat].village.Count < 5 && GameControl.cornerSides[corner].Exists(e => playerBeans[seat].road.Contains(e));
+            return CanPutVillage(corner) && playerBeans[seat].village.Count < 5 && GameControl.cornerSides[corner].Exists(side => playerBeans[seat].road.Contains(side));
         }
 
         public bool IsFreeSide(int side)
@@ -612,7 +614,7 @@ namespace CatanIsland
             foreach (int corner in GameControl.sideCorners[side])
             {
                 int owner = OwnerOf(corner);
-                if (owner == seat || owner == -1 && GameControl.cornerSides[corner].Exists(e => playerBeans[seat].road.Contains(e)))
+                if (owner == seat || owner == -1 && GameControl.cornerSides[corner].Exists(side => playerBeans[seat].road.Contains(side)))
                 {
                     return true;
                 }
@@ -622,7 +624,7 @@ namespace CatanIsland
 
         public bool CanBuildAnyRoad(int seat)
         {
-            return Enumerable.Range(0, GameControl.sideCorners.Count).Any(e => CanBuildRoad(seat, e));
+            return Enumerable.Range(0, GameControl.sideCorners.Count).Any(side => CanBuildRoad(seat, side));
         }
 
         /// <summary>
