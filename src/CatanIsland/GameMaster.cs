@@ -614,7 +614,7 @@ namespace CatanIsland
             foreach (int corner in GameControl.sideCorners[side])
             {
                 int owner = OwnerOf(corner);
-                if (owner == seat || owner == -1 && GameControl.cornerSides[corner].Exists(side => playerBeans[seat].road.Contains(side)))
+                if (owner == seat || owner == -1 && GameControl.cornerSides[corner].Exists(s => playerBeans[seat].road.Contains(s)))
                 {
                     return true;
                 }
