@@ -110,6 +110,7 @@ namespace CatanIsland
         void Start()
         {
             mode = GameSettingControl.Instance().mode;
+            InitMapShape();
             foreach (CatanPlayerControl player in playerControls)
             {
                 this.ClearPlayerBuilds(player.bean);
@@ -252,6 +253,7 @@ namespace CatanIsland
             {
                 this.BuildBoard(recoverBean.hexagonInfo, recoverBean.robberStay);
             }
+            this.RefreshScores();
             this.isReady = true;
             ServerPlayerActionBean serverActionBean = new ServerPlayerActionBean();
             serverActionBean.nextSeatNum = recoverBean.currentSeatNum;
@@ -267,6 +269,14 @@ namespace CatanIsland
         /// </summary>
         void NextPlayerAction(ServerPlayerActionBean serverActionBean)
         {
+            // 13 掉线, 14 上线, 15 超时托管: a notice of that seat; the action awaited stays
+            if (serverActionBean.actionType >= 13)
+            {
+                CatanPlayerControl player = playerControls[serverActionBean.nextSeatNum];
+                player.bean.isonline = serverActionBean.actionType != 13;
+                this.ShowToast((serverActionBean.nextSeatNum + 1) + "号玩家" + (serverActionBean.actionType == 13 ? "掉线了" : serverActionBean.actionType == 14 ? "上线了" : "超时，已托管"));
+                return;
+            }
             if (serverActionBean.actionType == 2)
             {
                 this.cardUsed = false;
@@ -539,9 +549,9 @@ namespace CatanIsland
         /// </summary>
         void RefreshScores()
         {
-            foreach (CatanPlayerControl player in playerControls)
+            for (int seat = 0; seat < playerControls.Count; seat++)
             {
-                player.bean.roadLength = this.RoadLength(player.bean.seatNum);
+                playerControls[seat].bean.roadLength = this.RoadLength(seat);
             }
             if (this.longestRoadSeat >= 0 && playerControls[this.longestRoadSeat].bean.roadLength < 5)
             {
@@ -1153,7 +1163,6 @@ namespace CatanIsland
         /// </summary>
         void BuildBoard(List<PiceBean> pices, int robberStay)
         {
-            InitMapShape();
             this.hexagons = new List<PiceBean>(pices);
             this.hexagons.Sort((a, b) => a.hexagonIndex.CompareTo(b.hexagonIndex));
             this.robberStay = robberStay >= 0 ? robberStay : this.hexagons.FindIndex(p => p.hexagonResource == 0);
