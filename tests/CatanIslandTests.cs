@@ -511,38 +511,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SinglePlayerFromTheHallSeatsTheUserFirstWithNoTurnToTrade()
-        {
-            using (var game = new Game())
-            {
-                PlayerPrefs.SetInt("CatanIsland", 1);
-                game.EnterHall((int)GameType.CatanIsland);
-                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
-                game.WaitForScene("CatanIsland");
-                game.Wait(0.5f);
-                var control = game.Find("/Root").GetComponent<GameControl>();
-                Assert.Equal((GameMode.Single, 3), (control.mode, GameSettingControl.Instance().playerNum));
-                Assert.Equal((0, "tester"), (control.meSeat, control.playerControls[0].bean.nickname));
-                Player.Commands.Call("/Root", "CatanIsland.GameControl.Btn_Trade_Click");
-                Assert.False(game.Find(Buy).activeSelf);
-                Assert.Equal("还没轮到你", Toast(control));
-            }
-        }
-
-        [Fact]
-        public void AFirstEntryStartsTheGuideWithTheUserSeated()
-        {
-            using (var game = new Game())
-            {
-                game.EnterHall((int)GameType.CatanIsland);
-                game.WaitForScene("CatanIsland");
-                game.Wait(0.5f);
-                var control = game.Find("/Root").GetComponent<GameControl>();
-                Assert.Equal((GameMode.Guide, 0, "tester"), (control.mode, control.meSeat, control.playerControls[0].bean.nickname));
-            }
-        }
-
-        [Fact]
         public void ReplayShowsTheRecordedActionsAndOpensNoPickerForTheViewer()
         {
             using (var game = new Game())

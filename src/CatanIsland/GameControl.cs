@@ -68,6 +68,7 @@ namespace CatanIsland
         public static readonly List<int> RoadCost = new List<int> { 1, 2 };
         public static readonly List<int> VillageCost = new List<int> { 1, 2, 3, 4 };
         public static readonly List<int> CityCost = new List<int> { 4, 4, 5, 5, 5 };
+        public static readonly List<int> CardCost = new List<int> { 3, 4, 5 };//买一张卡牌
         const int MaxRoads = 15, MaxVillages = 5, MaxCities = 4;
 
         //卡牌类型
@@ -101,6 +102,11 @@ namespace CatanIsland
         int actionSeat = -1;
         int actionType;
 
+        /// <summary>
+        /// 单机与引导的模拟服务端
+        /// </summary>
+        GameMaster singleMaster;
+
         void Start()
         {
             mode = GameSettingControl.Instance().mode;
@@ -122,6 +128,7 @@ namespace CatanIsland
                 playerBean.nickname = NetManager.Instance().userData.nickname;
                 playerBean.iconurl = NetManager.Instance().userData.iconurl;
                 playerBean.seatNum = 0;
+                this.StartSingleGame();
             }
             // Surrender is offered to a seated player of a game of two; the exit to a spectator and
             // out of the online game (a replay leaves through its own return).
@@ -273,6 +280,8 @@ namespace CatanIsland
             if (serverActionBean.actionType == 2)
             {
                 this.cardUsed = false;
+                // the cards bought in the turn before are usable now
+                playerControls.ForEach(player => player.bean.cards.ForEach(card => card.canUse = true));
             }
             this.actionSeat = serverActionBean.nextSeatNum;
             this.actionType = serverActionBean.actionType;
@@ -389,6 +398,13 @@ namespace CatanIsland
         /// </summary>
         void UseCard(CatanPlayerControl player, PlayerActionBean actionBean)
         {
+            // 买卡牌: castoff is the price paid, cardIndex the card drawn
+            if (actionBean.castoff != null)
+            {
+                this.ChangeResources(player, actionBean.castoff, -1);
+                player.bean.cards.Add(new CardBean { cardType = actionBean.cardIndex, canUse = false });
+                return;
+            }
             CardBean card = player.bean.cards.Find(c => c.cardType == actionBean.cardIndex);
             if (card != null)
             {
@@ -762,6 +778,10 @@ namespace CatanIsland
                     playerInfos[i].transform.GetChild(1).GetComponent<Text>().text = "得分:" + playerlist[i].score;
                 }
             }
+            if (this.mode == GameMode.Guide)
+            {
+                Invoke("LeaveGuide", 3f);
+            }
         }
 
         /// <summary>
@@ -945,6 +965,26 @@ namespace CatanIsland
         }
 
         /// <summary>
+        /// 买卡牌 after the dice (cardIndex 0): the server draws it.
+        /// </summary>
+        public void Btn_BuyCard_Click()
+        {
+            if (!this.IsMyTurn())
+            {
+                return;
+            }
+            if (this.actionType != 6 || !this.CanPay(playerControls[this.meSeat], CardCost))
+            {
+                this.ShowToast("现在不能买卡牌");
+                return;
+            }
+            PlayerActionBean actionBean = new PlayerActionBean();
+            actionBean.actionType = 10;
+            actionBean.cardIndex = 0;
+            this.SendPlayerAction(actionBean);
+        }
+
+        /// <summary>
         /// 交易: the bank trade is opened in this player's turn only (a spectator has no seat), after
         /// the dice.
         /// </summary>
@@ -1003,7 +1043,51 @@ namespace CatanIsland
             MessageBean messageBean = new MessageBean();
             messageBean.code = 301;
             messageBean.body = JsonMapper.ToJson(actionBean);
+            if (this.mode == GameMode.Single || this.mode == GameMode.Guide)
+            {
+                singleMaster.ReceiveMessage(JsonMapper.ToJson(messageBean));
+                return;
+            }
             NetManager.Instance().SendMsgByRoom(JsonMapper.ToJson(messageBean));
+        }
+
+        /// <summary>
+        /// 单机与引导: the other seats are robots, the seats past playerNum are hidden, and the
+        /// game is played by the local referee, whose messages come in as the server's.
+        /// </summary>
+        void StartSingleGame()
+        {
+            List<AlvaraBasePlayerBean> playerBeans = new List<AlvaraBasePlayerBean>();
+            for (int i = 0; i < playerControls.Count; i++)
+            {
+                PlayerBean playerBean = playerControls[i].bean;
+                playerControls[i].gameObject.SetActive(i < GameSettingControl.Instance().playerNum);
+                if (i >= GameSettingControl.Instance().playerNum)
+                {
+                    continue;
+                }
+                if (i != this.meSeat)
+                {
+                    playerBean.playerId = i;
+                    playerBean.nickname = "机器人" + (i + 1) + "号";
+                    playerBean.seatNum = i;
+                }
+                playerBeans.Add(new AlvaraBasePlayerBean { playerId = playerBean.playerId, nickname = playerBean.nickname, iconUrl = playerBean.iconurl, seatNum = i, isrobot = i != this.meSeat });
+            }
+            singleMaster = new GameMaster
+            {
+                callback_SendMsg = this.ReceiveMessage,
+                mode = 1
+            };
+            singleMaster.StartMaster(playerBeans);
+        }
+
+        /// <summary>
+        /// 引导结束 back to the Hall.
+        /// </summary>
+        void LeaveGuide()
+        {
+            SceneManager.LoadScene("Hall");
         }
 
         /// <summary>
@@ -1291,19 +1375,19 @@ namespace CatanIsland
         /// </summary>
         static List<Vector2> hexagonCenters;
         static List<Vector2> cornerPositions;
-        static List<int[]> hexagonCorners;
-        static List<int[]> sideCorners;
-        static List<List<int>> cornerHexagons;
-        static List<List<int>> cornerSides;
+        public static List<int[]> hexagonCorners;
+        public static List<int[]> sideCorners;
+        public static List<List<int>> cornerHexagons;
+        public static List<List<int>> cornerSides;
         /// <summary>
         /// The corners of the 9 ports (port types: 1-5 that resource 2:1, 6 any 3:1), each on a
         /// side of the coast, going round it clockwise from the top left.
         /// </summary>
-        static Dictionary<int, int> portCorners;
+        public static Dictionary<int, int> portCorners;
         static readonly int[] portSides = { 0, 3, 7, 10, 13, 17, 20, 23, 27 };
         static readonly int[] portTypes = { 6, 1, 6, 2, 3, 6, 4, 6, 5 };
 
-        static void InitMapShape()
+        public static void InitMapShape()
         {
             if (hexagonCenters != null)
             {
