@@ -805,12 +805,7 @@ namespace Player
             var info = FieldOf(owner.GetType(), names[names.Length - 1]);
             // an engine component's vector (a RectTransform's anchoredPosition, a collider's size) takes x,y
             var vector = owner.GetType().GetProperty(names[names.Length - 1]);
-            if (info == null && vector?.PropertyType == typeof(Vector2))
-            {
-                float[] xy = path.Split(',').Select(v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                vector.SetValue(owner, new Vector2(xy[0], xy[1]));
-                return;
-            }
+            if (info == null && vector?.PropertyType == typeof(Vector2)) { vector.SetValue(owner, new Vector2(Number(path.Split(',')[0]), Number(path.Split(',')[1]))); return; }
             if (info == null) throw new ArgumentException(owner.GetType().Name + " has no field " + field);
             if (info.FieldType.IsArray)
             {
