@@ -162,14 +162,10 @@ namespace Tests
                 int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
                 var sent = new System.Collections.Generic.List<string>();
                 game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
-                // the room as the lobby holds it once the second player sits and the server starts the game
-                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
-                EngineHost.Build(() =>
-                {
-                    NetRecvMsgBricks.ResetBeforeLoadBricks(GameMode.Online);
-                    SwitchScene.nextSceneName = GameType.Bricks.ToString();
-                    SceneManager.LoadScene("Switch");
-                });
+                // the second player sits and the server starts the game
+                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Bricks + "}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Bricks"));
                 game.Wait(0.5f);
                 var control = game.Find("/Root").GetComponent<Bricks.GameControl>();
@@ -214,6 +210,16 @@ namespace Tests
                 Assert.True(game.Find("/Root/panel_gameOver").activeSelf);
                 Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
                 Assert.Equal("你认输了", toast());
+
+                // the server keeps the game: its record holds the server's messages, and the replay asks for each to the end
+                Assert.True(game.Server.EndGame(room));
+                int record;
+                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Bricks, false));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Root/UILayer/Canvas/Replay/num")?.GetComponent<Text>().text == "5/5", 60));     // the turn prompts (213) are not replayed
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Root/panel_gameOver").activeSelf, 10));
+                Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);
+                Assert.Equal(2, Bean(game.Find("/Root").GetComponent<Bricks.GameControl>(), 1).playerData.roundData.linesNum[1].num);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Bricks")));
             }
         }

@@ -277,6 +277,16 @@ namespace Tests
                 string end = Player.Commands.Show("/Canvas/GameEnd");
                 Assert.Contains("TextName [Text \"甲\"]", end);
                 Assert.Contains("TextName [Text \"乙\"]", end);
+
+                // the server keeps the game: its record holds the server's messages and replays to the same end
+                Assert.True(game.Server.EndGame(room));
+                int record;
+                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Carcassonne, false));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "5/5", 60));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameEnd").activeSelf, 10));
+                string again = Player.Commands.Show("/Canvas/GameEnd");     // the same rows; the ad buttons are the live game's
+                Assert.Equal(end.Remove(end.IndexOf("  playAd")), again.Remove(again.IndexOf("  playAd")));
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

@@ -68,7 +68,7 @@ namespace Tests
             {
                 PlayUno(game);
                 var record = Assert.Single(game.Server.Records);
-                Assert.Equal(7, record.Lines.Count);       // the room, its players, the deal, the turn, my cast as sent, the cast, the end
+                Assert.Equal(6, record.Lines.Count);       // the room, its players, the deal, the turn, the cast, the end (not my cast as sent)
 
                 OpenMyRecords(game);
                 string shown = game.Run("show " + Item);
@@ -86,17 +86,17 @@ namespace Tests
                 Uno_GameController ctl = Uno_GameController.Instance();
 
                 // paused, the record stays at its step; next plays one message; play goes on, four times as fast
-                Assert.True(InRoom.WaitFor(game, () => Step(game) == "1/5", 10));
+                Assert.True(InRoom.WaitFor(game, () => Step(game) == "1/4", 10));
                 game.Run("call /Canvas/Replay ReplayDlg.OnClick_Pause");
                 game.Wait(5);
-                Assert.Equal("1/5", Step(game));
+                Assert.Equal("1/4", Step(game));
                 game.Run("call /Canvas/Replay ReplayDlg.OnClick_PlayNext");
-                Assert.Equal("2/5", Step(game));
+                Assert.Equal("2/4", Step(game));
                 game.Run("call /Canvas/Replay ReplayDlg.OnClick_SpeedUp4Times");
                 Assert.Equal(4, Time.timeScale);
                 game.Run("call /Canvas/Replay ReplayDlg.OnClick_Play");
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameOver") != null, 20));
-                Assert.Equal("5/5", Step(game));
+                Assert.Equal("4/4", Step(game));
                 Assert.Contains("sprBlue3", game.Run("show /Canvas/GameController/imgRevealCard"));
                 Assert.Equal(new[] { 6, 7, 7 }, ctl.GetPlayerList().Select(p => p.cardIDList.Count));
                 string end = game.Run("show /Canvas/GameOver");

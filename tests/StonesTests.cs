@@ -128,15 +128,11 @@ namespace Tests
                 int me = InRoom.UserId, other = game.Server.AddUser("13800000002", "secret", "乙").Id;
                 var sent = new System.Collections.Generic.List<string>();
                 game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
-                // the room as the lobby holds it once the second player sits and the server starts the game
-                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
+                // the second player sits and the server starts the game
                 SeatOnServer(game, room, other, "乙", 1);
-                EngineHost.Build(() =>
-                {
-                    NetRecvMsgStones.ResetBeforeLoadStones(GameMode.Online);
-                    SwitchScene.nextSceneName = GameType.Stones.ToString();
-                    SceneManager.LoadScene("Switch");
-                });
+                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                    "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Stones + "}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
                 game.Wait(0.5f);
                 var control = game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>();
@@ -171,6 +167,15 @@ namespace Tests
 
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_GAMEOVER, "{\"surrenderPlayerId\":" + other + ",\"gamecosttime\":60,\"countor\":1,\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"seatnum\":0,\"score\":0},{\"userid\":" + other + ",\"nickname\":\"乙\",\"seatnum\":1,\"score\":0}]}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
+
+                // the server keeps the game: its record holds the server's messages, and the replay asks for each to the end
+                Assert.True(game.Server.EndGame(room));
+                int record;
+                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
+                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Stones, false));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Views/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "7/7", 60));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
+                Assert.Equal(2, Seat(game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>(), other).bean.stones.red);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }

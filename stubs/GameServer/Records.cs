@@ -63,7 +63,7 @@ namespace GameServer
         // ---------- keeping (callers hold Sync) ----------
 
         /// <summary>
-        /// Every message sent to a room passes here. The last player list before the start is the record's players;
+        /// Every message the server sends to a room passes here. The last player list before the start is the record's players;
         /// the start opens a record; the game's messages (not the seats, ready flags, chat and voice) are kept.
         /// </summary>
         void Keep(Room r, string body)

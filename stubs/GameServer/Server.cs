@@ -88,8 +88,11 @@ namespace GameServer
         void SendRoom(Room r, string body)
         {
             Keep(r, body);
-            xmpp?.SendRoom(r.ChatId, body, userId => r.Find(userId) != null);
+            Relay(r, body);
         }
+
+        /// <summary>A client's own send goes to the room as it came, and is not kept: a record holds what the server sends.</summary>
+        void Relay(Room r, string body) => xmpp?.SendRoom(r.ChatId, body, userId => r.Find(userId) != null);
 
         void BroadcastLouder(string json) => xmpp?.SendLouder(-1, json);
 
@@ -233,7 +236,7 @@ namespace GameServer
                 }
 
                 Log($"room {r.Id}: {who} -> {Shorten(text)}");
-                SendRoom(r, text);
+                Relay(r, text);
             }
         }
 
