@@ -103,6 +103,11 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             // playersData is indexed straight into playerControls, so it must not hold more
             // players than controls remain.
             Gizmos_PlayerControl pControl = playerControls[i];
+            if (mode == RunMode.Tutorial && i == meSeat)
+            {
+                // the tutorial's data leaves the user's seat unnamed: it carries the user's nickname, as the single game's does
+                pBean.nickname = NetManager.Instance().userData.nickname;
+            }
 
             pControl.playerBean = pBean;
             // Any player who has finished the last turn marks the whole game as being in its final

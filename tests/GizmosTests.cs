@@ -107,6 +107,7 @@ namespace Tests
                 Assert.Equal("1/6", step());
                 gc.payBallsControl.Btn_Build_Click();
                 Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/GameOver") != null, 8));
+                Assert.Contains("[Text \"Gizmo\"]", game.Run("show /Root/Canvas/RootScale/GameOver"));     // the user's seat under his name
                 Assert.Contains(me().wantCards.Concat(me().orderCards), c => c.id == 94);
                 Assert.Equal(0, me().blue + me().yellow);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Gizmos")));
