@@ -97,7 +97,8 @@ namespace Tests
         /// <summary>Waits (in steps of game time) until the screen under path holds text; false when it never does.</summary>
         public bool WaitFor(string path, string text, float seconds = 5, float step = 0.5f)
         {
-            for (float waited = 0; waited < seconds; waited += step)
+            var real = Stopwatch.StartNew();     // messages on their way get a moment, however fast the frames run
+            for (float waited = 0; waited < seconds || real.ElapsedMilliseconds < 3000; waited += step)
             {
                 if (Show(path).Contains(text)) return true;
                 Wait(step);
