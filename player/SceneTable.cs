@@ -320,7 +320,8 @@ namespace Player
                 "/Root/UI/Canvas/UI/Players/P0: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P1: BearsPark_PlayerControl",
                 "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
                 "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
-                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map",
+                    + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map"
+                    + " Prefab_Cards=" + string.Join(",", Enumerable.Repeat("@BearsPark/Card", 19)),
                 // the guide's three pages and their steps
                 "!/Root/UI/Canvas/Guide: ",
             }.Concat(new[] { 3, 11, 4 }.SelectMany((steps, page) => new[] { "!/Root/UI/Canvas/Guide/P" + page + ": " }
@@ -693,6 +694,8 @@ namespace Player
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
             // a park map: its sixteen squares row by row (child 0/0)
             ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
+            // a park card: its body (child 0), and the Sure and Cancel buttons that the held card shows when they apply
+            ["BearsPark/Card"] = "BearsPark_CardControl; 0: SpriteRenderer EventTrigger; 0/0: ; 0/1: ; !btn_Sure: EventTrigger; !btn_Cancel: EventTrigger",
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
@@ -720,7 +723,7 @@ namespace Player
             ["Bricks.GameControl.homeInfos"] = 4, ["Bricks.GameControl.playersName"] = 4, ["Bricks.GameControl.homePositions"] = 7,
             ["Bricks.GameControl.homeWatchPoints"] = 7, ["Bricks.GameControl.playerPositions"] = 7, ["Bricks.GameControl.aims"] = 7,
             ["Bricks.GameControl.dishPositions"] = 18, ["Bricks.GameControl.view_showBoard_Lines"] = 5,
-            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_MapChooseControl.theResourcesImage"] = 16, ["BearsPark_MapControl.chooseSides"] = 4, ["BearsPark_GameControl.Prefab_Cards"] = 19,
+            ["BearsPark_MapControl.theResoucesSpriteRender"] = 16, ["BearsPark_MapChooseControl.theResourcesImage"] = 16, ["BearsPark_MapControl.chooseSides"] = 4,
             ["Gizmos_PayBallsControl.btn_changes"] = 4, ["Gizmos_PayBallsControl.btn_doubles"] = 4, ["Gizmos_PayBallsControl.btn_chooseBalls"] = 3,
             ["Gizmos_PayBallsControl.btn_chooseViewBalls"] = 4, ["Gizmos_PayBallsControl.sprite_balls"] = 4, ["Gizmos_PayBallsControl.text_blackNums"] = 2,
             ["Gizmos_PayBallsControl.text_blueNums"] = 2, ["Gizmos_PayBallsControl.text_yellowNums"] = 2, ["Gizmos_PayBallsControl.text_redNums"] = 2,

@@ -108,6 +108,7 @@ namespace Tests
                 Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => c.bean.type == 3).Btn_Click();
                 Assert.Equal("1/1", step());
                 var held = Under<BearsPark_CardControl>(gc.gameObject, c => c.bean.type == 3);
+                Assert.False(held.btn_Sure.activeSelf);     // Sure shows once the card is turned or moved onto the map
                 for (int i = 0; i < 8; i++) { held.Touch_Up_Bind(null); game.Wait(0.3f); }
                 Assert.Equal(7, held.bean.rotateIndex);
                 Assert.Equal("1/2", step());
@@ -152,6 +153,9 @@ namespace Tests
                 Assert.True(game.WaitFor(() => game.Find("/Root/UI/Canvas/UI/GameOver") != null, 8));
                 Assert.True(me().finishedMaps[0].isFull);
                 Assert.Equal(3, me().scoreCards.Single().score);
+                // the guide's end leaves for the game's Hall
+                Player.Commands.Call("/Root/UI/Canvas/UI/GameOver", "GameOverDlg.OnClick_GameContinue");
+                Assert.True(InRoom.WaitFor(game, () => game.Scene == "Hall"));
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("BearsPark")));
             }
         }
