@@ -321,7 +321,7 @@ namespace Player
                 "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
                 "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
                     + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map"
-                    + " Prefab_Cards=" + string.Join(",", Enumerable.Repeat("@BearsPark/Card", 19)),
+                    + " Prefab_Cards=" + string.Join(",", Enumerable.Repeat("@BearsPark/ParkCard", 19)),
                 // the guide's three pages and their steps
                 "!/Root/UI/Canvas/Guide: ",
             }.Concat(new[] { 3, 11, 4 }.SelectMany((steps, page) => new[] { "!/Root/UI/Canvas/Guide/P" + page + ": " }
@@ -695,7 +695,7 @@ namespace Player
             // a park map: its sixteen squares row by row (child 0/0)
             ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
             // a park card: its body (child 0), and the Sure and Cancel buttons that the held card shows when they apply
-            ["BearsPark/Card"] = "BearsPark_CardControl; 0: SpriteRenderer EventTrigger; 0/0: ; 0/1: ; !btn_Sure: EventTrigger; !btn_Cancel: EventTrigger",
+            ["BearsPark/ParkCard"] = "BearsPark_CardControl; 0: SpriteRenderer EventTrigger; 0/0: ; 0/1: ; !btn_Sure: EventTrigger; !btn_Cancel: EventTrigger",
         };
 
         // "Class.field" -> how many elements a serialized array that no scene line fills holds
