@@ -45,8 +45,11 @@ namespace Tests
         static GameControl StartOnline(Game game)
         {
             LogIn(game, GameType.Santorini);
-            Create(game, 2);
-            NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = 502, nickName = "乙", seatNum = 1 });
+            int room = Create(game, 2);
+            // the second player sits: the server's list of the room's players, after its own on the user's joining
+            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                "{\"userid\":502,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+            Assert.True(WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == 2));
             EngineHost.Build(() =>
             {
                 NetRecvMsgSantorini.ResetBeforeLoadSantorini(GameMode.Online);
