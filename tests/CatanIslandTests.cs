@@ -28,9 +28,12 @@ namespace Tests
             LogIn(game, GameType.CatanIsland);
             int room = Create(game, 2);
             int other = game.Server.AddUser("13800000002", "secret", "乙").Id;
-            NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = other, nickName = "乙", seatNum = 1 });
             // the server's room holds him too, so a refresh of the room's members keeps him
             lock (game.Server.Sync) game.Server.GetRoom(room).Members.Add(new GameServer.Member { UserId = other, Nickname = "乙", Seat = 1, Ready = true });
+            // the server's list of the room's players, after its own on the user's joining
+            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
+                "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+            Assert.True(WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == 2));
             EngineHost.Build(() =>
             {
                 NetRecvMsgCatan.ResetBeforeLoadCatan(GameMode.Online);

@@ -193,9 +193,13 @@ namespace Tests
             for (int seat = 1; seat < maxNum; seat++)
             {
                 users[seat] = game.Server.AddUser("1380000000" + (seat + 1), "secret", "玩家" + seat).Id;
-                NetManager.Instance().userData.roomMemberDataList.Add(new RoomMemberData { userid = users[seat], nickName = "玩家" + seat, seatNum = seat });
                 SeatOnServer(game, room, users[seat], "玩家" + seat, seat);
             }
+            // the server's list of the room's players, after its own on the user's joining
+            int[] ids = users;
+            game.Server.Push(room, Env(120, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, maxNum).Select(seat => "{\"userid\":" + ids[seat] + ",\"nickname\":\"" +
+                (seat == 0 ? "甲" : "玩家" + seat) + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
+            Assert.True(InRoom.WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == ids.Length));
             var list = sent = new System.Collections.Generic.List<string>();
             game.Server.RoomMessage += (r, u, m) => { lock (list) list.Add(m); };
             EngineHost.Build(() =>
