@@ -1,6 +1,4 @@
-using System.Collections;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using LitJson;
 
@@ -39,7 +37,7 @@ public class GameDetailsDlg : MonoBehaviour
     void Start()
     {
         Refresh();
-        StartCoroutine(RequestComments());
+        RequestComments();
     }
 
     private void Refresh()
@@ -145,38 +143,32 @@ public class GameDetailsDlg : MonoBehaviour
             CommonFunc.ShowMessage("评论内容不能为空");
             return;
         }
-        StartCoroutine(SendComment(comment));
-    }
-
-    IEnumerator SendComment(string comment)
-    {
         GameItemData data = NetManager.Instance().userData.DescribeData;
         WWWForm form = new WWWForm();
         form.AddField("version", Application.version);
         form.AddField("boardGameId", data.id);
         form.AddField("userid", NetManager.Instance().userData.userid);
         form.AddField("comment", comment);
-        UnityWebRequest www = UnityWebRequest.Post(WebManager.BoardDomain + WebManager.CommentOnBoardGame, form);
-        www.timeout = WebManager.TimeOut;
-        yield return www.SendWebRequest();
-        JsonData jsonData = GetAnswer(www);
-        www.Dispose();
-        if (jsonData == null)
-        {
-            yield break;
-        }
+        WebSendMessage.Instance().SendBoardWebRequest(form, WebManager.CommentOnBoardGame);
+    }
 
+    /// <summary>
+    /// 评论成功，更新评论数和列表
+    /// </summary>
+    public void RefreshComment()
+    {
+        GameItemData data = NetManager.Instance().userData.DescribeData;
         inputComment.text = string.Empty;
         data.commentNum++;
         txtCommentNum.text = data.commentNum.ToString();
         CommonFunc.ShowMessage("评论成功");
-        StartCoroutine(RequestComments());
+        RequestComments();
     }
 
     /// <summary>
     /// 评论列表，最新的在前
     /// </summary>
-    IEnumerator RequestComments()
+    void RequestComments()
     {
         GameItemData data = NetManager.Instance().userData.DescribeData;
         WWWForm form = new WWWForm();
@@ -184,16 +176,11 @@ public class GameDetailsDlg : MonoBehaviour
         form.AddField("boardGameId", data.id);
         form.AddField("page", 1);
         form.AddField("limit", 15);
-        UnityWebRequest www = UnityWebRequest.Post(WebManager.BoardDomain + WebManager.GetBoardGameComments, form);
-        www.timeout = WebManager.TimeOut;
-        yield return www.SendWebRequest();
-        JsonData jsonData = GetAnswer(www);
-        www.Dispose();
-        if (jsonData == null)
-        {
-            yield break;
-        }
+        WebSendMessage.Instance().SendBoardWebRequest(form, WebManager.GetBoardGameComments);
+    }
 
+    public void RefreshComments(JsonData jsonData)
+    {
         foreach (Transform child in commentRoot)
         {
             Destroy(child.gameObject);
@@ -207,24 +194,6 @@ public class GameDetailsDlg : MonoBehaviour
             item.transform.Find("TextContent").GetComponent<Text>().text = (string)content[i]["comment"];
             item.transform.Find("TextTime").GetComponent<Text>().text = (string)content[i]["createDate"];
         }
-    }
-
-    //请求成功时返回数据，失败时提示原因
-    JsonData GetAnswer(UnityWebRequest www)
-    {
-        if (www.isNetworkError || www.isHttpError)
-        {
-            CommonFunc.ShowMessage("网络异常，请稍后再试~!");
-            return null;
-        }
-
-        JsonData jsonData = JsonMapper.ToObject(www.downloadHandler.text);
-        if ((int)jsonData[CommonDefine.status] != (int)WebStatus.Success)
-        {
-            CommonFunc.ShowMessage((string)jsonData[CommonDefine.msg]);
-            return null;
-        }
-        return jsonData;
     }
 
     internal static void CreatGameDetailsDlg(Transform transCall, Transform transParent, GameObject prefab)

@@ -551,6 +551,12 @@ public class WebManager
             case RecommendBoardGame:
                 Recv_RecommendBoardGame(jsonData);
                 break;
+            case CommentOnBoardGame:
+                Recv_CommentOnBoardGame();
+                break;
+            case GetBoardGameComments:
+                Recv_GetBoardGameComments(jsonData);
+                break;
             case FileUpload:
                 Recv_FileUpload(jsonData);
                 break;
@@ -3257,6 +3263,24 @@ public class WebManager
         if (transform)
         {
             transform.GetComponent<GameDetailsDlg>().RefreshRecommend(jsonData);
+        }
+    }
+
+    private void Recv_CommentOnBoardGame()
+    {
+        Transform transform = UIRootManager.Instance.transReUseUI.Find("GameDetailsDlg");
+        if (transform)
+        {
+            transform.GetComponent<GameDetailsDlg>().RefreshComment();
+        }
+    }
+
+    private void Recv_GetBoardGameComments(JsonData jsonData)
+    {
+        Transform transform = UIRootManager.Instance.transReUseUI.Find("GameDetailsDlg");
+        if (transform)
+        {
+            transform.GetComponent<GameDetailsDlg>().RefreshComments(jsonData);
         }
     }
 
