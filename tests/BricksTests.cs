@@ -163,8 +163,7 @@ namespace Tests
                 var sent = new System.Collections.Generic.List<string>();
                 game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
                 // the second player sits and the server starts the game
-                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                    "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                Assert.True(InRoom.SeatPlayers(game, room, (me, "甲"), (other, "乙")));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Bricks + "}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Bricks"));
                 game.Wait(0.5f);
@@ -213,9 +212,7 @@ namespace Tests
 
                 // the server keeps the game: its record holds the server's messages, and the replay asks for each to the end
                 Assert.True(game.Server.EndGame(room));
-                int record;
-                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
-                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Bricks, false));
+                InRoom.ReplayLastRecord(game, GameType.Bricks);
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Root/UILayer/Canvas/Replay/num")?.GetComponent<Text>().text == "5/5", 60));     // the turn prompts (213) are not replayed
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Root/panel_gameOver").activeSelf, 10));
                 Assert.Equal("乙 获胜", game.Find("/Root/text_winner").GetComponent<Text>().text);

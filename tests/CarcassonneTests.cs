@@ -199,8 +199,7 @@ namespace Tests
             game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
             InRoom.LogIn(game, GameType.Carcassonne);
             int room = InRoom.Create(game, 2);
-            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + InRoom.UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                "{\"userid\":-201,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+            Assert.True(InRoom.SeatPlayers(game, room, (InRoom.UserId, "甲"), (-201, "乙")));
             game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":1}"));
             Assert.True(InRoom.WaitFor(game, () => game.Scene == "Carcassonne"));
             game.Wait(0.5f);
@@ -280,9 +279,7 @@ namespace Tests
 
                 // the server keeps the game: its record holds the server's messages and replays to the same end
                 Assert.True(game.Server.EndGame(room));
-                int record;
-                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
-                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Carcassonne, false));
+                InRoom.ReplayLastRecord(game, GameType.Carcassonne);
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "5/5", 60));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameEnd").activeSelf, 10));
                 string again = Player.Commands.Show("/Canvas/GameEnd");     // the same rows; the ad buttons are the live game's

@@ -31,9 +31,7 @@ namespace Tests
             // the server's room holds him too, so a refresh of the room's members keeps him
             lock (game.Server.Sync) game.Server.GetRoom(room).Members.Add(new GameServer.Member { UserId = other, Nickname = "乙", Seat = 1, Ready = true });
             // the server's list of the room's players, after its own on the user's joining
-            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
-            Assert.True(WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == 2));
+            Assert.True(SeatPlayers(game, room, (UserId, "甲"), (other, "乙")));
             EngineHost.Build(() =>
             {
                 NetRecvMsgCatan.ResetBeforeLoadCatan(GameMode.Online);
@@ -242,9 +240,7 @@ namespace Tests
                 }
 
                 // the record replays the game to its end
-                int record;
-                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
-                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.CatanIsland, false));
+                ReplayLastRecord(game, GameType.CatanIsland);
                 Assert.True(WaitFor(game, () => game.Scene == "CatanIsland" && game.Find("/Root/Canvas/Board/H0") != null, 20));
                 var replay = game.Find("/Root").GetComponent<GameControl>();
                 Assert.True(WaitFor(game, () => replay.view_gameOver.activeSelf, 300));

@@ -277,9 +277,7 @@ namespace Tests
 
                     // the server keeps the game: its record holds the server's messages, and the replay asks for each to the end
                     Assert.True(game.Server.EndGame(roomId));
-                    int record;
-                    lock (game.Server.Sync) record = game.Server.Records.Last().Id;
-                    EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Gizmos, false));
+                    InRoom.ReplayLastRecord(game, GameType.Gizmos);
                     Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "7/7", 60));
                     Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/GameOver") != null, 10));
                     Assert.Equal(ball + 1, game.Find("/Root").GetComponent<Gizmos_GameControl>().playerControls[other].playerBean.BallNum);

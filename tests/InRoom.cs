@@ -44,6 +44,22 @@ namespace Tests
             lock (game.Server.Sync) return game.Server.Rooms.Last().Id;
         }
 
+        /// <summary>The server's list of the room's players, seat by seat, after its own on the user's joining; true once the player holds it.</summary>
+        public static bool SeatPlayers(Game game, int room, params (int userid, string nickname)[] players)
+        {
+            game.Server.Push(room, Env(120, "{\"playerlist\":[" + string.Join(",", players.Select((p, seat) => "{\"userid\":" + p.userid + ",\"nickname\":\"" + p.nickname
+                + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
+            return WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == players.Length);
+        }
+
+        /// <summary>Starts the replay of the record the server kept last, from its link as a record list starts it.</summary>
+        public static void ReplayLastRecord(Game game, GameType gameType)
+        {
+            int record;
+            lock (game.Server.Sync) record = game.Server.Records.Last().Id;
+            EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)gameType, false));
+        }
+
         /// <summary>Runs frames until the condition holds (at most that many seconds of game time); messages on their way get a moment between frames.</summary>
         public static bool WaitFor(Game game, System.Func<bool> condition, float seconds = 5)
         {

@@ -47,9 +47,7 @@ namespace Tests
             LogIn(game, GameType.Santorini);
             int room = Create(game, 2);
             // the second player sits: the server's list of the room's players, after its own on the user's joining
-            game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + UserId + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                "{\"userid\":502,\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
-            Assert.True(WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == 2));
+            Assert.True(SeatPlayers(game, room, (UserId, "甲"), (502, "乙")));
             EngineHost.Build(() =>
             {
                 NetRecvMsgSantorini.ResetBeforeLoadSantorini(GameMode.Online);

@@ -130,8 +130,7 @@ namespace Tests
                 game.Server.RoomMessage += (r, u, m) => { lock (sent) sent.Add(m); };
                 // the second player sits and the server starts the game
                 SeatOnServer(game, room, other, "乙", 1);
-                game.Server.Push(room, Env(120, "{\"playerlist\":[{\"userid\":" + me + ",\"nickname\":\"甲\",\"iconurl\":\"\",\"seatnum\":0,\"isready\":true,\"isonline\":true}," +
-                    "{\"userid\":" + other + ",\"nickname\":\"乙\",\"iconurl\":\"\",\"seatnum\":1,\"isready\":true,\"isonline\":true}]}"));
+                Assert.True(InRoom.SeatPlayers(game, room, (me, "甲"), (other, "乙")));
                 game.Server.Push(room, Env(101, "{\"roomid\":" + room + ",\"gameid\":" + (int)GameType.Stones + "}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Scene == "Stones"));
                 game.Wait(0.5f);
@@ -170,9 +169,7 @@ namespace Tests
 
                 // the server keeps the game: its record holds the server's messages, and the replay asks for each to the end
                 Assert.True(game.Server.EndGame(room));
-                int record;
-                lock (game.Server.Sync) record = game.Server.Records.Last().Id;
-                EngineHost.Build(() => CommonFunc.StartLoadReplay(GameServer.Server.RecordHost + record, (int)GameType.Stones, false));
+                InRoom.ReplayLastRecord(game, GameType.Stones);
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Views/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "7/7", 60));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/Root/view_gameOver").activeInHierarchy, 10));
                 Assert.Equal(2, Seat(game.Find("/Canvas/Root").GetComponent<Stones.StonesGame>(), other).bean.stones.red);
@@ -196,10 +193,7 @@ namespace Tests
                 SeatOnServer(game, room, users[seat], "玩家" + seat, seat);
             }
             // the server's list of the room's players, after its own on the user's joining
-            int[] ids = users;
-            game.Server.Push(room, Env(120, "{\"playerlist\":[" + string.Join(",", Enumerable.Range(0, maxNum).Select(seat => "{\"userid\":" + ids[seat] + ",\"nickname\":\"" +
-                (seat == 0 ? "甲" : "玩家" + seat) + "\",\"iconurl\":\"\",\"seatnum\":" + seat + ",\"isready\":true,\"isonline\":true}")) + "]}"));
-            Assert.True(InRoom.WaitFor(game, () => NetManager.Instance().userData.roomMemberDataList.Count == ids.Length));
+            Assert.True(InRoom.SeatPlayers(game, room, users.Select((id, seat) => (id, seat == 0 ? "甲" : "玩家" + seat)).ToArray()));
             var list = sent = new System.Collections.Generic.List<string>();
             game.Server.RoomMessage += (r, u, m) => { lock (list) list.Add(m); };
             EngineHost.Build(() =>
