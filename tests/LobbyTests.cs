@@ -39,6 +39,19 @@ namespace Tests
             return bob;
         }
 
+        // Alice joins Bob's room, both are ready into MrJack; then Alice's app is closed and started again on the saved login
+        static void RestartDuringTheGame(Game game, PlayerProcess bob)
+        {
+            game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
+            Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
+            game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
+            bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
+            Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
+            game.Restart();
+            Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
+            Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+        }
+
         [Fact]
         public void FastJoinFindsNoRoomThenSeatsThePlayerInAWaitingOne()
         {
@@ -167,16 +180,8 @@ namespace Tests
             using (var game = new Game())
             using (PlayerProcess bob = AliceAndBobsRoom(game))
             {
-                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
-                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
-                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
-                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
-                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
-
                 // the app is closed and started again: the saved login, then the game from the PK list
-                game.Restart();
-                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
-                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                RestartDuringTheGame(game, bob);
                 game.Run("call " + GameCell(GameType.MrJack) + " PKGameItem.OnClick_Start");
                 Assert.True(game.WaitFor(() => game.Scene == "MrJack"), game.Scene);
                 Assert.Equal("鲍勃房", Me.curRoomData.title);
@@ -530,15 +535,7 @@ namespace Tests
             using (var game = new Game())
             using (PlayerProcess bob = AliceAndBobsRoom(game))
             {
-                game.Run("call /Canvas/Hall HallDlg.OnClick_Quick");
-                Assert.True(game.WaitFor(() => game.Run("show " + Seats).Contains("Bob")));
-                game.Run("call /Canvas/Room RoomDlg.OnClick_Ready");
-                bob.Call("/Canvas/Room", "RoomDlg.OnClick_Ready");
-                Assert.True(game.WaitFor(() => game.Scene == "MrJack"));
-
-                game.Restart();
-                Assert.True(game.WaitFor(() => NetManager.Instance().IsLoudspeakerClientConnected()));
-                Assert.True(game.WaitFor(() => Me.fightList.Count > 0));
+                RestartDuringTheGame(game, bob);
                 const string Ask = "/Canvas/UIRoot/PopWindow/CheckInOtherGameDlg";
                 game.Run("call " + GameCell(GameType.Duel) + " PKGameItem.OnClick_Start");
                 Assert.True(game.WaitFor(() => game.Run("show " + Ask).Contains("您正在《杰克先生》的房间中，是否返回该游戏？")));
