@@ -35,7 +35,7 @@ namespace Player
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia: EncyclopediaDlg",
                 "/Canvas/UIRoot/MainPanel/UpPanel/Encyclopedia/MaskEn: NotificationAnimation",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Info: InfoDlg",
-                "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg",
+                "!/Canvas/UIRoot/MainPanel/UpPanel/PK: PKGameDlg txtTitle=TopRoot/playerInfo/TextTitle",
                 "/Canvas/UIRoot/MainPanel/UpPanel/PK/MaskFi: NotificationAnimation",
                 "/Canvas/UIRoot/MainPanel/UpPanel/PK/Loop Vertical Scroll Rect: LoopVerticalScrollRect prefabSource.prefabName=Prefabs/PKGameItem SG.InitOnStart",
                 "!/Canvas/UIRoot/MainPanel/UpPanel/Gang: ",
@@ -372,7 +372,7 @@ namespace Player
                 // the marks of a card picked to remove or to trash
                 "!/DominionCards/" + c + "/front/removeEffect: Image",
                 "!/DominionCards/" + c + "/front/destroyEffect: Image",
-                "/DominionCards/" + c + "/front/NumBg: Image",
+                "/DominionCards/" + c + "/front/NumImage: Image",
                 "/DominionCards/" + c + "/front/Num: Text",
             }))).ToArray(),
             ["Duel"] = new[] {
@@ -447,8 +447,9 @@ namespace Player
             }).ToArray(),
             ["LoveLetter"] = new[] {
                 "/Canvas: Canvas CanvasScaler",
-                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot removeCardRoot=RemoveCardRoot panelConfirmPrefab=/LLPrefabs/ConfirmPanel cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
+                "/Canvas/GameRoot: AsyncImageDownload LLGame playerRoot=PlayerRoot handCardRoot=HandCardRoot removeCardRoot=RemoveCardRoot panelConfirmPrefab=/LLPrefabs/ConfirmPanel cardsList=/LLCards/Guard,/LLCards/Priest,/LLCards/Baron,/LLCards/Handmaid,/LLCards/Prince,/LLCards/King,/LLCards/Countess,/LLCards/Princess",
                 "/Canvas/GameRoot/PlayerRoot: LLPlayerRoot lightfire=/LLPrefabs/lightfire",
+                "/Canvas/GameRoot/HandCardRoot: LLHandCardRoot",
                 // the seats around the hand (at the centre), each a 200 by 200 trigger a dragged card is dropped on, lit while it is over it;
                 // with two players both move to the centre's height: seat 0 to (-600,0), seat 1 to (-200,0)
                 "/Canvas/GameRoot/PlayerRoot/0: LLPlayer RectTransform anchoredPosition=-600,-300 BoxCollider2D size=200,200",

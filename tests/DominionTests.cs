@@ -224,6 +224,8 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(702, "{\"userid\":" + me + ",\"cardcode\":104,\"choupaicards\":[130],\"actionnum\":1,\"buynum\":1,\"goldnum\":0,\"nowactionuserid\":" + me + "," + table + "}"));
                 game.Server.Push(room, InRoom.Env(708, "{\"userid\":" + me + ",\"cardcode\":104,\"nowactionuserid\":" + me + "," + table + "}"));
                 game.Wait(3);
+                // a single card has left the hand: it can't be played twice
+                Assert.Null(game.Find("/Canvas/HandCardRoot/Harbinger"));
                 string shown = Player.Commands.Show("/Canvas/HarbingerRoot");
                 Assert.Contains("Silver", shown);
                 Assert.Contains("Estate", shown);

@@ -11,8 +11,8 @@ namespace Tests
         /// <summary>Drags a hand card onto a seat: the seat's trigger fires while the card is over it.</summary>
         static void DropOnSeat(Game game, string card, int seat)
         {
-            Vector3 by = game.Find("/Canvas/GameRoot/PlayerRoot/" + seat).transform.position - game.Find("/Canvas/GameRoot/handCardRoot/" + card).transform.position;
-            Player.Commands.Drag("/Canvas/GameRoot/handCardRoot/" + card, by.x, by.y);
+            Vector3 by = game.Find("/Canvas/GameRoot/PlayerRoot/" + seat).transform.position - game.Find("/Canvas/GameRoot/HandCardRoot/" + card).transform.position;
+            Player.Commands.Drag("/Canvas/GameRoot/HandCardRoot/" + card, by.x, by.y);
         }
 
         /// <summary>Enters the robot room from the Hall's AI button; the server deals: me a Guard, the robot a Handmaid.</summary>
@@ -119,7 +119,7 @@ namespace Tests
                 game.Wait(3);
                 game.Server.Push(room, InRoom.Env(1005, "{\"userid\":" + me + ",\"cardcode\":6}"));
                 game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[2,6]}}"));
-                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/King") != null, 10));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/HandCardRoot/King") != null, 10));
                 DropOnSeat(game, "Priest", 1);
                 Assert.True(InRoom.WaitFor(game, () => InRoom.Codes(sent, 1002).Length > 0));
                 Assert.Contains("\\\"cardcode\\\":2,\\\"touserid\\\":-201", InRoom.Codes(sent, 1002)[0]);
@@ -144,6 +144,27 @@ namespace Tests
         }
 
         [Fact]
+        public void OnlineTheKingSwapsMyCardForTheOthers()
+        {
+            using (var game = new Game())
+            {
+                int room = OnlineRoom(game, -201), me = InRoom.UserId;
+                game.Server.Push(room, InRoom.Env(1000, Deal(1, me, new[] { me, -201 }, new[] { 1, 2 }, "[0,0]")));
+                game.Wait(3);
+                game.Server.Push(room, InRoom.Env(1005, "{\"userid\":" + me + ",\"cardcode\":6}"));
+                game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[1,6]}}"));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/HandCardRoot/King") != null, 10));
+                DropOnSeat(game, "King", 1);
+                game.Server.Push(room, InRoom.Env(1006, "{\"userid\":" + me + ",\"cardcode\":6,\"touserid\":-201,\"chupaicards\":[6],\"playerhandcards\":{\"" + me + "\":[2],\"-201\":[1]}}"));
+                // my Guard goes to 乙1's seat, its Priest comes to my hand
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/HandCardRoot/Priest") != null, 10));
+                game.Wait(3);
+                Assert.Equal(1, game.Find("/Canvas/GameRoot/HandCardRoot").transform.childCount);
+                Assert.Equal("Guard", game.Find("/Canvas/GameRoot/PlayerRoot/1/PlayerCard").transform.GetChild(0).name);
+            }
+        }
+
+        [Fact]
         public void OnlineTheSeatACardIsDroppedOnLightsUntilTheCardLeavesIt()
         {
             using (var game = new Game())
@@ -154,7 +175,7 @@ namespace Tests
                 game.Wait(3);
                 game.Server.Push(room, InRoom.Env(1005, "{\"userid\":" + me + ",\"cardcode\":4}"));
                 game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[5,4]}}"));
-                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/Handmaid") != null, 10));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/HandCardRoot/Handmaid") != null, 10));
                 GameObject light = game.Find("/Canvas/GameRoot/PlayerRoot/1/ImageSelect");
                 Assert.False(light.activeSelf);
                 // the Handmaid takes no target: dropped on 乙1's seat it is played on no one, the seat lit beneath it
@@ -188,7 +209,7 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":-201,\"playerhandcards\":{\"-201\":[2,6]}}"));
                 game.Server.Push(room, InRoom.Env(1006, "{\"userid\":-201,\"cardcode\":2,\"touserid\":-202,\"chupaicards\":[2],\"playerhandcards\":{\"-201\":[6],\"-202\":[1]}}"));
                 Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/PlayResultPanel/2")?.activeSelf == true, 10));
-                Assert.Equal(0, game.Find("/Canvas/GameRoot/handCardRoot").transform.childCount);
+                Assert.Equal(0, game.Find("/Canvas/GameRoot/HandCardRoot").transform.childCount);
                 Assert.NotEqual("你的回合，请出牌", Text(game, "/Canvas/GameRoot/tipsRoot/Text"));
                 game.Server.Push(room, InRoom.Env(1099, GameOver(-201, -202, "乙0", "乙1")));
                 Assert.True(game.WaitFor(() => game.Find("/Canvas/GameRoot/GameOver") != null, 15));
@@ -241,9 +262,9 @@ namespace Tests
                 // the server's data of the table: a second round, my Priest and King, tokens 1:0
                 game.Server.Push(room, InRoom.Env(100, "{\"userid\":" + me + ",\"gamenum\":2,\"paiduicards\":[1,1,3],\"removecard\":[8],\"chupaicards\":[4],\"playerhandcards\":{\"" + me + "\":[2,6],\"-201\":[1]}," +
                     "\"playerscore\":[1,0],\"playerisout\":[0,0],\"playeriswudi\":[0,0],\"nowactionuserid\":" + me + "}"));
-                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/handCardRoot/King") != null, 20));
+                Assert.True(InRoom.WaitFor(game, () => game.Find("/Canvas/GameRoot/HandCardRoot/King") != null, 20));
                 Assert.Equal("第2轮", Text(game, "/Canvas/GameRoot/RoundTextRoot/Text"));
-                Assert.NotNull(game.Find("/Canvas/GameRoot/handCardRoot/Priest"));
+                Assert.NotNull(game.Find("/Canvas/GameRoot/HandCardRoot/Priest"));
                 Assert.Contains("Image1 [Image scoreFull]", Player.Commands.Show("/Canvas/GameRoot/PlayerRoot/0/Score"));
             }
         }
@@ -260,7 +281,7 @@ namespace Tests
                 Assert.Equal("你的回合，请出牌", game.Find("/Canvas/GameRoot/tipsRoot/Text").GetComponent<UnityEngine.UI.Text>().text);
 
                 // a Baron needs a target: let go away from every seat, it goes back to the hand
-                Player.Commands.Drag("/Canvas/GameRoot/handCardRoot/Baron", 0, 200);
+                Player.Commands.Drag("/Canvas/GameRoot/HandCardRoot/Baron", 0, 200);
                 game.Wait(0.5f);
                 Assert.DoesNotContain(sent, t => t.Contains("\"code\":1002"));
 

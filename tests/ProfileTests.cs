@@ -183,6 +183,17 @@ namespace Tests
                 game.Run("call " + PopWindow + "/SetTitleDlg SetTitleDlg.OnClick_Go");
                 Assert.True(game.WaitFor(() => alice.Title == "桌游新人"));
 
+                // chosen from the PK tab's own dialog, the tab's header wears it at once
+                const string PK = "/Canvas/UIRoot/MainPanel/UpPanel/PK";
+                game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 2");
+                game.Run("call " + PK + " PKGameDlg.OnClick_ChangeTitle");
+                game.Wait(1);
+                game.Run("call \"" + titles + "/TitleItemInPK[1]\" TitleItemInPK.OnClick_Choose");
+                game.Run("call " + PopWindow + "/SetTitleDlg SetTitleDlg.OnClick_Go");
+                Says(game, "称号设置成功");
+                Assert.Contains("宝石大亨", Show(game, PK + "/TopRoot/playerInfo/TextTitle"));
+                Assert.DoesNotContain("桌游新人", Show(game, PK));
+
                 // the title worn is one no longer held (not in the list): nothing is chosen, confirming sends nothing
                 lock (game.Server.Sync) alice.Title = "常胜将军";
                 EnterHall(game);
