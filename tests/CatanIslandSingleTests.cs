@@ -55,7 +55,16 @@ namespace Tests
                     Player.Commands.Call(Root, "CatanIsland.GameControl.Btn_Corner_Click", village.ToString());
                 }
                 else if (toast == "请建造道路")
+                {
+                    // the second start road beside the first village: refused with a message
+                    PlayerBean me = control.playerControls[0].bean;
+                    foreach (int side in GameControl.cornerSides[me.village[0]].Where(s => me.road.Count == 1 && control.playerControls.All(p => !p.bean.road.Contains(s))).Take(1))
+                    {
+                        Player.Commands.Call(Root, "CatanIsland.GameControl.Btn_Side_Click", side.ToString());
+                        Assert.Equal(("道路要连着刚建的村庄", 1), (Toast(control), me.road.Count));
+                    }
                     Player.Commands.Call(Root, "CatanIsland.GameControl.Btn_Side_Click", GameControl.cornerSides[village].First(s => control.JudgeBuild(0, 5, s) == null).ToString());
+                }
                 else if (toast == "请移动强盗")
                 {
                     Player.Commands.Call(Root, "CatanIsland.GameControl.Btn_Hexagon_Click", "0");

@@ -98,6 +98,8 @@ namespace Tests
                     CatanPlayerControl alice = control.playerControls[0], them = control.playerControls[1];
                     Assert.Equal((0, "乙"), (control.meSeat, them.bean.nickname));
                     Assert.True(game.Find("/Root/Canvas/Btn_Surrender").activeSelf);
+                    // the two seats that no one holds are not shown
+                    Assert.Equal(new[] { true, true, false, false }, control.playerControls.Select(p => p.gameObject.activeSelf));
 
                     // the map; the opening: a village and a road each, in the order 0 1 1 0, free
                     game.Server.Push(room, Env(GameControl.Code_GameStart, "{\"resourceAndIndex\":" + Pices() + "}"));
@@ -198,6 +200,7 @@ namespace Tests
                     Assert.True(carol.WaitFor("/Root/Canvas/Board/C9", "villageSprites1"));
                     Assert.Contains("roadSprites0", carol.Show("/Root/Canvas/Board/S1"));
                     Assert.DoesNotContain("Hand", carol.Show("/Root/Canvas"));
+                    Assert.DoesNotContain("P2", carol.Show("/Root/Canvas/Players"));
 
                     // Alice's turn: a 7, the robber to the stone where Bob has a village, a stone robbed from him
                     ask(0, 2);
@@ -247,6 +250,7 @@ namespace Tests
                 Assert.Equal(new[] { 0, 1, 0, 1, 3, 1, 1, 0, 0, 1 }, Hand(replay.playerControls[0]).Concat(Hand(replay.playerControls[1])));
                 Assert.Equal(new[] { 0, 1, 3 }, replay.playerControls[0].bean.road.OrderBy(r => r).ToArray());
                 Assert.True(game.Find("/Root/Canvas/Board/H4/Robber").activeSelf);
+                Assert.Equal(new[] { true, true, false, false }, replay.playerControls.Select(p => p.gameObject.activeSelf));
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("CatanIsland")));
             }
         }

@@ -650,7 +650,7 @@ namespace CatanIsland
         /// Why the seat may not build there now (null: it may): 3 a village, 4 a city, 5 a road. A
         /// village keeps a corner free on every side and joins the seat's road, but not in the
         /// opening (asked as 3); a city takes the seat's village; a road joins the seat's building
-        /// or road through a corner no other player holds. In the turn (6) each is paid.
+        /// or road through a corner no other player holds (in the opening, the village just built). In the turn (6) each is paid.
         /// </summary>
         public string JudgeBuild(int seat, int buildType, int position)
         {
@@ -731,6 +731,11 @@ namespace CatanIsland
                     if (!joined)
                     {
                         return "道路要连着自己的建筑或道路";
+                    }
+                    // 开局的两条路 (the seat's first two): each joins the village just built
+                    if (!paid && player.bean.road.Count < 2 && !cornerSides[player.bean.village[player.bean.road.Count]].Contains(position))
+                    {
+                        return "道路要连着刚建的村庄";
                     }
                     if (player.bean.road.Count >= MaxRoads)
                     {
@@ -1253,12 +1258,18 @@ namespace CatanIsland
         /// </summary>
         public void RefreshOnlineGamePlayers()
         {
+            // only the seats that a member of the room holds are shown
+            foreach (CatanPlayerControl player in playerControls)
+            {
+                player.gameObject.SetActive(false);
+            }
             foreach (RoomMemberData roomMember in NetManager.Instance().userData.roomMemberDataList)
             {
                 if (roomMember.seatNum < 0 || roomMember.seatNum >= playerControls.Count)
                 {
                     continue;
                 }
+                playerControls[roomMember.seatNum].gameObject.SetActive(true);
                 PlayerBean playerBean = playerControls[roomMember.seatNum].bean;
                 playerBean.playerId = roomMember.userid;
                 playerBean.nickname = roomMember.nickName;
