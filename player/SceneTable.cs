@@ -321,7 +321,9 @@ namespace Player
                 "/Root/UI/Canvas/UI/Players/P2: BearsPark_PlayerControl", "/Root/UI/Canvas/UI/Players/P3: BearsPark_PlayerControl",
                 "/Root: BearsPark_GameControl players=UI/Canvas/UI/Players/P0,UI/Canvas/UI/Players/P1,UI/Canvas/UI/Players/P2,UI/Canvas/UI/Players/P3"
                     + " transform_playersMaps=Maps/M0,Maps/M1,Maps/M2,Maps/M3 guideView=UI/Canvas/Guide Prefab_Map=@BearsPark/Map"
-                    + " Prefab_Cards=" + string.Join(",", Enumerable.Repeat("@BearsPark/ParkCard", 19)),
+                    + " Prefab_Cards=" + string.Join(",", Enumerable.Repeat("@BearsPark/ParkCard", 19)) + " view_touchMarker=UI/Canvas/TouchMarker",
+                // the touch area a held card or the watched park is dragged in: the screen, from its lower-left corner (child 0) to its upper-right (child 1), either way it is turned (1334x750 or 750x1334)
+                "/Root/UI/Canvas/TouchMarker/0: ", "/Root/UI/Canvas/TouchMarker/1: RectTransform anchoredPosition=1334,1334",
                 // the guide's three pages and their steps
                 "!/Root/UI/Canvas/Guide: ",
             }.Concat(new[] { 3, 11, 4 }.SelectMany((steps, page) => new[] { "!/Root/UI/Canvas/Guide/P" + page + ": " }
@@ -692,8 +694,9 @@ namespace Player
             ["CatanIsland/Corner"] = "Image Button",
             ["CatanIsland/Side"] = "Image Button",
             ["Bricks/Dish"] = "Bricks.DishControl; 0/0: ; 0/1: ; 0/2: ; 0/3: ",
-            // a park map: its sixteen squares row by row (child 0/0)
-            ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl")),
+            // a park map: its sixteen squares row by row (child 0/0), a 4x4 grid 0.62 apart (maps are put 2.48 apart) from the first square at the map's place
+            ["BearsPark/Map"] = "BearsPark_MapControl; 0: EventTrigger" + string.Concat(Enumerable.Range(0, 16).Select(i => "; 0/0/" + i + ": BearsPark_MapPiceControl RectTransform anchoredPosition="
+                + new[] { "0", "0.62", "1.24", "1.86" }[i % 4] + "," + new[] { "0", "-0.62", "-1.24", "-1.86" }[i / 4])),
             // a park card: its body (child 0), and the Sure and Cancel buttons that the held card shows when they apply
             ["BearsPark/ParkCard"] = "BearsPark_CardControl; 0: SpriteRenderer EventTrigger; 0/0: ; 0/1: ; !btn_Sure: EventTrigger; !btn_Cancel: EventTrigger",
         };

@@ -748,6 +748,9 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
         }
         var card = CreateACard(meSeat, null, cardBean.type);
         createCard_hold = card.GetComponent<BearsPark_CardControl>();
+        // The held card starts unturned, with its cells worked out for turn 0 as the fit check
+        // reads them.
+        BearsPark_Tool.ChangeCardBeanForRotateCard(createCard_hold.bean, 0);
         createCard_hold.ShowHelpLight(true);
         createCard_hold.theCollider.enabled = true;
         card.transform.SetParent(transform.GetChild(0), false);
