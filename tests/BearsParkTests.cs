@@ -71,6 +71,40 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void SinglePlayerDragsTheHeldCardOverTheParkAndPutsItOnTheSquaresUnderIt()
+        {
+            using (var game = new Game())
+            {
+                InRoom.EnterHall(game, GameType.BearsPark, "bear", "Bear");
+                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                game.Wait(4);
+                var gc = game.Find("/Root").GetComponent<BearsPark_GameControl>();
+                BearsPark_PlayerControl me = gc.players[Field<int>(gc, "meSeat")];
+                WaitForMyTurn(game, gc);
+
+                // the card from the hand is dragged, its first cell square by square over the park, until Sure shows
+                Under<BearsPark_CardUIControl>(gc.view_mineCards.gameObject, c => true).Btn_Click();
+                var held = Field<BearsPark_CardControl>(gc, "createCard_hold");
+                Transform cell = held.transform.GetChild(0).GetChild(0);
+                BearsPark_MapPiceControl first = me.mapPiceControls[0];
+                foreach (var square in me.mapPiceControls.Skip(1).TakeWhile(s => !held.btn_Sure.activeSelf))
+                {
+                    Vector3 d = gc.MainCamera.WorldToScreenPoint(square.transform.position) - gc.MainCamera.WorldToScreenPoint(cell.position);
+                    Player.Commands.Drag("/Root/Maps/ParkCard(Clone)/0", d.x, d.y);
+                }
+                Assert.True(held.btn_Sure.activeSelf);
+                Player.Commands.Click("/Root/Maps/ParkCard(Clone)/btn_Sure");
+                game.Wait(1);
+
+                // it lies on the squares it was over, not on the first one
+                var put = me.mapPiceControls.Single(s => s.bean.mapXy.SequenceEqual(me.bean.finishedCards.Single().firstPiceXyOnMap));
+                Assert.NotEqual(first, put);
+                Assert.True(put.bean.filled && !first.bean.filled);
+                Assert.True(Vector2.Distance(put.transform.position, cell.position) < 0.01f);
+            }
+        }
+
         static T Under<T>(GameObject root, System.Func<T, bool> which) => root.GetComponentsInChildren<T>(true).First(which);
 
         [Fact]
