@@ -44,4 +44,20 @@ public class AlvaraBaseMaster
             callback_SendMsg(LitJson.JsonMapper.ToJson(new AlvaraBaseMessageBean() { code = code, body = body, fromserver = true }));
         }
     }
+
+    /// <summary>
+    /// A shuffled copy; the source list is left as it is.
+    /// </summary>
+    protected List<T> RandomList<T>(List<T> datas)
+    {
+        List<T> list = new List<T>(datas);
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T tmp = list[i];
+            list[i] = list[j];
+            list[j] = tmp;
+        }
+        return list;
+    }
 }

@@ -471,17 +471,4 @@ public class BearsPark_Master : AlvaraBaseMaster
     {
         return JsonMapper.ToObject<List<T>>(JsonMapper.ToJson(datas));
     }
-
-    List<T> RandomList<T>(List<T> datas)
-    {
-        List<T> list = new List<T>(datas);
-        for (int i = list.Count - 1; i > 0; i--)
-        {
-            int j = UnityEngine.Random.Range(0, i + 1);
-            T tmp = list[i];
-            list[i] = list[j];
-            list[j] = tmp;
-        }
-        return list;
-    }
 }

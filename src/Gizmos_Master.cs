@@ -579,17 +579,4 @@ public class Gizmos_Master : AlvaraBaseMaster
         boxBalls.RemoveAt(boxBalls.Count - 1);
         return ball;
     }
-
-    List<T> RandomList<T>(List<T> datas)
-    {
-        List<T> list = new List<T>(datas);
-        for (int i = list.Count - 1; i > 0; i--)
-        {
-            int j = UnityEngine.Random.Range(0, i + 1);
-            T tmp = list[i];
-            list[i] = list[j];
-            list[j] = tmp;
-        }
-        return list;
-    }
 }

@@ -669,18 +669,5 @@ namespace CatanIsland
         {
             resources.ForEach(type => playerBean.resource[type - 1]++);
         }
-
-        List<T> RandomList<T>(List<T> datas)
-        {
-            List<T> list = new List<T>(datas);
-            for (int i = list.Count - 1; i > 0; i--)
-            {
-                int j = UnityEngine.Random.Range(0, i + 1);
-                T tmp = list[i];
-                list[i] = list[j];
-                list[j] = tmp;
-            }
-            return list;
-        }
     }
 }
