@@ -731,6 +731,8 @@ namespace Player
             ["Gizmos_PayBallsControl.btn_changes"] = 4, ["Gizmos_PayBallsControl.btn_doubles"] = 4, ["Gizmos_PayBallsControl.btn_chooseBalls"] = 3,
             ["Gizmos_PayBallsControl.btn_chooseViewBalls"] = 4, ["Gizmos_PayBallsControl.sprite_balls"] = 4, ["Gizmos_PayBallsControl.text_blackNums"] = 2,
             ["Gizmos_PayBallsControl.text_blueNums"] = 2, ["Gizmos_PayBallsControl.text_yellowNums"] = 2, ["Gizmos_PayBallsControl.text_redNums"] = 2,
+            // a card's skill icon (skillType, at most 66) and score stars: one a point (at most 8), and star 8 that a full-colour card lights
+            ["Gizmos_GameControl.cardSkillSprites"] = 67, ["Gizmos_CardControl.stars"] = 9,
         };
 
         public static void Register()

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DG.Tweening;
 using LitJson;
 
 /// <summary>
@@ -93,7 +94,9 @@ public class Gizmos_Master : AlvaraBaseMaster
 
         turnSeat = 0;
         startSeat = 0;
-        AskPlayerAction();
+        // The game lays out the rows and the balls 2.5 s after the start (InvokeShowCards), so the
+        // first seat is asked after that: a robot that begins would act on cards not yet shown.
+        DOTween.Sequence().AppendInterval(3f).AppendCallback(AskPlayerAction);
     }
 
     /// <summary>

@@ -336,10 +336,10 @@ public class LLPlayerRoot : MonoBehaviour
                     int index = LLData.GetPlayerIndex(userid);
                     cardParent =
                         transform.GetChild(index).Find("PlayerCard");
-                    // An opponent's played card is looked up by its child name, which must equal
-                    // the card code as a string. If no child has that name, the callback still
-                    // runs and the animation is skipped.
-                    card = cardParent.Find(cardcode.ToString());
+                    // An opponent's played card is looked up by its child name, the card's prefab
+                    // name (LL_Static_Data.GetCardPrefabName). If no child has that name, the
+                    // callback still runs and the animation is skipped.
+                    card = cardParent.Find(LL_Static_Data.GetCardPrefabName(cardcode));
                     if (card == null)
                     {
                         Debug.LogError("没有找到这张卡");

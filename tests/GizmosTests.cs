@@ -54,6 +54,26 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void SinglePlayerSeatedSecondSeesTheRobotsFirstTurnPlayedOnTheDealtRows()
+        {
+            using (var game = new Game())
+            {
+                InRoom.EnterHall(game, GameType.Gizmos, "gizmo", "Gizmo");
+                // the user's seat is drawn at random: this draw seats the robot first
+                UnityEngine.Random.InitState(2);
+                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                game.Wait(4);
+                var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+                Assert.Equal(1, gc.meSeat);
+                WaitForMyTurn(game, gc);
+                // the robot has acted on the rows the game dealt, and they are full again
+                Assert.True(Stock(gc.playerControls[0].playerBean) > 1);
+                Assert.Equal(9, gc.GetComponentsInChildren<Gizmos_CardControl>().Count(c => c.cardFrom >= 1 && c.cardFrom <= 3));
+                Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Gizmos")));
+            }
+        }
+
         static Gizmos_CardControl Card(Gizmos_GameControl gc, int from, int index = 0) =>
             gc.GetComponentsInChildren<Gizmos_CardControl>().First(c => c.cardFrom == from && (from > 4 || c.showCardIndex == index));
 
@@ -240,27 +260,28 @@ namespace Tests
                     int me = gc.meSeat, other = 1 - me;
                     Assert.Equal("Bob", gc.playerControls[other].label_nickname.text);
 
-                    // the server starts the game (rows, balls, a start card each) and asks Bob to act
+                    // the server starts the game (rows, balls, a start card each) and asks Bob to act; the tier-3 row gets
+                    // the card with the last skill icon and a full-colour card
                     int roomId = NetManager.Instance().userData.curRoomData.roomid;
                     var datas = new Gizmos_Datas();
-                    game.Server.Push(roomId, Push(1, new Gizmos_GameDataBean { cards1 = datas.cards1, cards2 = datas.cards2, cards3 = datas.cards3, boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList() }));
+                    game.Server.Push(roomId, Push(1, new Gizmos_GameDataBean { cards1 = datas.cards1, cards2 = datas.cards2, cards3 = datas.cards3.OrderBy(c => c.color == 5 ? 1 : c.skillType == 66 ? 2 : 0).ToList(), boxBalls = Enumerable.Range(0, 40).Select(i => i % 4 + 1).ToList() }));
                     game.Server.Push(roomId, Push(2, datas.cardsStart.GetRange(0, 2)));
                     game.Server.Push(roomId, Push(3, other.ToString()));
                     game.Wait(3);
                     Assert.Contains("等待" + (other + 1) + "号玩家执行", game.Run("show /Root/toast"));
                     Assert.Equal(1, gc.playerControls[other].playerBean.CardNum);
+                    Assert.Equal(new[] { 66, 51 }, new[] { 0, 1 }.Select(i => Card(gc, 3, i).cardBean.skillType));
                     // not her turn: her click on a ball is refused and nothing is sent
                     game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
                     game.Wait(1);
                     Assert.DoesNotContain(said, t => t.Contains("\"code\":301"));
 
-                    // Bob takes ball 2 (the server's action), passes; Alice's turn: she takes ball 0
-                    int ball = gc.playerControls[other].playerBean.BallNum;
-                    game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = other, actionType = 1, chooseBallIndex = 2 }));
+                    // Bob files a full-colour card (the server's action), passes; Alice's turn: she takes ball 0
+                    game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = other, actionType = 3, cardFrom = 3, cardIndex = 1 }));
                     game.Server.Push(roomId, Push(4, new Gizmos_PlayerActionBean { playerSeat = other, actionType = 7 }));
                     game.Server.Push(roomId, Push(3, me.ToString()));
                     game.Wait(3);
-                    Assert.Equal(ball + 1, gc.playerControls[other].playerBean.BallNum);
+                    Assert.Equal(5, gc.playerControls[other].playerBean.wantCards.Single().color);
                     Assert.Equal(1, gc.playerActionState);
                     game.Run("call /Root/layer_activeShow/Prefab_Ball(Clone)[0] Gizmos_BallControl.Btn_Click");
                     Assert.True(game.WaitFor(() => said.Any(t => t.Contains("\"code\":301"))));
@@ -280,7 +301,7 @@ namespace Tests
                     InRoom.ReplayLastRecord(game, GameType.Gizmos);
                     Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/Replay/num")?.GetComponent<UnityEngine.UI.Text>().text == "7/7", 60));
                     Assert.True(game.WaitFor(() => game.Find("/Root/Canvas/RootScale/GameOver") != null, 10));
-                    Assert.Equal(ball + 1, game.Find("/Root").GetComponent<Gizmos_GameControl>().playerControls[other].playerBean.BallNum);
+                    Assert.Equal(5, game.Find("/Root").GetComponent<Gizmos_GameControl>().playerControls[other].playerBean.wantCards.Single().color);
                 }
             }
         }
@@ -326,50 +347,58 @@ namespace Tests
         [Fact]
         public void TheMastersFilingAfterAResearchSetsOffTheStartCardsRandomBall()
         {
-            var messages = new List<AlvaraBaseMessageBean>();
-            var master = new Gizmos_Master { mode = 1 };
-            master.callback_SendMsg = m => messages.Add(JsonMapper.ToObject<AlvaraBaseMessageBean>(m));
-            var seats = Enumerable.Range(0, 2).Select(i => new AlvaraBasePlayerBean { isrobot = i == 1, playerId = i, seatNum = i, nickname = "P" + i, skinUrlList = new List<string> { "s" } }).ToList();
-            master.StartMaster(seats);
-            System.Action<int, Gizmos_PlayerActionBean> act = (seat, a) => { a.playerSeat = seat; master.ReceiveMessage(JsonMapper.ToJson(new AlvaraBaseMessageBean { code = 301, body = JsonMapper.ToJson(a) })); };
-            var me = ((List<Gizmos_PlayerBean>)typeof(Gizmos_Master).GetField("playerBeans", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(master))[0];
-            Assert.Equal("0", messages.Last().body);
+            using (var game = new Game(false))
+            {
+                var messages = new List<AlvaraBaseMessageBean>();
+                var master = new Gizmos_Master { mode = 1 };
+                master.callback_SendMsg = m => messages.Add(JsonMapper.ToObject<AlvaraBaseMessageBean>(m));
+                var seats = Enumerable.Range(0, 2).Select(i => new AlvaraBasePlayerBean { isrobot = i == 1, playerId = i, seatNum = i, nickname = "P" + i, skinUrlList = new List<string> { "s" } }).ToList();
+                master.StartMaster(seats);
+                game.Wait(3);
+                System.Action<int, Gizmos_PlayerActionBean> act = (seat, a) => { a.playerSeat = seat; master.ReceiveMessage(JsonMapper.ToJson(new AlvaraBaseMessageBean { code = 301, body = JsonMapper.ToJson(a) })); };
+                var me = ((List<Gizmos_PlayerBean>)typeof(Gizmos_Master).GetField("playerBeans", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(master))[0];
+                Assert.Equal("0", messages.Last().body);
 
-            // the robot acting out of turn is ignored
-            int sent = messages.Count;
-            act(1, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 1, cardIndex = 0 });
-            Assert.Equal(sent, messages.Count);
+                // the robot acting out of turn is ignored
+                int sent = messages.Count;
+                act(1, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 1, cardIndex = 0 });
+                Assert.Equal(sent, messages.Count);
 
-            // a research in the tier-2 pile, then the found card filed: the start card gives a random ball
-            act(0, new Gizmos_PlayerActionBean { actionType = 5, cardFrom = 6 });
-            act(0, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 6, cardIndex = 0 });
-            Assert.Equal(2, me.wantCards.Single().level);
-            Assert.Equal(1, me.BallNum);
-            var random = JsonMapper.ToObject<Gizmos_PlayerActionBean>(messages.Last().body);
-            Assert.Equal(4, random.actionType);
-            Assert.Equal(0, random.playerSeat);
+                // a research in the tier-2 pile, then the found card filed: the start card gives a random ball
+                act(0, new Gizmos_PlayerActionBean { actionType = 5, cardFrom = 6 });
+                act(0, new Gizmos_PlayerActionBean { actionType = 3, cardFrom = 6, cardIndex = 0 });
+                Assert.Equal(2, me.wantCards.Single().level);
+                Assert.Equal(1, me.BallNum);
+                var random = JsonMapper.ToObject<Gizmos_PlayerActionBean>(messages.Last().body);
+                Assert.Equal(4, random.actionType);
+                Assert.Equal(0, random.playerSeat);
+            }
         }
 
         [Fact]
         public void TwoRobotsPlayAGameToItsEnd()
         {
-            var messages = new List<AlvaraBaseMessageBean>();
-            var master = new Gizmos_Master { mode = 1 };
-            master.callback_SendMsg = m => messages.Add(JsonMapper.ToObject<AlvaraBaseMessageBean>(m));
-            var seats = Enumerable.Range(0, 2).Select(i => new AlvaraBasePlayerBean { isrobot = true, playerId = i, seatNum = i, nickname = "R" + i, skinUrlList = new List<string> { "s" } }).ToList();
-            master.StartMaster(seats);
+            using (var game = new Game(false))
+            {
+                var messages = new List<AlvaraBaseMessageBean>();
+                var master = new Gizmos_Master { mode = 1 };
+                master.callback_SendMsg = m => messages.Add(JsonMapper.ToObject<AlvaraBaseMessageBean>(m));
+                var seats = Enumerable.Range(0, 2).Select(i => new AlvaraBasePlayerBean { isrobot = true, playerId = i, seatNum = i, nickname = "R" + i, skinUrlList = new List<string> { "s" } }).ToList();
+                master.StartMaster(seats);
+                game.Wait(3);
 
-            // the robots play at once: the game ends in the round a player reaches four level 3
-            // cards or sixteen built ones, winner first
-            Assert.Equal(125, messages.Last().code);
-            var result = JsonMapper.ToObject<Gizmos_GameOverBean>(messages.Last().body).players;
-            Assert.Contains(result, p => p.level3CardsNum > 3 || p.CardNum > 15);
-            Assert.True(result[0].AllScore >= result[1].AllScore);
-            Assert.Equal(new[] { 1, 2 }, result.Select(p => p.sortnum));
-            // every turn is asked for seat by seat, and each ends with the seat's pass
-            var turns = messages.Where(m => m.code == 3).Select(m => int.Parse(m.body)).ToList();
-            Assert.Equal(Enumerable.Range(0, turns.Count).Select(i => i % 2), turns);
-            Assert.Equal(turns.Count, messages.Count(m => m.code == 4 && JsonMapper.ToObject<Gizmos_PlayerActionBean>(m.body).actionType == 7));
+                // the robots play at once: the game ends in the round a player reaches four level 3
+                // cards or sixteen built ones, winner first
+                Assert.Equal(125, messages.Last().code);
+                var result = JsonMapper.ToObject<Gizmos_GameOverBean>(messages.Last().body).players;
+                Assert.Contains(result, p => p.level3CardsNum > 3 || p.CardNum > 15);
+                Assert.True(result[0].AllScore >= result[1].AllScore);
+                Assert.Equal(new[] { 1, 2 }, result.Select(p => p.sortnum));
+                // every turn is asked for seat by seat, and each ends with the seat's pass
+                var turns = messages.Where(m => m.code == 3).Select(m => int.Parse(m.body)).ToList();
+                Assert.Equal(Enumerable.Range(0, turns.Count).Select(i => i % 2), turns);
+                Assert.Equal(turns.Count, messages.Count(m => m.code == 4 && JsonMapper.ToObject<Gizmos_PlayerActionBean>(m.body).actionType == 7));
+            }
         }
     }
 }

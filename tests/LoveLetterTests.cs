@@ -76,6 +76,8 @@ namespace Tests
                 game.Server.Push(room, InRoom.Env(1007, "{\"nowactionuserid\":" + me + ",\"playerhandcards\":{\"" + me + "\":[3,5]}}"));
                 Assert.True(InRoom.WaitFor(game, () => Text(game, "/Canvas/GameRoot/tipsRoot/Text") == "你的回合，请出牌", 15));
                 Assert.Empty(InRoom.Codes(sent, 1002));
+                // 乙1's played Handmaid has left its seat for the pile: the seat holds its Priest alone
+                Assert.Equal(new[] { "Priest" }, game.Find("/Canvas/GameRoot/PlayerRoot/1/PlayerCard").transform.Cast<Transform>().Select(t => t.name));
 
                 // the Baron on 乙2: the server compares, Baron's holder keeps the Prince (5 > 4), 乙2 is out
                 DropOnSeat(game, "Baron", 2);
