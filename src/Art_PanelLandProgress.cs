@@ -263,9 +263,9 @@ public class Art_PanelLandProgress : MonoBehaviour
                     StartCoroutine(StartAnim(artRank[i], artRankInfo[artRank[i].ToString()]));
                 }
             }
-            // The finish callback fires only once every rank has had a nonzero raise, after a
+            // The finish callback fires after the last rank has been handled, after a
             // further INT_TWO seconds. It must be set by then.
-            if (play_num == artRank.Length)
+            if (i == artRank.Length - Art_GlobalNumValues.INT_ONE)
             {
                 yield return new WaitForSeconds(Art_GlobalNumValues.INT_TWO);
                 this.eventUpdateProgressFinish(playerInfo, artRankInfo, artRank);
