@@ -281,6 +281,7 @@ public class Art_PanelTable : MonoBehaviour {
                     else
                     {
                         this.curCardData = cardData;
+                        this.curSecondCardData = null;
                     }
                     isAskForUnion = false;
                 }
