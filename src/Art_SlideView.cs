@@ -140,12 +140,16 @@ public class Art_SlideView : MonoBehaviour
         {
             imagePreviewCard.transform.position = slideViewItems[index].GetPreviewPosition();
             imagePreviewCard.transform.localScale = Vector3.one;
-            imagePreviewCard.sprite = Art_SpriteManager.Instance().GetCardSprite(slideViewItems[index].GetCardID());
+            imagePreviewCard.sprite = Art_Game.Instance().IsRunMode(RunMode.Watch)
+                ? Art_SpriteManager.Instance().GetCardBg()
+                : Art_SpriteManager.Instance().GetCardSprite(slideViewItems[index].GetCardID());
         }
 
         curItemIndex = index;
+        if (curItemIndex < 0)
+            return;
 
-        // This runs even when index is -1, so the caller must pass a valid index.
+        // Nothing below runs when index is -1.
         int cardId = slideViewItems[curItemIndex].GetCardID();
         curCardData = Art_CardHelper.Instance().GetCardDataByID(cardId);
         UpdateSelectedTableCards(curCardData, true);
