@@ -39,8 +39,11 @@ public class Art_SlideViewItem : MonoBehaviour, IPointerEnterHandler, IPointerDo
 
         Canvas canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
         // The preview size is given in canvas units. It is scaled once here to screen pixels.
-        largeHandCard_Width *= canvas.scaleFactor;
-        largeHandCard_Height *= canvas.scaleFactor;
+        if (!isInit)
+        {
+            largeHandCard_Width *= canvas.scaleFactor;
+            largeHandCard_Height *= canvas.scaleFactor;
+        }
 
         GameObject.Find("Canvas/PanelPlayerSelfInfo/HandCards")
             .GetComponent<HorizontalLayoutGroup>()
@@ -183,6 +186,7 @@ public class Art_SlideViewItem : MonoBehaviour, IPointerEnterHandler, IPointerDo
 
     public float GetTopEdgeY()
     {
-        return handCardPostion.y + imageCard.rectTransform.sizeDelta.y * imageCard.transform.localScale.y / 2f;
+        Canvas canvas = GameObject.Find("Canvas").GetComponent<Canvas>();
+        return handCardPostion.y + imageCard.rectTransform.sizeDelta.y * imageCard.transform.localScale.y * canvas.scaleFactor / 2f;
     }
 }
