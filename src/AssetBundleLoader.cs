@@ -207,6 +207,10 @@ public class AssetBundleLoader : MonoBehaviour {
         string path = string.Format("{0}/{1}", bundleURL, commonRes);
         //自定义方法下载资源
         yield return StartCoroutine(DownloadCommonRes(path, commonRes));
+        if (bStop)
+        {
+            yield break;
+        }
 
         path = string.Format("{0}/{1}", bundleURL, bundleName);
         yield return StartCoroutine(DownLoadAssetAndScene(path, bundleName, bCloseSyncDlg));
@@ -249,6 +253,7 @@ public class AssetBundleLoader : MonoBehaviour {
                 {
                     syncDlg.RefreshProgress(string.Format("{0}: {1}", www_asset.error, numVersion), 0.0f);
                 }
+                bStop = true;
             }
             www_asset.Dispose();
         }
@@ -313,6 +318,7 @@ public class AssetBundleLoader : MonoBehaviour {
             {
                 syncDlg.RefreshProgress(string.Format("{0}: {1}", www_asset.error, numVersion), 0.0f);
             }
+            bStop = true;
         }
         www_asset.Dispose();
     }
@@ -408,6 +414,10 @@ public class AssetBundleLoader : MonoBehaviour {
         for (int i = 0; i < bundleNameList.Count; i++)
         {
             yield return StartCoroutine(StartDownload(bundleNameList[i], i == bundleNameList.Count - 1));
+            if (bStop)
+            {
+                yield break;
+            }
         }
 
         if (goMatch != null)
