@@ -95,7 +95,7 @@ public class AsyncImageDownload : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        Texture2D tex2d = www.texture;
+        Texture2D tex2d = string.IsNullOrEmpty(www.error) ? www.texture : null;
 
         if (tex2d != null)
         {
@@ -130,7 +130,7 @@ public class AsyncImageDownload : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        Texture2D tex2d = www.texture;
+        Texture2D tex2d = string.IsNullOrEmpty(www.error) ? www.texture : null;
 
         if (downloadImageCallback != null) {
             tex2d = downloadImageCallback(tex2d);
@@ -271,7 +271,7 @@ public class AsyncImageDownload : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
-        Texture2D tex2d = www.texture;
+        Texture2D tex2d = string.IsNullOrEmpty(www.error) ? www.texture : null;
 
         if (tex2d != null)
         {
