@@ -109,6 +109,11 @@ namespace Avalon
                 instance.InitRoleTypeList();
 
             }
+            else if (instance.playerCount != NetManager.Instance().userData.roomMemberDataList.Count)
+            {
+                instance.playerCount = NetManager.Instance().userData.roomMemberDataList.Count;
+                instance.InitRoleTypeList();
+            }
             return instance;
         }
 
