@@ -187,9 +187,9 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 player = players[players.Count - removeIndex];
                 players.Remove(player);
                 Destroy(player.gameObject);
-                // This index is taken from players.Count after a player has already been removed,
-                // so it counts from a list one shorter than transform_playersMaps.
-                map = transform_playersMaps[players.Count - removeIndex];
+                // This index is taken from transform_playersMaps.Count, so the removed map root
+                // matches the removed player slot.
+                map = transform_playersMaps[transform_playersMaps.Count - removeIndex];
                 transform_playersMaps.Remove(map);
                 Destroy(map.gameObject);
                 break;
