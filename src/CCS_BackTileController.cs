@@ -77,7 +77,7 @@ public class CCS_BackTileController : MonoBehaviour {
 
         if (CCS_Data.runMode == RunMode.Tutorial)
         {
-            if (indexX != 0 && indexY != 1)
+            if (indexX != 0 || indexY != 1)
             {
                 return;
             }
