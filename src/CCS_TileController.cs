@@ -307,7 +307,10 @@ public class CCS_TileController : MonoBehaviour {
             }
         }
 
-        // If curPlayer is null and there is no marker yet, flag is still null when this line runs.
+        // If curPlayer is null and there is no marker yet, there is nothing to place.
+        if (flag == null) {
+            return;
+        }
         flag.transform.parent = transform;
 		flag.transform.localPosition = flagBorderTranform.localPosition;
         flag.transform.localRotation = flagBorderTranform.localRotation;
