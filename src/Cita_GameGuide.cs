@@ -65,6 +65,8 @@ public class Cita_GameGuide : MonoBehaviour
 
     private int userid = -1;
 
+    private bool isStepAnimating = false;
+
     public void StartGuide() {
         Instance();
         GoToStep();
@@ -267,6 +269,11 @@ public class Cita_GameGuide : MonoBehaviour
             return;
         }
 
+        if (isStepAnimating)
+        {
+            return;
+        }
+
         switch (step_num)
         {
             case GuideStep.STEP_1:
@@ -298,6 +305,7 @@ public class Cita_GameGuide : MonoBehaviour
 
         // Step advancing runs in a coroutine so the waits below can let the previous action's
         // animation finish before the next step starts.
+        isStepAnimating = true;
         StartCoroutine(AnimStart());
     }
 
@@ -392,8 +400,8 @@ public class Cita_GameGuide : MonoBehaviour
         {
             UpdatePlayerInfo();
         }
-        // Incremented only after the waits above, so OnStepFinish called during a wait still sees
-        // the old step.
+        // Incremented only after the waits above; OnStepFinish called during a wait is ignored.
+        isStepAnimating = false;
         step_num++;
         GoToStep();
     }
