@@ -104,7 +104,11 @@ public class Cita_PanelGameOver : MonoBehaviour
                     flagme[i].gameObject.SetActive (false);
             }
 
-			// iswin 0 and 1 both count as a win; this runs once per result entry.
+			// iswin 0 and 1 both count as a win; this runs only for the local player's entry.
+			if (gameResult[i].playerId != NetManager.Instance().userData.userid)
+			{
+				continue;
+			}
 			if (0 == gameResult[i].iswin || 1 == gameResult[i].iswin)
 			{
 				Cita_AudioManager.Instance.PlayGameOver("music_game_winner");		
