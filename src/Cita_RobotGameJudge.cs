@@ -399,7 +399,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 
         forPickCardList = GetRandomCardsFromTable(2);
         // A player who owns card 30 keeps both offered cards in hand. The same two ids stay in
-        // forPickCardList, and the pick that follows adds the chosen one to the hand again.
+        // forPickCardList, and the pick that follows adds nothing more to the hand or discard pile.
         if (GetPlayerDataByUserid(userid).buildCards.Contains(30))//石匠工艺坊
         {
             foreach (var cardId in forPickCardList)
@@ -419,9 +419,13 @@ public class Cita_RobotGameJudge : MonoBehaviour
     {
         Debug.Log("#### 玩家(" + userid + ")拿卡牌(" + cardid + ")完成 ####");
         
-		GetPlayerDataByUserid(userid).cards.Add(cardid);
+		bool keptBoth = GetPlayerDataByUserid(userid).buildCards.Contains(30); //石匠工艺坊
+		if ( ! keptBoth)
+		{
+			GetPlayerDataByUserid(userid).cards.Add(cardid);
+		}
 		// 将剩余发送的卡牌放入弃牌堆
-		if (forPickCardList != null)
+		if (forPickCardList != null && ! keptBoth)
 		{
 			foreach (var cardidAct in forPickCardList)
 			{
