@@ -42,6 +42,7 @@ public class CreateRoomDlg : MonoBehaviour
     private Sprite spriteSelectDot = null;
 
     private int roundTime = 45;
+    private int defaultRoundTime;
     private int maxMemberCount;
     private int[] memberCount = new int[2];
     private int gameMode;
@@ -65,6 +66,7 @@ public class CreateRoomDlg : MonoBehaviour
         gameModeNameList = new List<string>();
         gameModeList = new List<int>();
         CommonFunc.SetCreateRoomInfo(ref roundTime, ref memberCount, ref roundTimes, ref gameModeList, ref gameModeNameList);
+        defaultRoundTime = roundTime;
         normalColor = CommonFunc.HexToColor("004a69FF");
         selColor = CommonFunc.HexToColor("0cebbeFF");
 
@@ -89,6 +91,7 @@ public class CreateRoomDlg : MonoBehaviour
         gameMode = 0;
         teamMode = 0;
         maxMemberCount = memberCount[0];
+        roundTime = defaultRoundTime;
         minusHeight = 0;
         InitNumList();
         InitRoundTimeList();
@@ -183,11 +186,12 @@ public class CreateRoomDlg : MonoBehaviour
         for (int i = 0; i < infos.bountyInfoItemList.Count; i++)
         {
             // Items beyond the available children are dropped.
-            if (i >= goBountyMode.transform.childCount)
+            if (i >= goBountyMode.transform.childCount - 1)
             {
                 break;
             }
             child = goBountyMode.transform.GetChild(i);
+            child.gameObject.SetActive(true);
             BountyInfoItem item = infos.bountyInfoItemList[i];
             // A rate of 0 gets its own label instead of a per-point amount.
             if (item.rate == 0)
@@ -204,7 +208,7 @@ public class CreateRoomDlg : MonoBehaviour
         {
             goBountyMode.transform.GetChild(i).gameObject.SetActive(false);
         }
-        SetBountyBgHeight(Mathf.Min(goBountyMode.transform.childCount, infos.bountyInfoItemList.Count));
+        SetBountyBgHeight(Mathf.Min(goBountyMode.transform.childCount - 1, infos.bountyInfoItemList.Count));
     }
     private void InitCreateRoomCost()
     {
@@ -314,14 +318,14 @@ public class CreateRoomDlg : MonoBehaviour
             teamMode = index;
             if (index == 0)
             {
-                // Index 0 fixes the count at 2. Only options whose i + 2 lies within [min, max]
-                // are shown.
-                maxMemberCount = 2;
+                // Index 0 resets the count to the minimum. Only options whose label lies within
+                // [min, max] are shown.
+                maxMemberCount = memberCount[0];
                 for (int i = 0; i < goNum.transform.childCount - 1; i++)
                 {
                     child = goNum.transform.GetChild(i);
-                    child.gameObject.SetActive((i + 2 >= memberCount[0]) && (i + 2 <= memberCount[1]));
-                    ChangeBtnStatus(i + 2 == memberCount[0], child);
+                    child.gameObject.SetActive(memberCount[0] + i <= memberCount[1]);
+                    ChangeBtnStatus(i == 0, child);
                 }
             }
             else
