@@ -625,8 +625,9 @@ public class Dominion_Animation : MonoBehaviour
         // The hand root is looked up by the child name "HandCardRoot". Card codes are compared as
         // strings.
         Transform HandTrans = transform.Find("HandCardRoot");
-        foreach (Transform card in HandTrans)
+        for (int i = HandTrans.childCount - 1; i >= 0; i--)
         {
+            Transform card = HandTrans.GetChild(i);
             Dominion_Card child = card.GetChild(0).GetComponent<Dominion_Card>();
             if (cardCodes.Contains(child.cardBean.cardcode.ToString()))
             {
@@ -714,7 +715,7 @@ public class Dominion_Animation : MonoBehaviour
         int index = transHandRoot.childCount;
         if (index == 0)
         {
-            DaPaiCallback();
+            DaPaiCallback?.Invoke();
             return;
         }
         // Taking one off a stack splits off a new object, while a lone card is moved itself. The
@@ -722,7 +723,7 @@ public class Dominion_Animation : MonoBehaviour
         GameObject obj = GetHandCard(cardName, WarCardPosition.Shown);
         if (obj==null)
         {
-            DaPaiCallback();
+            DaPaiCallback?.Invoke();
             return;
         }
         Dominion_Card card1 = obj.transform.GetComponentInChildren<Dominion_Card>();
