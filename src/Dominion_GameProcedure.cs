@@ -212,6 +212,10 @@ public class Dominion_GameProcedure : MonoBehaviour {
 
                 // A spectator starts with the mic icon off. OnClick_Mic refuses to turn it on in
                 // this mode.
+                if (GVoiceController.Instance().GetMicStatus())
+                {
+                    GVoiceController.Instance().SwitchMic();
+                }
                 speakButton.GetComponent<Image>().sprite = sprSpeakOff;
                 speakButton.gameObject.SetActive(true);
                 louderButton.gameObject.SetActive(true);
