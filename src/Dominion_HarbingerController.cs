@@ -360,6 +360,9 @@ public class Dominion_HarbingerController : MonoBehaviour
         // and the existing ones slide to make room.
         List<Vector3> positions = anim.handCtrl.getPosition(curCount + 1, transform);
         this.positions = anim.GetDeltaPosition(transform, positions);
+        SetFitterPositions();
+        actuallyPositons.Clear();
+        actuallyPositons.AddRange(this.positions);
         var card = InstantiateCard(cardCode, WarCardPosition.Ready, anim.transReadyRoot, anim.transReadyRoot.position);
         harCards.Add(card);
 
@@ -390,7 +393,7 @@ public class Dominion_HarbingerController : MonoBehaviour
         {
             for (int i = 0; i < curCount; i++)
             {
-                transform.GetChild(i).DOMoveX(positions[i].x, 0.2f);
+                transform.GetChild(i).DOMoveX(this.positions[i].x, 0.2f);
             }
         }
     }
