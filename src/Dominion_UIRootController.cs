@@ -229,25 +229,24 @@ public class Dominion_UIRootController : MonoBehaviour {
             return;
         }
 
-        ChangeButtons(new Buttons[] { });
-
         // Sends the auto-play request once, from the first treasure card that has settled near its
         // slot. Cards 127 to 129 count as treasure here.
         int index = anim.transHandRoot.childCount;
         if (index <= 0) {
             return;
         }
-        anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
         for (int i = 0; i < index; i++)
         {
             Transform tfch = anim.transHandRoot.GetChild(i);
             Dominion_Card card = tfch.Find("front").GetComponent<Dominion_Card>();
             int cardCode = card.cardBean.cardcode;
             if (cardCode==127 || cardCode == 128 || cardCode == 129) {
-                // Compares squared distances from the origin, not the distance between the two
-                // points, so any card within 1 unit of squared magnitude counts as settled.
-                float toDistan = Mathf.Abs(Vector3.SqrMagnitude(card.transform.position) - Vector3.SqrMagnitude(handCtrl.Positions[i]));
+                // Compares the squared distance between the card and its slot, so a card within
+                // 1 unit of its slot counts as settled.
+                float toDistan = Vector3.SqrMagnitude(card.transform.position - handCtrl.Positions[i]);
                 if (toDistan < 1f) {
+                    ChangeButtons(new Buttons[] { });
+                    anim.handCtrl.HandCardStatus = HandCardStatus.OutTurn;
                     NetManager.Instance().netSendMsg.dominion.Send_ZiDongDaChuQianBi();
                     break;
                 }
@@ -346,7 +345,7 @@ public class Dominion_UIRootController : MonoBehaviour {
                     // Find returns null if no entry in sentryList has this card code, and the next
                     // line would then throw.
                     SentryCardBean selectedBean = Dominion_Data.Instance().sentryList.Find((tempBean) => {
-                        return tempBean.cardcode == cardScript.cardBean.cardcode;
+                        return tempBean.cardcode == cardScript.cardBean.cardcode && tempBean.action == 0;
                     });
                     selectedBean.action = 1;
                     count++;
