@@ -55,13 +55,13 @@ public class Duel_AnimGuideArrow : MonoBehaviour {
                 this.transform.Translate(Vector3.up * tempMoveDistance);
                 break;
             case Direction.Down:
-                this.transform.Translate(-Vector3.up * tempMoveDistance);
+                this.transform.Translate(Vector3.up * tempMoveDistance);
                 break;
             case Direction.Left:
-                this.transform.Translate(Vector3.left * tempMoveDistance);
+                this.transform.Translate(Vector3.up * tempMoveDistance);
                 break;
             case Direction.Right:
-                this.transform.Translate(-Vector3.left * tempMoveDistance);
+                this.transform.Translate(Vector3.up * tempMoveDistance);
                 break;
         }
     }
