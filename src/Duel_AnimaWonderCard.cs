@@ -41,11 +41,14 @@ public class Duel_AnimaWonderCard {
         Image imageCard = imageWonderCard.GetComponent<Image>();
 
 
-        // Only card numbers 1 to 12 get a sprite. Any other number returns before a tween starts,
-        // so play_num never reaches the length and the finish event never fires for that batch.
+        // Only card numbers 1 to 12 get a sprite. Any other number destroys its card and counts as
+        // finished without a tween, so the batch can still reach its finish event.
         if(cardNo > 0 && cardNo <= 12) { //如果正常的卡牌编号，显示
             imageCard.sprite = GameObject.Find("/Game").GetComponent<Duel_Game>().GetSpriteManager().GetSpriteWonderCard(cardNo);
         } else { //否则直接返回不显示
+            GameObject.Destroy(imageWonderCard);
+            play_num++;
+            PlayAnimFinish();
             return;
         }
 

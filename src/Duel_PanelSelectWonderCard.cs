@@ -261,13 +261,13 @@ public class Duel_PanelSelectWonderCard : MonoBehaviour {
                 endpos[i] = Duel_Game.Instance().GetPanelPlayerInfoById(confirmId).GetWonderCardPosition(index);
             }
         }
-        Duel_AnimaWonderCard.Instance().PlayerAnim(wonderNos, startpos, endpos);
-        // The handler is set after PlayerAnim starts; it must already be in place when the
-        // animation finishes or the update is lost.
+        // The handler is set before PlayerAnim starts, since a batch with no card to fly finishes
+        // at once.
         Duel_AnimaWonderCard.Instance().eventAnimFinish = () =>
         {
             Duel_Game.Instance().PlayAnimSelectedWondersFishedUpdateInfo(playerId, turn, confirmId, wonderNos);
         };
+        Duel_AnimaWonderCard.Instance().PlayerAnim(wonderNos, startpos, endpos);
     }
 
 
