@@ -323,7 +323,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue > curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == -0.4) ? 0.4f : (value - 0.2f);
+                        eItem.CenterOffSet = (Mathf.Abs(value + 0.4f) < 0.1f) ? 0.4f : (value - 0.2f);
                     }
                 }
                 else
@@ -331,7 +331,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue < curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == 0.4) ? (-0.4f) : (value + 0.2f);
+                        eItem.CenterOffSet = (Mathf.Abs(value - 0.4f) < 0.1f) ? (-0.4f) : (value + 0.2f);
                     }
                 }
             }
@@ -351,7 +351,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue > curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == -0.333f) ? 0.333f : (value - 0.333f);
+                        eItem.CenterOffSet = (Mathf.Abs(value + dFactor) < dFactor * 0.5f) ? dFactor : (value - dFactor);
                     }
                 }
                 else
@@ -359,7 +359,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue < curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == 0.333f) ? (-0.333f) : (value + 0.333f);
+                        eItem.CenterOffSet = (Mathf.Abs(value - dFactor) < dFactor * 0.5f) ? (-dFactor) : (value + dFactor);
                     }
                 }
             }
