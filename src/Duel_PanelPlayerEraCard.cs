@@ -63,11 +63,12 @@ public class Duel_PanelPlayerEraCard : MonoBehaviour
             Duel_HandEraCard duel_HandEraCard = transformColorHeaps[cardType - 1].GetChild(i).GetComponent<Duel_HandEraCard>();
             if (duel_HandEraCard.GetCardData().ID == cardNo)
             {
-                // Destroy only takes effect at the end of the frame, so the card stays a child
-                // during this call. The early return also skips Refresh_HandCard, so the heap is
-                // not laid out again.
-                Destroy(transformColorHeaps[cardType - 1].GetChild(i).gameObject);
-                return;
+                // Destroy only takes effect at the end of the frame, so the card is detached first
+                // and the heap is laid out again without it.
+                GameObject abandoned = transformColorHeaps[cardType - 1].GetChild(i).gameObject;
+                abandoned.transform.SetParent(null);
+                Destroy(abandoned);
+                break;
             }
         }
 
