@@ -371,6 +371,11 @@ public class EncyclopediaDlg : MonoBehaviour
             // 设置状态
             mLoadingTipStatus = LoadingTipStatus.None;
             // Even with no games the list keeps its two tip rows, so pull-to-refresh still works.
+            if (!m_view.mListViewInited)
+            {
+                m_view.InitListView(m_list.Count + 2, OnGetItemByIndex);
+                return;
+            }
             m_view.SetListItemCount(m_list.Count + 2, false);
             m_view.RefreshAllShownItem();
             return;
@@ -389,6 +394,10 @@ public class EncyclopediaDlg : MonoBehaviour
             canBeLoadMore = false;
             mIsWaittingRefreshData = false;
             OnDataSourceLoadMoreFinished();
+            if (!m_view.mListViewInited)
+            {
+                m_view.InitListView(m_list.Count + 2, OnGetItemByIndex);
+            }
             return;
         }
         // 非第一页页面可以加载
