@@ -55,9 +55,9 @@ public class EnhanceScrollView : MonoBehaviour {
 
     public void EnableDrag(bool isEnabled)
     {
-        if (!isEnabled && dragController != null)
+        if (dragController != null)
         {
-            dragController.enabled = false;
+            dragController.enabled = isEnabled;
         }
     }
 
@@ -262,17 +262,20 @@ public class EnhanceScrollView : MonoBehaviour {
                 Debug.Log(showActualId);
             }
 
-            //上下滑动两个距离后,substitudeitem会变化，移动到显示的距离（！！替换栏位两边的元素！！）, ;
-            int Index = showActualId + 2;
-            for (; Index > m_list.Count; Index -= m_list.Count)
+            if (showActualId != int.MaxValue)
             {
+                //上下滑动两个距离后,substitudeitem会变化，移动到显示的距离（！！替换栏位两边的元素！！）, ;
+                int Index = showActualId + 2;
+                for (; Index > m_list.Count; Index -= m_list.Count)
+                {
+                }
+                InitItem(orderOutSideNext, m_list[Index-1], showActualId, false);
+                Index = showActualId - 2;
+                for (; Index <= 0; Index += m_list.Count)
+                {
+                }
+                InitItem(orderOutSidePrev, m_list[Index-1], showActualId, true);
             }
-            InitItem(orderOutSideNext, m_list[Index-1], showActualId, false);
-            Index = showActualId - 2;
-            for (; Index <= 0; Index += m_list.Count)
-            {
-            }
-            InitItem(orderOutSidePrev, m_list[Index-1], showActualId, true);
         }
 
         for (int i = listSortedItems.Count - 1; i >= 0; i--)
