@@ -226,7 +226,7 @@ public class GVoiceController : MonoBehaviour
 
     /// <summary>
     /// Quitting while the join is still pending is deferred: nextEvent is marked RequestQuit and
-    /// honoured in the join callback.
+    /// honoured in the join callback. Quitting while a quit is pending drops a queued join.
     /// </summary>
     public void QuitRoom()
     {
@@ -251,14 +251,14 @@ public class GVoiceController : MonoBehaviour
         }
         else
         {
-            nextEvent.status = VoiceStatus.RequestQuit;
+            nextEvent.status = curEvent.status == VoiceStatus.RequestJoin ? VoiceStatus.RequestQuit : VoiceStatus.QuitComplete;
         }
     }
 
     /// <summary>
     /// On success a pending quit or room switch takes priority: the room is left right away and mic
-    /// and speaker are not opened. A failed join leaves curEvent at RequestJoin, so later JoinRoom
-    /// calls only queue.
+    /// and speaker are not opened. A failed join returns curEvent to QuitComplete and drops any
+    /// pending request.
     /// </summary>
     private void JoinRoomCompleteCallback(IGCloudVoice.GCloudVoiceCompleteCode code, string roomName, int memberID)
     {
@@ -312,12 +312,14 @@ public class GVoiceController : MonoBehaviour
             {
                 info = "网络欠佳，连接语音服务器出现错误";
             }
+            curEvent.status = VoiceStatus.QuitComplete;
+            nextEvent.status = VoiceStatus.QuitComplete;
             CommonFunc.ShowMessage(info, 0.0f);
         }
     }
 
     /// <summary>
-    /// A failed quit leaves curEvent at RequestQuit, so further JoinRoom calls only queue.
+    /// A failed quit also returns curEvent to QuitComplete and drops any pending request.
     /// </summary>
     private void QuitRoomCompleteCallback(IGCloudVoice.GCloudVoiceCompleteCode code, string roomName, int memberID)
     {
@@ -331,6 +333,11 @@ public class GVoiceController : MonoBehaviour
                 nextEvent.status = VoiceStatus.QuitComplete;
                 JoinRoom(nextEvent.roomName);
             }
+        }
+        else
+        {
+            curEvent.status = VoiceStatus.QuitComplete;
+            nextEvent.status = VoiceStatus.QuitComplete;
         }
     }
 
