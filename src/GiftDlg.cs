@@ -15,6 +15,9 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 	//房间成员下标
 	private int memberdata_index;
 
+	//房间成员用户ID
+	private int memberdata_userid;
+
 	//按钮下标
 	public int btn_click_index;
 
@@ -32,8 +35,9 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 	public void ShowDialogGift(int userid){
         this.gameObject.SetActive(true);
 
-        // The member's list position is stored, not the user id. Every handler re-checks it
-        // against the current list and does nothing if it no longer fits.
+        // The member's user id is stored. Every handler looks up the current list position from
+        // it and does nothing if it no longer fits.
+        memberdata_userid = userid;
         memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(userid);
 
         // The gift list is requested again on every open.
@@ -42,6 +46,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//查看该玩家信息
 	public void OnClick_Name(){
+		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 		//时间间隔控制
 		if(Time.realtimeSinceStartup - lastClickTime < 2.5f){
 			// A view within 2.5 s of the last successful view is refused. lastClickTime is set
@@ -75,6 +80,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//踢出玩家
 	public void OnClick_Kick(){
+		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//游戏中，不能踢人
 		if(CommonFunc.IsInGameScene()){
@@ -98,6 +104,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//添加好友
 	public void OnClick_AddFriend(){
+		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//获取成员信息列表
 		List<RoomMemberData> roomMemberDataList = NetManager.Instance().userData.roomMemberDataList;
@@ -119,6 +126,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//发送礼物
 	public void OnClick_SendGift(int index){
+		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		// Stored before validation. The Start…SendGiftAnim methods use it to find the start point
 		// "Gift{n}/Button{n}", e.g. 2 gives "Gift2/Button2".
@@ -148,6 +156,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//刷新界面
 	public void Refresh(){
+		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//获取成员信息列表
 		List<RoomMemberData> roomMemberDataList = NetManager.Instance().userData.roomMemberDataList;
