@@ -803,7 +803,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
         if (skillBoxOpen == true)
         {
             skillBoxOpen = false;
-            transform_skillBox.GetComponent<RectTransform>().offsetMin -= new Vector2(460, 0);
+            transform_skillBox.GetComponent<RectTransform>().offsetMin += new Vector2(460, 0);
         }
         CleanSkillBox();
 
