@@ -570,9 +570,8 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
             Gizmos_CardBean cardBean = cardBeans[i];
             if (cardBean == null)
             {
-                // Stops at the first null rather than skipping it, so every slot after an empty
-                // one also stays empty.
-                return;
+                // An empty slot is skipped, and the slots after it are still rebuilt.
+                continue;
             }
 
             switch (cardFrom)
