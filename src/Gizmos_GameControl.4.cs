@@ -691,7 +691,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 						playerBean.enableBuildSearchCardMinus1BallNum--;
 						num2--;
 					}
-					while (num2 > 0 && playerBean.enableBuildCard2Minus1BallNum > 0)
+					while (num2 > 0 && theCard.level == 2 && playerBean.enableBuildCard2Minus1BallNum > 0)
 					{
 						playerBean.enableBuildCard2Minus1BallNum--;
 						num2--;
