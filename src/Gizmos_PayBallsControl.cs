@@ -988,12 +988,13 @@ public class Gizmos_PayBallsControl : AlvaraBaseControl
     {
         theMaster.audioPlayer.playSound(theMaster.sound_btn);
 
-        // CloseView clears buildAction, so a selection made after closing builds nothing. This
-        // path does not call CloseView itself.
+        // CloseView clears buildAction, so a selection made after closing builds nothing. A
+        // selection builds and then closes the panel.
         if (buildAction != null)
         {
             CreatePayBalls(chooseViewBalls[index]);
             buildAction(payBallsList);
+            CloseView();
         }
 
         view_chooseBalls.SetActive(false);
