@@ -81,8 +81,8 @@ public class Gizmos_SearchCardsControl : MonoBehaviour
         float normalX = scrollRect.horizontalNormalizedPosition;
 
         // Step between card positions in normalized scroll units: childCount - 1 gaps, e.g. 5
-        // cards give 0.25 per card. With one card this divides by zero.
-        float normalOne = 1.0f / ( parentView.childCount +2- 3);
+        // cards give 0.25 per card. With one card the divisor is held at 1.
+        float normalOne = 1.0f / Mathf.Max(1, parentView.childCount +2- 3);
 
         // Rounds to the nearest card: 0.6 / 0.25 + 0.5 = 2.9, which truncates to index 2.
         int tempIndex = (int)(normalX / normalOne + 0.5f);
