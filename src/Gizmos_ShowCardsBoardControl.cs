@@ -57,9 +57,9 @@ public class Gizmos_ShowCardsBoardControl : MonoBehaviour
 
                 Btn_Build.gameObject.SetActive(true);
 
-                // With no normal build left the button keeps the false state CloseView left, even
-                // if a free level-1 build is available.
-                if (playerBean.enableBuildCardNum > 0)
+                // The button is evaluated when a normal build remains, or when only a free level-1
+                // build remains and the card is level 1.
+                if (playerBean.enableBuildCardNum > 0 || (playerBean.enableFreeBuildCard1Num > 0 && playerBean.wantCards[cardIndex].level == 1))
                 {
                     Gizmos_CardBean cardBean = playerBean.wantCards[cardIndex];
 
@@ -108,7 +108,12 @@ public class Gizmos_ShowCardsBoardControl : MonoBehaviour
                 tempIndex = 0;
             }
 
-            // With no reserved cards this clamps to -1 and the list read below fails.
+            // With no reserved cards there is nothing to snap to.
+            if (playerBean.wantCards.Count == 0)
+            {
+                return;
+            }
+
             if (tempIndex > playerBean.wantCards.Count - 1) 
             {
                 tempIndex = playerBean.wantCards.Count - 1;
@@ -143,10 +148,14 @@ public class Gizmos_ShowCardsBoardControl : MonoBehaviour
 				}
 			}
 
-            // When neither build applies the button keeps its previous state.
+            // When neither build applies the button is disabled.
             if (canHightBuild)
             {
                 Btn_Build.interactable = Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, cardBean, false, false);
+            }
+            else
+            {
+                Btn_Build.interactable = false;
             }
         }
     }
