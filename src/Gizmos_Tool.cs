@@ -153,7 +153,7 @@ public static class Gizmos_Tool {
 							ballList[remainIndexList[i]][0]=ballList[remainIndexList[i]][0]+2;
 						}
 						isResolve=false;
-						break;
+						continue;
 					}else{
 						// This colour has no balls, so a one-for-one card is sold from another
 						// colour that still has balls. That buys a two-for-one exchange that
@@ -213,12 +213,13 @@ public static class Gizmos_Tool {
 		remainIndexList2.Remove(payIndex);
 		//先计算用于支付的不同color的1变1数组
 		foreach(int remainIndex in remainIndexList2){
-			// canUseNum is set once per colour and is not reset, so after a card that takes two
-			// balls every later card of that colour also takes two.
+			// canUseNum is reset to 1 for each card, so only a card that takes two balls uses
+			// two.
 			int canUseNum=1;
 			for(int loopIndex=0,length1=array1List[remainIndex].Count;loopIndex<length1;loopIndex++){
 				if((ballList[remainIndex][0]+ballList[remainIndex][1])>0){
 					Gizmos_CardBean oldCard=array1List[remainIndex][0];
+					canUseNum=1;
 					//如果一消2并且剩余球数量不小于两个
 					if(oldCard.exchangeCardSkillBean.exchangeList[0].fromNum==2&&(ballList[remainIndex][0]+ballList[remainIndex][1])>1){
 						canUseNum=2;
