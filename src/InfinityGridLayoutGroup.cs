@@ -191,7 +191,7 @@ public class InfinityGridLayoutGroup : MonoBehaviour
     {
         // The integer part of the curve input is added back, so the curve only has to describe one
         // cycle while the positions keep advancing across cycles.
-        float result = (positionCurve.Evaluate(centerValue + offset) + (int)(centerValue + offset)) * TotalScrollPriceHeight;
+        float result = (positionCurve.Evaluate(centerValue + offset) + Mathf.FloorToInt(centerValue + offset)) * TotalScrollPriceHeight;
         return result;
     }
 
