@@ -197,6 +197,9 @@ public class InviteSubDlg : MonoBehaviour
     /// </summary>
     public void GangSDKGetFriendsSuccessCallback()
     {
+        // The reply can land after the user has switched to recent players; it is ignored then.
+        if (userType != (int)InviteType.kFriend)
+            return;
         List<FriendData.FriendBean> list = FriendData.Instance().FriendDefaultList;
         if (null != list && list.Count > 0)
         {
