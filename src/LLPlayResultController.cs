@@ -120,7 +120,7 @@ public class LLPlayResultController : MonoBehaviour
                 }
                 else
                 {
-                    if (isContainsToUserId)
+                    if (isContainsToUserId && data.Contains("tocardcode"))
                     {
                         int tocardcode = (int)data["tocardcode"];
                         resultPanel.Find("guessCode").GetComponent<Image>().sprite = GuardGuseeCodes[tocardcode - 1];
