@@ -42,9 +42,9 @@ public class LLPlayer : MonoBehaviour
             if (go == null)
             {
                 Debug.LogWarning("+++++ " + cardCode);
+                continue;
             }
-            // Instantiate is still called when the prefab lookup fails, right after the warning is
-            // logged.
+            // When the prefab lookup fails, the warning is logged and the card is skipped.
             GameObject playerCardGo = Instantiate<GameObject>(go);
             playerCardGo.name = prefabName;
             // Cards are turned 90 degrees about Y, edge-on, with the back shown, so opponents'
@@ -67,6 +67,7 @@ public class LLPlayer : MonoBehaviour
         GameObject playerCardGo = Instantiate<GameObject>(llGame.GetCardPrefab(cardCode));
         playerCardGo.name = prefabName;
         playerCardGo.transform.Rotate(0, 90, 0, Space.Self);
+        playerCardGo.transform.Find("ImageBack").gameObject.SetActive(true);
         playerCardGo.transform.SetParent(transform.Find("PlayerCard"), false);
     }
 
