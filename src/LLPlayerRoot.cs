@@ -1117,6 +1117,10 @@ public class LLPlayerRoot : MonoBehaviour
                 // refresh run there sees the card without the raised sort order.
                 DestroyImmediate(card.GetComponent<Canvas>());
             }
+            if (card.GetComponent<LayoutElement>() != null)
+            {
+                DestroyImmediate(card.GetComponent<LayoutElement>());
+            }
             if (card.GetComponent<BoxCollider2D>()) {
                 card.GetComponent<BoxCollider2D>().enabled = true;
             }
