@@ -92,12 +92,12 @@ public class LoudspeakerInGame : MonoBehaviour
     }
 
     /// <summary>
-    /// Child 0 is the template, so a count of 1 means no message is scrolling. Otherwise the new
-    /// one starts 20 after the right edge of the last one.
+    /// Child 0 is the template and the new item is already parented, so a count of 2 means no other
+    /// message is scrolling. Otherwise the new one starts 20 after the right edge of the last one.
     /// </summary>
     private float GetOffsetX()
     {
-        if (msgRoot.childCount == 1)
+        if (msgRoot.childCount == 2)
             return Screen.width * 0.5f;
         else
         {
