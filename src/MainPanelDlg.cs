@@ -49,7 +49,7 @@ public class MainPanelDlg : MonoBehaviour
 	{
 		// When the game is closed, the start page is forced to Encyclopedia before the child-count
 		// checks below, so the statics change even if Init then returns early.
-		if (!NetManager.Instance().systemConfigData.isOpenGame)
+		if (NetManager.Instance().systemConfigData != null && !NetManager.Instance().systemConfigData.isOpenGame)
 		{
 			startPage = MainPage.Encyclopedia;
 			shown = MainPage.Encyclopedia;
@@ -64,7 +64,7 @@ public class MainPanelDlg : MonoBehaviour
         if (BottomPanel.childCount != UpPanel.childCount)
             return;
 
-		if (!NetManager.Instance().systemConfigData.isOpenGame)
+		if (NetManager.Instance().systemConfigData != null && !NetManager.Instance().systemConfigData.isOpenGame)
 		{
 			HidePanel(MainPage.PK);
 		} else
