@@ -164,6 +164,7 @@ public class MainUI_PersonalDlg : ChangeAvatar
 				for (int i = Personal.childCount-1; i > 2; i--) {
 					UnityEngine.Object.Destroy (Personal.GetChild(i).gameObject);
 				}
+				Personal.GetChild (2).gameObject.SetActive (false);
 			}
 		}
 
