@@ -25,6 +25,7 @@ namespace Manila
 				return;
 			}
 			this.currentPosition = position;
+			selectedIndex = -1;
 			list.Clear();
 			list.AddRange(ships);
 			foreach(PirateBoardShip p in pirateBoardShip)
