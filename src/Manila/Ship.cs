@@ -191,6 +191,7 @@ namespace Manila
 
         public void OnMoveToChannelComplete()
         {
+            isMoveComplete = true;
             SetChannelLight(currentChannel, true);
             StopSound();
         }
