@@ -1195,6 +1195,10 @@ namespace MillionsOfDollars
             {
                 blockerRect.SetParent(this.transform, false);
             }
+            else
+            {
+                blockerRect.SetParent(parent, false);
+            }
             blocker.transform.SetAsLastSibling();
             blockerRect.anchorMin = Vector3.zero;
             blockerRect.anchorMax = Vector3.one;
