@@ -42,8 +42,8 @@ public class MrJack_ChessSelectEffect : MonoBehaviour
     {
         if (tw != null)
         {
-            // Only the fade-out tween is tracked in tw; the fade-in started inside OnComplete is
-            // not, so it may still run after disable.
+            // tw holds whichever fade (out or in) is currently running, so killing it stops the
+            // loop.
             tw.Kill(false);
             tw = null;
         }
@@ -53,6 +53,6 @@ public class MrJack_ChessSelectEffect : MonoBehaviour
 
     private void SlowBlink()
     {
-        tw = _effectImage.DOFade(0f, 1f).OnComplete(() => { _effectImage.DOFade(1f, 0.5f).OnComplete(SlowBlink); });
+        tw = _effectImage.DOFade(0f, 1f).OnComplete(() => { tw = _effectImage.DOFade(1f, 0.5f).OnComplete(SlowBlink); });
     }
 }
