@@ -23,6 +23,8 @@ public class MrJack_MessageBox : MonoBehaviour
     Vector3 _mainBoxPosition;
     //技能说明
     string _skillDetail;
+    //关闭动画进行中
+    bool _closing;
 
     //使用A*寻路（检测路径是否合法）
     public MrJack_HexAStar _hexAStar;
@@ -103,6 +105,8 @@ public class MrJack_MessageBox : MonoBehaviour
     /// </summary>
     public void ConfirmBtnClick()
     {
+        if (_closing) return;
+        _closing = true;
         MrJack_SoundManager.instance.PlayExfSound(MrJack_SoundType.btn_click);
         _showMainBoxBtn.transform.DOScale(new Vector3(0, 0, 0), 0.5f);
         // The follow-up runs in OnKill, so it happens when the tween completes or is killed early.
@@ -255,6 +259,8 @@ public class MrJack_MessageBox : MonoBehaviour
 
     public void CancelBtnClick()
     {
+        if (_closing) return;
+        _closing = true;
         MrJack_SoundManager.instance.PlayExfSound(MrJack_SoundType.btn_click);
         _showMainBoxBtn.transform.DOScale(new Vector3(0, 0, 0), 0.5f);
         _mainBox.DOScale(new Vector3(0, 0, 0), 0.5f).OnKill(() => { CancelBtnOnKill(); });
@@ -311,11 +317,11 @@ public class MrJack_MessageBox : MonoBehaviour
     private void ShowMainBoxBtnClick()
     {
         MrJack_SoundManager.instance.PlayExfSound(MrJack_SoundType.btn_click);
-        _showMainBoxBtn.gameObject.SetActive(false);
         // Only restores when the box is fully collapsed, so a click mid-animation does not fight a
         // running tween.
         if ((_mainBox.GetComponent<RectTransform>().localScale - Vector3.zero).sqrMagnitude < float.Epsilon)
         {
+            _showMainBoxBtn.gameObject.SetActive(false);
             _mainBox.DOScale(Vector3.one, 0.5f);
             _mainBox.DOLocalMove(_mainBoxPosition, 0.5f);
         }
