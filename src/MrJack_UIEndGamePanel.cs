@@ -181,7 +181,7 @@ public class MrJack_UIEndGamePanel : MonoBehaviour {
                 endPic = GameObject.Instantiate(MrJack_GameResourcesManager.Instance().GetEndGamePrefab("img_jack_arrested"));
                 endText = "杰克被成功逮捕，警探胜利！";
                 break;
-            // OffLine leaves endPic null, so the SetParent call below throws for this mode. Any
+            // OffLine leaves endPic null, so no result picture is shown for this mode. Any
             // unhandled EndMode does the same.
             case EndMode.OffLine:
                 break;
@@ -195,8 +195,10 @@ public class MrJack_UIEndGamePanel : MonoBehaviour {
                 }
                 break;
         }
-        endPic.transform.SetParent(endGame.transform, false);
-        endPic.transform.localScale = Vector3.one;
+        if (endPic != null) {
+            endPic.transform.SetParent(endGame.transform, false);
+            endPic.transform.localScale = Vector3.one;
+        }
 
         GameObject endGameText = GameObject.Instantiate(MrJack_GameResourcesManager.Instance().GetEndGamePrefab("EndText"));
         endGameText.transform.SetParent(endGame.transform, false);
