@@ -293,9 +293,9 @@ public class NetLoudspeaker
                 {
                     Transform trans = UIRootManager.Instance.transMainPanel.Find("UpPanel");
                     Transform encyclopedia = trans.Find("Encyclopedia");
-                    // Assumes the panel has an active NotificationAnimation child; a missing one
-                    // throws here.
-                    Transform Notification = encyclopedia.GetComponentInChildren<NotificationAnimation>().transform;
+                    // Assumes the panel has a NotificationAnimation child, active or not; a missing
+                    // one throws here.
+                    Transform Notification = encyclopedia.GetComponentInChildren<NotificationAnimation>(true).transform;
                     if (Notification.gameObject.activeInHierarchy)
                     {
                         NotificationAnimation noticeAni = Notification.GetComponent<NotificationAnimation>();
