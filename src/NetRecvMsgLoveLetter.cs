@@ -87,7 +87,10 @@ public class NetRecvMsgLoveLetter : NetRecvMsgBase
             case 1012: Recv_OVERTURN(msg, MessageEndCallback); break;
             // Game over takes no callback. It clears the queue and the flag itself, which drops
             // any messages still pending.
-            case 1099: Recv_GAMEOVER(msg); break;
+            case 1099:
+                if (msg.fromserver) { Recv_GAMEOVER(msg); }
+                else { MessageEndCallback(); }
+                break;
             // Unhandled codes still release the queue so that later messages run.
             default: MessageEndCallback(); break;
         }
