@@ -39,14 +39,15 @@ public class NetRecvMsgMillionsOfDollars : NetRecvMsgBase
         }
     }
     /// <summary>
-    /// A reconnect snapshot goes straight to RecoverData, bypassing the queue. RecoverData ends by
-    /// calling MessageEndCallback, which clears the busy flag and starts the next queued message
-    /// even though this one never went through ExecuteMessage.
+    /// A reconnect snapshot goes straight to RecoverData, bypassing the queue. Messages still
+    /// queued are dropped first, since the snapshot already holds their effect. RecoverData ends by
+    /// calling MessageEndCallback, which clears the busy flag.
     /// </summary>
     public override void DataSync(string message, MessageBaseBean msg, JsonData jsonData)
     {
         if (this.MODVoiceCtrl == null)
             MODVoiceCtrl = GameObject.Find("Canvas/GameRoot").GetComponent<MillionsOfDollars_GVoiceControl>();
+        messageQueue.Clear();
         RecoverData(msg, false);
     }
 
