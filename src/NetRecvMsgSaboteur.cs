@@ -134,6 +134,7 @@ public class NetRecvMsgSaboteur : NetRecvMsgBase
         {
             MessageBaseBean msg = messageQueue.Dequeue();
             ExecuteMessage(msg);
+            return;
         }
         // In the tutorial, the guide advances only once the queue has fully drained.
         if(messageQueue.Count == 0 && Saboteur_GameData.Instance().runMode == RunMode.Tutorial)
