@@ -65,14 +65,14 @@ public class NetSendMsgCarcassonne
             sd.score = CCS_Data.Instance().playerList[i].score;
             msgGameEnd.data.Add(sd);
 
-            // Only a strictly higher score resets the winner; any score not above the running
-            // high, including a lower one, is appended.
+            // Only a strictly higher score resets the winner; a score equal to the running
+            // high is appended as a co-winner.
             if (sd.score > highScoreNumber)
             {
                 highScoreNumber = sd.score;
                 winner = sd.userid.ToString();
             }
-            else
+            else if (sd.score == highScoreNumber)
             {
                 winner += "," + sd.userid;
             }
