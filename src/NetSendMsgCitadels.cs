@@ -73,8 +73,8 @@ public class NetSendMsgCitadels
 
     public void SendGameEnd(List<Cita_PlayerScores> playerScoresList)
     {
-        // The score list is converted into a JsonData array; the userid key is then set on it in
-        // SendRoomMessage.
+        // The score list is converted into a JsonData array; SendRoomMessage sends it without a
+        // userid key.
         JsonData sendbody = JsonMapper.ToObject(JsonMapper.ToJson(playerScoresList));
 
         int code = 125;
@@ -83,8 +83,8 @@ public class NetSendMsgCitadels
 
     private void SendRoomMessage(JsonData sendbody, int code)
     {
-        // userid is added as an integer, and only when positive.
-        if (sendbody != null && NetManager.Instance().userData.userid > 0)
+        // userid is added as an integer, and only when positive and the body is not an array.
+        if (sendbody != null && !sendbody.IsArray && NetManager.Instance().userData.userid > 0)
         {
             sendbody["userid"] = NetManager.Instance().userData.userid;
         }
