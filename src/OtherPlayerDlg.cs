@@ -135,12 +135,16 @@ public class OtherPlayerDlg : MonoBehaviour
         targetObj.tTitle.text = userData.title;
         targetObj.imageVIP.SetActive(userData.isvip);
 
-        // The title pieces are only hidden, never shown here; on reuse after an empty title they
-        // stay hidden.
+        // The title pieces are hidden for an empty title and shown otherwise.
         if (string.IsNullOrEmpty(userData.title))
         {
             targetObj.titleBg.SetActive(false);
             targetObj.tTitle.gameObject.SetActive(false);
+        }
+        else
+        {
+            targetObj.titleBg.SetActive(true);
+            targetObj.tTitle.gameObject.SetActive(true);
         }
     }
 
