@@ -54,7 +54,7 @@ public class PanelBidDirector : MonoBehaviour
     {
         AudioManager_Manila.Instance.PlayExfSound(MNL_MainGame.Instance().resourceRoot.clip_Btn_Click);
         // 如果降到最低值的时候 仍然点击按钮 就不执行下一层
-        if (price <= currentPrice)
+        if (price <= currentPrice + 1)
             return;
         price--;
         textPrice.text = price.ToString();

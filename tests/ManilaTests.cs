@@ -39,13 +39,10 @@ namespace Tests
                 game.Wait(1);
                 Assert.Equal("Alice", MNL_MainGame.players[0].nickname);
 
-                // the harbour master's bid opens at 11, goes down no lower than the 10 bid, and must beat it
+                // the harbour master's bid opens at 11 and goes down no lower, since it must beat the 10 bid
                 Call("/Game/panelBidDirector", "PanelBidDirector.OnClickDec");
                 Call("/Game/panelBidDirector", "PanelBidDirector.OnClickDec");
-                Assert.Equal("10", Text(game, "/Game/panelBidDirector/textPrice"));
-                Call("/Game/panelBidDirector", "PanelBidDirector.Confirm");
-                Assert.True(game.Find("/Game/panelBidDirector").activeSelf);
-                Call("/Game/panelBidDirector", "PanelBidDirector.OnClickInc");
+                Assert.Equal("11", Text(game, "/Game/panelBidDirector/textPrice"));
                 Call("/Game/panelBidDirector", "PanelBidDirector.Confirm");
                 game.Wait(2);
                 Assert.Equal("29", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
