@@ -65,9 +65,10 @@ public class PanelMortgageStock : MonoBehaviour {
 			textStockMortgageNum [index].text = mortgageNum [index] + "";
 			StockData stock = new StockData ();
 			stock.flag = index;
-			// num is the running count, so three clicks on one good add entries with num 1, 2 and
-			// 3, not one entry with 3.
+			// num is the running count, so any earlier entry for this good is replaced and three
+			// clicks leave one entry with 3.
 			stock.num = mortgageNum [index];
+			loanList.RemoveAll (s => s.flag == index);
 			loanList.Add(stock);
 		}
 	}
