@@ -321,7 +321,11 @@ public class RoomDlg : MonoBehaviour
     public void OnClick_Share()
     {
         AudioManager.Instance().PlayBtnClick();
-        // globalListener is only set in OnClick_Invite, so this needs that to have run first.
+        // globalListener is normally set in OnClick_Invite; look it up here if that has not run yet.
+        if (globalListener == null)
+        {
+            globalListener = GameObject.Find("GlobalListener").GetComponent<GlobalListener>();
+        }
         globalListener.ShareSDK_Invite(false);
     }
 
@@ -367,12 +371,16 @@ public class RoomDlg : MonoBehaviour
 
     /// <summary>
     /// Voice callback. It only changes activeSelf when the value actually differs, and it clears
-    /// the icon on any slot with no member or with a userid of 0 or less. It always searches the
-    /// top-level PlayerInfoRoot, even in team mode.
+    /// the icon on any slot with no member or with a userid of 0 or less. It searches the
+    /// top-level PlayerInfoRoot, or the nested one under Player2VS2Root in team mode.
     /// </summary>
     private void RefreshPlayIconVisible()
     {
         Transform playerRootT = transform.Find("PlayerInfoRoot");
+        if (NetManager.Instance().userData.curRoomData.teamMode != 0)
+        {
+            playerRootT = transform.Find("Player2VS2Root/PlayerInfoRoot");
+        }
         int count = playerRootT.childCount;
         Transform tempT = null;
         GameObject imageSpeakGo = null;
