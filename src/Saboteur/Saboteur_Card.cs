@@ -227,7 +227,7 @@ namespace Saboteur
                 if (isMatch)
                 {
 
-                    if (playerData[i].brokenToolList.FindIndex(predicate) != -1)
+                    if (playerData[i].brokenToolList != null && playerData[i].brokenToolList.FindIndex(predicate) != -1)
                     {
                         // For the double repair cards the player still has to choose which tool,
                         // so a choice window opens first.
@@ -244,7 +244,7 @@ namespace Saboteur
                 }
                 else
                 {
-                    if (playerData[i].brokenToolList.FindIndex(predicate) == -1)
+                    if (playerData[i].brokenToolList == null || playerData[i].brokenToolList.FindIndex(predicate) == -1)
                     {
                         Saboteur_GameRootControl.Instance().ShowAvaliablePlayer(i, SendBrokenTool);
                     }
@@ -278,7 +278,14 @@ namespace Saboteur
                 default:
                     break;
             }
-            SendAction(actionData);
+            if (Saboteur_GameData.Instance().runMode == RunMode.Tutorial)
+            {
+                Saboteur_GameGuide.Instance().actionFinishCallback(actionData);
+            }
+            else
+            {
+                SendAction(actionData);
+            }
         }
 
         private void ShowChooseRepair(int playerIndex)
