@@ -833,7 +833,7 @@ namespace Saboteur
                     else
                     {
                         UpdateCardStackCount();
-                        PeekSecondPerson(posIndex, callback);
+                        PeekSecondPerson(posIndex, null);
                         Debug.Log(string.Format("{0}号玩家偷看了{1}号位置的底牌", playerIndex, posIndex));
                         // Another player's peek does not reveal the card locally. Only a short
                         // pulse is shown over the cell.
