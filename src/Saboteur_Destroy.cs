@@ -48,9 +48,19 @@ public class Saboteur_Destroy : MonoBehaviour
 	{
 		if (material == null)
 		{
-			material = GetComponent<Image>().material;
+			Image image = GetComponent<Image>();
+			material = new Material(image.material);
+			image.material = material;
 			material.EnableKeyword("_BurnAmount");
 			material.SetFloat("_BurnAmount", 0);
+		}
+	}
+
+	private void OnDestroy()
+	{
+		if (material != null)
+		{
+			Destroy(material);
 		}
 	}
 }
