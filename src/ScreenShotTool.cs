@@ -6,6 +6,7 @@ using UnityEngine.UI;
 
 public class ScreenShotTool : MonoBehaviour
 {
+	private Texture2D lastTex;
 	void Start()
 	{
 
@@ -31,6 +32,7 @@ public class ScreenShotTool : MonoBehaviour
 		// Takes a 200x200 region at (200, 200), so the screen must be at least 400 pixels on each
 		// side.
 		img.sprite = Sprite.Create(tex, new Rect(200, 200, 200, 200), new Vector2(0.5f, 0.5f));
-		Destroy(tex);
+		if (lastTex != null) Destroy(lastTex);
+		lastTex = tex;
 	}
 }
