@@ -876,8 +876,8 @@ namespace Stones
                     // already in showCardsLayer.
                     cardObj.transform.SetAsLastSibling();
                     // Fortress markers on a card go into child 6, one child per entry in the
-                    // fortresses list. The color comes from the first player whose userid appears
-                    // in the list, so every marker on a card uses that one player's seat color.
+                    // fortresses list. Each marker takes the seat color of the player whose userid
+                    // is at that position in the list.
                     if (cb.fortresses.Count > 0)
                     {
                         GameObject ownPlayer = null;
@@ -908,6 +908,14 @@ namespace Stones
                         {
                             showCards[needShowCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(ii).gameObject.SetActive(true);
                             imgCpt2 = showCards[needShowCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(ii).GetComponent<Image>();
+                            foreach (GameObject player in players)
+                            {
+                                if (player.GetComponent<Player>().bean.userid == cb.fortresses[ii])
+                                {
+                                    ownPlayer = player;
+                                    break;
+                                }
+                            }
                             // Seats 0 to 3 map to yellow, green, blue and red forts. Other seat
                             // numbers leave the prefab sprite.
                             switch (ownPlayer.GetComponent<Player>().bean.seatnum)
