@@ -301,7 +301,7 @@ namespace Stones {
                     // Skill 3 halves the gold owed for this colour, rounded down: a card needing 7
                     // white, with 2 white cards owned and 1 white stone held, drops from 4 gold to
                     // floor((7-1-2)/2) = 2.
-                    gold1 = (int)Math.Floor((double)(card.bean.white - player.bean.stones.white - white) / 2); //金钻=（需要的奖励-手上宝石）除以2
+                    gold1 = (int)Math.Floor((double)gold1 / 2); //金钻=（需要的奖励-手上宝石）除以2
                 }
 
                 // In the east-card layout gold owed is not paid here. It is pooled into
@@ -333,7 +333,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.blue - player.bean.stones.blue - blue) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -362,7 +362,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.green - player.bean.stones.green - green) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -391,7 +391,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.red - player.bean.stones.red - red) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -421,7 +421,7 @@ namespace Stones {
 
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.brown - player.bean.stones.brown - brown) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -465,10 +465,10 @@ namespace Stones {
                     needChangeNum = gameExPandYellow;
                 }
 
-                // Gold left after every card is counted at two each. It is zero or negative when
-                // the cards cover it: 3 gold against 2 cards gives 3 - 4 = -1, so no stone is
-                // paid. 6 gold against 2 cards gives 2 gold stones.
-                int needChangeGold = expandYellow - gameExPandYellow * 2;
+                // Gold left after the used cards are counted at two each. It is zero or negative
+                // when the cards cover it: 3 gold with no gold held uses 2 cards, 3 - 4 = -1, so no
+                // stone is paid. 6 gold against 2 cards gives 2 gold stones.
+                int needChangeGold = expandYellow - needChangeNum * 2;
                 // The guard keeps RemoveRange within the list. With no gold cards, nothing is
                 // removed and everything owed falls to needChangeGold.
                 if (gameExPandYellow > 0 && gameExPandYellow >= needChangeNum)
@@ -878,9 +878,9 @@ namespace Stones {
                         }                        
                     } else if (cardScript.bean.id == (int)HeroCard.CitySmiter1 || cardScript.bean.id == (int)HeroCard.CitySmiter2) // 卡牌类 铁匠师  城池卡为5红7白，作用：除了红白色，其他任意色 大于5
                     {
-                        if (scorePass)
+                        if (scorePass && whitePass && redPass)
                         {
-                            if (playerWhite >= anyNum || playerBlue >= anyNum || playerGreen >= anyNum || playerRed >= anyNum || playerBrown >= anyNum)
+                            if (playerBlue >= anyNum || playerGreen >= anyNum || playerBrown >= anyNum)
                             {
                                 if (matchCity == null)
                                 {
