@@ -1139,13 +1139,13 @@ namespace Stones
         {
             Player player = thePlayer.GetComponent<Player>();
             // The target is the face-up card with the lowest stonesNeed(). The search starts from
-            // slot 0, and each visit calls GetComponent on myCard, so slot 0 must hold a card when
-            // this runs.
+            // slot 0, and an empty slot 0 is replaced by the first card found.
             GameObject myCard = showCards[0];
             foreach (GameObject aCard in showCards)
             {
                 if (aCard != null)
                 {
+                    if (myCard == null) myCard = aCard;
                     Card myCardScript = myCard.GetComponent<Card>();
                     Card aCardScript = aCard.GetComponent<Card>();
                     // Strictly greater, so on a tie the earlier card stays the target.
@@ -1160,7 +1160,9 @@ namespace Stones
             // when crediting collected gems; the loop cycles through them and wraps from 20 back
             // to 15, returning one gem of a colour per visit.
             int index = 15;
-            // Keeps paying until the total is at most 10. Each colour is only paid while the
+            bool ignoreCost = false;
+            bool paid = false;
+            // Keeps paying until the total is at most 10. Each colour is first only paid while the
             // player holds more of it than the target card costs, so the target card's cost is
             // protected first. Example: 12 gems, target needs white 3 and the player has white 5:
             // white gives one on the first pass, then blue and the others are tried before white
@@ -1172,33 +1174,38 @@ namespace Stones
                     case 15:
                         // The "> 0" check stops a colour going negative when the card needs none
                         // of it.
-                        if (player.bean.stones.white > cardScript.bean.white && player.bean.stones.white > 0)
+                        if ((player.bean.stones.white > cardScript.bean.white || ignoreCost) && player.bean.stones.white > 0)
                         {
                             PayStone(thePlayer, 15);
+                            paid = true;
                         }
                         break;
                     case 16:
-                        if (player.bean.stones.blue > cardScript.bean.blue && player.bean.stones.blue > 0)
+                        if ((player.bean.stones.blue > cardScript.bean.blue || ignoreCost) && player.bean.stones.blue > 0)
                         {
                             PayStone(thePlayer, 16);
+                            paid = true;
                         }
                         break;
                     case 17:
-                        if (player.bean.stones.green > cardScript.bean.green && player.bean.stones.green > 0)
+                        if ((player.bean.stones.green > cardScript.bean.green || ignoreCost) && player.bean.stones.green > 0)
                         {
                             PayStone(thePlayer, 17);
+                            paid = true;
                         }
                         break;
                     case 18:
-                        if (player.bean.stones.red > cardScript.bean.red && player.bean.stones.red > 0)
+                        if ((player.bean.stones.red > cardScript.bean.red || ignoreCost) && player.bean.stones.red > 0)
                         {
                             PayStone(thePlayer, 18);
+                            paid = true;
                         }
                         break;
                     case 19:
-                        if (player.bean.stones.brown > cardScript.bean.brown && player.bean.stones.brown > 0)
+                        if ((player.bean.stones.brown > cardScript.bean.brown || ignoreCost) && player.bean.stones.brown > 0)
                         {
                             PayStone(thePlayer, 19);
+                            paid = true;
                         }
                         break;
                     default:
@@ -1208,6 +1215,12 @@ namespace Stones
                 if (index == 20)
                 {
                     index = 15;
+                    if (!paid)
+                    {
+                        if (ignoreCost) break;
+                        ignoreCost = true;
+                    }
+                    paid = false;
                 }
             }
         }
