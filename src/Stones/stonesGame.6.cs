@@ -305,9 +305,9 @@ namespace Stones
 			// SetParent kept the world position. Recomputing the local position from it keeps the
 			// stone in place until the tween starts.
 			stone_back.transform.localPosition = this.stonesLayer.transform.InverseTransformPoint(stone_back.transform.position);
-			// Pile positions are local to this object, so they are turned into world space for
+			// Pile positions are local to the card group, so they are turned into world space for
 			// DOMove.
-			Tweener seq = stone_back.transform.DOMove(this.transform.TransformPoint(origin_parent_pos), AnimationTime);
+			Tweener seq = stone_back.transform.DOMove(origin_parent_trans.parent.TransformPoint(origin_parent_pos), AnimationTime);
 			seq.onComplete = () =>
 			{
 				AlvaraAudioPlayer cap = stone_back.GetComponent<AlvaraAudioPlayer>();
