@@ -846,7 +846,6 @@ public class Uno_GameController : MonoBehaviour
                     yield return waitDot5Second;
                     yield return waitDot2Second;
                 }
-                player.cardIDList.RemoveAt(player.cardIDList.Count - 1);
                 CastFromOtherPlayer(userid, cardID);
             }
             else {
