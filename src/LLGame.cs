@@ -279,6 +279,10 @@ public class LLGame : MonoBehaviour
                 LLData.Instance().nextwatchUserid = RMD.userid;
                 giveUpBtn.SetActive(false);
                 returnBtn.SetActive(true);
+                if (GVoiceController.Instance().GetMicStatus())
+                {
+                    GVoiceController.Instance().SwitchMic();
+                }
                 talkButton.GetComponent<Image>().sprite = sprSpeakOff;
                 talkButton.gameObject.SetActive(true);
                 loudButton.gameObject.SetActive(true);
