@@ -365,7 +365,7 @@ public class Gizmos_Master : AlvaraBaseMaster
                     num--;
                 }
             }
-            if (card.level == 2 || cardFrom > 4)
+            if (card.level == 2)
             {
                 while (num > 0 && playerBean.enableBuildCard2Minus1BallNum > 0)
                 {
