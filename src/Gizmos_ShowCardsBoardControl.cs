@@ -98,8 +98,9 @@ public class Gizmos_ShowCardsBoardControl : MonoBehaviour
         if (isMine)
         {
             float normalX = scrollRect.horizontalNormalizedPosition;
-            // Same snapping step as the search dialog: childCount - 1 gaps between cards.
-            float normalOne = 1.0f / ( parentView.childCount +2- 3);
+            // Same snapping step as the search dialog: childCount - 1 gaps between cards, held at 1
+            // with one card.
+            float normalOne = 1.0f / Mathf.Max(1, parentView.childCount +2- 3);
 
             int tempIndex = (int)(normalX / normalOne + 0.5f);
 
