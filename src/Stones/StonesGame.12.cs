@@ -525,8 +525,9 @@ namespace Stones
         }
 
         /// <summary>
-        /// Fortress markers are child 6 of a card, one per entry, seats 0 to 3 in yellow, green,
-        /// blue and red.
+        /// Fortress markers are child 6 of a card, one per entry, each in the seat colour of the
+        /// player whose userid is at that place in the list: seats 0 to 3 in yellow, green, blue
+        /// and red.
         /// </summary>
         void RefreshFortressMarks(Card card, int seatnum)
         {
@@ -536,7 +537,15 @@ namespace Stones
                 GameObject mark = marks.GetChild(i).gameObject;
                 mark.SetActive(i < card.bean.fortresses.Count);
                 Image img = mark.GetComponent<Image>();
-                switch (seatnum)
+                int seat = seatnum;
+                foreach (GameObject player in players)
+                {
+                    if (i < card.bean.fortresses.Count && player.GetComponent<Player>().bean.userid == card.bean.fortresses[i])
+                    {
+                        seat = player.GetComponent<Player>().bean.seatnum;
+                    }
+                }
+                switch (seat)
                 {
                     case 0:
                         img.sprite = fort_yellow;
