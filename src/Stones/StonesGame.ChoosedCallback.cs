@@ -8,14 +8,14 @@ namespace Stones
 {
     public partial class StonesGame:AlvaraGameControl
     {
-		private sealed partial class ub
+		private sealed partial class ChoosedClosure
 		{
 			/// <summary>
-			/// Passes thePlayer to dsu.playerChoosed.
+			/// Passes thePlayer to game.playerChoosed.
 			/// </summary>
-			internal void dtw()
+			internal void CallPlayerChoosed()
 			{
-				this.dtt.dsu.playerChoosed(this.dtt.thePlayer);
+				this.locals.game.playerChoosed(this.locals.thePlayer);
 			}
 		}
     }
