@@ -349,6 +349,11 @@ namespace Tests
                 Player.Commands.Click(Cards + "/RoleCardList/CardList/Miss_Stealthy/front");
                 game.Wait(1);
                 Assert.Single(Sent(game, sent, "player_choosed_card"), t => t.Contains("\\\"player_choosed_card\\\":6"));
+
+                // the opponent drops out (overtype 4): no result picture, the end panel still opens
+                Push(game, "{\"action\":\"game_end\",\"userid\":\"0\",\"winner\":0,\"overtype\":4,\"stand_" + me + "\":15}");
+                game.Wait(3);
+                Assert.Contains("EndText", Player.Commands.Show(Panel + "/PanelPopupWindow/UIEndGamePanel"));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace != null && e.StackTrace.Contains("MrJack"));
             }
         }
