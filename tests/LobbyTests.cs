@@ -209,6 +209,12 @@ namespace Tests
                 int room = AlicesRoom(game);
                 string me = "\"userid\":" + Me.userid;
 
+                // the share button offers the game's page to WeChat
+                cn.sharesdk.unity3d.ShareSDK.SharedContents.Clear();
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Share");
+                Assert.Equal("http://wd.boardgame-service.example/download", cn.sharesdk.unity3d.ShareSDK.SharedContents.Single().Value["url"]);
+                Assert.Contains("分享失败~！", InRoom.Message());
+
                 game.Server.Push(room, InRoom.Env(105, "{\"content\":\"\"}"));   // no text: nothing shown
                 game.Wait(0.3f);
                 Assert.DoesNotContain("messageBox [Text \"\"]", game.Run("show /Canvas"));
