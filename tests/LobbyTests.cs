@@ -175,6 +175,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheOwnerKicksThePlayerChosenThoughAnotherLeftMeanwhile()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Uno);
+                int room = InRoom.Create(game, 3);
+                int yi = game.Server.AddUser("yi", "pw", "乙").Id, bing = game.Server.AddUser("bing", "pw", "丙").Id;
+                GameServer.Room r = game.Server.GetRoom(room);
+                lock (game.Server.Sync)
+                    r.Members.AddRange(new[] { new GameServer.Member { UserId = yi, Nickname = "乙", Seat = 1 }, new GameServer.Member { UserId = bing, Nickname = "丙", Seat = 2 } });
+                Assert.True(InRoom.SeatPlayers(game, room, (InRoom.UserId, "甲"), (yi, "乙"), (bing, "丙")));
+
+                // the owner opens 丙's dialog; 乙 leaves before the kick
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.ShowDialogGift " + bing);
+                lock (game.Server.Sync) r.Members.RemoveAll(m => m.UserId == yi);
+                Assert.True(InRoom.SeatPlayers(game, room, (InRoom.UserId, "甲"), (bing, "丙")));
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_Kick");
+                Assert.True(InRoom.WaitFor(game, () => r.Find(bing) == null));
+            }
+        }
+
+        [Fact]
         public void APlayerWhoLeftARunningGameIsTakenBackIntoIt()
         {
             using (var game = new Game())
