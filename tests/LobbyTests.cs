@@ -312,6 +312,14 @@ namespace Tests
                 GameServer.Room room = game.Server.Rooms.Single();
                 Assert.Equal(new[] { 4, 1, 1, 120, 12 }, new[] { room.MaxNum, room.TeamMode, room.GameMode, room.Timeout, room.BountyId });
                 Assert.Contains("基础赏金：200；上限：2000；赔率：1分10金", game.Run("show /Canvas/Room"));
+
+                // back in the hall, the dialog opens on the game's default turn time again
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+                game.Run("type " + Create + "/ImageBG/subRoot/InputFieldRoomName 基础房");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                Assert.True(game.WaitFor(() => game.Server.Rooms.Any(r => r.Title == "基础房")));
+                Assert.Equal(45, game.Server.Rooms.Single().Timeout);
             }
         }
 
