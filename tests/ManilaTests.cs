@@ -162,8 +162,8 @@ namespace Tests
             {
                 var table = new Table(game, GameType.Manila, 3);
                 string players = string.Join(",", table.UserIds.Select((id, i) => "{\"userid\":" + id + ",\"seatnum\":" + i
-                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":2,\"loannum\":0,\"stocks\":" + Stocks(1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
-                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(2, 0, 3, 3) + "}");
+                    + ",\"money\":30,\"partnernum\":3,\"stocknum\":" + (i == 0 ? 3 : 2) + ",\"loannum\":0,\"stocks\":" + Stocks(i == 0 ? 2 : 1, 1, 0, 0) + ",\"initstocks\":[0,1]}"));
+                table.Push(7, "{\"playerlist\":[" + players + "],\"stocks\":" + Stocks(1, 0, 3, 3) + "}");
                 table.Push(14, "{\"seatnum\":1,\"goods\":[0,1,2]}");
                 table.Push(16, "{\"seatnum\":1,\"steps\":[3,3,3]}");
                 game.Wait(2);
@@ -179,21 +179,22 @@ namespace Tests
                 game.Wait(3);
                 Assert.Equal(5, MNL_MainGame.Instance().ships[0].GetCurrentChannel());
 
-                // a mortgage of nothing is refused; one share of jade is sent, the server's answer pays 12
+                // a mortgage of nothing is refused; two shares of jade go as one loan, the server's answer pays 24
                 Assert.False(game.Find("/Game/panelMortgageStock").activeSelf);
                 Call("/Game/panelMortgageHintMessage", "PanelMortgageHintMessage.Confirm");
                 Assert.True(game.Find("/Game/panelMortgageStock").activeSelf);
                 Call("/Game/panelMortgageStock", "PanelMortgageStock.Confirm");
                 Assert.True(game.Find("/Game/panelMortgageStock").activeSelf);
                 Call("/Game/panelMortgageStock", "PanelMortgageStock.OnClick", "0");
-                Assert.Equal("1", Text(game, "/Game/panelMortgageStock/textStockMortgageNum0"));
+                Call("/Game/panelMortgageStock", "PanelMortgageStock.OnClick", "0");
+                Assert.Equal("2", Text(game, "/Game/panelMortgageStock/textStockMortgageNum0"));
                 Call("/Game/panelMortgageStock", "PanelMortgageStock.Confirm");
                 Assert.False(game.Find("/Game/panelMortgageStock").activeSelf);
-                table.Push(21, "{\"userid\":" + table.UserIds[0] + ",\"seatnum\":0,\"money\":42,\"partnernum\":3,\"stocknum\":2,\"loannum\":1,\"stocks\":[{\"num\":1,\"flag\":0,\"loannum\":1,\"price\":0}]}");
-                Assert.Equal("42", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
-                Assert.Equal(1, MNL_MainGame.players[0].GetPlayerInfo().loannum);
-                Assert.Equal(new[] { "23 {\"position\":1,\"steps\":[2,0,0]", "20 {\"loans\":[{\"flag\":0,\"num\":1," },
-                    table.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(new[] { ",\"userid\"", "\"price\"" }, System.StringSplitOptions.None)[0]));
+                table.Push(21, "{\"userid\":" + table.UserIds[0] + ",\"seatnum\":0,\"money\":54,\"partnernum\":3,\"stocknum\":3,\"loannum\":2,\"stocks\":[{\"num\":2,\"flag\":0,\"loannum\":2,\"price\":0}]}");
+                Assert.Equal("54", Text(game, "/Canvas/PlayerInfo/player0/textGoldNum"));
+                Assert.Equal(2, MNL_MainGame.players[0].GetPlayerInfo().loannum);
+                Assert.Equal(new[] { "23 {\"position\":1,\"steps\":[2,0,0]", "20 {\"loans\":[{\"flag\":0,\"num\":2,\"price\":0,\"loannum\":0}]" },
+                    table.TakeSent().Where(m => (int)m["code"] != 119 && (int)m["code"] != (int)MessageCode.VoiceMemberIDChange).Select(m => (int)m["code"] + " " + ((string)m["body"]).Split(",\"userid\"")[0]));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
             }
         }
