@@ -276,6 +276,11 @@ namespace Tests
             {
                 game.WaitForScene("Login");
                 game.Run("call /Canvas/UIRoot/MainPanel MainPanelDlg.OnClick_BottomBtn 0");
+                // 重策 chosen before the list came: nothing; back to no limit, the list pages as usual
+                game.Run("call " + Encyclopedia + " EncyclopediaDlg.OnGameDifficultyValueChanged 4");
+                Says(game, "未检索到数据");
+                game.Wait(1);
+                game.Run("call " + Encyclopedia + " EncyclopediaDlg.OnGameDifficultyValueChanged 0");
                 game.Wait(2);
                 Assert.Equal(15, NetManager.Instance().userData.encyclopediaList.Count);
                 game.Run("click \"" + GameList + "/ItemPrefab1(Clone)/Button\"");
