@@ -420,9 +420,10 @@ namespace Tests
                 {
                     new Stones.CityCardBean { id = 11, score = 16, white = 4 },
                     new Stones.CityCardBean { id = 12, score = 16, blue = 4 },
-                    new Stones.CityCardBean { id = 13, score = 16, red = 5 },
+                    // the smith's city: 7 white, 5 red and 5 of a colour other than those
+                    new Stones.CityCardBean { id = (int)Stones.HeroCard.CitySmiter1, score = 16, white = 7, red = 5, any = 5 },
                 };
-                // the user at 16 points with 4 white and 4 blue cards: two cities are due, the red one not
+                // the user at 16 points with 5 white and 4 blue cards: two cities are due, the smith's not
                 var sync = new Stones.SynData
                 {
                     game = table, userid = users[0], action = 8, timeout = 60, firstseat = 0,
@@ -430,7 +431,7 @@ namespace Tests
                     players = Enumerable.Range(0, 2).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat }).ToList(),
                 };
                 sync.players[0].score = 16;
-                sync.players[0].white = new[] { 20, 25, 30, 35 }.Select(i => data.level1CardDatas[i]).ToList();
+                sync.players[0].white = new[] { 15, 20, 25, 30, 35 }.Select(i => data.level1CardDatas[i]).ToList();
                 sync.players[0].blue = new[] { 21, 26, 31, 36 }.Select(i => data.level1CardDatas[i]).ToList();
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
                 Assert.True(InRoom.WaitFor(game, () => Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.CityCard>().Length == 3, 10));
@@ -440,7 +441,7 @@ namespace Tests
                 Assert.True(InRoom.WaitFor(game, () => State(control) == "ChooseNoble", 10), State(control));
                 var offered = control.view_chooseNoble.GetComponentsInChildren<Stones.CityCard>();
                 Assert.Equal(new[] { 11, 12 }, offered.Select(c => c.bean.id).OrderBy(i => i));
-                // the red city is not due: its click does nothing
+                // the smith's city is not due: its click does nothing
                 var notDue = Player.Commands.Find("/Canvas/Root/stonesLayer").GetComponentsInChildren<Stones.CityCard>().Single();
                 Player.Commands.Click(PathOf(notDue.gameObject));
                 Assert.Equal("ChooseNoble", State(control));
