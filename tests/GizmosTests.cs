@@ -134,6 +134,32 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void OneYellowBallDoubledTwiceAndConvertedMakesACardOfThreeBlackBuildable()
+        {
+            using (var game = new Game())
+            {
+                InRoom.EnterHall(game, GameType.Gizmos, "gizmo", "Gizmo");
+                Player.Commands.Call("/Canvas/Hall", "HallDlg.OnClick_AIGame");
+                game.Wait(4);
+                var gc = game.Find("/Root").GetComponent<Gizmos_GameControl>();
+                WaitForMyTurn(game, gc);
+                // the user's converters: two yellow for two of any (50), one yellow for one (9), and two yellow doublers (42, 45)
+                var datas = new Gizmos_Datas();
+                Gizmos_PlayerBean me = gc.playerControls[gc.meSeat].playerBean;
+                foreach (var card in new[] { datas.cards2[13], datas.cards1[8], datas.cards2[5], datas.cards2[8] }) me.BuildACard(card);
+                me.black = me.blue = me.red = 0;
+                me.yellow = 1;
+
+                // a card of three black in the row: the yellow ball doubled twice pays it
+                var shown = Card(gc, 2, 0);
+                shown.cardBean = datas.cards2[0];
+                shown.Btn_Click();
+                Assert.True(gc.chooseCardControl.gameObject.activeSelf);
+                Assert.True(gc.chooseCardControl.Btn_Build.interactable);
+            }
+        }
+
         const string RoomList = "/Canvas/Hall/ScrollView/m_Content";
 
         static string Push(int code, object body) =>
