@@ -241,19 +241,19 @@ namespace Stones
                         Stone stoneScript = mySn.GetComponent<Stone>();
                         switch (stoneScript.index)
                         {
-                            case 15:
+                            case (int)Colours.White:
                                 playerScript.bean.stones.white++;
                                 break;
-                            case 16:
+                            case (int)Colours.Blue:
                                 playerScript.bean.stones.blue++;
                                 break;
-                            case 17:
+                            case (int)Colours.Green:
                                 playerScript.bean.stones.green++;
                                 break;
-                            case 18:
+                            case (int)Colours.Red:
                                 playerScript.bean.stones.red++;
                                 break;
-                            case 19:
+                            case (int)Colours.Brown:
                                 playerScript.bean.stones.brown++;
                                 break;
                             default:
@@ -1159,7 +1159,7 @@ namespace Stones
             // Gem slot indices 15..19 map to white, blue, green, red, brown, the same mapping used
             // when crediting collected gems; the loop cycles through them and wraps from 20 back
             // to 15, returning one gem of a colour per visit.
-            int index = 15;
+            int index = (int)Colours.White;
             bool ignoreCost = false;
             bool paid = false;
             // Keeps paying until the total is at most 10. Each colour is first only paid while the
@@ -1171,40 +1171,40 @@ namespace Stones
             {
                 switch (index)
                 {
-                    case 15:
+                    case (int)Colours.White:
                         // The "> 0" check stops a colour going negative when the card needs none
                         // of it.
                         if ((player.bean.stones.white > cardScript.bean.white || ignoreCost) && player.bean.stones.white > 0)
                         {
-                            PayStone(thePlayer, 15);
+                            PayStone(thePlayer, (int)Colours.White);
                             paid = true;
                         }
                         break;
-                    case 16:
+                    case (int)Colours.Blue:
                         if ((player.bean.stones.blue > cardScript.bean.blue || ignoreCost) && player.bean.stones.blue > 0)
                         {
-                            PayStone(thePlayer, 16);
+                            PayStone(thePlayer, (int)Colours.Blue);
                             paid = true;
                         }
                         break;
-                    case 17:
+                    case (int)Colours.Green:
                         if ((player.bean.stones.green > cardScript.bean.green || ignoreCost) && player.bean.stones.green > 0)
                         {
-                            PayStone(thePlayer, 17);
+                            PayStone(thePlayer, (int)Colours.Green);
                             paid = true;
                         }
                         break;
-                    case 18:
+                    case (int)Colours.Red:
                         if ((player.bean.stones.red > cardScript.bean.red || ignoreCost) && player.bean.stones.red > 0)
                         {
-                            PayStone(thePlayer, 18);
+                            PayStone(thePlayer, (int)Colours.Red);
                             paid = true;
                         }
                         break;
-                    case 19:
+                    case (int)Colours.Brown:
                         if ((player.bean.stones.brown > cardScript.bean.brown || ignoreCost) && player.bean.stones.brown > 0)
                         {
-                            PayStone(thePlayer, 19);
+                            PayStone(thePlayer, (int)Colours.Brown);
                             paid = true;
                         }
                         break;
@@ -1212,9 +1212,9 @@ namespace Stones
                         break;
                 }
                 index++;
-                if (index == 20)
+                if (index == (int)Colours.Gold)
                 {
-                    index = 15;
+                    index = (int)Colours.White;
                     if (!paid)
                     {
                         if (ignoreCost) break;

@@ -285,27 +285,27 @@ namespace Stones
                                         int num1 = cResult.white;
                                         for (int i = 0; i < num1; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                         }
                                         num1 = cResult.blue;
                                         for (int i = 0; i < num1; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                         }
                                         num1 = cResult.green;
                                         for (int i = 0; i < num1; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                         }
                                         num1 = cResult.red;
                                         for (int i = 0; i < num1; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                         }
                                         num1 = cResult.brown;
                                         for (int i = 0; i < num1; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                         }
                                         theStoneSe1.onComplete = () =>
                                         {
@@ -321,27 +321,27 @@ namespace Stones
                                     int num1 = cResult.white;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
                                     num1 = cResult.blue;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
                                     num1 = cResult.green;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
                                     num1 = cResult.red;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
                                     num1 = cResult.brown;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
@@ -367,7 +367,7 @@ namespace Stones
                                         // only when gold is above 0.
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder.onComplete = () =>
                                         {
@@ -384,7 +384,7 @@ namespace Stones
                                     Tweener tweenOrder = playerChooseCard(thePlayer, cResult.cardid);
                                     if (cResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int)Colours.Gold);
                                     }
                                     tweenOrder.onComplete = () =>
                                     {
@@ -529,32 +529,32 @@ namespace Stones
                                 int num2 = cResult.white;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 15);
+                                    PayStone(thePlayer, (int)Colours.White);
                                 }
                                 num2 = cResult.blue;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 16);
+                                    PayStone(thePlayer, (int)Colours.Blue);
                                 }
                                 num2 = cResult.green;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 17);
+                                    PayStone(thePlayer, (int)Colours.Green);
                                 }
                                 num2 = cResult.red;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 18);
+                                    PayStone(thePlayer, (int)Colours.Red);
                                 }
                                 num2 = cResult.brown;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 19);
+                                    PayStone(thePlayer, (int)Colours.Brown);
                                 }
                                 num2 = cResult.gold;
                                 for (int i = 0; i < num2; i++)
                                 {
-                                    PayStone(thePlayer, 20);
+                                    PayStone(thePlayer, (int)Colours.Gold);
                                 }
 
                                 InvokeCompleteMessage(1f);
@@ -582,7 +582,7 @@ namespace Stones
                                         Sequence tweenOrder3 = PlayerOrderInCards(thePlayer, cResult.cardid);
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder3.onComplete = () =>
                                        {
@@ -599,7 +599,7 @@ namespace Stones
                                     Sequence tweenOrder3 = PlayerOrderInCards(thePlayer, cResult.cardid);
                                     if (cResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int)Colours.Gold);
                                     }
                                     tweenOrder3.onComplete = () =>
                                     {
@@ -707,27 +707,27 @@ namespace Stones
                                             int num1 = cResult.white;
                                             for (int i = 0; i < num1; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                             }
                                             num1 = cResult.blue;
                                             for (int i = 0; i < num1; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                             }
                                             num1 = cResult.green;
                                             for (int i = 0; i < num1; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                             }
                                             num1 = cResult.red;
                                             for (int i = 0; i < num1; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                             }
                                             num1 = cResult.brown;
                                             for (int i = 0; i < num1; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                             }
                                             theStoneSe1.onComplete = () =>
                                             {
@@ -744,27 +744,27 @@ namespace Stones
                                     int num1 = cResult.white;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
                                     num1 = cResult.blue;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
                                     num1 = cResult.green;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
                                     num1 = cResult.red;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
                                     num1 = cResult.brown;
                                     for (int i = 0; i < num1; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
@@ -838,7 +838,7 @@ namespace Stones
                                             Sequence tweenOrder3 = PlayerOrderInEastCards(thePlayer, cResult.cardid);
                                             if (cResult.gold > 0)
                                             {
-                                                playerChooseStone(thePlayer, 20);
+                                                playerChooseStone(thePlayer, (int)Colours.Gold);
                                             }
                                             tweenOrder3.onComplete = () =>
                                             {
@@ -855,7 +855,7 @@ namespace Stones
                                         Sequence tweenOrder3 = PlayerOrderInEastCards(thePlayer, cResult.cardid);
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder3.onComplete = () =>
                                         {
@@ -1075,12 +1075,12 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(15);
-                    showStonesNum(16);
-                    showStonesNum(17);
-                    showStonesNum(18);
-                    showStonesNum(19);
-                    showStonesNum(20);
+                    showStonesNum((int)Colours.White);
+                    showStonesNum((int)Colours.Blue);
+                    showStonesNum((int)Colours.Green);
+                    showStonesNum((int)Colours.Red);
+                    showStonesNum((int)Colours.Brown);
+                    showStonesNum((int)Colours.Gold);
                 }            
 
                 index_turn = synData.player.seatnum;

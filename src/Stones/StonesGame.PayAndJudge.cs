@@ -221,19 +221,19 @@ namespace Stones {
                     Stone stoneScript = stone.GetComponent<Stone>();
                     switch (stoneScript.index)
                     {
-                        case 15:
+                        case (int)Colours.White:
                             white += 1;
                             break;
-                        case 16:
+                        case (int)Colours.Blue:
                             blue += 1;
                             break;
-                        case 17:
+                        case (int)Colours.Green:
                             green += 1;
                             break;
-                        case 18:
+                        case (int)Colours.Red:
                             red += 1;
                             break;
-                        case 19:
+                        case (int)Colours.Brown:
                             brown += 1;
                             break;
                     }
@@ -536,7 +536,7 @@ namespace Stones {
                     {
                         showStonesNum(21);
                     } else {
-                        showStonesNum(15);
+                        showStonesNum((int)Colours.White);
                     }
                     break;
                 case (int)Colours.Blue:
@@ -548,7 +548,7 @@ namespace Stones {
                     {
                         showStonesNum(22);
                     } else {
-                        showStonesNum(16);
+                        showStonesNum((int)Colours.Blue);
                     }
                     break;
                 case (int)Colours.Green:
@@ -560,7 +560,7 @@ namespace Stones {
                     {
                         showStonesNum(23);
                     } else {
-                        showStonesNum(17);
+                        showStonesNum((int)Colours.Green);
                     }
                     break;
                 case (int)Colours.Red:
@@ -572,7 +572,7 @@ namespace Stones {
                     {
                         showStonesNum(24);
                     } else {
-                        showStonesNum(18);
+                        showStonesNum((int)Colours.Red);
                     }
                     break;
                 case (int)Colours.Brown:
@@ -584,7 +584,7 @@ namespace Stones {
                     {
                         showStonesNum(25);
                     } else {
-                        showStonesNum(19);
+                        showStonesNum((int)Colours.Brown);
                     }
                     break;
                 case (int)Colours.Gold:
@@ -596,7 +596,7 @@ namespace Stones {
                     {
                         showStonesNum(26);
                     } else {
-                        showStonesNum(20);
+                        showStonesNum((int)Colours.Gold);
                     }
                     break;
                 default:

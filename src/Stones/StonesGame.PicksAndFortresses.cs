@@ -19,17 +19,17 @@ namespace Stones
         {
             switch (theIndex)
             {
-                case 15:
+                case (int)Colours.White:
                     return whiteStones;
-                case 16:
+                case (int)Colours.Blue:
                     return blueStones;
-                case 17:
+                case (int)Colours.Green:
                     return greenStones;
-                case 18:
+                case (int)Colours.Red:
                     return redStones;
-                case 19:
+                case (int)Colours.Brown:
                     return brownStones;
-                case 20:
+                case (int)Colours.Gold:
                     return goldStones;
             }
             return null;
@@ -53,7 +53,7 @@ namespace Stones
             stoneScript.choosed = true;
             Transform stonesSetTransform = thePlayer.transform.GetChild(1);
             Transform posTrans;
-            if (theIndex == 20)
+            if (theIndex == (int)Colours.Gold)
             {
                 actionBean.stone_gold = stone;
                 posTrans = stonesSetTransform.GetChild(0);
@@ -86,7 +86,7 @@ namespace Stones
         bool JudgeStone(GameObject thePlayer, int theIndex)
         {
             List<GameObject> pile = GetStonePile(theIndex);
-            if (pile == null || theIndex == 20 || pile.Count == 0)
+            if (pile == null || theIndex == (int)Colours.Gold || pile.Count == 0)
             {
                 return false;
             }
@@ -124,7 +124,7 @@ namespace Stones
         /// </summary>
         bool JudgeHaveStones()
         {
-            for (int i = 15; i < 20; i++)
+            for (int i = (int)Colours.White; i < (int)Colours.Gold; i++)
             {
                 if (JudgeStone(me, i))
                 {
@@ -149,22 +149,22 @@ namespace Stones
             int have = 0;
             switch (theIndex)
             {
-                case 15:
+                case (int)Colours.White:
                     have = stones.white;
                     break;
-                case 16:
+                case (int)Colours.Blue:
                     have = stones.blue;
                     break;
-                case 17:
+                case (int)Colours.Green:
                     have = stones.green;
                     break;
-                case 18:
+                case (int)Colours.Red:
                     have = stones.red;
                     break;
-                case 19:
+                case (int)Colours.Brown:
                     have = stones.brown;
                     break;
-                case 20:
+                case (int)Colours.Gold:
                     have = stones.gold;
                     break;
             }
@@ -208,22 +208,22 @@ namespace Stones
                 {
                     switch (stone.GetComponent<Stone>().index)
                     {
-                        case 15:
+                        case (int)Colours.White:
                             result.white += 1;
                             break;
-                        case 16:
+                        case (int)Colours.Blue:
                             result.blue += 1;
                             break;
-                        case 17:
+                        case (int)Colours.Green:
                             result.green += 1;
                             break;
-                        case 18:
+                        case (int)Colours.Red:
                             result.red += 1;
                             break;
-                        case 19:
+                        case (int)Colours.Brown:
                             result.brown += 1;
                             break;
-                        case 20:
+                        case (int)Colours.Gold:
                             result.gold += 1;
                             break;
                     }
@@ -599,19 +599,19 @@ namespace Stones
             {
                 switch (stone.GetComponent<Stone>().index)
                 {
-                    case 15:
+                    case (int)Colours.White:
                         result.white += 1;
                         break;
-                    case 16:
+                    case (int)Colours.Blue:
                         result.blue += 1;
                         break;
-                    case 17:
+                    case (int)Colours.Green:
                         result.green += 1;
                         break;
-                    case 18:
+                    case (int)Colours.Red:
                         result.red += 1;
                         break;
-                    case 19:
+                    case (int)Colours.Brown:
                         result.brown += 1;
                         break;
                 }

@@ -18,7 +18,7 @@ namespace Stones
 			{
 				// In the guide, only stones 15, 16 and 17, in step order, advance it; every other
 				// tap is dropped.
-				if (this.guidePageIndex == 1 && stoneScript.index == 15 + this.guidePageStep && this.guidePageStep < 3)
+				if (this.guidePageIndex == 1 && stoneScript.index == (int)Colours.White + this.guidePageStep && this.guidePageStep < 3)
 				{
 					this.StartNextGuideStep();
 				}
@@ -33,7 +33,7 @@ namespace Stones
 			}
 			UserActionBean actionBean = this.me.GetComponent<Player>().actionBean;
 			//收回黄金宝石
-			if (stoneScript.index == 20)
+			if (stoneScript.index == (int)Colours.Gold)
 			{
 				// The gold stone goes back only if it is the one this player holds, and the chosen
 				// card goes back with it.
@@ -183,7 +183,7 @@ namespace Stones
 			stone_script.choosed = false;
 			// The gold stone is never in stones_click, so only ordinary stones are removed and
 			// repacked.
-			if (stone_script.index != 20)
+			if (stone_script.index != (int)Colours.Gold)
 			{
 				//删除此宝石
 				actionBean.stones_click.Remove(stone_back);
@@ -222,7 +222,7 @@ namespace Stones
 			Vector3 origin_parent_pos = origin_parent_trans.localPosition;
 			switch (stone_script.index)
 			{
-				case 15:
+				case (int)Colours.White:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos, this.whiteStones.Count);
 					this.whiteStones.Add(stone_back);
 					// Counter ids follow the same offset of six as the pile children.
@@ -232,10 +232,10 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(15);
+						showStonesNum((int)Colours.White);
 					}
 					break;
-				case 16:
+				case (int)Colours.Blue:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos,this.blueStones.Count);
 					this.blueStones.Add(stone_back);
 					if (this.needShowEastCard)
@@ -244,10 +244,10 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(16);
+						showStonesNum((int)Colours.Blue);
 					}
 					break;
-				case 17:
+				case (int)Colours.Green:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos, this.greenStones.Count);
 					this.greenStones.Add(stone_back);
 					if (this.needShowEastCard)
@@ -256,10 +256,10 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(17);
+						showStonesNum((int)Colours.Green);
 					}
 					break;
-				case 18:
+				case (int)Colours.Red:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos, this.redStones.Count);
 					this.redStones.Add(stone_back);
 					if (this.needShowEastCard)
@@ -268,10 +268,10 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(18);
+						showStonesNum((int)Colours.Red);
 					}
 					break;
-				case 19:
+				case (int)Colours.Brown:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos, this.brownStones.Count);
 					this.brownStones.Add(stone_back);
 					if (this.needShowEastCard)
@@ -280,10 +280,10 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(19);
+						showStonesNum((int)Colours.Brown);
 					}
 					break;
-				case 20:
+				case (int)Colours.Gold:
 					origin_parent_pos = ChangeStonePosition(origin_parent_pos, this.goldStones.Count);
 					actionBean.stone_gold = null;
 					this.goldStones.Add(stone_back);
@@ -293,7 +293,7 @@ namespace Stones
 					}
 					else
 					{
-						showStonesNum(20);
+						showStonesNum((int)Colours.Gold);
 					}
 					break;
 				default:
@@ -314,7 +314,7 @@ namespace Stones
 				cap.playSound(cap.sounds[1]);
 			};
 			//隐藏选择框
-			if (stone_script.index != 20 && actionBean.stones_click.Count == 0)
+			if (stone_script.index != (int)Colours.Gold && actionBean.stones_click.Count == 0)
 			{
 				CloseChooseBox(me);
 			}
@@ -427,7 +427,7 @@ namespace Stones
 								actionBean.isWanted = true;
 								if (this.goldStones.Count > 0)
 								{
-									playerChooseStone(me, 20);
+									playerChooseStone(me, (int)Colours.Gold);
 								}
 							};
 						}
@@ -441,7 +441,7 @@ namespace Stones
 							actionBean.isWanted = true;
 							if (this.goldStones.Count > 0)
 							{
-								playerChooseStone(me, 20);
+								playerChooseStone(me, (int)Colours.Gold);
 							}	
 						}
 					}
@@ -548,7 +548,7 @@ namespace Stones
 								}
 								if (this.goldStones.Count > 0)
 								{
-									playerChooseStone(me, 20);
+									playerChooseStone(me, (int)Colours.Gold);
 								}
 							};
 						}
@@ -574,7 +574,7 @@ namespace Stones
 							}
 							if (this.goldStones.Count > 0)
 							{
-								playerChooseStone(me, 20);
+								playerChooseStone(me, (int)Colours.Gold);
 							}
 						}
 					}

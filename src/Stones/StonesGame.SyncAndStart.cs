@@ -1014,42 +1014,42 @@ namespace Stones
             }
             // Stone box indices 15 to 20 go white, blue, green, red, brown, gold. clickStoneBox
             // tells boxes apart by this number.
-            stCpt.index = 15;
+            stCpt.index = (int)Colours.White;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_blue.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_blueEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 16;
+            stCpt.index = (int)Colours.Blue;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_green.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_greenEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 17;
+            stCpt.index = (int)Colours.Green;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_red.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_redEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 18;
+            stCpt.index = (int)Colours.Red;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_brown.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_brownEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 19;
+            stCpt.index = (int)Colours.Brown;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_gold.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_goldEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 20;
+            stCpt.index = (int)Colours.Gold;
             stCpt.clickCallBack = clickStoneBox;
         }
         /// <summary>

@@ -464,7 +464,7 @@ namespace Stones
                 Stone stone = obj.GetComponent<Stone>();
                 // The stone index matches the normal layout's anchor children (15 to 20), even
                 // when the east anchors (21 to 26) are used for placement.
-                stone.index = 15;
+                stone.index = (int)Colours.White;
                 stone.clickCallBack = clickStone;
 
                 DeleteStone deletestone = obj.transform.GetChild(0).GetComponent<DeleteStone>();
@@ -499,7 +499,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(15);
+                    showStonesNum((int)Colours.White);
                 }
             }
 
@@ -523,7 +523,7 @@ namespace Stones
                 img.sprite = blueStone;
 
                 Stone stone = obj.GetComponent<Stone>();
-                stone.index = 16;
+                stone.index = (int)Colours.Blue;
                 stone.clickCallBack = clickStone;
 
                 DeleteStone deletestone = obj.transform.GetChild(0).GetComponent<DeleteStone>();
@@ -551,7 +551,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(16);
+                    showStonesNum((int)Colours.Blue);
                 }
             }
 
@@ -574,7 +574,7 @@ namespace Stones
                 Image img = obj.GetComponent<Image>();
                 img.sprite = greenStone;
                 Stone stone = obj.GetComponent<Stone>();
-                stone.index = 17;
+                stone.index = (int)Colours.Green;
                 stone.clickCallBack = clickStone;
 
                 DeleteStone deletestone = obj.transform.GetChild(0).GetComponent<DeleteStone>();
@@ -602,7 +602,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(17);
+                    showStonesNum((int)Colours.Green);
                 }
             }
 
@@ -625,7 +625,7 @@ namespace Stones
                 Image img = obj.GetComponent<Image>();
                 img.sprite = redStone;
                 Stone stone = obj.GetComponent<Stone>();
-                stone.index = 18;
+                stone.index = (int)Colours.Red;
                 stone.clickCallBack = clickStone;
 
                 DeleteStone deletestone = obj.transform.GetChild(0).GetComponent<DeleteStone>();
@@ -653,7 +653,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(18);
+                    showStonesNum((int)Colours.Red);
                 }
             }
 
@@ -677,7 +677,7 @@ namespace Stones
                 img.sprite = brownStone;
 
                 Stone stone = obj.GetComponent<Stone>();
-                stone.index = 19;
+                stone.index = (int)Colours.Brown;
                 stone.clickCallBack = clickStone;
 
                 DeleteStone deletestone = obj.transform.GetChild(0).GetComponent<DeleteStone>();
@@ -705,7 +705,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(19);
+                    showStonesNum((int)Colours.Brown);
                 }
             }
 
@@ -729,7 +729,7 @@ namespace Stones
                 Image img = obj.GetComponent<Image>();
                 img.sprite = yellowStone;
                 Stone stone = obj.GetComponent<Stone>();
-                stone.index = 20;
+                stone.index = (int)Colours.Gold;
                 stone.clickCallBack = clickStone;
 
                 goldStones.Add(obj);
@@ -755,7 +755,7 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(20);
+                    showStonesNum((int)Colours.Gold);
                 }
             }
         }

@@ -276,7 +276,7 @@ namespace Stones
                                     // ends the turn.
                                     if(goldStones.Count > 0)
                                     {
-                                        playerChooseStone(player_turn,20);
+                                        playerChooseStone(player_turn,(int)Colours.Gold);
                                     }
                                     tw.onComplete = () =>
                                     {
@@ -299,29 +299,29 @@ namespace Stones
                             // First pass takes colours the target card still needs beyond what the
                             // player holds, in the order white, blue, green, red, brown. Stones 15
                             // to 19 pair with those colours, as the pile checks show.
-                            if(hasChoose < 3 && whiteStones.Count > 0 && playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn,15))
+                            if(hasChoose < 3 && whiteStones.Count > 0 && playerScript.bean.stones.white < cardScript.bean.white && JudgeStone(player_turn,(int)Colours.White))
                             {
-                                seq.Append(playerChooseStone(player_turn,15));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.White));
                                 hasChoose++;
                             }
-                            if(hasChoose < 3 && blueStones.Count > 0 && playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn,16))
+                            if(hasChoose < 3 && blueStones.Count > 0 && playerScript.bean.stones.blue < cardScript.bean.blue && JudgeStone(player_turn,(int)Colours.Blue))
                             {
-                                seq.Append(playerChooseStone(player_turn,16));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Blue));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && greenStones.Count > 0 && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn,17))
+                            if(hasChoose < 3 && greenStones.Count > 0 && playerScript.bean.stones.green < cardScript.bean.green && JudgeStone(player_turn,(int)Colours.Green))
                             {
-                                seq.Append(playerChooseStone(player_turn,17));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Green));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && redStones.Count > 0 && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn,18))
+                            if(hasChoose < 3 && redStones.Count > 0 && playerScript.bean.stones.red < cardScript.bean.red && JudgeStone(player_turn,(int)Colours.Red))
                             {
-                                seq.Append(playerChooseStone(player_turn,18));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Red));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && brownStones.Count > 0 && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn,19))
+                            if(hasChoose < 3 && brownStones.Count > 0 && playerScript.bean.stones.brown < cardScript.bean.brown && JudgeStone(player_turn,(int)Colours.Brown))
                             {
-                                seq.Append(playerChooseStone(player_turn,19));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Brown));
                                 hasChoose ++;
                             }
                             // Second pass tops up to 3 in the fixed order red, blue, brown, white,
@@ -329,29 +329,29 @@ namespace Stones
                             // a colour is taken twice depends only on JudgeStone and the pile
                             // count. Example: if only white is short, the picks are white, then
                             // red and blue.
-                            if(hasChoose < 3 && redStones.Count > 0 && JudgeStone(player_turn,18))
+                            if(hasChoose < 3 && redStones.Count > 0 && JudgeStone(player_turn,(int)Colours.Red))
                             {
-                                seq.Append(playerChooseStone(player_turn,18));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Red));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && blueStones.Count > 0 && JudgeStone(player_turn,16))
+                            if(hasChoose < 3 && blueStones.Count > 0 && JudgeStone(player_turn,(int)Colours.Blue))
                             {
-                                seq.Append(playerChooseStone(player_turn,16));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Blue));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && brownStones.Count > 0 && JudgeStone(player_turn,19))
+                            if(hasChoose < 3 && brownStones.Count > 0 && JudgeStone(player_turn,(int)Colours.Brown))
                             {
-                                seq.Append(playerChooseStone(player_turn,19));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Brown));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && whiteStones.Count > 0 && JudgeStone(player_turn,15))
+                            if(hasChoose < 3 && whiteStones.Count > 0 && JudgeStone(player_turn,(int)Colours.White))
                             {
-                                seq.Append(playerChooseStone(player_turn,15));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.White));
                                 hasChoose ++;
                             }
-                            if(hasChoose < 3 && greenStones.Count > 0 && JudgeStone(player_turn,17))
+                            if(hasChoose < 3 && greenStones.Count > 0 && JudgeStone(player_turn,(int)Colours.Green))
                             {
-                                seq.Append(playerChooseStone(player_turn,17));
+                                seq.Append(playerChooseStone(player_turn,(int)Colours.Green));
                                 hasChoose ++;
                             }
 

@@ -456,7 +456,7 @@ namespace Stones{
 			// Indices 21 to 26 are the same colours in the east layout, and the index doubles as
 			// the child index in cardGroup_east. Any other index does nothing.
 			switch(theIndex){
-			case 15:
+			case (int)Colours.White:
 				if (whiteStones.Count > 0) {
 					gameObject_whiteNum.SetActive (true);
 					icon = gameObject_whiteNum.GetComponent<Image> ();
@@ -520,7 +520,7 @@ namespace Stones{
 					cardGroup_east.transform.GetChild (21).GetChild (0).gameObject.SetActive (false);
 				}
 				break;
-			case 16:
+			case (int)Colours.Blue:
 				if (blueStones.Count > 0) {
 					gameObject_blueNum.SetActive (true);
 					icon = gameObject_blueNum.GetComponent<Image> ();
@@ -582,7 +582,7 @@ namespace Stones{
 					cardGroup_east.transform.GetChild (22).GetChild(0).gameObject.SetActive (false);
 				}
 				break;
-			case 17:
+			case (int)Colours.Green:
 				if (greenStones.Count > 0) {
 					gameObject_greenNum.SetActive (true);
 					icon = gameObject_greenNum.GetComponent<Image> ();
@@ -644,7 +644,7 @@ namespace Stones{
 					cardGroup_east.transform.GetChild (23).GetChild(0).gameObject.SetActive (false);
 				}
 				break;
-			case 18:
+			case (int)Colours.Red:
 				if (redStones.Count > 0) {
 					gameObject_redNum.SetActive (true);
 					icon = gameObject_redNum.GetComponent<Image> ();
@@ -706,7 +706,7 @@ namespace Stones{
 					cardGroup_east.transform.GetChild (24).GetChild(0).gameObject.SetActive (false);
 				}
 				break;
-			case 19:
+			case (int)Colours.Brown:
 				if (brownStones.Count > 0) {
 					gameObject_brownNum.SetActive (true);
 					icon = gameObject_brownNum.GetComponent<Image> ();
@@ -768,7 +768,7 @@ namespace Stones{
 					cardGroup_east.transform.GetChild (25).GetChild(0).gameObject.SetActive (false);
 				}
 				break;
-			case 20:
+			case (int)Colours.Gold:
 				if (goldStones.Count > 0) {
 					gameObject_goldNum.SetActive (true);
 					icon = gameObject_goldNum.GetComponent<Image> ();

@@ -565,12 +565,12 @@ namespace Stones
             initShowNobles();
             SynShowCards(obj.game.frontCard);
             // Indexes 15 to 20 refresh the counts of the six gem piles, one call each.
-            showStonesNum(15);
-            showStonesNum(16);
-            showStonesNum(17);
-            showStonesNum(18);
-            showStonesNum(19);
-            showStonesNum(20);
+            showStonesNum((int)Colours.White);
+            showStonesNum((int)Colours.Blue);
+            showStonesNum((int)Colours.Green);
+            showStonesNum((int)Colours.Red);
+            showStonesNum((int)Colours.Brown);
+            showStonesNum((int)Colours.Gold);
             ShowSelfStonesNum(false);
         }
 
