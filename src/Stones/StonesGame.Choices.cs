@@ -171,7 +171,7 @@ namespace Stones
                         }
                     }
                     //遍历所有卡片与颜色，判断需要配对颜色的卡片并贴图
-                    if (cardScript.bean.special == 1 || cardScript.bean.special == 3)
+                    if (cardScript.bean.special == (int)SpecialCardType.Special0 || cardScript.bean.special == (int)SpecialCardType.Special3)
                     {
                         pasteCard(thePlayer, actionBean.pasteColor, actionBean.card_click);
                     }
@@ -708,7 +708,7 @@ namespace Stones
                     if (num < 2)
                     {
                         CardBean cardBean = Cards[i];
-                        if (cardBean.special == 1 || cardBean.special == 3)
+                        if (cardBean.special == (int)SpecialCardType.Special0 || cardBean.special == (int)SpecialCardType.Special3)
                         {
                             Cards.Remove(cardBean);
                             num++;

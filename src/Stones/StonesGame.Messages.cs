@@ -501,7 +501,7 @@ namespace Stones
                                     ShowPlayerFortressNum(thePlayer);
                                 }
                                 break;
-                            case 5:
+                            case (int)CardsActionType.Noble:
                                 // CityExpand claims a city, other versions a noble. An open local
                                 // chooser is closed first so it does not stay on screen after the
                                 // claim.
@@ -807,7 +807,7 @@ namespace Stones
                                     };
                                 }
                                   break;                          
-                                case 15:
+                                case (int)CardsActionType.ReserveNoble:
                                     if (thePlayer == me && nobles_choose != null)
                                     {
                                         FinishChooseNoble();
@@ -818,7 +818,7 @@ namespace Stones
                                     break;
 
                                 
-                                case 17:
+                                case (int)CardsActionType.Gift:
                                     if (thePlayer == me && nobles_choose != null)
                                     {
                                         FinishChooseNoble();

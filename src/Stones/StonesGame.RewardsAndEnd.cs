@@ -115,7 +115,7 @@ namespace Stones
                 Dictionary<string, object> dic = new Dictionary<string, object>();
                 // Code 9 with action 5 reports the city choice to the room; the body is JSON
                 // nested as a string inside the outer JSON.
-                dic.Add("code", 9);
+                dic.Add("code", (int)EGameMsgId.CirclePlaying);
                 dic.Add("fromserver", false);
                 ChooseResult result = new ChooseResult();
                 result.action = 5;

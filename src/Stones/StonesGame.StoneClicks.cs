@@ -61,7 +61,7 @@ namespace Stones
 						if (card.state == CardState.IsOrder)
 						{
 							SendBackOrderCard();
-							if(card.bean.special == 1 || card.bean.special == 3)
+							if(card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 							{
 								this.view_choosePasteCard.SetActive(false);
 							}
@@ -69,7 +69,7 @@ namespace Stones
 						else if (card.state == CardState.IsShowing)
 						{
 							sendBackCard();
-							if (card.bean.special == 1 || card.bean.special == 3)
+							if (card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 							{
 								this.view_choosePasteCard.SetActive(false);
 							}
@@ -386,7 +386,7 @@ namespace Stones
 							if (card.state == CardState.IsOrder)
 							{
 								SendBackOrderCard();
-								if (card.bean.special == 1 || card.bean.special == 3)
+								if (card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 								{
 									this.view_choosePasteCard.SetActive(false);
 								}
@@ -394,7 +394,7 @@ namespace Stones
 							else if (card.state == CardState.IsShowing)
 							{
 								sendBackCard();
-								if (card.bean.special == 1 || card.bean.special == 3)
+								if (card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 								{
 									this.view_choosePasteCard.SetActive(false);
 								}
@@ -495,7 +495,7 @@ namespace Stones
 							if (card.state == CardState.IsOrder)
 							{
 								SendBackOrderCard();
-								if (card.bean.special == 1 || card.bean.special == 3)
+								if (card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 								{
 									this.view_choosePasteCard.SetActive(false);
 								}
@@ -503,7 +503,7 @@ namespace Stones
 							else if (card.state == CardState.IsShowing)
 							{
 								sendBackCard();
-								if (card.bean.special == 1 || card.bean.special == 3)
+								if (card.bean.special == (int)SpecialCardType.Special0 || card.bean.special == (int)SpecialCardType.Special3)
 								{
 									this.view_choosePasteCard.SetActive(false);
 								}
