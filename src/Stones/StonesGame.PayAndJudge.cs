@@ -1034,7 +1034,7 @@ namespace Stones {
                 }
                 playerSkillProperty.GetChild(2).GetComponent<Image>().sprite = bg_playerSkill3;
             }
-            if (skillCardList.Contains(4) && !playerScript.bean.playerSkillList.Contains(4))
+            if (skillCardList.Contains((int)PlayerSkills.Four) && !playerScript.bean.playerSkillList.Contains((int)PlayerSkills.Four))
             {
                 // Skill 4 is worth 5 points, plus 1 more if the player holds skill Five.
                 playerScript.bean.score += 5;
@@ -1047,7 +1047,7 @@ namespace Stones {
 
             // Skill 5 is worth 1 point plus 1 for each skill already held. For example, holding
             // skills 1 and 3 gives 1 + 2 = 3.
-            if (skillCardList.Contains(5) && !playerScript.bean.playerSkillList.Contains(5))
+            if (skillCardList.Contains((int)PlayerSkills.Five) && !playerScript.bean.playerSkillList.Contains((int)PlayerSkills.Five))
             {
                 playerScript.bean.score += 1;
                 if (playerScript.bean.playerSkillList.Count > 0)

@@ -282,14 +282,14 @@ namespace Stones
                         bool satisfied_g = count_g >= c.bean.green;
                         bool satisfied_r = count_r >= c.bean.red;
                         bool satisfied_bn = count_bn >= c.bean.brown;
-                        if (item.GetComponent<SkillCard>().bean.id == 4)
+                        if (item.GetComponent<SkillCard>().bean.id == (int)PlayerSkills.Four)
                         {
                             if (satisfied_w && satisfied_b && satisfied_g && satisfied_r && satisfied_bn)
                             {
                                 List<int> ls = new List<int>();
-                                ls.Add(4);
+                                ls.Add((int)PlayerSkills.Four);
                                 lightenplayerSkillMark(thePlayer, ls);
-                                playerScript.bean.playerSkillList.Add(4);
+                                playerScript.bean.playerSkillList.Add((int)PlayerSkills.Four);
                             }
                         }
                     }

@@ -440,10 +440,10 @@ namespace Stones{
 				if (m.bean.playerSkillList.Contains (3)) {
 					skilParent.GetChild (2).GetComponent<Image> ().sprite = bg_playerSkill3;
 				}
-				if (m.bean.playerSkillList.Contains (4)) {
+				if (m.bean.playerSkillList.Contains ((int)PlayerSkills.Four)) {
 					skilParent.GetChild (3).GetComponent<Image> ().sprite = bg_playerSkill4;
 				}
-				if (m.bean.playerSkillList.Contains (5)) {
+				if (m.bean.playerSkillList.Contains ((int)PlayerSkills.Five)) {
 					skilParent.GetChild (4).GetComponent<Image> ().sprite = bg_playerSkill5;
 				}
 			}
