@@ -126,7 +126,7 @@ namespace Stones {
                 Card card = bean.card_click.GetComponent<Card>();
                 int actionType = 3;
                 //如果使用金钻替代payback
-                if ((bool)bean.stone_gold)
+                if (bean.stone_gold)
                 {
                     gold = 1;
                 }
@@ -496,7 +496,7 @@ namespace Stones {
         /// </summary>
         GameObject PayStone(GameObject thePlayer, int theIndex)
         {
-            GameObject mStone = Instantiate(Prefab_stone) as GameObject;
+            GameObject mStone = Instantiate(Prefab_stone);
             Image mStoneImg = mStone.GetComponent<Image>();
             GameObject beClickLayer = mStone.transform.GetChild(0).gameObject;
             beClickLayer.SetActive(false);

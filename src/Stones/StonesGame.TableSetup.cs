@@ -40,7 +40,7 @@ namespace Stones
 
             // Hint mode decides "own seat" by comparing with meSeat and never sets meSeat itself.
             // Online, History and Guide decide by user id and store meSeat.
-            if ((int)GameRuleSetting.instance().mode == (int)GameMode.Hint)
+            if (GameRuleSetting.instance().mode == GameMode.Hint)
             {
                 GameObject icon = target.transform.GetChild(2).GetChild(0).GetChild(0).gameObject;
                 GameObject back = target.transform.GetChild(2).gameObject;

@@ -20,7 +20,7 @@ namespace Stones
                 SkillCardBean theBean = skillBeans[i];
                 if(theBean != null)
                 {
-                    GameObject skillCard = UnityEngine.Object.Instantiate(Prefab_skillcard) as GameObject;
+                    GameObject skillCard = UnityEngine.Object.Instantiate(Prefab_skillcard);
                     Image skillimage = skillCard.GetComponent<Image>();
                     // Ids 1–5 pick the background, and any other id keeps the prefab sprite.
                     switch (theBean.id)
@@ -388,7 +388,7 @@ namespace Stones
         {
             // Builds the same face that addCard builds, with the same sprite precedence: base
             // colour and level, then special, then the level-2 East override, then fnum 2.
-            GameObject newCard = UnityEngine.Object.Instantiate(Prefab_card) as GameObject;
+            GameObject newCard = UnityEngine.Object.Instantiate(Prefab_card);
             Image newImage = newCard.GetComponent<Image>();
             switch (bean.fcolor)
             {
@@ -769,7 +769,7 @@ namespace Stones
             }
 
             // 从prefabs克隆一张卡牌UI
-            GameObject newCard = UnityEngine.Object.Instantiate(Prefab_card) as GameObject;
+            GameObject newCard = UnityEngine.Object.Instantiate(Prefab_card);
             //并播放翻牌出场动画，新牌外框样式 新牌从实体牌堆移动到地图
             
             if (needShowEastCard)

@@ -257,7 +257,7 @@ namespace Stones
             {
                 for (int i = 0; i < cardBeans3_east.Count; i++)
                 {
-                    GameObject card = (GameObject)Instantiate(Prefab_cards);
+                    GameObject card = Instantiate(Prefab_cards);
                     card.transform.localScale = new Vector3(card.transform.localScale.x * 0.9f, card.transform.localScale.y * 0.9f,1);
                     Image image = card.GetComponent<Image>();
                     image.sprite = eastCards3;
@@ -308,7 +308,7 @@ namespace Stones
             {
                 for (int i = 0; i < cardBeans2_east.Count; i++)
                 {
-                    GameObject card = (GameObject)Instantiate(Prefab_cards);
+                    GameObject card = Instantiate(Prefab_cards);
                     card.transform.localScale = new Vector3(card.transform.localScale.x * 0.9f, card.transform.localScale.y * 0.9f, 1);
                     Image image = card.GetComponent<Image>();
                     image.sprite = eastCards2;
@@ -349,7 +349,7 @@ namespace Stones
             {
                 for (int i = 0; i < cardBeans1_east.Count; i++)
                 {
-                    GameObject card = (GameObject)Instantiate(Prefab_cards);
+                    GameObject card = Instantiate(Prefab_cards);
                     card.transform.localScale = new Vector3(card.transform.localScale.x * 0.9f, card.transform.localScale.y * 0.9f, 1);
                     Image image = card.GetComponent<Image>();
                     image.sprite = eastCards1;
