@@ -282,28 +282,23 @@ namespace Stones
                                         // 17, red 18, brown 19 and gold 20. Each taken stone is
                                         // appended, so the stones fly one after another. A count
                                         // of 0 appends nothing.
-                                        int num1 = cResult.white;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.white; i++)
                                         {
                                             theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                         }
-                                        num1 = cResult.blue;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.blue; i++)
                                         {
                                             theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                         }
-                                        num1 = cResult.green;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.green; i++)
                                         {
                                             theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                         }
-                                        num1 = cResult.red;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.red; i++)
                                         {
                                             theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                         }
-                                        num1 = cResult.brown;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.brown; i++)
                                         {
                                             theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                         }
@@ -318,28 +313,23 @@ namespace Stones
                                 else
                                 {
                                     Sequence theStoneSe1 = DOTween.Sequence();
-                                    int num1 = cResult.white;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.white; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
-                                    num1 = cResult.blue;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.blue; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
-                                    num1 = cResult.green;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.green; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
-                                    num1 = cResult.red;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.red; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
-                                    num1 = cResult.brown;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.brown; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
@@ -526,33 +516,27 @@ namespace Stones
                             case 6:
                                 // One PayStone call per returned stone, using the same colour
                                 // indices as taking stones, with gold at 20.
-                                int num2 = cResult.white;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.white; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.White);
                                 }
-                                num2 = cResult.blue;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.blue; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.Blue);
                                 }
-                                num2 = cResult.green;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.green; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.Green);
                                 }
-                                num2 = cResult.red;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.red; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.Red);
                                 }
-                                num2 = cResult.brown;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.brown; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.Brown);
                                 }
-                                num2 = cResult.gold;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.gold; i++)
                                 {
                                     PayStone(thePlayer, (int)Colours.Gold);
                                 }
@@ -704,28 +688,23 @@ namespace Stones
                                     order12.onComplete = () =>
                                         {
                                             Sequence theStoneSe1 = DOTween.Sequence();
-                                            int num1 = cResult.white;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.white; i++)
                                             {
                                                 theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                             }
-                                            num1 = cResult.blue;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.blue; i++)
                                             {
                                                 theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                             }
-                                            num1 = cResult.green;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.green; i++)
                                             {
                                                 theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                             }
-                                            num1 = cResult.red;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.red; i++)
                                             {
                                                 theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                             }
-                                            num1 = cResult.brown;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.brown; i++)
                                             {
                                                 theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                             }
@@ -741,28 +720,23 @@ namespace Stones
                                 else
                                 {
                                     Sequence theStoneSe1 = DOTween.Sequence();
-                                    int num1 = cResult.white;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.white; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
-                                    num1 = cResult.blue;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.blue; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
-                                    num1 = cResult.green;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.green; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
-                                    num1 = cResult.red;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.red; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
-                                    num1 = cResult.brown;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.brown; i++)
                                     {
                                         theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
