@@ -51,7 +51,7 @@ public class NetRecvMsgSpiceRoad : NetRecvMsgBase {
 	{
 		// Until the scene reports it has loaded, only code 100 gets through; anything else is
 		// dropped, not queued.
-		if(!Spice_Game.gameScenceFine && msg.code != 100)
+		if(!Spice_Game.gameScenceFine && msg.code != Spice_MsgCode.CODE_DATA_SYNC)
 		{
 			return;
 		}
@@ -59,37 +59,37 @@ public class NetRecvMsgSpiceRoad : NetRecvMsgBase {
 
 		switch (msg.code)
 		{
-		case 301:
+		case Spice_MsgCode.CODE_INIT_PLAYERS_DATA:
 			// Sub-objects are serialized back to JSON so they can be mapped to their typed
 			// classes.
 			recvMessageCallback.OnRecvInitGameInfo(JsonMapper.ToObject<List<Spice_PlayerData>>(jsonData ["playerDatas"].ToJson()), JsonMapper.ToObject<Spice_TableData>(jsonData["tableData"].ToJson()));
 			break;
-		case 302:
+		case Spice_MsgCode.CODE_PLAYER_ACTION_START:
 			recvMessageCallback.OnRecvPlayerActionStart((int)jsonData["userid"], (int)jsonData["timeout"], (int)jsonData["roundnum"]);
 			break;
-		case 303:
+		case Spice_MsgCode.CODE_PLAYER_ACTION_COMPLETE:
 			recvMessageCallback.OnRecvPlayerActionComplete((int)jsonData["userid"], JsonMapper.ToObject<Spice_ActionData>(jsonData["actionData"].ToJson()));
 			break;
-		case 304:
+		case Spice_MsgCode.CODE_PLAYER_SEND_BACK_SPICE_START:
 			recvMessageCallback.OnRecvPlayerSendbackSpiceStart((int)jsonData["userid"], JsonMapper.ToObject<Spice_SpiceGroup>(jsonData["beforeSendBackSpice"].ToJson()), (int)jsonData["timeout"]);
 			break;
-		case 305:
+		case Spice_MsgCode.CODE_PLAYER_SEND_BACK_SPICE_COMPLETE:
 			recvMessageCallback.OnRecvPlayerSendbackSpiceComplete((int)jsonData["userid"], JsonMapper.ToObject<Spice_SpiceGroup>(jsonData["spiceGroup"].ToJson()));
 			break;
-		case 125:
+		case Spice_MsgCode.CODE_GAME_OVER:
 			// For game over, the whole body is a list of results.
 			recvMessageCallback.OnRecvGameOver(JsonMapper.ToObject<List<Spice_PlayerResultClient>>(jsonData.ToJson()));
 			break;
-		case 500:
+		case Spice_MsgCode.CODE_PLAYER_DATA_ERROR:
 			recvMessageCallback.OnRecvPlayerDataError((int)jsonData["userid"], (string)jsonData["dataError"]);
 			break;
-		case 310:
+		case Spice_MsgCode.CODE_SELECT_ROBOT_START:
 			recvMessageCallback.OnRecvSelectRobotStart(JsonMapper.ToObject<List<Spice_SelectRobotItem>>(jsonData["selectRobotItems"].ToJson()));
 			break;
-		case 311:
+		case Spice_MsgCode.CODE_SELECT_ROBOT_COMPLETE:
 			recvMessageCallback.OnRecvSelectRobotComplete((int)jsonData["robotNum"]);
 			break;
-		case 127:
+		case Spice_MsgCode.CODE_PLAYER_ADMIT_DEFEAT_FAILED:
 			recvMessageCallback.OnRecvPlayerAdmitDefeatFailed((int)jsonData["failedStatusCode"], (int)jsonData["surrenderPlayerId"], (int)jsonData["leftTime"]);
 			break;
 		default:

@@ -664,7 +664,7 @@ public class Spice_Game : MonoBehaviour, INetRecvMsgSpiceRoadCallback
         }
         // Code 125 marks a game that has already finished, so OnApplicationPause will not request
         // another recovery.
-        if (recoverData.nowMsgCode == 125) //游戏已结束
+        if (recoverData.nowMsgCode == Spice_MsgCode.CODE_GAME_OVER) //游戏已结束
         {
             isGameOver = true;
         }
@@ -695,10 +695,10 @@ public class Spice_Game : MonoBehaviour, INetRecvMsgSpiceRoadCallback
 
             switch (recoverData.nowMsgCode)
             {
-            case 302: //收到玩家开始做动作消息
+            case Spice_MsgCode.CODE_PLAYER_ACTION_START: //收到玩家开始做动作消息
                 OnRecvPlayerActionStart(recoverData.currentPlayerId, recoverData.timeLeft, recoverData.roundNum);
                 break;
-            case 304: //收到玩家开始还回礼物的消息
+            case Spice_MsgCode.CODE_PLAYER_SEND_BACK_SPICE_START: //收到玩家开始还回礼物的消息
                 // On resume during a send-back, the player's current stock from the sync data
                 // serves as the before-return amount. A current player id that is not in the list
                 // would leave playerData null.
