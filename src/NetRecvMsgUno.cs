@@ -42,31 +42,31 @@ public class NetRecvMsgUno : NetRecvMsgBase
     {
         // Codes outside 125 and 301 to 320 are ignored; in-range codes without a case fall through
         // silently.
-        if (msg.code != 125 && (msg.code < 301 || msg.code > 320))
+        if (msg.code != 125 && (msg.code < MsgCode_Uno.FIRST_DRAW_7_CARDS_DATA || msg.code > MsgCode_Uno.REQ_DATA_SYNC))
         {
             return;
         }
         switch (msg.code)
         {
-            case 301:
+            case MsgCode_Uno.FIRST_DRAW_7_CARDS_DATA:
                 Recv_Draw7Cards(msg.body);
                 break;
-            case 302:
+            case MsgCode_Uno.PLAYER_ACTION_START:
                 Recv_PlayerActionStart(msg.body);
                 break;
-            case 304:
+            case MsgCode_Uno.ACK_CAST:
                 Recv_AckCast(msg.body);
                 break;
-            case 306:
+            case MsgCode_Uno.ACK_DRAW:
                 Recv_AckDraw(msg.body);
                 break;
-            case 308:
+            case MsgCode_Uno.ACK_CHOOSECOLOR:
                 Recv_AckChooseColor(msg.body);
                 break;
-            case 310:
+            case MsgCode_Uno.ACK_DOUBT:
                 Recv_AckDoubt(msg.body);
                 break;
-            case 312:
+            case MsgCode_Uno.ACK_UNO:
                 Recv_AckUno(msg.body);
                 break;
             case 125:
@@ -268,9 +268,9 @@ public class NetRecvMsgUno : NetRecvMsgBase
         {
             case 101: delaytime = 0; break;
             
-            case 301: delaytime = 5.5f; break;
+            case MsgCode_Uno.FIRST_DRAW_7_CARDS_DATA: delaytime = 5.5f; break;
             
-            case 310: delaytime = 3.3f; break;
+            case MsgCode_Uno.ACK_DOUBT: delaytime = 3.3f; break;
 
             default: delaytime = 2f; break;
         }
