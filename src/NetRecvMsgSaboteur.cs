@@ -91,12 +91,12 @@ public class NetRecvMsgSaboteur : NetRecvMsgBase
 
         // Countdown messages bypass the queue so timers update at once even while an animation is
         // still running.
-        if (msg.code == 1990) // TIMENUM 倒计时
+        if (msg.code == MsgCode_Saboteur.TIMENUM) // TIMENUM 倒计时
         {
             TIMENUM(msg);
             return;
         }
-        if (msg.code == 1992)
+        if (msg.code == MsgCode_Saboteur.STOPTIME)
         { // STOPTIME 关闭倒计时
             STOPTIME();
             return;
@@ -150,19 +150,19 @@ public class NetRecvMsgSaboteur : NetRecvMsgBase
         bmessageIsExecutting = true;
         switch (msg.code)
         {
-            case 1900: // 开始
+            case MsgCode_Saboteur.START: // 开始
                 START(msg);
                 break;
-            case 1901:	//行动回合
+            case MsgCode_Saboteur.PLAYER_RECV_START_TURN:	//行动回合
                 PLAYER_RECV_START_TURN(msg);
                 break;
-            case 1903:	// 行动结果
+            case MsgCode_Saboteur.PLAYER_RECV_ACTION:	// 行动结果
                 PLAYER_RECV_ACTION(msg);
                 break;
-            case 1904:
+            case MsgCode_Saboteur.SHOW_TREASURE:
                 SHOW_TREASURE(msg);
                 break;
-            case 1905:	// 计分
+            case MsgCode_Saboteur.SCORE:	// 计分
                 SCORE(msg);
                 break;
             case 125:	// 游戏结束
