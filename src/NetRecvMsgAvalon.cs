@@ -19,7 +19,7 @@ public class NetRecvMsgAvalon : NetRecvMsgBase
 
     public override void RecvMessageInGame(string message, MessageBaseBean msg)
     {
-        if (msg.code < 1300 || msg.code > 1399)
+        if (msg.code < MsgCode_Avalon.START || msg.code > MsgCode_Avalon.GAME_OVER)
         {
             return;
         }
