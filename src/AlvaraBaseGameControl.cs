@@ -675,7 +675,7 @@ public abstract class AlvaraBaseGameControl : AlvaraBaseControl
         }
 
         // Recovery is applied only when it is meant for this user. It skips the queue either way.
-        if (obj.code == 100)
+        if (obj.code == (int)MessageCode.DataSync)
         {
             AlvaraBaseRecoverBean cbrb = JsonUtility.FromJson<AlvaraBaseRecoverBean>(obj.body);
             if (cbrb.playerId == NetManager.Instance().userData.userid)
