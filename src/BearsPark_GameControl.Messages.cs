@@ -164,7 +164,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
             return;
         if (!messageBean.fromserver)
             return;
-        if(messageBean.code == 100)
+        if(messageBean.code == (int)MessageCode.DataSync)
         {
             BearsPark_RecoverBean recoverBean = JsonUtility.FromJson<BearsPark_RecoverBean>(messageBean.body);
             // Recover messages aimed at another user are dropped entirely and are not held.
@@ -324,7 +324,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 BearsPark_GameOverBean gameOverBean = JsonMapper.ToObject<BearsPark_GameOverBean>(body_GameOver);
                 ShowGameOver(gameOverBean);
                 break;
-            case 100:
+            case (int)MessageCode.DataSync:
                 string body_Recover = messageBean.body;
                 BearsPark_RecoverBean recoverBean = JsonMapper.ToObject<BearsPark_RecoverBean>(body_Recover);
                 RecoverDatas(recoverBean);
