@@ -1402,12 +1402,12 @@ namespace Bricks
             if(this.isReady == false 
                 && theReceiveMessageBean.code != 201
                 && theReceiveMessageBean.code != 208
-                && theReceiveMessageBean.code != 100)
+                && theReceiveMessageBean.code != (int)MessageCode.DataSync)
             {
                 return;
             }
 
-            if(theReceiveMessageBean.code == 100)
+            if(theReceiveMessageBean.code == (int)MessageCode.DataSync)
             {
                 SynDataBean theSynDataBean = JsonMapper.ToObject<SynDataBean>(theReceiveMessageBean.body);
                 // A sync message addressed to another player is discarded.
@@ -1418,7 +1418,7 @@ namespace Bricks
             }
             // A full sync or game over makes any queued messages obsolete, so the queue is cleared
             // before this message is queued.
-            if (theReceiveMessageBean.code == 100
+            if (theReceiveMessageBean.code == (int)MessageCode.DataSync
                 || theReceiveMessageBean.code == 208)
             {
                 this.ResetMessagesHolder ();
@@ -1584,7 +1584,7 @@ namespace Bricks
                     this.HighlightTurnSeat();
                     this.ShowGameOver();
                     break;
-                case 100://推送场景数据，开始绘制场景
+                case (int)MessageCode.DataSync://推送场景数据，开始绘制场景
                     SynDataBean updateDataBean = JsonMapper.ToObject<SynDataBean>(theReceiveMessageBean.body);
                     // A sync can arrive mid-animation, for example after a reconnect. All tweens
                     // are killed, players snap back to idle, and the board is cleared before it is
