@@ -167,7 +167,7 @@ namespace CatanIsland
                     MapBean mapBean = JsonMapper.ToObject<MapBean>(theMessageBean.body);
                     this.StartGame(mapBean);
                     break;
-                case 100://恢复游戏
+                case (int)MessageCode.DataSync://恢复游戏
                     RecoverBean recoverBean = JsonMapper.ToObject<RecoverBean>(theMessageBean.body);
                     this.RecoverDatas(recoverBean);
                     break;
