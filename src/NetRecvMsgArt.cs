@@ -26,7 +26,7 @@ public class NetRecvMsgArt : NetRecvMsgBase
     {
         // Until the game scene reports it has loaded, only the 100 sync reply gets through; every
         // other message is dropped, not queued.
-        if (!Art_Game.gameScenceFine && msg.code != 100)
+        if (!Art_Game.gameScenceFine && msg.code != (int)MessageCode.DataSync)
             return;
         // Each case casts its fields directly, so a missing or mistyped field throws.
         JsonData dataJson = LitJson.JsonMapper.ToObject(msg.body);
@@ -110,7 +110,7 @@ public class NetRecvMsgArt : NetRecvMsgBase
                 }
                 break;
 
-            case 100:
+            case (int)MessageCode.DataSync:
                 {
                     // 数据同步回包
                     recvMessageCallback.OnRecvGameDataSyn(JsonMapper.ToObject<GameRecoverData>(dataJson.ToJson()));
