@@ -52,7 +52,7 @@ public class NetRecvMsgManila : NetRecvMsgBase
         JsonData body = null;
 
         //游戏没有加场景完成，不处理请求
-        if (!MNL_MainGame.gameScenceFine && msg.code != 100)
+        if (!MNL_MainGame.gameScenceFine && msg.code != (int)MessageCode.DataSync)
         {
             return;
         }
@@ -179,7 +179,7 @@ public class NetRecvMsgManila : NetRecvMsgBase
                 recvMessageCallback.OnRecvGameOver(gameOverDatas);
                 break;
                   
-            case 100://房间信息
+            case (int)MessageCode.DataSync://房间信息
                 body = JsonMapper.ToObject(msg.body);
                 GameAllData dataBean = null;
                 // A body with no "gameinfo" key still reaches OnRecvDataSyn, but with null data.
