@@ -187,14 +187,12 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
         {
             case 1:
 				ShowToast("游戏开始");
-                string body_StartGame = messageBean.body;
-                BearsPark_GameBean gameBean = JsonMapper.ToObject<BearsPark_GameBean>(body_StartGame);
+                BearsPark_GameBean gameBean = JsonMapper.ToObject<BearsPark_GameBean>(messageBean.body);
                 SetUpGameData(gameBean);
 				InvokeCompleteMessage(0);
 				break;
             case 2:
-                string body_ReceiveStartMap = messageBean.body;
-                List<int> mapTypes = JsonMapper.ToObject<List<int>>(body_ReceiveStartMap);
+                List<int> mapTypes = JsonMapper.ToObject<List<int>>(messageBean.body);
                 for (int i = 0; i < mapTypes.Count; i++)
                 {
                     PlayerReceiveStartMap(i, mapTypes[i]);
@@ -202,8 +200,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 InvokeCompleteMessage(0);
                 break;
             case 3:
-                string body_ChoosedCard = messageBean.body;
-                List<int> kuangs = JsonMapper.ToObject<List<int>>(body_ChoosedCard);
+                List<int> kuangs = JsonMapper.ToObject<List<int>>(messageBean.body);
                 for (int i = 0; i < kuangs.Count; i++)
                 {
                     // Completion is signalled from each player's callback, once per entry in the
@@ -215,8 +212,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 }
                 break;
             case 4:
-                string body_Ready = messageBean.body;
-                Dictionary<string, object> dict = JsonMapper.ToObject<Dictionary<string, object>>(body_Ready);
+                Dictionary<string, object> dict = JsonMapper.ToObject<Dictionary<string, object>>(messageBean.body);
                 int result = (int)dict["code"];
                 if (result != 1)
                 {
@@ -259,8 +255,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 InvokeCompleteMessage(0);
                 break;
             case 5:
-                string body_ActionChooseMap = messageBean.body;
-                BearsPark_ActionBean actionBean = JsonMapper.ToObject<BearsPark_ActionBean>(body_ActionChooseMap);
+                BearsPark_ActionBean actionBean = JsonMapper.ToObject<BearsPark_ActionBean>(messageBean.body);
                 // The local player's own human actions are only acknowledged here and never
                 // replayed. When a robot acts for this seat, the local in-progress action is
                 // cancelled first and the robot's action is then replayed like anyone else's.
@@ -320,13 +315,11 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
             case 125:
                 // Unlike most cases, game over and the code 500 case do not call
                 // InvokeCompleteMessage.
-                string body_GameOver = messageBean.body;
-                BearsPark_GameOverBean gameOverBean = JsonMapper.ToObject<BearsPark_GameOverBean>(body_GameOver);
+                BearsPark_GameOverBean gameOverBean = JsonMapper.ToObject<BearsPark_GameOverBean>(messageBean.body);
                 ShowGameOver(gameOverBean);
                 break;
             case (int)MessageCode.DataSync:
-                string body_Recover = messageBean.body;
-                BearsPark_RecoverBean recoverBean = JsonMapper.ToObject<BearsPark_RecoverBean>(body_Recover);
+                BearsPark_RecoverBean recoverBean = JsonMapper.ToObject<BearsPark_RecoverBean>(messageBean.body);
                 RecoverDatas(recoverBean);
                 InvokeCompleteMessage(0);
                 break;
