@@ -639,8 +639,7 @@ public abstract class AlvaraBaseGameControl : AlvaraBaseControl
             code = 302,
             body = NetManager.Instance().userData.userid.ToString()
         };
-        string newMsg = JsonMapper.ToJson(obj);
-        SendMsg(newMsg);
+        SendMsg(JsonMapper.ToJson(obj));
     }
 
     /// <summary>
