@@ -892,7 +892,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
         // Message code 125 in the recover data marks a finished game. With this flag set, coming
         // back to the foreground no longer requests a recovery.
-        if (recoverData.nowMsgCode == 125)
+        if (recoverData.nowMsgCode == Cita_MsgCode.CODE_GAME_OVER)
         {
             isGameOver = true;
         }
@@ -932,7 +932,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
             {
                 switch (recoverData.nowMsgCode)
                 {
-                    case 308:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR:
                         OnRecvPlayerActionPickCardAskfor(recoverData.currentPlayerId,recoverData.forPickCardList);
                         panelPlayerAction.Show();
                         GetPanelPlayerByUserid(recoverData.currentPlayerId).SetSkillClickEnable(true);
@@ -947,11 +947,11 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 
                         panelTable.UpdateCurrentHero(recoverData.currentHeroId);
                         break;
-                    case 305:
-                    case 307:
-                    case 309:
-                    case 310:
-                    case 311:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_START:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_COIN:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_COMPLETE:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_BUILD_CARD:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_USE_SKILL:
                         Cita_PlayerData cpd = GetPlayerDataByUserid(recoverData.currentPlayerId);
                         if (IsRunMode(RunMode.Watch))
                         {
@@ -979,7 +979,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 
             // A reconnect during hero selection restarts the selection view. It uses the remaining
             // time and the current chooser from the sync data.
-            if (recoverData.nowMsgCode == 303)
+            if (recoverData.nowMsgCode == Cita_MsgCode.CODE_SELECT_HERO_ROLE_START)
             {
                 panelPlayerAcitonHint.Dismiss();
                 // The selection is the last one when exactly two heroes remain unchosen. For
