@@ -414,11 +414,11 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
 
         // Hero 6 gets one coin and hero 4 takes the crown before the action panel opens.
-        if (cpd.heroid == 6)
+        if (cpd.heroid == Cita_HeroRole.Businessman)
         {
             new Cita_AnimCoinGain(this, currentUserid, 1).Play();
         }
-        else if (cpd.heroid == 4)
+        else if (cpd.heroid == Cita_HeroRole.King)
         {
             new Cita_AnimCrown(this, currentUserid).Play();
         }
@@ -495,14 +495,14 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         string name = string.Empty;
         switch (heroid)
         {
-            case 1: name = "刺客"; break;
-            case 2: name = "小偷"; break;
-            case 3: name = "法师"; break;
-            case 4: name = "天子"; break;
-            case 5: name = "方丈"; break;
-            case 6: name = "商贾"; break;
-            case 7: name = "工匠"; break;
-            case 8: name = "将军"; break;
+            case Cita_HeroRole.Killer: name = "刺客"; break;
+            case Cita_HeroRole.Thief: name = "小偷"; break;
+            case Cita_HeroRole.Magician: name = "法师"; break;
+            case Cita_HeroRole.King: name = "天子"; break;
+            case Cita_HeroRole.Monk: name = "方丈"; break;
+            case Cita_HeroRole.Businessman: name = "商贾"; break;
+            case Cita_HeroRole.Architect: name = "工匠"; break;
+            case Cita_HeroRole.General: name = "将军"; break;
         }
         return name;
     }
@@ -515,7 +515,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         // all of that player's coins, and the steal marker is then cleared to -1 so it fires once.
         if (cpd.heroid == tableData.stealheroId)
         {
-            int userid = GetPlayerUseridByHeroid(2);
+            int userid = GetPlayerUseridByHeroid(Cita_HeroRole.Thief);
             GetPlayerDataByUserid(userid).coin += cpd.coin;
             GetPanelPlayerByUserid(userid).UpdatePlayerInfo();
 
@@ -1195,7 +1195,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         if (tableData != null && GetPlayerDataByUserid(userid) != null)
         {
             //未被刺杀的方丈
-            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == 5)
+            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == Cita_HeroRole.Monk)
             {
                 return false;
             }

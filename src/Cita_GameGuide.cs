@@ -497,7 +497,7 @@ public class Cita_GameGuide : MonoBehaviour
             }
 
             //建造宫殿设置的卡牌分数
-            if (playerData.buildCards.Contains(20) && playerData.heroid == 4)
+            if (playerData.buildCards.Contains(20) && playerData.heroid == Cita_HeroRole.King)
             {
                 scoreSet.specialScore += 5;
             }

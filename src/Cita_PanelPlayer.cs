@@ -234,7 +234,7 @@ public class Cita_PanelPlayer : MonoBehaviour
 
 		// Hero id 0 means no hero. Only the hiding happens here; showing the buttons is left to
 		// SetSkillClickEnable.
-		if (playerData.heroid == 0)
+		if (playerData.heroid == Cita_HeroRole.None)
 		{
 			if (heroSkill_1 != null)
 			{
@@ -266,7 +266,7 @@ public class Cita_PanelPlayer : MonoBehaviour
 		{	
 			if (playerData.userid == Cita_Game.Instance().GetMasterUserid())
 			{  
-				if (playerData.heroid == 0)
+				if (playerData.heroid == Cita_HeroRole.None)
 				{ 
 					imageHero.gameObject.SetActive(false);
 				}
@@ -287,7 +287,7 @@ public class Cita_PanelPlayer : MonoBehaviour
 				}
 				else
 				{  
-					if (playerData.heroid == 0)
+					if (playerData.heroid == Cita_HeroRole.None)
 					{
 						imageHero.gameObject.SetActive(false);
 					}

@@ -420,12 +420,12 @@ public class Cita_Robot : MonoBehaviour
 
         switch (selfPlayerData.heroid)
         {
-            case 1:
+            case Cita_HeroRole.Killer:
                 skillData = new Cita_SkillData();
                 foreach(int val in tableData.selectedHeroRoles)
                 {
                     // Role 1 never targets itself.
-                    if(val != 1)
+                    if(val != Cita_HeroRole.Killer)
                     {
                         heroRolesTemp.Add(val);
                     }
@@ -441,14 +441,14 @@ public class Cita_Robot : MonoBehaviour
                 }
                 skillDatas.Add(skillData);
                 break;
-            case 2:
+            case Cita_HeroRole.Thief:
                 skillData = new Cita_SkillData();
 
                 foreach (int val in tableData.selectedHeroRoles)
                 {
                     // Roles 1 and 2 and the role already marked as killed are never chosen as
                     // targets.
-                    if (val != 1 && val != 2 && val != tableData.killheroId)
+                    if (val != Cita_HeroRole.Killer && val != Cita_HeroRole.Thief && val != tableData.killheroId)
                     {
                         heroRolesTemp.Add(val);
                     }
@@ -461,7 +461,7 @@ public class Cita_Robot : MonoBehaviour
                 }
                 skillDatas.Add(skillData);
                 break;
-            case 3:
+            case Cita_HeroRole.Magician:
                 skillData = new Cita_SkillData();
                 foreach (Cita_PlayerData val in playerDataList)
                 {
@@ -492,27 +492,27 @@ public class Cita_Robot : MonoBehaviour
                 }
                 skillDatas.Add(skillData);
                 break;
-            case 4:
+            case Cita_HeroRole.King:
                 skillData = new Cita_SkillData();
                 skillData.skillid = 4;
                 skillDatas.Add(skillData);
                 break;
-            case 5:
+            case Cita_HeroRole.Monk:
                 skillData = new Cita_SkillData();
                 skillData.skillid = 6;
                 skillDatas.Add(skillData);
                 break;
-            case 6:
+            case Cita_HeroRole.Businessman:
                 skillData = new Cita_SkillData();
                 skillData.skillid = 8;
                 skillDatas.Add(skillData);
                 break;
-            case 7:
+            case Cita_HeroRole.Architect:
                 skillData = new Cita_SkillData();
                 skillData.skillid = 10;
                 skillDatas.Add(skillData);
                 break;
-            case 8:
+            case Cita_HeroRole.General:
                 skillData = new Cita_SkillData();
                 skillData.skillid = 12;
                 skillDatas.Add(skillData);
@@ -523,7 +523,7 @@ public class Cita_Robot : MonoBehaviour
                     // Players with seven built districts or holding hero 5 are skipped.
                     // IsDestroyCardByUserid applies the same two exclusions, though that method
                     // also lets a killed hero 5 be targeted.
-                    if (val.userid != selfPlayerData.userid && val.buildCards.Count != 7 && val.heroid != 5)
+                    if (val.userid != selfPlayerData.userid && val.buildCards.Count != 7 && val.heroid != Cita_HeroRole.Monk)
                     {
                         foreach (int cardid in val.buildCards)
                         {
@@ -580,7 +580,7 @@ public class Cita_Robot : MonoBehaviour
         {
             // Hero 5 is protected only while alive. If it is the killed hero, its districts can
             // still be destroyed.
-            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == 5)
+            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == Cita_HeroRole.Monk)
             {
                 return false;
             }

@@ -274,7 +274,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 		// Whoever plays hero 4 takes the crown as soon as that hero's turn starts, even if the
 		// hero was killed, because this runs before the kill check. That player picks first in the
 		// next round.
-		if (heroid == 4 && GetPlayerDataByHeroid(heroid) != null)
+		if (heroid == Cita_HeroRole.King && GetPlayerDataByHeroid(heroid) != null)
 		{
 			currentCrownPlayerID = GetPlayerDataByHeroid(heroid).userid;
 		}
@@ -307,7 +307,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 		// A merchant who was robbed still gets the extra coin after his coins are taken.
 		if (heroid == tableData.stealheroId) // 被大盗偷了
 		{
-			Cita_PlayerData thiefPD = GetPlayerDataByHeroid(2);
+			Cita_PlayerData thiefPD = GetPlayerDataByHeroid(Cita_HeroRole.Thief);
 			if (thiefPD != null && heroPlayerData != null)
 			{
 				thiefPD.coin += heroPlayerData.coin; // 偷取玩家金币
@@ -315,7 +315,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 			}
 			tableData.stealheroId = -1;
 		}
-		if (heroid == 6) // 商贾额外得1枚金币
+		if (heroid == Cita_HeroRole.Businessman) // 商贾额外得1枚金币
 		{
 			heroPlayerData.coin++;
 		}
@@ -351,7 +351,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 			// OnRecvHeroActionStart is kept.
 			foreach (var pd in playerDataList)
 			{
-				if (pd != null && pd.heroid == 4)
+				if (pd != null && pd.heroid == Cita_HeroRole.King)
 				{
 					currentCrownPlayerID = pd.userid;
 				}
