@@ -603,7 +603,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
 
         Cita_PlayerData cpd = GetPlayerDataByUserid(userid);
-        if (cpd != null && cpd.buildCards.Contains(30))
+        if (cpd != null && cpd.buildCards.Contains(Cita_UniqueCardID.TuShuGuan))
         {
             //图书馆 -- 抽取选牌阶段选取者之外的其它牌
             panelPlayerAction.SetBtnCoinOrCardClickEnable(false);
@@ -640,17 +640,17 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         // triggered. Dictionary.Add throws if the same key is already present.
         switch (cardid)
         {
-            case 22:
+            case Cita_UniqueCardID.TieJiangPu:
                 pd.cardSkill.Add(Cita_PlayerData.CARD_SKILL_100.ToString(), false);
                 break;
-            case 25:
+            case Cita_UniqueCardID.ShiYanShi:
                 pd.cardSkill.Add(Cita_PlayerData.CARD_SKILL_101.ToString(), false);
                 break;
         }
 
         // A building of type 4 costs one coin less when the builder already owns card 23. For
         // example, cost 3 is charged as 2.
-        if (data.type == 4 && pd.buildCards.Contains(23))
+        if (data.type == 4 && pd.buildCards.Contains(Cita_UniqueCardID.GongChang))
         {
             new Cita_AnimCardBuild(this, userid, cardid, data.cost - 1, OnAnimBuildCardFinish).Play();
         }
@@ -1068,7 +1068,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
         // Owning card 28 adds one to the count of every type, on top of the cards actually of that
         // type.
-        if (playerData.buildCards.Contains(28))
+        if (playerData.buildCards.Contains(Cita_UniqueCardID.MoFaXueYuan))
         {
             num++;
         }

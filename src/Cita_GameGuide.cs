@@ -502,7 +502,7 @@ public class Cita_GameGuide : MonoBehaviour
                 scoreSet.specialScore += 5;
             }
 
-            if (playerData.buildCards.Contains(21))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.XuYuanJing))
             {
                 foreach (int cardID in playerData.buildCards)
                 {
@@ -515,17 +515,17 @@ public class Cita_GameGuide : MonoBehaviour
                 }
             }
 
-            if (playerData.buildCards.Contains(24))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.CaiBaoKu))
             {
                 scoreSet.specialScore += playerData.coin;
             }
 
-            if (playerData.buildCards.Contains(26))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.DiTuShi))
             {
                 scoreSet.specialScore += playerData.cards.Count;
             }
 
-            if (playerData.buildCards.Contains(29))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.LongMen))
             {
                 scoreSet.specialScore += 2;
             }

@@ -120,14 +120,14 @@ public class Cita_PanelPlayerAction : MonoBehaviour
         int cardid = selectedCards[0];
         Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardid);
         // A type 4 building costs one coin less once card 23 is built.
-        int cost = (cardData.type == 4 && playerData.buildCards.Contains(23)) ? cardData.cost - 1 : cardData.cost;
+        int cost = (cardData.type == 4 && playerData.buildCards.Contains(Cita_UniqueCardID.GongChang)) ? cardData.cost - 1 : cardData.cost;
         if (playerData.coin < cost)
         {
             CommonFunc.ShowMessage("金币不足，不能建造此建筑！");
             return;
         }
         // 采石场(27)可以重复建造
-        if (playerData.buildCards.Contains(cardid) && !playerData.buildCards.Contains(27))
+        if (playerData.buildCards.Contains(cardid) && !playerData.buildCards.Contains(Cita_UniqueCardID.CaiShiChang))
         {
             CommonFunc.ShowMessage("不能建造相同的建筑！");
             return;

@@ -143,7 +143,7 @@ public class Cita_Robot : MonoBehaviour
         {
             // With card 30 built, the robot does not send a pick completion. Otherwise it keeps
             // the first offered card, which throws if cards is empty.
-            if (!selfPlayerData.buildCards.Contains(30))
+            if (!selfPlayerData.buildCards.Contains(Cita_UniqueCardID.TuShuGuan))
             {
                 ToPickCardComplete(cards);
             }

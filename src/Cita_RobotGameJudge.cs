@@ -728,7 +728,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
             {
                 scoreSet.specialScore += 5; //王座（摄政王可以选，且没有采用）
             }
-			if (playerData.buildCards.Contains(21))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.XuYuanJing))
 			{
 				foreach (var cardid in playerData.buildCards)
 				{
@@ -739,15 +739,15 @@ public class Cita_RobotGameJudge : MonoBehaviour
 					}
 				}
 			}
-			if (playerData.buildCards.Contains(24))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.CaiBaoKu))
 			{
 				scoreSet.specialScore += playerData.coin;
 			}
-			if (playerData.buildCards.Contains(26))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.DiTuShi))
 			{
 				scoreSet.specialScore += playerData.cards.Count;
 			}
-			if (playerData.buildCards.Contains(29))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.LongMen))
 			{
 				scoreSet.specialScore += 2;
 			}
