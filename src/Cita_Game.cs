@@ -650,7 +650,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 
         // A building of type 4 costs one coin less when the builder already owns card 23. For
         // example, cost 3 is charged as 2.
-        if (data.type == 4 && pd.buildCards.Contains(Cita_UniqueCardID.GongChang))
+        if (data.type == Cita_CardType.Special && pd.buildCards.Contains(Cita_UniqueCardID.GongChang))
         {
             new Cita_AnimCardBuild(this, userid, cardid, data.cost - 1, OnAnimBuildCardFinish).Play();
         }

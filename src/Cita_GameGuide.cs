@@ -508,7 +508,7 @@ public class Cita_GameGuide : MonoBehaviour
                 {
                     Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardID);
                     // Card 21 itself is counted too if its type is 4.
-                    if (cardData.type == 4)
+                    if (cardData.type == Cita_CardType.Special)
                     {
                         scoreSet.specialScore++;
                     }

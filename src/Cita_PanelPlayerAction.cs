@@ -120,7 +120,7 @@ public class Cita_PanelPlayerAction : MonoBehaviour
         int cardid = selectedCards[0];
         Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardid);
         // A type 4 building costs one coin less once card 23 is built.
-        int cost = (cardData.type == 4 && playerData.buildCards.Contains(Cita_UniqueCardID.GongChang)) ? cardData.cost - 1 : cardData.cost;
+        int cost = (cardData.type == Cita_CardType.Special && playerData.buildCards.Contains(Cita_UniqueCardID.GongChang)) ? cardData.cost - 1 : cardData.cost;
         if (playerData.coin < cost)
         {
             CommonFunc.ShowMessage("金币不足，不能建造此建筑！");

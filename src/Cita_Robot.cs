@@ -371,7 +371,7 @@ public class Cita_Robot : MonoBehaviour
                 {
                     Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(val);
                     // selfPlayerData.buildCards.Contains(23) 造币厂： 类型为4的牌费用减1
-                    if (cardData.type == 4 && selfPlayerData.buildCards.Contains(23))
+                    if (cardData.type == Cita_CardType.Special && selfPlayerData.buildCards.Contains(23))
                     {
                         buildDataDic.Add(val, cardData.cost - 1);
                     }

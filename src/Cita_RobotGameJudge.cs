@@ -733,7 +733,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 				foreach (var cardid in playerData.buildCards)
 				{
 					Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardid);
-					if (cardData.type == 4)
+					if (cardData.type == Cita_CardType.Special)
 					{
 						scoreSet.specialScore += 1;
 					}
