@@ -168,7 +168,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 	            playerData.skinUrlList.Add("http://skins.example/wao/skin/base.png");
 				
 				Transform canvasObj = GameObject.Find("Canvas").transform;
-				GameObject robotObj = (GameObject)Object.Instantiate(Cita_Game.Instance().resourceRoot.prefab_Cita_Robot);
+				GameObject robotObj = Object.Instantiate(Cita_Game.Instance().resourceRoot.prefab_Cita_Robot);
 				robotObj.transform.SetParent(canvasObj);
 				Cita_Robot robot = robotObj.GetComponent<Cita_Robot>();
 				robot.Init(tableData, playerDataList, playerData);
