@@ -91,12 +91,11 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.scoreCardsNum > 9)
         {
             image_cardScore_num2.gameObject.SetActive(true);
-            // Despite the names, "unity" is the tens digit and "tens" the ones digit: 23 gives 2
-            // in num1 and 3 in num2.
-            int unity = playerBean.scoreCardsNum / 10;
-            int tens = playerBean.scoreCardsNum % 10;
-            this.image_cardScore_num1.sprite = this.numSprites[unity];
-            this.image_cardScore_num2.sprite = this.numSprites[tens];
+            // 23 gives 2 in num1 and 3 in num2.
+            int tens = playerBean.scoreCardsNum / 10;
+            int units = playerBean.scoreCardsNum % 10;
+            this.image_cardScore_num1.sprite = this.numSprites[tens];
+            this.image_cardScore_num2.sprite = this.numSprites[units];
         }
         else 
         {
@@ -116,10 +115,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.CardNum > 9)
         {
             image_card_num1.gameObject.SetActive(true);
-            int unity = playerBean.CardNum / 10;
-            int tens = playerBean.CardNum % 10;
-            this.image_card_num1.sprite = this.bigNumSprites[unity];
-            this.image_card_num2.sprite = this.bigNumSprites[tens];
+            int tens = playerBean.CardNum / 10;
+            int units = playerBean.CardNum % 10;
+            this.image_card_num1.sprite = this.bigNumSprites[tens];
+            this.image_card_num2.sprite = this.bigNumSprites[units];
         }
         else
         {
@@ -130,10 +129,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.black > 9)
         {
             image_black_num2.gameObject.SetActive(true);
-            int unity = playerBean.black / 10;
-            int tens = playerBean.black % 10;
-            this.image_black_num1.sprite = this.numSprites[unity];
-            this.image_black_num2.sprite = this.numSprites[tens];
+            int tens = playerBean.black / 10;
+            int units = playerBean.black % 10;
+            this.image_black_num1.sprite = this.numSprites[tens];
+            this.image_black_num2.sprite = this.numSprites[units];
         }
         else
         {
@@ -144,10 +143,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.blue > 9)
         {
             image_blue_num2.gameObject.SetActive(true);
-            int unity = playerBean.blue / 10;
-            int tens = playerBean.blue % 10;
-            this.image_blue_num1.sprite = this.numSprites[unity];
-            this.image_blue_num2.sprite = this.numSprites[tens];
+            int tens = playerBean.blue / 10;
+            int units = playerBean.blue % 10;
+            this.image_blue_num1.sprite = this.numSprites[tens];
+            this.image_blue_num2.sprite = this.numSprites[units];
         }
         else
         {
@@ -158,10 +157,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.yellow > 9)
         {
             image_yellow_num2.gameObject.SetActive(true);
-            int unity = playerBean.yellow / 10;
-            int tens = playerBean.yellow % 10;
-            this.image_yellow_num1.sprite = this.numSprites[unity];
-            this.image_yellow_num2.sprite = this.numSprites[tens];
+            int tens = playerBean.yellow / 10;
+            int units = playerBean.yellow % 10;
+            this.image_yellow_num1.sprite = this.numSprites[tens];
+            this.image_yellow_num2.sprite = this.numSprites[units];
         }
         else
         {
@@ -172,10 +171,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.red > 9)
         {
             image_red_num2.gameObject.SetActive(true);
-            int unity = playerBean.red / 10;
-            int tens = playerBean.red % 10;
-            this.image_red_num1.sprite = this.numSprites[unity];
-            this.image_red_num2.sprite = this.numSprites[tens];
+            int tens = playerBean.red / 10;
+            int units = playerBean.red % 10;
+            this.image_red_num1.sprite = this.numSprites[tens];
+            this.image_red_num2.sprite = this.numSprites[units];
         }
         else
         {
@@ -186,10 +185,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.BallNum > 9)
         {
             image_ball_num1.gameObject.SetActive(true);
-            int unity = playerBean.BallNum / 10;
-            int tens = playerBean.BallNum % 10;
-            this.image_ball_num1.sprite = this.numSprites[unity];
-            this.image_ball_num2.sprite = this.numSprites[tens];
+            int tens = playerBean.BallNum / 10;
+            int units = playerBean.BallNum % 10;
+            this.image_ball_num1.sprite = this.numSprites[tens];
+            this.image_ball_num2.sprite = this.numSprites[units];
         }
         else
         {
@@ -202,10 +201,10 @@ public class Gizmos_PlayerControl : AlvaraBasePlayerControl
         if (playerBean.ballMaxNum > 9)
         {
             image_ball_num4.gameObject.SetActive(true);
-            int unity = playerBean.ballMaxNum / 10;
-            int tens = playerBean.ballMaxNum % 10;
-            this.image_ball_num3.sprite = this.numSprites[unity];
-            this.image_ball_num4.sprite = this.numSprites[tens];
+            int tens = playerBean.ballMaxNum / 10;
+            int units = playerBean.ballMaxNum % 10;
+            this.image_ball_num3.sprite = this.numSprites[tens];
+            this.image_ball_num4.sprite = this.numSprites[units];
         }
         else
         {
