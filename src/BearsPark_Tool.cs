@@ -204,19 +204,18 @@ public static class BearsPark_Tool
                 switch (goldCard.type)
                 {
                     case 1:
-                        // Despite the name, canReceive_N is true when the player already owns a
-                        // gold card of this type, and that blocks taking a second one.
-                        bool canReceive_1 = false;
+                        // Owning a gold card of this type already blocks taking a second one.
+                        bool owns_1 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 1)
                             {
-                                canReceive_1 = true;
+                                owns_1 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_1)
+                        if (!owns_1)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -240,17 +239,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 2:
-                        bool canReceive_2 = false;
+                        bool owns_2 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 2)
                             {
-                                canReceive_2 = true;
+                                owns_2 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_2)
+                        if (!owns_2)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -272,17 +271,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 3:
-                        bool canReceive_3 = false;
+                        bool owns_3 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 3)
                             {
-                                canReceive_3 = true;
+                                owns_3 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_3)
+                        if (!owns_3)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -304,17 +303,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 4:
-                        bool canReceive_4 = false;
+                        bool owns_4 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 4)
                             {
-                                canReceive_4 = true;
+                                owns_4 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_4)
+                        if (!owns_4)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -336,17 +335,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 5:
-                        bool canReceive_5 = false;
+                        bool owns_5 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 5)
                             {
-                                canReceive_5 = true;
+                                owns_5 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_5)
+                        if (!owns_5)
                         {
                             // Type 5 needs one finished card each of types 5, 6, 7 and 8. The
                             // first card of each type found is the one used.
@@ -400,17 +399,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 6:
-                        bool canReceive_6 = false;
+                        bool owns_6 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 6)
                             {
-                                canReceive_6 = true;
+                                owns_6 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_6)
+                        if (!owns_6)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -435,17 +434,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 7:
-                        bool canReceive_7 = false;
+                        bool owns_7 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 7)
                             {
-                                canReceive_7 = true;
+                                owns_7 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_7)
+                        if (!owns_7)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -472,17 +471,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 8:
-                        bool canReceive_8 = false;
+                        bool owns_8 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 8)
                             {
-                                canReceive_8 = true;
+                                owns_8 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_8)
+                        if (!owns_8)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -510,17 +509,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 9:
-                        bool canReceive_9 = false;
+                        bool owns_9 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 9)
                             {
-                                canReceive_9 = true;
+                                owns_9 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_9)
+                        if (!owns_9)
                         {
                             List<BearsPark_CardBean> bearCards = new List<BearsPark_CardBean>();
                             foreach (BearsPark_CardBean myCard in thePlayerBean.finishedCards)
@@ -547,17 +546,17 @@ public static class BearsPark_Tool
                         break;
 
                     case 10:
-                        bool canReceive_10 = false;
+                        bool owns_10 = false;
                         foreach (BearsPark_GoldCardBean myGold in thePlayerBean.goldCards)
                         {
                             if (myGold.type == 10)
                             {
-                                canReceive_10 = true;
+                                owns_10 = true;
                                 break;
                             }
                         }
 
-                        if (!canReceive_10)
+                        if (!owns_10)
                         {
                             // This rescans the maps instead of reading isFull. Maps already marked
                             // full by JudgePlayerFinishAMap are not counted here, so the order of
