@@ -1224,7 +1224,7 @@ public class CCS_TilesMgr : MonoBehaviour {
     {
         List<string> nameList = new List<string>();
         List<string> urlList = new List<string>();
-        List<int> maxScoreUserIDList = new List<int>();
+        List<int> scoreList = new List<int>();
         List<string> maxScoreNameList = new List<string>();//冠军玩家的名字
 
         int count = CCS_Data.Instance().playerList.Count;
@@ -1283,8 +1283,8 @@ public class CCS_TilesMgr : MonoBehaviour {
 
             nameList.Add(nickname);
             urlList.Add(endData.data[i].url);
-            // This list holds scores in ranking order, despite its name.
-            maxScoreUserIDList.Add(score);
+            // This list holds scores in ranking order.
+            scoreList.Add(score);
         }
         
         GameObject go = GameObject.Find("Canvas");
@@ -1297,7 +1297,7 @@ public class CCS_TilesMgr : MonoBehaviour {
                 trans.gameObject.SetActive(true);
 
                 CCS_GameEndDlg dlg = trans.GetComponent<CCS_GameEndDlg>();
-                dlg.RefreshScore(maxScoreNameList, nameList, urlList, maxScoreUserIDList, null);
+                dlg.RefreshScore(maxScoreNameList, nameList, urlList, scoreList, null);
                 
                 // play animation
                 dlg.MoveInsideAnim();
