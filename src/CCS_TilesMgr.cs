@@ -246,8 +246,8 @@ public class CCS_TilesMgr : MonoBehaviour {
         {
             // 1.36 is the world spacing between grid cells; the z of 1 keeps back tiles behind
             // placed tiles at z 0.
-            float locationX = (float)indexX * (float)1.36f;
-            float locationY = (float)indexY * (float)1.36f;
+            float locationX = indexX * 1.36f;
+            float locationY = indexY * 1.36f;
             GameObject backTile = Instantiate(backTileModel, new Vector3(locationX, locationY, 1), Quaternion.identity, transform);
             backTileList.Add(backTile);
 
