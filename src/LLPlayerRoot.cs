@@ -789,9 +789,8 @@ public class LLPlayerRoot : MonoBehaviour
             Transform handCardRoot =
                 transform.parent.Find("HandCardRoot");
             Transform card = handCardRoot.GetChild(0);
-            // This holds a scale, not a position. It is the scale the incoming card takes on when
-            // it joins the hand.
-            Vector3 tempCardPosition = llGame.HandCardScale;
+            // The scale the incoming card takes on when it joins the hand.
+            Vector3 handCardScale = llGame.HandCardScale;
 
             Canvas cardCanvas = llGame.AddLayer(card);
             LayoutElement cardLayout = llGame.AddLayoutElement(card);
@@ -836,7 +835,7 @@ public class LLPlayerRoot : MonoBehaviour
             sequence.Append(card.DOLocalMove(toCardPosition, duringTime));
             sequence.Join(toCard.DOLocalMove(cardPosition, duringTime));
             sequence.Join(card.DOScale(toStartCardScale, duringTime));
-            sequence.Join(toCard.DOScale(tempCardPosition, duringTime));
+            sequence.Join(toCard.DOScale(handCardScale, duringTime));
             sequence.OnComplete(() =>
             {
                 if (cardLayout != null)
