@@ -211,10 +211,10 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     }
 
     /// <summary>
-    /// Despite the name, this returns the index in players of any player id. It returns -1 when
-    /// players is empty or the id is not seated.
+    /// Returns the index in players of any player id, or -1 when players is empty or the id is
+    /// not seated.
     /// </summary>
-    int GetSelfIndexByPlayerId(int playerId)
+    int GetIndexByPlayerId(int playerId)
     {
         int Index = -1;
         if (players != null && players.Length > 0)
@@ -233,7 +233,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
 
     public Art_PlayerInfo GetPlayerSelfInfo()
     {
-        int index = GetSelfIndexByPlayerId(NetManager.Instance().userData.userid);
+        int index = GetIndexByPlayerId(NetManager.Instance().userData.userid);
         if (index < 0 || index >= players.Length)
             return null;
         return players[index];     
@@ -253,7 +253,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         panelLandProgress.InitPanelProgress();
         InitPanelPlayerInfo(list);
 
-        if (GetSelfIndexByPlayerId(NetManager.Instance().userData.userid) == -1)
+        if (GetIndexByPlayerId(NetManager.Instance().userData.userid) == -1)
         {
             PlayHandoutCardAnim(season, nextPlayerId, null);
         }
@@ -361,9 +361,9 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             // seat 0 instead.
             if (seasonAddHandCard.playerId == NetManager.Instance().userData.userid || (IsRunMode(RunMode.Watch) && seasonAddHandCard.playerId == players[0].playerId))
             {                
-                if (GetSelfIndexByPlayerId(seasonAddHandCard.playerId) >= 0 && GetSelfIndexByPlayerId(seasonAddHandCard.playerId) < players.Length)
+                if (GetIndexByPlayerId(seasonAddHandCard.playerId) >= 0 && GetIndexByPlayerId(seasonAddHandCard.playerId) < players.Length)
                 {                 
-                    players[GetSelfIndexByPlayerId(seasonAddHandCard.playerId)].handCard.AddRange(seasonAddHandCard.handCard);                    
+                    players[GetIndexByPlayerId(seasonAddHandCard.playerId)].handCard.AddRange(seasonAddHandCard.handCard);                    
                     PlayHandoutCardAnim(season, nextPlayerId, seasonAddHandCard.handCard);
                     break;
                 }
@@ -416,7 +416,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         //固定价竞拍时直接显示出价
         if (bidType == 4)
         {
-            int index = GetSelfIndexByPlayerId(playerId);
+            int index = GetIndexByPlayerId(playerId);
             if (index >= 0 && index < panelPlayers.Count)
             {
                 panelPlayers[index].ShowFixedPrice(price);
@@ -533,7 +533,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
 
         Art_AnimManager.Instance.NextActionHitCard(nextPlayerId);
         // The buyer must be seated. A -1 index here would throw.
-        Art_AnimHammerHit.Instance().Play(panelTable, panelPlayers[GetSelfIndexByPlayerId(playerId)], AnimHammerHitFinish,
+        Art_AnimHammerHit.Instance().Play(panelTable, panelPlayers[GetIndexByPlayerId(playerId)], AnimHammerHitFinish,
             playerId, auctionPlayerId, unionPlayerId, price, auctionCard, GetEmojiType(playerId, auctionPlayerId, unionPlayerId));
 
         Art_Card_Data cardData = Art_CardHelper.Instance().GetCardDataByID(auctionCard[0]);
@@ -555,7 +555,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     void AnimHammerHitFinish(int playerId, int auctionPlayerId, int unionPlayerId, int price, int[] auctionCard)
     {
         Art_PanelEmoji.Instance().Dismiss();
-        int index = GetSelfIndexByPlayerId(playerId);
+        int index = GetIndexByPlayerId(playerId);
         if (index < 0 || index >= players.Length)
         {
             Debug.Log("拍买人不存在！！！");
@@ -620,7 +620,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     //更新玩家金币
     void BidCompleteUpdateGold(Vector3 startPosition, int playerId, int goldNum)
     {
-        int index = GetSelfIndexByPlayerId(playerId);
+        int index = GetIndexByPlayerId(playerId);
         if (index < 0 || index >= players.Length)
             return;
         Vector3 endPosition = panelPlayers[index].transform.Find("FixedPosition/AnimMoney").transform.position;
@@ -708,7 +708,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             }
 
             // Spectators are not seated, so they get no dialog.
-            if (GetSelfIndexByPlayerId(NetManager.Instance().userData.userid) > -1)
+            if (GetIndexByPlayerId(NetManager.Instance().userData.userid) > -1)
             {
                 panelBidLandDialog.Show(bidType, price);
             }
@@ -748,7 +748,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     /// <param name="isGiveUp">是否放弃</param>
     public void OnRecvConfirmBidPriceByPublic(int playerId, int price, bool isGiveUp)
     {
-        int index = GetSelfIndexByPlayerId(playerId);
+        int index = GetIndexByPlayerId(playerId);
         if (index <= -1 || index > players.Length)
         {
             return;
@@ -929,7 +929,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             if (playerId != NetManager.Instance().userData.userid || IsRunMode(RunMode.Watch))
             {
                 // The player must be seated. A -1 index here would throw.
-                Art_AnimPlayCard animPlayCard = new Art_AnimPlayCard(this, cardNos, panelTable, panelPlayers[GetSelfIndexByPlayerId(playerId)], AnimPlayCardFinish);
+                Art_AnimPlayCard animPlayCard = new Art_AnimPlayCard(this, cardNos, panelTable, panelPlayers[GetIndexByPlayerId(playerId)], AnimPlayCardFinish);
                 animPlayCard.Play();
             }
             else
@@ -958,11 +958,11 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         // spectating, and locks further play.
         if (playerId == NetManager.Instance().userData.userid || IsRunMode(RunMode.Watch))
         {
-            if (GetSelfIndexByPlayerId(playerId) <= -1 || GetSelfIndexByPlayerId(playerId) >= players.Length)
+            if (GetIndexByPlayerId(playerId) <= -1 || GetIndexByPlayerId(playerId) >= players.Length)
                 return;
             foreach (int cardNo in cardNos)
             {
-                players[GetSelfIndexByPlayerId(playerId)].handCard.Remove(cardNo);
+                players[GetIndexByPlayerId(playerId)].handCard.Remove(cardNo);
             }
             slideView.RemoveHandCards(cardNos);
             slideView.SetEnablePlayCard(false);
@@ -1097,7 +1097,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             }
 
             //显示自己的手牌
-            int myindex = GetSelfIndexByPlayerId(gameData.playerId);
+            int myindex = GetIndexByPlayerId(gameData.playerId);
             if (myindex >= 0 && myindex < players.Length)
             {
                 slideView.UpdateHandCard(players[myindex].handCard);
@@ -1166,12 +1166,12 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             //显示竞拍的最高价格
             foreach (string playerId in gameData.biddingMap.Keys)
             {
-                if (GetSelfIndexByPlayerId(int.Parse(playerId)) > -1)
+                if (GetIndexByPlayerId(int.Parse(playerId)) > -1)
                 {
                     // A negative bid marks that player as given up. A bid of 0 or more leaves
                     // isGiveUp unchanged.
                     if (gameData.biddingMap[playerId] <= -1)
-                        players[GetSelfIndexByPlayerId(int.Parse(playerId))].isGiveUp = gameData.biddingMap[playerId] <= -1 ? true : false;
+                        players[GetIndexByPlayerId(int.Parse(playerId))].isGiveUp = gameData.biddingMap[playerId] <= -1 ? true : false;
                 }
             }
             // Auction way 3 does not reveal bids, so prices are shown for every other way.
@@ -1244,7 +1244,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     /// <param name="currentPrice"></param>
     void RecoverShowBidDialog(int playerId, int currentAuctionWay, int timeLeft, int currentPrice, Dictionary<string, int> biddingMap)
     {
-        int index = GetSelfIndexByPlayerId(NetManager.Instance().userData.userid);
+        int index = GetIndexByPlayerId(NetManager.Instance().userData.userid);
         if (index <= -1)
             return;
         if (currentAuctionWay == 4 && playerId == NetManager.Instance().userData.userid)
@@ -1305,7 +1305,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
                     // A bid of 0 always restarts it.
                     foreach (string playerId in gameData.biddingMap.Keys)
                     {
-                        int index = GetSelfIndexByPlayerId(int.Parse(playerId));
+                        int index = GetIndexByPlayerId(int.Parse(playerId));
                         if (!players[index].isGiveUp)
                         {                            
                             if (currentHighestPrice != gameData.biddingMap[playerId] || gameData.biddingMap[playerId] == 0)
@@ -1326,7 +1326,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
                 case 3:
                     foreach (string playerId in gameData.biddingMap.Keys)
                     {
-                        int index = GetSelfIndexByPlayerId(int.Parse(playerId));
+                        int index = GetIndexByPlayerId(int.Parse(playerId));
                         RecoverStartCountDownTime(panelPlayers[index], gameData);
                     }
                     break;
@@ -1335,7 +1335,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
                 default:
                     foreach (string playerId in gameData.biddingMap.Keys)
                     {
-                        int index = GetSelfIndexByPlayerId(int.Parse(playerId));
+                        int index = GetIndexByPlayerId(int.Parse(playerId));
                         if (gameData.currentPlayerId == int.Parse(playerId))
                         {
                             RecoverStartCountDownTime(panelPlayers[index], gameData);
@@ -1356,7 +1356,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     /// </summary>
     public void RecoverStartCountDownTime(Art_PanelPlayerInfo panelPlayerInfo, GameRecoverData gameData)
     {
-        int index = GetSelfIndexByPlayerId(gameData.playerId);
+        int index = GetIndexByPlayerId(gameData.playerId);
         if (index != -1)
         {
             if (IsRunMode(RunMode.Online, RunMode.Watch))
@@ -1383,7 +1383,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     {
         // Only one seat's timer runs at a time.
         StopAllCountDownTime();
-        int index = GetSelfIndexByPlayerId(playerId);
+        int index = GetIndexByPlayerId(playerId);
         if (index > -1 && index < panelPlayers.Count)
         {
             panelPlayers[index].StartCountDown(GetCountDownTime(playerId));
@@ -1454,7 +1454,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         // are not updated.
         foreach (RoomMemberData roomMemberData in NetManager.Instance().userData.roomMemberDataList)
         {
-            int index = GetSelfIndexByPlayerId(roomMemberData.userid);
+            int index = GetIndexByPlayerId(roomMemberData.userid);
             if (index < 0 || index >= panelPlayers.Count)
             {
                 return;
@@ -1479,7 +1479,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         Art_AudioManager.Instance.PlayGameSound("Sound_Btn_BackOrSkip");
         if (players != null && players.Length > 0)
         {
-            if (GetSelfIndexByPlayerId(NetManager.Instance().userData.userid) <= -1)
+            if (GetIndexByPlayerId(NetManager.Instance().userData.userid) <= -1)
             {
                 Art_AudioManager.Instance.StopAllSound();
                 NetManager.Instance().RequestLeaveRoom();
@@ -1636,19 +1636,19 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     /// </summary>        
     public void PlayReceiveGiftAnim(ReceiveGiftData receiveGiftData)
     {
-        if (receiveGiftData == null || GetSelfIndexByPlayerId(receiveGiftData.targetuserid) == -1)
+        if (receiveGiftData == null || GetIndexByPlayerId(receiveGiftData.targetuserid) == -1)
             return;
         Transform sendGiftAvatar = null;
         // A sender who is not seated, such as a spectator, is drawn from the watch position.
-        if (GetSelfIndexByPlayerId(receiveGiftData.userid) == -1)
+        if (GetIndexByPlayerId(receiveGiftData.userid) == -1)
         {
             sendGiftAvatar = watchPosition;
         }
         else
         {
-            sendGiftAvatar = panelPlayers[GetSelfIndexByPlayerId(receiveGiftData.userid)].imageAvatar.transform;
+            sendGiftAvatar = panelPlayers[GetIndexByPlayerId(receiveGiftData.userid)].imageAvatar.transform;
         }
-        Transform receiveGiftAvatar = panelPlayers[GetSelfIndexByPlayerId(receiveGiftData.targetuserid)].imageAvatar.transform;
+        Transform receiveGiftAvatar = panelPlayers[GetIndexByPlayerId(receiveGiftData.targetuserid)].imageAvatar.transform;
         if (sendGiftAvatar != null && receiveGiftAvatar != null)
         {
             GiftAnimUtil.Instance().PlayReceiveGiftAnim(sendGiftAvatar.position, receiveGiftAvatar.position, receiveGiftData.giftid);
@@ -1662,7 +1662,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     {
         // Requires the scene's "Canvas/ImageGift" dialog. Nothing plays if it or its GiftDlg is
         // missing.
-        if (receiveGiftData == null || GetSelfIndexByPlayerId(receiveGiftData.targetuserid) == -1)
+        if (receiveGiftData == null || GetIndexByPlayerId(receiveGiftData.targetuserid) == -1)
             return;
         GameObject giftSendGameObject = GameObject.Find("Canvas/ImageGift");
         if (giftSendGameObject != null)
@@ -1670,7 +1670,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             GiftDlg giftDlg = giftSendGameObject.GetComponent<GiftDlg>();
             if (giftDlg != null)
             {
-                giftDlg.StartArtSendGiftAnim(panelPlayers[GetSelfIndexByPlayerId(receiveGiftData.targetuserid)].imageAvatar.transform, receiveGiftData.giftid);
+                giftDlg.StartArtSendGiftAnim(panelPlayers[GetIndexByPlayerId(receiveGiftData.targetuserid)].imageAvatar.transform, receiveGiftData.giftid);
             }
         }
     }
@@ -1701,8 +1701,8 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     public void UpdateAuctorFlag_Master(int playerID)
     {
         currentAuctors[0] = playerID;
-        if (GetSelfIndexByPlayerId(playerID) > -1)
-            panelPlayers[GetSelfIndexByPlayerId(playerID)].ShowFlagAuctor(1);
+        if (GetIndexByPlayerId(playerID) > -1)
+            panelPlayers[GetIndexByPlayerId(playerID)].ShowFlagAuctor(1);
     }
 
     /// <summary>
@@ -1712,8 +1712,8 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
     public void UpdateAuctorFlag_Assist(int playerID)
     {
         currentAuctors[1] = playerID;
-        if (GetSelfIndexByPlayerId(playerID) > -1)
-            panelPlayers[GetSelfIndexByPlayerId(playerID)].ShowFlagAuctor(2);
+        if (GetIndexByPlayerId(playerID) > -1)
+            panelPlayers[GetIndexByPlayerId(playerID)].ShowFlagAuctor(2);
     }
     #endregion
 
@@ -1732,7 +1732,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
         int hightPrice = -1;
         foreach (string id in bidingMap.Keys)
         {
-            int Index = GetSelfIndexByPlayerId(int.Parse(id));
+            int Index = GetIndexByPlayerId(int.Parse(id));
             if (Index >= 0 && Index < players.Length)
             {
                 if (playerId == 0 || bidingMap[id] > hightPrice)
@@ -1755,7 +1755,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
             hightPricePlayerId = GetHighestPricePlayerIDByBidingMap(bidingMap);
         foreach (string id in bidingMap.Keys)
         {
-            int Index = GetSelfIndexByPlayerId(int.Parse(id));
+            int Index = GetIndexByPlayerId(int.Parse(id));
             if (Index >= 0 && Index < players.Length)
             {
                 if (int.Parse(id) == hightPricePlayerId)
@@ -1773,7 +1773,7 @@ public class Art_Game : MonoBehaviour, INetRecvMsgArtCallback
 
     void ShowPanelFixedPrice(int playerID, int price)
     {
-        int index = GetSelfIndexByPlayerId(playerID);
+        int index = GetIndexByPlayerId(playerID);
         if (index >= 0 && index < panelPlayers.Count)
         {
             panelPlayers[index].ShowFixedPrice(price);
