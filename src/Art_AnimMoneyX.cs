@@ -26,7 +26,7 @@ public class Art_AnimMoneyX : MonoBehaviour {
 	/// <param name="num">卡片价格</param>
 	public void Init(int num){
         // The price splits into tens and units, e.g. 37 shows three 10-chips and seven 1-chips.
-        int num2 = (int)(num / 10);
+        int num2 = num / 10;
         int num1 = num % 10;
 
         for (int i1 = 0; i1 < objectMoney10s.Length; i1++)
