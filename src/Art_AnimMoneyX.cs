@@ -26,12 +26,12 @@ public class Art_AnimMoneyX : MonoBehaviour {
 	/// <param name="num">卡片价格</param>
 	public void Init(int num){
         // The price splits into tens and units, e.g. 37 shows three 10-chips and seven 1-chips.
-        int num2 = num / 10;
-        int num1 = num % 10;
+        int tens = num / 10;
+        int units = num % 10;
 
         for (int i1 = 0; i1 < objectMoney10s.Length; i1++)
         {
-            if (i1 < num2)
+            if (i1 < tens)
             {
                 objectMoney10s[i1].SetActive(true);
             }
@@ -43,7 +43,7 @@ public class Art_AnimMoneyX : MonoBehaviour {
 
         for (int i1 = 0; i1 < objectMoneyXs.Length; i1++)
         {
-            if (i1 < num1)
+            if (i1 < units)
             {
                 objectMoneyXs[i1].SetActive(true);
             }
@@ -54,14 +54,14 @@ public class Art_AnimMoneyX : MonoBehaviour {
         }
 
         // The multiply sign is moved under the parent of the first unused 10-chip, so
-        // objectMoney10s needs at least num2 + 1 entries; at zero tens it sits with the first one.
-        if (num2 > 0 && num2 < 6)
+        // objectMoney10s needs at least tens + 1 entries; at zero tens it sits with the first one.
+        if (tens > 0 && tens < 6)
         {
             transformMoneyX.gameObject.SetActive(true);
-            transformMoneyX.SetParent(objectMoney10s[num2].transform.parent);
+            transformMoneyX.SetParent(objectMoney10s[tens].transform.parent);
             transformMoneyX.localPosition = Vector3.one;
         }
-        else if (num2 == 0 && num1 > 0)
+        else if (tens == 0 && units > 0)
         {
             transformMoneyX.gameObject.SetActive(true);
             transformMoneyX.SetParent(objectMoney10s[0].transform.parent);
