@@ -40,11 +40,11 @@ public class Art_AnimMoneyFly
         // count.
         if (goldNum > 60)
         {
-            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_Pocket) as GameObject;
+            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_Pocket);
         }
         else
         {
-            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_X) as GameObject;
+            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_X);
             gold.GetComponent<Art_AnimMoneyX>().Init(goldNum);
         }
         gold.transform.SetParent(GameObject.Find("Canvas").transform);
@@ -75,7 +75,7 @@ public class Art_AnimMoneyFly
 		}
 		
 		
-        GameObject goldnum = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_GoldNum) as GameObject;
+        GameObject goldnum = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_GoldNum);
         Transform Cvs = GameObject.Find("Canvas").transform;
         // Scaled before parenting because SetParent keeps the world transform; the label then
         // keeps its prefab scale relative to the canvas.
