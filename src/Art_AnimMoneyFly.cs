@@ -50,8 +50,7 @@ public class Art_AnimMoneyFly
         gold.transform.SetParent(GameObject.Find("Canvas").transform);
         gold.transform.position = startPosition;
         gold.transform.localScale *= Cvs.scaleFactor;
-        Vector3 startJumpHighPosition = new Vector3(startPosition.x, startPosition.y, startPosition.z);
-        Tween tw1 = gold.transform.DOJump(startJumpHighPosition, 30f*Cvs.scaleFactor, 1, 1f);
+        Tween tw1 = gold.transform.DOJump(startPosition, 30f*Cvs.scaleFactor, 1, 1f);
         Tween tw2 = gold.transform.DOMove(endPosition,2f);
         Sequence s = DOTween.Sequence();
         s.Append(tw1);
