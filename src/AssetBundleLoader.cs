@@ -177,7 +177,7 @@ public class AssetBundleLoader : MonoBehaviour {
         if (trans == null)
         {
             GameObject prefabObj = Resources.Load("Prefabs/UI/AssetBundleSync") as GameObject;
-            GameObject instanceObj = (GameObject)GameObject.Instantiate(prefabObj);
+            GameObject instanceObj = GameObject.Instantiate(prefabObj);
             instanceObj.transform.SetParent(go.transform, false);
             instanceObj.transform.SetSiblingIndex(6000);
             instanceObj.name = strName;

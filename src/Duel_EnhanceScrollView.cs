@@ -95,7 +95,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
             }
             for (int i = 0; i < itemCount; i++)
             {
-                GameObject go = GameObject.Instantiate(Duel_Game.Instance().resourceRoot.prefab_SeeEraCardItem) as GameObject;
+                GameObject go = GameObject.Instantiate(Duel_Game.Instance().resourceRoot.prefab_SeeEraCardItem);
                 go.transform.SetParent(transform);
 
                 Duel_EnhanceItem item = go.GetComponent<Duel_EnhanceItem>();

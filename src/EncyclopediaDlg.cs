@@ -186,7 +186,7 @@ public class EncyclopediaDlg : MonoBehaviour
         Transform trans = transParent.Find("Update");
         if (trans == null)
         {
-            GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+            GameObject obj = GameObject.Instantiate(prefab);
             obj.name = "Update";
             obj.transform.SetParent(transParent, false);
         }

@@ -123,7 +123,7 @@ public class FindPwdDlg : VerificationCodeDlg
     /// </summary>
     static internal void CreatFindPwd(Transform transParent, GameObject prefab)
     {
-        GameObject obj = GameObject.Instantiate(prefab) as GameObject;
+        GameObject obj = GameObject.Instantiate(prefab);
         obj.name = "FindPwd";
         obj.transform.SetParent(transParent, false);
     }

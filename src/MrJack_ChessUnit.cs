@@ -112,7 +112,7 @@ public class MrJack_ChessUnit : MonoBehaviour
              chessUnitKind == ChessUnitKind.Miss_Stealthy || chessUnitKind == ChessUnitKind.Sergeant_Goodley ||
              chessUnitKind == ChessUnitKind.Sherlock_Holmes || chessUnitKind == ChessUnitKind.Sir_William_Gull)
              {
-                 GameObject card = (GameObject)GameObject.Instantiate(MrJack_GameResourcesManager.Instance().GetLargeCardPrefab(chessUnitKind.ToString()));
+                 GameObject card = GameObject.Instantiate(MrJack_GameResourcesManager.Instance().GetLargeCardPrefab(chessUnitKind.ToString()));
                  card.transform.SetParent(MrJack_PanelMainUIController.Instance.PanelPopupTip.transform, false);
                  _largeCard = card;
                  _largeCard.transform.position = this.transform.position;

@@ -373,7 +373,7 @@ public class MrJack_PanelMainUIController : UIControllerBase
     {
         // Returns the instance even when parent is null; in that case it is left at the scene root
         // with its "(Clone)" name and default transform.
-        GameObject go = Instantiate(prefab) as GameObject;
+        GameObject go = Instantiate(prefab);
         if (go != null && parent != null)
         {
             Transform t = go.transform;

@@ -72,7 +72,7 @@ public class SetNicknameDlg : MonoBehaviour
     public static SetNicknameDlg CreatSetNickname(Transform transParent, GameObject prefab)
     {
         GameObject obj;
-        obj = GameObject.Instantiate(prefab) as GameObject;
+        obj = GameObject.Instantiate(prefab);
         obj.name = "Nickname";
         obj.transform.SetParent(transParent, false);
 

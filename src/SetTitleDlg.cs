@@ -82,7 +82,7 @@ public class SetTitleDlg : MonoBehaviour
 	public static void CreatSetTitle(Transform transParent, GameObject prefab)
 	{
 		GameObject obj;
-		obj = GameObject.Instantiate(prefab) as GameObject;
+		obj = GameObject.Instantiate(prefab);
 		obj.name = "SetTitleDlg";
 		obj.transform.SetParent(transParent, false);
 	}

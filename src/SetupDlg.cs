@@ -153,7 +153,7 @@ public class SetupDlg : MonoBehaviour
 	public static void CreatDlg(GameObject prefab)
 	{
 		GameObject obj;
-		obj = GameObject.Instantiate(prefab) as GameObject;
+		obj = GameObject.Instantiate(prefab);
 		obj.name = prefab.name;
         obj.transform.SetParent(UIRootManager.Instance.transPopWindow, false);
     }
@@ -164,7 +164,7 @@ public class SetupDlg : MonoBehaviour
     public static void CreatSetupDlg(Transform transCall, Transform transParent, GameObject prefab)
     {
         GameObject obj;
-        obj = GameObject.Instantiate(prefab) as GameObject;
+        obj = GameObject.Instantiate(prefab);
         obj.name = "SetupDlg";
         obj.GetComponent<SetupDlg>().transCall = transCall;
         obj.transform.SetParent(transParent, false);

@@ -23,13 +23,13 @@ public class SplashCtrl : MonoBehaviour {
     {
         GetSystemConfig();
         GameObject prefabGlobal = Resources.Load("Prefabs/UI/GlobalListener") as GameObject;
-        GameObject globalDlg = GameObject.Instantiate(prefabGlobal) as GameObject;
+        GameObject globalDlg = GameObject.Instantiate(prefabGlobal);
         globalDlg.name = "GlobalListener";
 
         //MobLink
         if (GameObject.Find("MobLink") == null)
         {
-            GameObject mob = GameObject.Instantiate(mobLink) as GameObject;
+            GameObject mob = GameObject.Instantiate(mobLink);
             mob.name = "MobLink";
         }
         XLMiPush.registerPush(PushCallback);

@@ -167,7 +167,7 @@ namespace Manila
                             break;
                     }
 
-                    GameObject partnerObject = (GameObject)GameObject.Instantiate(partnerPrefab);
+                    GameObject partnerObject = GameObject.Instantiate(partnerPrefab);
                     partners[i] = partnerObject.GetComponent<Partner>();
                     // Tags the new partner with its owner's seat.
                     partners[i].playerSeatnum = seatnum;
