@@ -19,7 +19,7 @@ public class Spice_FitScene: MonoBehaviour
 
         if (nodeSelf!= null)
         {
-            RectTransform rect = (RectTransform)nodeSelf.GetComponent<RectTransform>();
+            RectTransform rect = nodeSelf.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
         }
 
@@ -31,7 +31,7 @@ public class Spice_FitScene: MonoBehaviour
             var node = transform.Find("PanelPlayers/PanelPlayer" + i);
             if (node != null)
             {
-                RectTransform rect = (RectTransform)node.GetComponent<RectTransform>();
+                RectTransform rect = node.GetComponent<RectTransform>();
                 rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
             }
         }
@@ -40,7 +40,7 @@ public class Spice_FitScene: MonoBehaviour
         var nodeScore = transform.Find("PanelPlayers/PanelPlayer0/AnimScoreHappy");
         if (nodeScore != null)
         {
-            RectTransform rect = (RectTransform)nodeScore.GetComponent<RectTransform>();
+            RectTransform rect = nodeScore.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
         }
 
@@ -48,7 +48,7 @@ public class Spice_FitScene: MonoBehaviour
         var nodeAddScore = transform.Find("PanelPlayers/PanelPlayer0/PosAnimAddSpiceScore");
         if (nodeAddScore != null)
         {
-            RectTransform rect = (RectTransform)nodeAddScore.GetComponent<RectTransform>();
+            RectTransform rect = nodeAddScore.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
         }
 
@@ -65,7 +65,7 @@ public class Spice_FitScene: MonoBehaviour
                 {
                     if (nodeGuide.GetChild(i)!= null)
                     {
-                        RectTransform rect = (RectTransform)nodeGuide.transform.GetChild(i).GetComponent<RectTransform>();
+                        RectTransform rect = nodeGuide.transform.GetChild(i).GetComponent<RectTransform>();
                         rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
                     }
                 }
@@ -78,7 +78,7 @@ public class Spice_FitScene: MonoBehaviour
         var nodeGuide9 = transform.Find("GameGuide/Step_9");
         if(nodeGuide9 != null)
         {
-            RectTransform rect = (RectTransform)nodeGuide9.GetComponent<RectTransform>();
+            RectTransform rect = nodeGuide9.GetComponent<RectTransform>();
             rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + 60, rect.anchoredPosition.y);
         }
 
