@@ -50,8 +50,7 @@ public class Duel_Create_WonderCard
 	/// </summary>
 	public static Duel_Create_WonderCard GetInstance()
 	{
-		bool flag = Duel_Create_WonderCard.instance == null;
-		if (flag)
+		if (Duel_Create_WonderCard.instance == null)
 		{
 			Duel_Create_WonderCard.instance = new Duel_Create_WonderCard();
 		}
@@ -79,8 +78,7 @@ public class Duel_Create_WonderCard
 			{
 				':'
 			});
-			bool flag2 = array != null && array.Length == 13;
-			if (flag2)
+			if (array != null && array.Length == 13)
 			{
 				duel_WonderCard_Data.ID = int.Parse(array[0]);
 				duel_WonderCard_Data.name = array[1];

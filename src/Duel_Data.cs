@@ -16,8 +16,7 @@ public class Duel_Data
 			string text = "[";
 			for (int i = 0; i < input.Length; i++)
 			{
-				bool flag2 = i == 0;
-				if (flag2)
+				if (i == 0)
 				{
 					text += input[i];
 				}

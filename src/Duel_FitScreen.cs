@@ -10,15 +10,13 @@ public class Duel_FitScreen : MonoBehaviour
 	public static void FitiPhoneX(Transform transform)
 	{
 		Transform transform2 = transform.Find("PanelPlayerOpponentInfo");
-		bool flag = transform2 != null;
-		if (flag)
+		if (transform2 != null)
 		{
 			RectTransform component = transform2.GetComponent<RectTransform>();
 			component.anchoredPosition = new Vector2(component.anchoredPosition.x, component.anchoredPosition.y - 60f);
 		}
 		Transform transform3 = transform.Find("TopBtnMenuBg");
-		bool flag2 = transform3 != null;
-		if (flag2)
+		if (transform3 != null)
 		{
 			RectTransform component2 = transform3.GetComponent<RectTransform>();
 			// The width delta of 0 keeps a stretch anchor at full width. The height is set to an
@@ -26,22 +24,19 @@ public class Duel_FitScreen : MonoBehaviour
 			component2.sizeDelta = new Vector2(0f, 170f);
 		}
 		Transform transform4 = transform.Find("PanelGameActionHint");
-		bool flag3 = transform4 != null;
-		if (flag3)
+		if (transform4 != null)
 		{
 			RectTransform component3 = transform4.GetComponent<RectTransform>();
 			component3.anchoredPosition = new Vector2(component3.anchoredPosition.x, component3.anchoredPosition.y - 60f);
 		}
 		Transform transform5 = transform.Find("PanelPlayerSelfInfo");
-		bool flag4 = transform5 != null;
-		if (flag4)
+		if (transform5 != null)
 		{
 			RectTransform component4 = transform5.GetComponent<RectTransform>();
 			component4.anchoredPosition = new Vector2(component4.anchoredPosition.x, component4.anchoredPosition.y + 30f);
 		}
 		Transform transform6 = transform.Find("BottomBtnMenuBg");
-		bool flag5 = transform6 != null;
-		if (flag5)
+		if (transform6 != null)
 		{
 			RectTransform component5 = transform6.GetComponent<RectTransform>();
 			component5.anchoredPosition = new Vector2(component5.anchoredPosition.x, component5.anchoredPosition.y + 30f);

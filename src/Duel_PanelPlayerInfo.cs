@@ -765,8 +765,7 @@ public class Duel_PanelPlayerInfo : MonoBehaviour
     /// </summary>
     public void SwitchWondersPage()
     {
-        bool flag = toggle[0].isOn;
-        if (flag)
+        if (toggle[0].isOn)
         {
             gamePanel[0].SetActive(true);
         }
@@ -782,8 +781,7 @@ public class Duel_PanelPlayerInfo : MonoBehaviour
     /// </summary>
     public void SwitchHandCardPage()
     {
-        bool flag = toggle[2].isOn;
-        if (flag)
+        if (toggle[2].isOn)
         {
             gamePanel[2].SetActive(true);
         }
@@ -798,8 +796,7 @@ public class Duel_PanelPlayerInfo : MonoBehaviour
     /// </summary>
     public void SwitchResourcePage()
     {
-        bool flag = toggle[1].isOn;
-        if (flag)
+        if (toggle[1].isOn)
         {
             gamePanel[1].SetActive(true);
         }

@@ -85,8 +85,7 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void AddResources(int[] cardResources, Duel_ResourceBean oppoResource)
 	{
-		bool flag = cardResources != null;
-		if (flag)
+		if (cardResources != null)
 		{
 			// IDs outside 1 to 5 are ignored.
 			foreach (int num in cardResources)
@@ -95,8 +94,7 @@ public class Duel_PlayerInfo
 				{
 				case 1:
 					this.resource.rsStone.resourceNum++;
-					bool flag3 = oppoResource.rsStone.resourcePrice <= 1;
-					if (flag3)
+					if (oppoResource.rsStone.resourcePrice <= 1)
 					{
 						oppoResource.rsStone.resourcePrice = 1;
 					}
@@ -107,8 +105,7 @@ public class Duel_PlayerInfo
 					break;
 				case 2:
 					this.resource.rsClay.resourceNum++;
-					bool flag4 = oppoResource.rsClay.resourcePrice <= 1;
-					if (flag4)
+					if (oppoResource.rsClay.resourcePrice <= 1)
 					{
 						oppoResource.rsClay.resourcePrice = 1;
 					}
@@ -119,8 +116,7 @@ public class Duel_PlayerInfo
 					break;
 				case 3:
 					this.resource.rsWood.resourceNum++;
-					bool flag5 = oppoResource.rsWood.resourcePrice <= 1;
-					if (flag5)
+					if (oppoResource.rsWood.resourcePrice <= 1)
 					{
 						oppoResource.rsWood.resourcePrice = 1;
 					}
@@ -131,8 +127,7 @@ public class Duel_PlayerInfo
 					break;
 				case 4:
 					this.resource.rsChina.resourceNum++;
-					bool flag6 = oppoResource.rsChina.resourcePrice <= 1;
-					if (flag6)
+					if (oppoResource.rsChina.resourcePrice <= 1)
 					{
 						oppoResource.rsChina.resourcePrice = 1;
 					}
@@ -143,8 +138,7 @@ public class Duel_PlayerInfo
 					break;
 				case 5:
 					this.resource.rsSilk.resourceNum++;
-					bool flag7 = oppoResource.rsSilk.resourcePrice <= 1;
-					if (flag7)
+					if (oppoResource.rsSilk.resourcePrice <= 1)
 					{
 						oppoResource.rsSilk.resourcePrice = 1;
 					}
@@ -164,8 +158,7 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void AddFixedResources(int[] cardFixedResources)
 	{
-		bool flag = cardFixedResources != null;
-		if (flag)
+		if (cardFixedResources != null)
 		{
 			foreach (int num in cardFixedResources)
 			{
@@ -207,71 +200,60 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void RemoveResources(int[] cardResources, Duel_ResourceBean oppoResource, Duel_ResourceBean resource)
 	{
-		bool flag = cardResources != null;
-		if (flag)
+		if (cardResources != null)
 		{
 			foreach (int num in cardResources)
 			{
 				switch (num)
 				{
 				case 1:
-					bool flag3 = oppoResource.rsStone.resourceNum >= 1;
-					if (flag3)
+					if (oppoResource.rsStone.resourceNum >= 1)
 					{
 						oppoResource.rsStone.resourceNum--;
 					}
 					// This lowers the price by one step and does not recompute it from the count,
 					// so it only matches AddResources when the two stay in step.
-					bool flag4 = resource.rsStone.resourcePrice > 2;
-					if (flag4)
+					if (resource.rsStone.resourcePrice > 2)
 					{
 						resource.rsStone.resourcePrice--;
 					}
 					break;
 				case 2:
-					bool flag5 = oppoResource.rsClay.resourceNum >= 1;
-					if (flag5)
+					if (oppoResource.rsClay.resourceNum >= 1)
 					{
 						oppoResource.rsClay.resourceNum--;
 					}
-					bool flag6 = resource.rsClay.resourcePrice > 2;
-					if (flag6)
+					if (resource.rsClay.resourcePrice > 2)
 					{
 						resource.rsClay.resourcePrice--;
 					}
 					break;
 				case 3:
-					bool flag7 = oppoResource.rsWood.resourceNum >= 1;
-					if (flag7)
+					if (oppoResource.rsWood.resourceNum >= 1)
 					{
 						oppoResource.rsWood.resourceNum--;
 					}
-					bool flag8 = resource.rsWood.resourcePrice > 2;
-					if (flag8)
+					if (resource.rsWood.resourcePrice > 2)
 					{
 						resource.rsWood.resourcePrice--;
 					}
 					break;
 				case 4:
-					bool flag9 = oppoResource.rsChina.resourceNum >= 1;
-					if (flag9)
+					if (oppoResource.rsChina.resourceNum >= 1)
 					{
 						oppoResource.rsChina.resourceNum--;
 					}
-					bool flag10 = resource.rsChina.resourcePrice > 2;
-					if (flag10)
+					if (resource.rsChina.resourcePrice > 2)
 					{
 						resource.rsChina.resourcePrice--;
 					}
 					break;
 				case 5:
-					bool flag11 = oppoResource.rsSilk.resourceNum >= 1;
-					if (flag11)
+					if (oppoResource.rsSilk.resourceNum >= 1)
 					{
 						oppoResource.rsSilk.resourceNum--;
 					}
-					bool flag12 = resource.rsSilk.resourcePrice > 2;
-					if (flag12)
+					if (resource.rsSilk.resourcePrice > 2)
 					{
 						resource.rsSilk.resourcePrice--;
 					}
@@ -287,8 +269,7 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void AddTempResources(int[] cardTempResources)
 	{
-		bool flag = cardTempResources != null;
-		if (flag)
+		if (cardTempResources != null)
 		{
 			Duel_ResourceBean duel_ResourceBean = new Duel_ResourceBean();
 			foreach (int num in cardTempResources)
@@ -325,8 +306,7 @@ public class Duel_PlayerInfo
 		bool flag = scienceID == -1;
 		if (!flag)
 		{
-			bool flag2 = this.ownScience.ContainsKey(scienceID);
-			if (flag2)
+			if (this.ownScience.ContainsKey(scienceID))
 			{
 				Dictionary<int, int> dictionary;
 				int key;
@@ -345,8 +325,7 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void AddDevelopCard(int cardNo)
 	{
-		bool flag = this.ownDevelop != null;
-		if (flag)
+		if (this.ownDevelop != null)
 		{
 			this.ownDevelop.Add(cardNo);
 			Duel_DevelopCard_Data developCardData = Duel_Create_DevelopCard.Instance().GetDevelopCardData(cardNo);
@@ -365,8 +344,7 @@ public class Duel_PlayerInfo
 					break;
 				case Duel_Develop.Skill.OneSpecialScience:
 				{
-					bool flag2 = this.ownScience != null;
-					if (flag2)
+					if (this.ownScience != null)
 					{
 						// Dictionary.Add throws if key 0 already exists, so this assumes the
 						// special science is gained at most once.
@@ -396,8 +374,7 @@ public class Duel_PlayerInfo
 	/// </summary>
 	public void AddEarCardInfo(int cardType, int cardID)
 	{
-		bool flag = this.earCards.ContainsKey(cardType);
-		if (flag)
+		if (this.earCards.ContainsKey(cardType))
 		{
 			this.earCards[cardType].Add(cardID);
 		}
@@ -420,8 +397,7 @@ public class Duel_PlayerInfo
 		{
 			foreach (int num in cardNos)
 			{
-				bool flag2 = !this.wonders.ContainsKey(num);
-				if (flag2)
+				if (!this.wonders.ContainsKey(num))
 				{
 					Duel_WonderCardBean duel_WonderCardBean = new Duel_WonderCardBean();
 					duel_WonderCardBean.cardNo = num;
@@ -435,13 +411,11 @@ public class Duel_PlayerInfo
 
 	public bool HasDevelopCard(int targetDevelopID)
 	{
-		bool flag = this.ownDevelop != null;
-		if (flag)
+		if (this.ownDevelop != null)
 		{
 			foreach (int num in this.ownDevelop)
 			{
-				bool flag2 = num == targetDevelopID;
-				if (flag2)
+				if (num == targetDevelopID)
 				{
 					return true;
 				}
@@ -459,8 +433,7 @@ public class Duel_PlayerInfo
 		bool flag = cardNo <= 0 || foundationNo <= 0;
 		if (!flag)
 		{
-			bool flag2 = this.wonders.ContainsKey(cardNo) && this.wonders[cardNo] != null;
-			if (flag2)
+			if (this.wonders.ContainsKey(cardNo) && this.wonders[cardNo] != null)
 			{
 				this.wonders[cardNo].cardNo = cardNo;
 				this.wonders[cardNo].isBuilt = true;

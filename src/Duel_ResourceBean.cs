@@ -22,8 +22,7 @@ public class Duel_ResourceBean
 	/// </summary>
 	public Duel_ResourceBean(int[] resources)
 	{
-		bool flag = resources != null;
-		if (flag)
+		if (resources != null)
 		{
 			foreach (int num in resources)
 			{

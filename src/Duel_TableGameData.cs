@@ -25,14 +25,12 @@ public class Duel_TableGameData
 	{
 		Duel_PlayerInfo playerInfoById = Duel_Game.Instance().GetPlayerInfoById(playerId);
 		Duel_PlayerInfo selfPlayerInfo = Duel_Game.Instance().GetSelfPlayerInfo();
-		bool flag = playerInfoById.HasDevelopCard(408) && isEraCard;
-		if (flag)
+		if (playerInfoById.HasDevelopCard(408) && isEraCard)
 		{
 			conflictNum++;
 			playerInfoById.forcePoint++;
 		}
-		bool flag2 = selfPlayerInfo.playerId == playerId;
-		if (flag2)
+		if (selfPlayerInfo.playerId == playerId)
 		{
 			this.conflictIndicator += conflictNum;
 		}
