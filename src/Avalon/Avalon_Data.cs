@@ -163,8 +163,7 @@ namespace Avalon
             {
                 case 0:
                 case (int)Role.NormalLoyal://忠臣看不到任何角色
-                    List<int> temp1 = new List<int>(roleTypeList);
-                    return temp1;
+                    return new List<int>(roleTypeList);
 
                 case (int)Role.Assassin://坏人之间互相可见
                 case (int)Role.Modred:
