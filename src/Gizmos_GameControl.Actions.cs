@@ -184,8 +184,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 			GameObject gameObject = this.cards1_show[j];
 			if (gameObject != null)
 			{
-				Gizmos_CardControl component = gameObject.GetComponent<Gizmos_CardControl>();
-				component.bg_hightlight.SetActive(false);
+				gameObject.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 		for (int k = 0; k < this.cards2_show.Count; k++)
@@ -193,8 +192,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 			GameObject gameObject2 = this.cards2_show[k];
 			if (gameObject2 != null)
 			{
-				Gizmos_CardControl component2 = gameObject2.GetComponent<Gizmos_CardControl>();
-				component2.bg_hightlight.SetActive(false);
+				gameObject2.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 		for (int l = 0; l < this.cards3_show.Count; l++)
@@ -202,8 +200,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 			GameObject gameObject3 = this.cards3_show[l];
 			if (gameObject3 != null)
 			{
-				Gizmos_CardControl component3 = gameObject3.GetComponent<Gizmos_CardControl>();
-				component3.bg_hightlight.SetActive(false);
+				gameObject3.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 	}
@@ -404,8 +401,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 				for (int j = 0; j < this.exchangeBalls.Count; j++)
 				{
 					Gizmos_BallControl component = this.exchangeBalls[j].GetComponent<Gizmos_BallControl>();
-					int ball = component.ball;
-					if (ball == payBallCardActionBean.useBall)
+					if (component.ball == payBallCardActionBean.useBall)
 					{
 						findBallControls.Add(component);
 						if (findBallControls.Count == payBallCardActionBean.num)
@@ -469,8 +465,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 				{
 					num = m;
 					gizmos_BallControl = this.exchangeBalls[m].GetComponent<Gizmos_BallControl>();
-					int ball2 = gizmos_BallControl.ball;
-					if (ball2 == payBallCardActionBean.useBall)
+					if (gizmos_BallControl.ball == payBallCardActionBean.useBall)
 					{
 						break;
 					}
@@ -506,8 +501,7 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 						int removed = 0;
 						while (removed < ballCount)
 						{
-							GameObject gameObject2 = this.exchangeBalls[0];
-							UnityEngine.Object.Destroy(gameObject2);
+							UnityEngine.Object.Destroy(this.exchangeBalls[0]);
 							this.exchangeBalls.RemoveAt(0);
 							removed++;
 						}
