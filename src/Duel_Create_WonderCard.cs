@@ -137,7 +137,6 @@ public class Duel_Create_WonderCard
 	/// </summary>
 	public Duel_WonderCard_Data GetWonderCardData(int wonderCardID)
 	{
-		Duel_WonderCard_Data result = this.ParseCardData(this.cards[wonderCardID - 1]);
-		return result;
+		return this.ParseCardData(this.cards[wonderCardID - 1]);
 	}
 }
