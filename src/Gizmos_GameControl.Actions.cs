@@ -123,13 +123,13 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 		Gizmos_PlayerBean playerBean = this.playerControls[seatNum].playerBean;
 		for (int i = 0; i < this.cards1_show.Count; i++)
 		{
-			GameObject gameObject = this.cards1_show[i];
-			if (gameObject != null)
+			GameObject card = this.cards1_show[i];
+			if (card != null)
 			{
-				Gizmos_CardControl component = gameObject.GetComponent<Gizmos_CardControl>();
-				if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, component.cardBean, false, false))
+				Gizmos_CardControl cardControl = card.GetComponent<Gizmos_CardControl>();
+				if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, cardControl.cardBean, false, false))
 				{
-					component.bg_hightlight.SetActive(true);
+					cardControl.bg_hightlight.SetActive(true);
 				}
 			}
 		}
@@ -137,25 +137,25 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 		{
 			for (int j = 0; j < this.cards2_show.Count; j++)
 			{
-				GameObject gameObject2 = this.cards2_show[j];
-				if (gameObject2 != null)
+				GameObject card = this.cards2_show[j];
+				if (card != null)
 				{
-					Gizmos_CardControl component2 = gameObject2.GetComponent<Gizmos_CardControl>();
-					if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, component2.cardBean, false, false))
+					Gizmos_CardControl cardControl = card.GetComponent<Gizmos_CardControl>();
+					if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, cardControl.cardBean, false, false))
 					{
-						component2.bg_hightlight.SetActive(true);
+						cardControl.bg_hightlight.SetActive(true);
 					}
 				}
 			}
 			for (int k = 0; k < this.cards3_show.Count; k++)
 			{
-				GameObject gameObject3 = this.cards3_show[k];
-				if (gameObject3 != null)
+				GameObject card = this.cards3_show[k];
+				if (card != null)
 				{
-					Gizmos_CardControl component3 = gameObject3.GetComponent<Gizmos_CardControl>();
-					if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, component3.cardBean, false, false))
+					Gizmos_CardControl cardControl = card.GetComponent<Gizmos_CardControl>();
+					if (Gizmos_Tool.ComputePlayerCanBuildCard(playerBean, cardControl.cardBean, false, false))
 					{
-						component3.bg_hightlight.SetActive(true);
+						cardControl.bg_hightlight.SetActive(true);
 					}
 				}
 			}
@@ -181,26 +181,26 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 		}
 		for (int j = 0; j < this.cards1_show.Count; j++)
 		{
-			GameObject gameObject = this.cards1_show[j];
-			if (gameObject != null)
+			GameObject card = this.cards1_show[j];
+			if (card != null)
 			{
-				gameObject.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
+				card.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 		for (int k = 0; k < this.cards2_show.Count; k++)
 		{
-			GameObject gameObject2 = this.cards2_show[k];
-			if (gameObject2 != null)
+			GameObject card = this.cards2_show[k];
+			if (card != null)
 			{
-				gameObject2.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
+				card.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 		for (int l = 0; l < this.cards3_show.Count; l++)
 		{
-			GameObject gameObject3 = this.cards3_show[l];
-			if (gameObject3 != null)
+			GameObject card = this.cards3_show[l];
+			if (card != null)
 			{
-				gameObject3.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
+				card.GetComponent<Gizmos_CardControl>().bg_hightlight.SetActive(false);
 			}
 		}
 	}
@@ -747,32 +747,32 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 			break;
 		case 9:
 		{
-			int num3 = 0;
-			int num4 = 0;
-			int num5 = 0;
-			int num6 = 0;
+			int blackCount = 0;
+			int blueCount = 0;
+			int yellowCount = 0;
+			int redCount = 0;
 			// Colors 1 to 4 are black, blue, yellow and red. Each tally must not exceed what the
 			// player holds, and a return must have been requested.
-			foreach (int num7 in pullBalls)
+			foreach (int ball in pullBalls)
 			{
-				if (num7 == 1)
+				if (ball == 1)
 				{
-					num3++;
+					blackCount++;
 				}
-				else if (num7 == 2)
+				else if (ball == 2)
 				{
-					num4++;
+					blueCount++;
 				}
-				else if (num7 == 3)
+				else if (ball == 3)
 				{
-					num5++;
+					yellowCount++;
 				}
-				else if (num7 == 4)
+				else if (ball == 4)
 				{
-					num6++;
+					redCount++;
 				}
 			}
-			if (!this.isNeedPullBall || playerBean.black < num3 || playerBean.blue < num4 || playerBean.yellow < num5 || playerBean.red < num6)
+			if (!this.isNeedPullBall || playerBean.black < blackCount || playerBean.blue < blueCount || playerBean.yellow < yellowCount || playerBean.red < redCount)
 			{
 				mode = AlvaraBaseGameControl.mode;
 				if (mode == RunMode.Online || mode == RunMode.Watch)
