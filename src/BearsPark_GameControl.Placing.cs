@@ -35,7 +35,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl {
             // coverPices stays null and the confirm button stays hidden.
             ShowHighlightMapPices(false);
             
-            BearsPark_PlayerControl playerControl = (BearsPark_PlayerControl)players[meSeat];
+            BearsPark_PlayerControl playerControl = players[meSeat];
             List<BearsPark_MapPiceControl> wallMapPices = playerControl.mapPiceControls;
             BearsPark_MapPiceControl firstPice = wallMapPices[0];
             for (int i = 0; i < wallMapPices.Count; i++) {
@@ -152,7 +152,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl {
                 createCard_hold.btn_Sure.SetActive(false);
 
                 Vector3 cardPosition = createCard_hold.transform.position;
-                BearsPark_PlayerControl playerControl = (BearsPark_PlayerControl)players[meSeat];
+                BearsPark_PlayerControl playerControl = players[meSeat];
                 List<BearsPark_MapPiceControl> wallMapPices = playerControl.mapPiceControls;
                 BearsPark_MapPiceControl firstPice = wallMapPices[0];
                 for (int i = 0; i < wallMapPices.Count; i++) {
@@ -715,7 +715,7 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl {
         BearsPark_MapBean mapBean = null;
         // Takes the first map in the hand whose type matches the chosen type; if none matches,
         // mapBean stays null and is passed to CreateAMap as it is.
-        foreach (var bean in ((BearsPark_PlayerBean)players[meSeat].bean).maps) {
+        foreach (var bean in players[meSeat].bean.maps) {
             if (bean.type == choosedMapType) {
                 mapBean = bean;
                 break;

@@ -475,7 +475,7 @@ public class EncyclopediaDlg : MonoBehaviour
 
         }
         int itemIndex = index - 1;
-        var itemData = m_list[itemIndex] as GameItemData;
+        var itemData = m_list[itemIndex];
         if (itemData == null)
         {
             return null;

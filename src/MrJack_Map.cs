@@ -2464,7 +2464,7 @@ public class MrJack_Map : MonoBehaviour
                     {
                         // Goodley has three steps in total. Example: a movenum of 1 leaves 3 - 1 =
                         // 2 steps, and values outside 0 to 2 restore nothing.
-                        MrJack_GameDefaultManager.Instance._totalSteps = 3 - ((int)((int) data["movenum"]));
+                        MrJack_GameDefaultManager.Instance._totalSteps = 3 - ((int) data["movenum"]);
 
                         int transformCount3 = MrJack_GameDefaultManager._chessTrans.childCount;
 

@@ -300,7 +300,7 @@ public class RecordInfoDlg : MonoBehaviour {
 		RecordItemData recordData = recordList [index];
 
 		Transform recordItem = content.GetChild (index);
-		Transform imageBtnStore = (recordItem as Transform).transform.Find ("ButtonStore");
+		Transform imageBtnStore = recordItem.transform.Find ("ButtonStore");
 		bool isShow = (recordData.recordID > 0 && !string.IsNullOrEmpty (recordData.recordUrl));
 		imageBtnStore.gameObject.SetActive (isShow);
 		if (isShow) {

@@ -50,7 +50,7 @@ public class SplashCtrl : MonoBehaviour {
     {
         // The app version is stored as a number before the config request so it goes out with that
         // request.
-        int number = (int)CommonFunc.GetVersionNumWithString(Application.version);
+        int number = CommonFunc.GetVersionNumWithString(Application.version);
         NetManager.Instance().systemConfigData.version = number;
 
         WebSendMessage.Instance().SendGetSysConfigService();
