@@ -400,10 +400,10 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 				List<Gizmos_BallControl> findBallControls = new List<Gizmos_BallControl>();
 				for (int j = 0; j < this.exchangeBalls.Count; j++)
 				{
-					Gizmos_BallControl component = this.exchangeBalls[j].GetComponent<Gizmos_BallControl>();
-					if (component.ball == payBallCardActionBean.useBall)
+					Gizmos_BallControl ballControl = this.exchangeBalls[j].GetComponent<Gizmos_BallControl>();
+					if (ballControl.ball == payBallCardActionBean.useBall)
 					{
-						findBallControls.Add(component);
+						findBallControls.Add(ballControl);
 						if (findBallControls.Count == payBallCardActionBean.num)
 						{
 							break;
@@ -474,10 +474,10 @@ public partial class Gizmos_GameControl : AlvaraBaseGameControl
 				{
 					this.lightChain.target = gizmos_BallControl.gameObject.transform;
 				}
-				GameObject gameObject = this.CreateABall(payBallCardActionBean.useBall, false);
-				gameObject.transform.SetParent(this.layer_activeShow, false);
-				gameObject.transform.position = gizmos_BallControl.transform.position;
-				this.exchangeBalls.Insert(num + 1, gameObject);
+				GameObject newBall = this.CreateABall(payBallCardActionBean.useBall, false);
+				newBall.transform.SetParent(this.layer_activeShow, false);
+				newBall.transform.position = gizmos_BallControl.transform.position;
+				this.exchangeBalls.Insert(num + 1, newBall);
 				Sequence sequence2 = DOTween.Sequence();
 				for (int n = num + 1; n < this.exchangeBalls.Count; n++)
 				{
