@@ -639,8 +639,7 @@ public abstract class AlvaraBaseGameControl : AlvaraBaseControl
             code = 302,
             body = NetManager.Instance().userData.userid.ToString()
         };
-        string newMsg = JsonMapper.ToJson(obj);
-        SendMsg(newMsg);
+        SendMsg(JsonMapper.ToJson(obj));
     }
 
     /// <summary>
@@ -675,7 +674,7 @@ public abstract class AlvaraBaseGameControl : AlvaraBaseControl
         }
 
         // Recovery is applied only when it is meant for this user. It skips the queue either way.
-        if (obj.code == 100)
+        if (obj.code == (int)MessageCode.DataSync)
         {
             AlvaraBaseRecoverBean cbrb = JsonUtility.FromJson<AlvaraBaseRecoverBean>(obj.body);
             if (cbrb.playerId == NetManager.Instance().userData.userid)

@@ -40,18 +40,17 @@ public class Art_AnimMoneyFly
         // count.
         if (goldNum > 60)
         {
-            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_Pocket) as GameObject;
+            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_Pocket);
         }
         else
         {
-            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_X) as GameObject;
+            gold = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_Anim_Money_X);
             gold.GetComponent<Art_AnimMoneyX>().Init(goldNum);
         }
         gold.transform.SetParent(GameObject.Find("Canvas").transform);
         gold.transform.position = startPosition;
         gold.transform.localScale *= Cvs.scaleFactor;
-        Vector3 startJumpHighPosition = new Vector3(startPosition.x, startPosition.y, startPosition.z);
-        Tween tw1 = gold.transform.DOJump(startJumpHighPosition, 30f*Cvs.scaleFactor, 1, 1f);
+        Tween tw1 = gold.transform.DOJump(startPosition, 30f*Cvs.scaleFactor, 1, 1f);
         Tween tw2 = gold.transform.DOMove(endPosition,2f);
         Sequence s = DOTween.Sequence();
         s.Append(tw1);
@@ -75,7 +74,7 @@ public class Art_AnimMoneyFly
 		}
 		
 		
-        GameObject goldnum = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_GoldNum) as GameObject;
+        GameObject goldnum = GameObject.Instantiate(Art_Game.Instance().resourceRoot.prefab_GoldNum);
         Transform Cvs = GameObject.Find("Canvas").transform;
         // Scaled before parenting because SetParent keeps the world transform; the label then
         // keeps its prefab scale relative to the canvas.

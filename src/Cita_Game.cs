@@ -414,11 +414,11 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
 
         // Hero 6 gets one coin and hero 4 takes the crown before the action panel opens.
-        if (cpd.heroid == 6)
+        if (cpd.heroid == Cita_HeroRole.Businessman)
         {
             new Cita_AnimCoinGain(this, currentUserid, 1).Play();
         }
-        else if (cpd.heroid == 4)
+        else if (cpd.heroid == Cita_HeroRole.King)
         {
             new Cita_AnimCrown(this, currentUserid).Play();
         }
@@ -495,14 +495,14 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         string name = string.Empty;
         switch (heroid)
         {
-            case 1: name = "刺客"; break;
-            case 2: name = "小偷"; break;
-            case 3: name = "法师"; break;
-            case 4: name = "天子"; break;
-            case 5: name = "方丈"; break;
-            case 6: name = "商贾"; break;
-            case 7: name = "工匠"; break;
-            case 8: name = "将军"; break;
+            case Cita_HeroRole.Killer: name = "刺客"; break;
+            case Cita_HeroRole.Thief: name = "小偷"; break;
+            case Cita_HeroRole.Magician: name = "法师"; break;
+            case Cita_HeroRole.King: name = "天子"; break;
+            case Cita_HeroRole.Monk: name = "方丈"; break;
+            case Cita_HeroRole.Businessman: name = "商贾"; break;
+            case Cita_HeroRole.Architect: name = "工匠"; break;
+            case Cita_HeroRole.General: name = "将军"; break;
         }
         return name;
     }
@@ -515,7 +515,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         // all of that player's coins, and the steal marker is then cleared to -1 so it fires once.
         if (cpd.heroid == tableData.stealheroId)
         {
-            int userid = GetPlayerUseridByHeroid(2);
+            int userid = GetPlayerUseridByHeroid(Cita_HeroRole.Thief);
             GetPlayerDataByUserid(userid).coin += cpd.coin;
             GetPanelPlayerByUserid(userid).UpdatePlayerInfo();
 
@@ -603,7 +603,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
 
         Cita_PlayerData cpd = GetPlayerDataByUserid(userid);
-        if (cpd != null && cpd.buildCards.Contains(30))
+        if (cpd != null && cpd.buildCards.Contains(Cita_UniqueCardID.TuShuGuan))
         {
             //图书馆 -- 抽取选牌阶段选取者之外的其它牌
             panelPlayerAction.SetBtnCoinOrCardClickEnable(false);
@@ -640,17 +640,17 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         // triggered. Dictionary.Add throws if the same key is already present.
         switch (cardid)
         {
-            case 22:
+            case Cita_UniqueCardID.TieJiangPu:
                 pd.cardSkill.Add(Cita_PlayerData.CARD_SKILL_100.ToString(), false);
                 break;
-            case 25:
+            case Cita_UniqueCardID.ShiYanShi:
                 pd.cardSkill.Add(Cita_PlayerData.CARD_SKILL_101.ToString(), false);
                 break;
         }
 
         // A building of type 4 costs one coin less when the builder already owns card 23. For
         // example, cost 3 is charged as 2.
-        if (data.type == 4 && pd.buildCards.Contains(23))
+        if (data.type == Cita_CardType.Special && pd.buildCards.Contains(Cita_UniqueCardID.GongChang))
         {
             new Cita_AnimCardBuild(this, userid, cardid, data.cost - 1, OnAnimBuildCardFinish).Play();
         }
@@ -892,7 +892,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
         // Message code 125 in the recover data marks a finished game. With this flag set, coming
         // back to the foreground no longer requests a recovery.
-        if (recoverData.nowMsgCode == 125)
+        if (recoverData.nowMsgCode == Cita_MsgCode.CODE_GAME_OVER)
         {
             isGameOver = true;
         }
@@ -932,7 +932,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
             {
                 switch (recoverData.nowMsgCode)
                 {
-                    case 308:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_ASKFOR:
                         OnRecvPlayerActionPickCardAskfor(recoverData.currentPlayerId,recoverData.forPickCardList);
                         panelPlayerAction.Show();
                         GetPanelPlayerByUserid(recoverData.currentPlayerId).SetSkillClickEnable(true);
@@ -947,11 +947,11 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 
                         panelTable.UpdateCurrentHero(recoverData.currentHeroId);
                         break;
-                    case 305:
-                    case 307:
-                    case 309:
-                    case 310:
-                    case 311:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_START:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_COIN:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_PICK_CARD_COMPLETE:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_BUILD_CARD:
+                    case Cita_MsgCode.CODE_PLAYER_ACTION_USE_SKILL:
                         Cita_PlayerData cpd = GetPlayerDataByUserid(recoverData.currentPlayerId);
                         if (IsRunMode(RunMode.Watch))
                         {
@@ -979,7 +979,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
 
             // A reconnect during hero selection restarts the selection view. It uses the remaining
             // time and the current chooser from the sync data.
-            if (recoverData.nowMsgCode == 303)
+            if (recoverData.nowMsgCode == Cita_MsgCode.CODE_SELECT_HERO_ROLE_START)
             {
                 panelPlayerAcitonHint.Dismiss();
                 // The selection is the last one when exactly two heroes remain unchosen. For
@@ -1068,7 +1068,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         }
         // Owning card 28 adds one to the count of every type, on top of the cards actually of that
         // type.
-        if (playerData.buildCards.Contains(28))
+        if (playerData.buildCards.Contains(Cita_UniqueCardID.MoFaXueYuan))
         {
             num++;
         }
@@ -1195,7 +1195,7 @@ public class Cita_Game : MonoBehaviour, INetRecvMsgCitadelsCallback
         if (tableData != null && GetPlayerDataByUserid(userid) != null)
         {
             //未被刺杀的方丈
-            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == 5)
+            if (GetPlayerDataByUserid(userid).heroid != tableData.killheroId && GetPlayerDataByUserid(userid).heroid == Cita_HeroRole.Monk)
             {
                 return false;
             }

@@ -65,6 +65,8 @@ public class Cita_GameGuide : MonoBehaviour
 
     private int userid = -1;
 
+    private bool isStepAnimating = false;
+
     public void StartGuide() {
         Instance();
         GoToStep();
@@ -267,6 +269,11 @@ public class Cita_GameGuide : MonoBehaviour
             return;
         }
 
+        if (isStepAnimating)
+        {
+            return;
+        }
+
         switch (step_num)
         {
             case GuideStep.STEP_1:
@@ -298,6 +305,7 @@ public class Cita_GameGuide : MonoBehaviour
 
         // Step advancing runs in a coroutine so the waits below can let the previous action's
         // animation finish before the next step starts.
+        isStepAnimating = true;
         StartCoroutine(AnimStart());
     }
 
@@ -392,8 +400,8 @@ public class Cita_GameGuide : MonoBehaviour
         {
             UpdatePlayerInfo();
         }
-        // Incremented only after the waits above, so OnStepFinish called during a wait still sees
-        // the old step.
+        // Incremented only after the waits above; OnStepFinish called during a wait is ignored.
+        isStepAnimating = false;
         step_num++;
         GoToStep();
     }
@@ -489,35 +497,35 @@ public class Cita_GameGuide : MonoBehaviour
             }
 
             //建造宫殿设置的卡牌分数
-            if (playerData.buildCards.Contains(20) && playerData.heroid == 4)
+            if (playerData.buildCards.Contains(20) && playerData.heroid == Cita_HeroRole.King)
             {
                 scoreSet.specialScore += 5;
             }
 
-            if (playerData.buildCards.Contains(21))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.XuYuanJing))
             {
                 foreach (int cardID in playerData.buildCards)
                 {
                     Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardID);
                     // Card 21 itself is counted too if its type is 4.
-                    if (cardData.type == 4)
+                    if (cardData.type == Cita_CardType.Special)
                     {
                         scoreSet.specialScore++;
                     }
                 }
             }
 
-            if (playerData.buildCards.Contains(24))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.CaiBaoKu))
             {
                 scoreSet.specialScore += playerData.coin;
             }
 
-            if (playerData.buildCards.Contains(26))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.DiTuShi))
             {
                 scoreSet.specialScore += playerData.cards.Count;
             }
 
-            if (playerData.buildCards.Contains(29))
+            if (playerData.buildCards.Contains(Cita_UniqueCardID.LongMen))
             {
                 scoreSet.specialScore += 2;
             }

@@ -168,7 +168,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 	            playerData.skinUrlList.Add("http://skins.example/wao/skin/base.png");
 				
 				Transform canvasObj = GameObject.Find("Canvas").transform;
-				GameObject robotObj = (GameObject)Object.Instantiate(Cita_Game.Instance().resourceRoot.prefab_Cita_Robot);
+				GameObject robotObj = Object.Instantiate(Cita_Game.Instance().resourceRoot.prefab_Cita_Robot);
 				robotObj.transform.SetParent(canvasObj);
 				Cita_Robot robot = robotObj.GetComponent<Cita_Robot>();
 				robot.Init(tableData, playerDataList, playerData);
@@ -274,7 +274,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 		// Whoever plays hero 4 takes the crown as soon as that hero's turn starts, even if the
 		// hero was killed, because this runs before the kill check. That player picks first in the
 		// next round.
-		if (heroid == 4 && GetPlayerDataByHeroid(heroid) != null)
+		if (heroid == Cita_HeroRole.King && GetPlayerDataByHeroid(heroid) != null)
 		{
 			currentCrownPlayerID = GetPlayerDataByHeroid(heroid).userid;
 		}
@@ -307,7 +307,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 		// A merchant who was robbed still gets the extra coin after his coins are taken.
 		if (heroid == tableData.stealheroId) // 被大盗偷了
 		{
-			Cita_PlayerData thiefPD = GetPlayerDataByHeroid(2);
+			Cita_PlayerData thiefPD = GetPlayerDataByHeroid(Cita_HeroRole.Thief);
 			if (thiefPD != null && heroPlayerData != null)
 			{
 				thiefPD.coin += heroPlayerData.coin; // 偷取玩家金币
@@ -315,7 +315,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 			}
 			tableData.stealheroId = -1;
 		}
-		if (heroid == 6) // 商贾额外得1枚金币
+		if (heroid == Cita_HeroRole.Businessman) // 商贾额外得1枚金币
 		{
 			heroPlayerData.coin++;
 		}
@@ -351,7 +351,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 			// OnRecvHeroActionStart is kept.
 			foreach (var pd in playerDataList)
 			{
-				if (pd != null && pd.heroid == 4)
+				if (pd != null && pd.heroid == Cita_HeroRole.King)
 				{
 					currentCrownPlayerID = pd.userid;
 				}
@@ -399,7 +399,7 @@ public class Cita_RobotGameJudge : MonoBehaviour
 
         forPickCardList = GetRandomCardsFromTable(2);
         // A player who owns card 30 keeps both offered cards in hand. The same two ids stay in
-        // forPickCardList, and the pick that follows adds the chosen one to the hand again.
+        // forPickCardList, and the pick that follows adds nothing more to the hand or discard pile.
         if (GetPlayerDataByUserid(userid).buildCards.Contains(30))//石匠工艺坊
         {
             foreach (var cardId in forPickCardList)
@@ -419,9 +419,13 @@ public class Cita_RobotGameJudge : MonoBehaviour
     {
         Debug.Log("#### 玩家(" + userid + ")拿卡牌(" + cardid + ")完成 ####");
         
-		GetPlayerDataByUserid(userid).cards.Add(cardid);
+		bool keptBoth = GetPlayerDataByUserid(userid).buildCards.Contains(30); //石匠工艺坊
+		if ( ! keptBoth)
+		{
+			GetPlayerDataByUserid(userid).cards.Add(cardid);
+		}
 		// 将剩余发送的卡牌放入弃牌堆
-		if (forPickCardList != null)
+		if (forPickCardList != null && ! keptBoth)
 		{
 			foreach (var cardidAct in forPickCardList)
 			{
@@ -724,26 +728,26 @@ public class Cita_RobotGameJudge : MonoBehaviour
             {
                 scoreSet.specialScore += 5; //王座（摄政王可以选，且没有采用）
             }
-			if (playerData.buildCards.Contains(21))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.XuYuanJing))
 			{
 				foreach (var cardid in playerData.buildCards)
 				{
 					Cita_CardData cardData = Cita_CardHelper.Instance().GetCardDataByID(cardid);
-					if (cardData.type == 4)
+					if (cardData.type == Cita_CardType.Special)
 					{
 						scoreSet.specialScore += 1;
 					}
 				}
 			}
-			if (playerData.buildCards.Contains(24))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.CaiBaoKu))
 			{
 				scoreSet.specialScore += playerData.coin;
 			}
-			if (playerData.buildCards.Contains(26))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.DiTuShi))
 			{
 				scoreSet.specialScore += playerData.cards.Count;
 			}
-			if (playerData.buildCards.Contains(29))
+			if (playerData.buildCards.Contains(Cita_UniqueCardID.LongMen))
 			{
 				scoreSet.specialScore += 2;
 			}

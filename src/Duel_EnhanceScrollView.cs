@@ -95,7 +95,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
             }
             for (int i = 0; i < itemCount; i++)
             {
-                GameObject go = GameObject.Instantiate(Duel_Game.Instance().resourceRoot.prefab_SeeEraCardItem) as GameObject;
+                GameObject go = GameObject.Instantiate(Duel_Game.Instance().resourceRoot.prefab_SeeEraCardItem);
                 go.transform.SetParent(transform);
 
                 Duel_EnhanceItem item = go.GetComponent<Duel_EnhanceItem>();
@@ -323,7 +323,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue > curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == -0.4) ? 0.4f : (value - 0.2f);
+                        eItem.CenterOffSet = (Mathf.Abs(value + 0.4f) < 0.1f) ? 0.4f : (value - 0.2f);
                     }
                 }
                 else
@@ -331,7 +331,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue < curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == 0.4) ? (-0.4f) : (value + 0.2f);
+                        eItem.CenterOffSet = (Mathf.Abs(value - 0.4f) < 0.1f) ? (-0.4f) : (value + 0.2f);
                     }
                 }
             }
@@ -351,7 +351,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue > curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == -0.333f) ? 0.333f : (value - 0.333f);
+                        eItem.CenterOffSet = (Mathf.Abs(value + dFactor) < dFactor * 0.5f) ? dFactor : (value - dFactor);
                     }
                 }
                 else
@@ -359,7 +359,7 @@ public class Duel_EnhanceScrollView : MonoBehaviour
                     if (originPositionValue < curPosition)
                     {
                         float value = eItem.CenterOffSet;
-                        eItem.CenterOffSet = (value == 0.333f) ? (-0.333f) : (value + 0.333f);
+                        eItem.CenterOffSet = (Mathf.Abs(value - dFactor) < dFactor * 0.5f) ? (-dFactor) : (value + dFactor);
                     }
                 }
             }

@@ -23,13 +23,13 @@ public class SplashCtrl : MonoBehaviour {
     {
         GetSystemConfig();
         GameObject prefabGlobal = Resources.Load("Prefabs/UI/GlobalListener") as GameObject;
-        GameObject globalDlg = GameObject.Instantiate(prefabGlobal) as GameObject;
+        GameObject globalDlg = GameObject.Instantiate(prefabGlobal);
         globalDlg.name = "GlobalListener";
 
         //MobLink
         if (GameObject.Find("MobLink") == null)
         {
-            GameObject mob = GameObject.Instantiate(mobLink) as GameObject;
+            GameObject mob = GameObject.Instantiate(mobLink);
             mob.name = "MobLink";
         }
         XLMiPush.registerPush(PushCallback);
@@ -50,7 +50,7 @@ public class SplashCtrl : MonoBehaviour {
     {
         // The app version is stored as a number before the config request so it goes out with that
         // request.
-        int number = (int)CommonFunc.GetVersionNumWithString(Application.version);
+        int number = CommonFunc.GetVersionNumWithString(Application.version);
         NetManager.Instance().systemConfigData.version = number;
 
         WebSendMessage.Instance().SendGetSysConfigService();

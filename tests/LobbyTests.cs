@@ -175,6 +175,28 @@ namespace Tests
         }
 
         [Fact]
+        public void TheOwnerKicksThePlayerChosenThoughAnotherLeftMeanwhile()
+        {
+            using (var game = new Game())
+            {
+                InRoom.LogIn(game, GameType.Uno);
+                int room = InRoom.Create(game, 3);
+                int yi = game.Server.AddUser("yi", "pw", "乙").Id, bing = game.Server.AddUser("bing", "pw", "丙").Id;
+                GameServer.Room r = game.Server.GetRoom(room);
+                lock (game.Server.Sync)
+                    r.Members.AddRange(new[] { new GameServer.Member { UserId = yi, Nickname = "乙", Seat = 1 }, new GameServer.Member { UserId = bing, Nickname = "丙", Seat = 2 } });
+                Assert.True(InRoom.SeatPlayers(game, room, (InRoom.UserId, "甲"), (yi, "乙"), (bing, "丙")));
+
+                // the owner opens 丙's dialog; 乙 leaves before the kick
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.ShowDialogGift " + bing);
+                lock (game.Server.Sync) r.Members.RemoveAll(m => m.UserId == yi);
+                Assert.True(InRoom.SeatPlayers(game, room, (InRoom.UserId, "甲"), (bing, "丙")));
+                game.Run("call /Canvas/Room/ImageGift GiftDlg.OnClick_Kick");
+                Assert.True(InRoom.WaitFor(game, () => r.Find(bing) == null));
+            }
+        }
+
+        [Fact]
         public void APlayerWhoLeftARunningGameIsTakenBackIntoIt()
         {
             using (var game = new Game())
@@ -208,6 +230,12 @@ namespace Tests
             {
                 int room = AlicesRoom(game);
                 string me = "\"userid\":" + Me.userid;
+
+                // the share button offers the game's page to WeChat
+                cn.sharesdk.unity3d.ShareSDK.SharedContents.Clear();
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Share");
+                Assert.Equal("http://wd.boardgame-service.example/download", cn.sharesdk.unity3d.ShareSDK.SharedContents.Single().Value["url"]);
+                Assert.Contains("分享失败~！", InRoom.Message());
 
                 game.Server.Push(room, InRoom.Env(105, "{\"content\":\"\"}"));   // no text: nothing shown
                 game.Wait(0.3f);
@@ -284,6 +312,14 @@ namespace Tests
                 GameServer.Room room = game.Server.Rooms.Single();
                 Assert.Equal(new[] { 4, 1, 1, 120, 12 }, new[] { room.MaxNum, room.TeamMode, room.GameMode, room.Timeout, room.BountyId });
                 Assert.Contains("基础赏金：200；上限：2000；赔率：1分10金", game.Run("show /Canvas/Room"));
+
+                // back in the hall, the dialog opens on the game's default turn time again
+                game.Run("call /Canvas/Room RoomDlg.OnClick_Return");
+                game.Run("call /Canvas/Hall HallDlg.OnClick_CreatRoom");
+                game.Run("type " + Create + "/ImageBG/subRoot/InputFieldRoomName 基础房");
+                game.Run("call " + Create + " CreateRoomDlg.OnClick_Create");
+                Assert.True(game.WaitFor(() => game.Server.Rooms.Any(r => r.Title == "基础房")));
+                Assert.Equal(45, game.Server.Rooms.Single().Timeout);
             }
         }
 

@@ -109,6 +109,11 @@ namespace Avalon
                 instance.InitRoleTypeList();
 
             }
+            else if (instance.playerCount != NetManager.Instance().userData.roomMemberDataList.Count)
+            {
+                instance.playerCount = NetManager.Instance().userData.roomMemberDataList.Count;
+                instance.InitRoleTypeList();
+            }
             return instance;
         }
 
@@ -158,8 +163,7 @@ namespace Avalon
             {
                 case 0:
                 case (int)Role.NormalLoyal://忠臣看不到任何角色
-                    List<int> temp1 = new List<int>(roleTypeList);
-                    return temp1;
+                    return new List<int>(roleTypeList);
 
                 case (int)Role.Assassin://坏人之间互相可见
                 case (int)Role.Modred:

@@ -282,30 +282,25 @@ namespace Stones
                                         // 17, red 18, brown 19 and gold 20. Each taken stone is
                                         // appended, so the stones fly one after another. A count
                                         // of 0 appends nothing.
-                                        int num1 = cResult.white;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.white; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                         }
-                                        num1 = cResult.blue;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.blue; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                         }
-                                        num1 = cResult.green;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.green; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                         }
-                                        num1 = cResult.red;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.red; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                         }
-                                        num1 = cResult.brown;
-                                        for (int i = 0; i < num1; i++)
+                                        for (int i = 0; i < cResult.brown; i++)
                                         {
-                                            theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                            theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                         }
                                         theStoneSe1.onComplete = () =>
                                         {
@@ -318,30 +313,25 @@ namespace Stones
                                 else
                                 {
                                     Sequence theStoneSe1 = DOTween.Sequence();
-                                    int num1 = cResult.white;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.white; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
-                                    num1 = cResult.blue;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.blue; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
-                                    num1 = cResult.green;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.green; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
-                                    num1 = cResult.red;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.red; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
-                                    num1 = cResult.brown;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.brown; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
@@ -367,7 +357,7 @@ namespace Stones
                                         // only when gold is above 0.
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder.onComplete = () =>
                                         {
@@ -384,7 +374,7 @@ namespace Stones
                                     Tweener tweenOrder = playerChooseCard(thePlayer, cResult.cardid);
                                     if (cResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int)Colours.Gold);
                                     }
                                     tweenOrder.onComplete = () =>
                                     {
@@ -501,7 +491,7 @@ namespace Stones
                                     ShowPlayerFortressNum(thePlayer);
                                 }
                                 break;
-                            case 5:
+                            case (int)CardsActionType.Noble:
                                 // CityExpand claims a city, other versions a noble. An open local
                                 // chooser is closed first so it does not stay on screen after the
                                 // claim.
@@ -526,35 +516,29 @@ namespace Stones
                             case 6:
                                 // One PayStone call per returned stone, using the same colour
                                 // indices as taking stones, with gold at 20.
-                                int num2 = cResult.white;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.white; i++)
                                 {
-                                    PayStone(thePlayer, 15);
+                                    PayStone(thePlayer, (int)Colours.White);
                                 }
-                                num2 = cResult.blue;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.blue; i++)
                                 {
-                                    PayStone(thePlayer, 16);
+                                    PayStone(thePlayer, (int)Colours.Blue);
                                 }
-                                num2 = cResult.green;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.green; i++)
                                 {
-                                    PayStone(thePlayer, 17);
+                                    PayStone(thePlayer, (int)Colours.Green);
                                 }
-                                num2 = cResult.red;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.red; i++)
                                 {
-                                    PayStone(thePlayer, 18);
+                                    PayStone(thePlayer, (int)Colours.Red);
                                 }
-                                num2 = cResult.brown;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.brown; i++)
                                 {
-                                    PayStone(thePlayer, 19);
+                                    PayStone(thePlayer, (int)Colours.Brown);
                                 }
-                                num2 = cResult.gold;
-                                for (int i = 0; i < num2; i++)
+                                for (int i = 0; i < cResult.gold; i++)
                                 {
-                                    PayStone(thePlayer, 20);
+                                    PayStone(thePlayer, (int)Colours.Gold);
                                 }
 
                                 InvokeCompleteMessage(1f);
@@ -582,7 +566,7 @@ namespace Stones
                                         Sequence tweenOrder3 = PlayerOrderInCards(thePlayer, cResult.cardid);
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder3.onComplete = () =>
                                        {
@@ -599,7 +583,7 @@ namespace Stones
                                     Sequence tweenOrder3 = PlayerOrderInCards(thePlayer, cResult.cardid);
                                     if (cResult.gold > 0)
                                     {
-                                        playerChooseStone(thePlayer, 20);
+                                        playerChooseStone(thePlayer, (int)Colours.Gold);
                                     }
                                     tweenOrder3.onComplete = () =>
                                     {
@@ -704,30 +688,25 @@ namespace Stones
                                     order12.onComplete = () =>
                                         {
                                             Sequence theStoneSe1 = DOTween.Sequence();
-                                            int num1 = cResult.white;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.white; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                             }
-                                            num1 = cResult.blue;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.blue; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                             }
-                                            num1 = cResult.green;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.green; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                             }
-                                            num1 = cResult.red;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.red; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                             }
-                                            num1 = cResult.brown;
-                                            for (int i = 0; i < num1; i++)
+                                            for (int i = 0; i < cResult.brown; i++)
                                             {
-                                                theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                                theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                             }
                                             theStoneSe1.onComplete = () =>
                                             {
@@ -741,30 +720,25 @@ namespace Stones
                                 else
                                 {
                                     Sequence theStoneSe1 = DOTween.Sequence();
-                                    int num1 = cResult.white;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.white; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 15));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.White));
                                     }
-                                    num1 = cResult.blue;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.blue; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 16));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Blue));
                                     }
-                                    num1 = cResult.green;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.green; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 17));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Green));
                                     }
-                                    num1 = cResult.red;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.red; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 18));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Red));
                                     }
-                                    num1 = cResult.brown;
-                                    for (int i = 0; i < num1; i++)
+                                    for (int i = 0; i < cResult.brown; i++)
                                     {
-                                        theStoneSe1.Append(playerChooseStone(thePlayer, 19));
+                                        theStoneSe1.Append(playerChooseStone(thePlayer, (int)Colours.Brown));
                                     }
                                     theStoneSe1.onComplete = () =>
                                     {
@@ -807,7 +781,7 @@ namespace Stones
                                     };
                                 }
                                   break;                          
-                                case 15:
+                                case (int)CardsActionType.ReserveNoble:
                                     if (thePlayer == me && nobles_choose != null)
                                     {
                                         FinishChooseNoble();
@@ -818,7 +792,7 @@ namespace Stones
                                     break;
 
                                 
-                                case 17:
+                                case (int)CardsActionType.Gift:
                                     if (thePlayer == me && nobles_choose != null)
                                     {
                                         FinishChooseNoble();
@@ -838,7 +812,7 @@ namespace Stones
                                             Sequence tweenOrder3 = PlayerOrderInEastCards(thePlayer, cResult.cardid);
                                             if (cResult.gold > 0)
                                             {
-                                                playerChooseStone(thePlayer, 20);
+                                                playerChooseStone(thePlayer, (int)Colours.Gold);
                                             }
                                             tweenOrder3.onComplete = () =>
                                             {
@@ -855,7 +829,7 @@ namespace Stones
                                         Sequence tweenOrder3 = PlayerOrderInEastCards(thePlayer, cResult.cardid);
                                         if (cResult.gold > 0)
                                         {
-                                            playerChooseStone(thePlayer, 20);
+                                            playerChooseStone(thePlayer, (int)Colours.Gold);
                                         }
                                         tweenOrder3.onComplete = () =>
                                         {
@@ -1075,12 +1049,12 @@ namespace Stones
                 }
                 else
                 {
-                    showStonesNum(15);
-                    showStonesNum(16);
-                    showStonesNum(17);
-                    showStonesNum(18);
-                    showStonesNum(19);
-                    showStonesNum(20);
+                    showStonesNum((int)Colours.White);
+                    showStonesNum((int)Colours.Blue);
+                    showStonesNum((int)Colours.Green);
+                    showStonesNum((int)Colours.Red);
+                    showStonesNum((int)Colours.Brown);
+                    showStonesNum((int)Colours.Gold);
                 }            
 
                 index_turn = synData.player.seatnum;

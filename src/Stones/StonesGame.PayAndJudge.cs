@@ -126,7 +126,7 @@ namespace Stones {
                 Card card = bean.card_click.GetComponent<Card>();
                 int actionType = 3;
                 //如果使用金钻替代payback
-                if ((bool)bean.stone_gold)
+                if (bean.stone_gold)
                 {
                     gold = 1;
                 }
@@ -221,19 +221,19 @@ namespace Stones {
                     Stone stoneScript = stone.GetComponent<Stone>();
                     switch (stoneScript.index)
                     {
-                        case 15:
+                        case (int)Colours.White:
                             white += 1;
                             break;
-                        case 16:
+                        case (int)Colours.Blue:
                             blue += 1;
                             break;
-                        case 17:
+                        case (int)Colours.Green:
                             green += 1;
                             break;
-                        case 18:
+                        case (int)Colours.Red:
                             red += 1;
                             break;
-                        case 19:
+                        case (int)Colours.Brown:
                             brown += 1;
                             break;
                     }
@@ -301,7 +301,7 @@ namespace Stones {
                     // Skill 3 halves the gold owed for this colour, rounded down: a card needing 7
                     // white, with 2 white cards owned and 1 white stone held, drops from 4 gold to
                     // floor((7-1-2)/2) = 2.
-                    gold1 = (int)Math.Floor((double)(card.bean.white - player.bean.stones.white - white) / 2); //金钻=（需要的奖励-手上宝石）除以2
+                    gold1 = (int)Math.Floor((double)gold1 / 2); //金钻=（需要的奖励-手上宝石）除以2
                 }
 
                 // In the east-card layout gold owed is not paid here. It is pooled into
@@ -333,7 +333,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.blue - player.bean.stones.blue - blue) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -362,7 +362,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.green - player.bean.stones.green - green) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -391,7 +391,7 @@ namespace Stones {
                 }
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.red - player.bean.stones.red - red) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -421,7 +421,7 @@ namespace Stones {
 
                 if (player.bean.playerSkillList.Contains(3))
                 {
-					gold1 = (int)Math.Floor((double)(card.bean.brown - player.bean.stones.brown - brown) / 2);
+					gold1 = (int)Math.Floor((double)gold1 / 2);
                 }
                 if (needShowEastCard)
                 {
@@ -465,10 +465,10 @@ namespace Stones {
                     needChangeNum = gameExPandYellow;
                 }
 
-                // Gold left after every card is counted at two each. It is zero or negative when
-                // the cards cover it: 3 gold against 2 cards gives 3 - 4 = -1, so no stone is
-                // paid. 6 gold against 2 cards gives 2 gold stones.
-                int needChangeGold = expandYellow - gameExPandYellow * 2;
+                // Gold left after the used cards are counted at two each. It is zero or negative
+                // when the cards cover it: 3 gold with no gold held uses 2 cards, 3 - 4 = -1, so no
+                // stone is paid. 6 gold against 2 cards gives 2 gold stones.
+                int needChangeGold = expandYellow - needChangeNum * 2;
                 // The guard keeps RemoveRange within the list. With no gold cards, nothing is
                 // removed and everything owed falls to needChangeGold.
                 if (gameExPandYellow > 0 && gameExPandYellow >= needChangeNum)
@@ -496,7 +496,7 @@ namespace Stones {
         /// </summary>
         GameObject PayStone(GameObject thePlayer, int theIndex)
         {
-            GameObject mStone = Instantiate(Prefab_stone) as GameObject;
+            GameObject mStone = Instantiate(Prefab_stone);
             Image mStoneImg = mStone.GetComponent<Image>();
             GameObject beClickLayer = mStone.transform.GetChild(0).gameObject;
             beClickLayer.SetActive(false);
@@ -536,7 +536,7 @@ namespace Stones {
                     {
                         showStonesNum(21);
                     } else {
-                        showStonesNum(15);
+                        showStonesNum((int)Colours.White);
                     }
                     break;
                 case (int)Colours.Blue:
@@ -548,7 +548,7 @@ namespace Stones {
                     {
                         showStonesNum(22);
                     } else {
-                        showStonesNum(16);
+                        showStonesNum((int)Colours.Blue);
                     }
                     break;
                 case (int)Colours.Green:
@@ -560,7 +560,7 @@ namespace Stones {
                     {
                         showStonesNum(23);
                     } else {
-                        showStonesNum(17);
+                        showStonesNum((int)Colours.Green);
                     }
                     break;
                 case (int)Colours.Red:
@@ -572,7 +572,7 @@ namespace Stones {
                     {
                         showStonesNum(24);
                     } else {
-                        showStonesNum(18);
+                        showStonesNum((int)Colours.Red);
                     }
                     break;
                 case (int)Colours.Brown:
@@ -584,7 +584,7 @@ namespace Stones {
                     {
                         showStonesNum(25);
                     } else {
-                        showStonesNum(19);
+                        showStonesNum((int)Colours.Brown);
                     }
                     break;
                 case (int)Colours.Gold:
@@ -596,7 +596,7 @@ namespace Stones {
                     {
                         showStonesNum(26);
                     } else {
-                        showStonesNum(20);
+                        showStonesNum((int)Colours.Gold);
                     }
                     break;
                 default:
@@ -878,9 +878,9 @@ namespace Stones {
                         }                        
                     } else if (cardScript.bean.id == (int)HeroCard.CitySmiter1 || cardScript.bean.id == (int)HeroCard.CitySmiter2) // 卡牌类 铁匠师  城池卡为5红7白，作用：除了红白色，其他任意色 大于5
                     {
-                        if (scorePass)
+                        if (scorePass && whitePass && redPass)
                         {
-                            if (playerWhite >= anyNum || playerBlue >= anyNum || playerGreen >= anyNum || playerRed >= anyNum || playerBrown >= anyNum)
+                            if (playerBlue >= anyNum || playerGreen >= anyNum || playerBrown >= anyNum)
                             {
                                 if (matchCity == null)
                                 {
@@ -1034,7 +1034,7 @@ namespace Stones {
                 }
                 playerSkillProperty.GetChild(2).GetComponent<Image>().sprite = bg_playerSkill3;
             }
-            if (skillCardList.Contains(4) && !playerScript.bean.playerSkillList.Contains(4))
+            if (skillCardList.Contains((int)PlayerSkills.Four) && !playerScript.bean.playerSkillList.Contains((int)PlayerSkills.Four))
             {
                 // Skill 4 is worth 5 points, plus 1 more if the player holds skill Five.
                 playerScript.bean.score += 5;
@@ -1047,7 +1047,7 @@ namespace Stones {
 
             // Skill 5 is worth 1 point plus 1 for each skill already held. For example, holding
             // skills 1 and 3 gives 1 + 2 = 3.
-            if (skillCardList.Contains(5) && !playerScript.bean.playerSkillList.Contains(5))
+            if (skillCardList.Contains((int)PlayerSkills.Five) && !playerScript.bean.playerSkillList.Contains((int)PlayerSkills.Five))
             {
                 playerScript.bean.score += 1;
                 if (playerScript.bean.playerSkillList.Count > 0)

@@ -876,8 +876,8 @@ namespace Stones
                     // already in showCardsLayer.
                     cardObj.transform.SetAsLastSibling();
                     // Fortress markers on a card go into child 6, one child per entry in the
-                    // fortresses list. The color comes from the first player whose userid appears
-                    // in the list, so every marker on a card uses that one player's seat color.
+                    // fortresses list. Each marker takes the seat color of the player whose userid
+                    // is at that position in the list.
                     if (cb.fortresses.Count > 0)
                     {
                         GameObject ownPlayer = null;
@@ -908,6 +908,14 @@ namespace Stones
                         {
                             showCards[needShowCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(ii).gameObject.SetActive(true);
                             imgCpt2 = showCards[needShowCardObj.GetComponent<Card>().index].transform.GetChild(6).GetChild(ii).GetComponent<Image>();
+                            foreach (GameObject player in players)
+                            {
+                                if (player.GetComponent<Player>().bean.userid == cb.fortresses[ii])
+                                {
+                                    ownPlayer = player;
+                                    break;
+                                }
+                            }
                             // Seats 0 to 3 map to yellow, green, blue and red forts. Other seat
                             // numbers leave the prefab sprite.
                             switch (ownPlayer.GetComponent<Player>().bean.seatnum)
@@ -1006,42 +1014,42 @@ namespace Stones
             }
             // Stone box indices 15 to 20 go white, blue, green, red, brown, gold. clickStoneBox
             // tells boxes apart by this number.
-            stCpt.index = 15;
+            stCpt.index = (int)Colours.White;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_blue.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_blueEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 16;
+            stCpt.index = (int)Colours.Blue;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_green.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_greenEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 17;
+            stCpt.index = (int)Colours.Green;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_red.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_redEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 18;
+            stCpt.index = (int)Colours.Red;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_brown.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_brownEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 19;
+            stCpt.index = (int)Colours.Brown;
             stCpt.clickCallBack = clickStoneBox;
             stCpt = stoneBox_gold.GetComponent<StoneBox>();
             if (needShowEastCard)
             {
                 stCpt = stoneBox_goldEast.GetComponent<StoneBox>();
             }
-            stCpt.index = 20;
+            stCpt.index = (int)Colours.Gold;
             stCpt.clickCallBack = clickStoneBox;
         }
         /// <summary>

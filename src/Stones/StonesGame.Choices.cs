@@ -171,7 +171,7 @@ namespace Stones
                         }
                     }
                     //遍历所有卡片与颜色，判断需要配对颜色的卡片并贴图
-                    if (cardScript.bean.special == 1 || cardScript.bean.special == 3)
+                    if (cardScript.bean.special == (int)SpecialCardType.Special0 || cardScript.bean.special == (int)SpecialCardType.Special3)
                     {
                         pasteCard(thePlayer, actionBean.pasteColor, actionBean.card_click);
                     }
@@ -241,19 +241,19 @@ namespace Stones
                         Stone stoneScript = mySn.GetComponent<Stone>();
                         switch (stoneScript.index)
                         {
-                            case 15:
+                            case (int)Colours.White:
                                 playerScript.bean.stones.white++;
                                 break;
-                            case 16:
+                            case (int)Colours.Blue:
                                 playerScript.bean.stones.blue++;
                                 break;
-                            case 17:
+                            case (int)Colours.Green:
                                 playerScript.bean.stones.green++;
                                 break;
-                            case 18:
+                            case (int)Colours.Red:
                                 playerScript.bean.stones.red++;
                                 break;
-                            case 19:
+                            case (int)Colours.Brown:
                                 playerScript.bean.stones.brown++;
                                 break;
                             default:
@@ -708,7 +708,7 @@ namespace Stones
                     if (num < 2)
                     {
                         CardBean cardBean = Cards[i];
-                        if (cardBean.special == 1 || cardBean.special == 3)
+                        if (cardBean.special == (int)SpecialCardType.Special0 || cardBean.special == (int)SpecialCardType.Special3)
                         {
                             Cards.Remove(cardBean);
                             num++;
@@ -1139,13 +1139,13 @@ namespace Stones
         {
             Player player = thePlayer.GetComponent<Player>();
             // The target is the face-up card with the lowest stonesNeed(). The search starts from
-            // slot 0, and each visit calls GetComponent on myCard, so slot 0 must hold a card when
-            // this runs.
+            // slot 0, and an empty slot 0 is replaced by the first card found.
             GameObject myCard = showCards[0];
             foreach (GameObject aCard in showCards)
             {
                 if (aCard != null)
                 {
+                    if (myCard == null) myCard = aCard;
                     Card myCardScript = myCard.GetComponent<Card>();
                     Card aCardScript = aCard.GetComponent<Card>();
                     // Strictly greater, so on a tie the earlier card stays the target.
@@ -1159,8 +1159,10 @@ namespace Stones
             // Gem slot indices 15..19 map to white, blue, green, red, brown, the same mapping used
             // when crediting collected gems; the loop cycles through them and wraps from 20 back
             // to 15, returning one gem of a colour per visit.
-            int index = 15;
-            // Keeps paying until the total is at most 10. Each colour is only paid while the
+            int index = (int)Colours.White;
+            bool ignoreCost = false;
+            bool paid = false;
+            // Keeps paying until the total is at most 10. Each colour is first only paid while the
             // player holds more of it than the target card costs, so the target card's cost is
             // protected first. Example: 12 gems, target needs white 3 and the player has white 5:
             // white gives one on the first pass, then blue and the others are tried before white
@@ -1169,45 +1171,56 @@ namespace Stones
             {
                 switch (index)
                 {
-                    case 15:
+                    case (int)Colours.White:
                         // The "> 0" check stops a colour going negative when the card needs none
                         // of it.
-                        if (player.bean.stones.white > cardScript.bean.white && player.bean.stones.white > 0)
+                        if ((player.bean.stones.white > cardScript.bean.white || ignoreCost) && player.bean.stones.white > 0)
                         {
-                            PayStone(thePlayer, 15);
+                            PayStone(thePlayer, (int)Colours.White);
+                            paid = true;
                         }
                         break;
-                    case 16:
-                        if (player.bean.stones.blue > cardScript.bean.blue && player.bean.stones.blue > 0)
+                    case (int)Colours.Blue:
+                        if ((player.bean.stones.blue > cardScript.bean.blue || ignoreCost) && player.bean.stones.blue > 0)
                         {
-                            PayStone(thePlayer, 16);
+                            PayStone(thePlayer, (int)Colours.Blue);
+                            paid = true;
                         }
                         break;
-                    case 17:
-                        if (player.bean.stones.green > cardScript.bean.green && player.bean.stones.green > 0)
+                    case (int)Colours.Green:
+                        if ((player.bean.stones.green > cardScript.bean.green || ignoreCost) && player.bean.stones.green > 0)
                         {
-                            PayStone(thePlayer, 17);
+                            PayStone(thePlayer, (int)Colours.Green);
+                            paid = true;
                         }
                         break;
-                    case 18:
-                        if (player.bean.stones.red > cardScript.bean.red && player.bean.stones.red > 0)
+                    case (int)Colours.Red:
+                        if ((player.bean.stones.red > cardScript.bean.red || ignoreCost) && player.bean.stones.red > 0)
                         {
-                            PayStone(thePlayer, 18);
+                            PayStone(thePlayer, (int)Colours.Red);
+                            paid = true;
                         }
                         break;
-                    case 19:
-                        if (player.bean.stones.brown > cardScript.bean.brown && player.bean.stones.brown > 0)
+                    case (int)Colours.Brown:
+                        if ((player.bean.stones.brown > cardScript.bean.brown || ignoreCost) && player.bean.stones.brown > 0)
                         {
-                            PayStone(thePlayer, 19);
+                            PayStone(thePlayer, (int)Colours.Brown);
+                            paid = true;
                         }
                         break;
                     default:
                         break;
                 }
                 index++;
-                if (index == 20)
+                if (index == (int)Colours.Gold)
                 {
-                    index = 15;
+                    index = (int)Colours.White;
+                    if (!paid)
+                    {
+                        if (ignoreCost) break;
+                        ignoreCost = true;
+                    }
+                    paid = false;
                 }
             }
         }
