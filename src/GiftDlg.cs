@@ -13,7 +13,7 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
     private Sprite sprIconGold;
 
 	//房间成员下标
-	private int memberdata_index;
+	private int memberdata_index => NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 	//房间成员用户ID
 	private int memberdata_userid;
@@ -35,10 +35,9 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 	public void ShowDialogGift(int userid){
         this.gameObject.SetActive(true);
 
-        // The member's user id is stored. Every handler looks up the current list position from
-        // it and does nothing if it no longer fits.
+        // The member's user id is stored; its list position is looked up from it on each use, and
+        // every handler does nothing if it no longer fits.
         memberdata_userid = userid;
-        memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(userid);
 
         // The gift list is requested again on every open.
         WebSendMessage.Instance().SendGetGiftListService();
@@ -46,7 +45,6 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//查看该玩家信息
 	public void OnClick_Name(){
-		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 		//时间间隔控制
 		if(Time.realtimeSinceStartup - lastClickTime < 2.5f){
 			// A view within 2.5 s of the last successful view is refused. lastClickTime is set
@@ -80,7 +78,6 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//踢出玩家
 	public void OnClick_Kick(){
-		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//游戏中，不能踢人
 		if(CommonFunc.IsInGameScene()){
@@ -104,7 +101,6 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//添加好友
 	public void OnClick_AddFriend(){
-		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//获取成员信息列表
 		List<RoomMemberData> roomMemberDataList = NetManager.Instance().userData.roomMemberDataList;
@@ -126,7 +122,6 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//发送礼物
 	public void OnClick_SendGift(int index){
-		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		// Stored before validation. The Start…SendGiftAnim methods use it to find the start point
 		// "Gift{n}/Button{n}", e.g. 2 gives "Gift2/Button2".
@@ -156,7 +151,6 @@ public class GiftDlg : MonoBehaviour,IPointerDownHandler{
 
 	//刷新界面
 	public void Refresh(){
-		memberdata_index = NetManager.Instance().userData.GetIndexOfRoomMemberDataByUserID(memberdata_userid);
 
 		//获取成员信息列表
 		List<RoomMemberData> roomMemberDataList = NetManager.Instance().userData.roomMemberDataList;
