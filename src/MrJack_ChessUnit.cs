@@ -293,7 +293,7 @@ public class MrJack_ChessUnit : MonoBehaviour
             {
                 ChessUnitKind chessUnitKind = t.GetComponent<MrJack_ChessUnit>().chessUnitKind;
                 // Only boards, caps and lights toggle selection marks; clicking a person here
-                // changes no marks and sends nothing.
+                // changes no marks.
                 if (this.chessUnitKind == ChessUnitKind.PoliceBoardA || this.chessUnitKind == ChessUnitKind.PoliceBoardB || this.chessUnitKind == ChessUnitKind.cap0 || this.chessUnitKind == ChessUnitKind.cap1 || this.chessUnitKind == ChessUnitKind.light1 || this.chessUnitKind == ChessUnitKind.light2 || this.chessUnitKind == ChessUnitKind.light3 || this.chessUnitKind == ChessUnitKind.light4 || this.chessUnitKind == ChessUnitKind.light5 || this.chessUnitKind == ChessUnitKind.light6)
                 {
                     if (chessUnitKind == this.chessUnitKind)
@@ -307,10 +307,7 @@ public class MrJack_ChessUnit : MonoBehaviour
                 }
             }
 
-            if (this.chessUnitKind == ChessUnitKind.PoliceBoardA || this.chessUnitKind == ChessUnitKind.PoliceBoardB || this.chessUnitKind == ChessUnitKind.cap0 || this.chessUnitKind == ChessUnitKind.cap1 || this.chessUnitKind == ChessUnitKind.light1 || this.chessUnitKind == ChessUnitKind.light2 || this.chessUnitKind == ChessUnitKind.light3 || this.chessUnitKind == ChessUnitKind.light4 || this.chessUnitKind == ChessUnitKind.light5 || this.chessUnitKind == ChessUnitKind.light6)
-            {
-                SendSearchRouteMessage();
-            }
+            SendSearchRouteMessage();
         }
         #endregion
     }
