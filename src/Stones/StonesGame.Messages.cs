@@ -485,11 +485,8 @@ namespace Stones
                                         HandleCardHighlight(false);
                                     };
                                 }
-                                if (showCards[cResult.cardid].GetComponent<Card>().bean.fortresses.Count > 0)
-                                {
-                                    thePlayer.GetComponent<Player>().bean.fortressNum += showCards[cResult.cardid].GetComponent<Card>().bean.fortresses.Count;
-                                    ShowPlayerFortressNum(thePlayer);
-                                }
+                                // A reserved card's fortresses went to the reserver when it was
+                                // reserved (case 3), so buying it adds none.
                                 break;
                             case (int)CardsActionType.Noble:
                                 // CityExpand claims a city, other versions a noble. An open local
@@ -1081,10 +1078,10 @@ namespace Stones
                     if (index_turn != firstSeat)
                     {
                         GameObject first = null;
-                        // When firstSeat is 1, the seat covered is the last one, index num - 1.
-                        // With 4 players that is players[3]. Otherwise it is the seat just before
-                        // index_turn.
-                        if (firstSeat == 1)
+                        // When the turn is at seat 0, the seat covered is the last one, index
+                        // num - 1. With 4 players that is players[3]. Otherwise it is the seat just
+                        // before index_turn.
+                        if (index_turn == 0)
                         {
                             first = players[GameRuleSetting.instance().gameRule.num - 1];
                         }
