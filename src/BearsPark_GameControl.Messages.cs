@@ -562,45 +562,46 @@ public partial class BearsPark_GameControl : AlvaraNormalGameControl
                 go1.transform.position = goNewPosition;
             }
 
-            //恢复玩家出牌的状态
-            if(turnSeat == meSeat)
+        }
+
+        //恢复玩家出牌的状态
+        if(turnSeat == meSeat)
+        {
+            switch(recoverBean.actionType)
             {
-                switch(recoverBean.actionType)
-                {
-                    case 1:
-                        actionType = BearsPark_PlayerActionState.CanAction;
-                        soundPlayer.playSound(sound_yourTurn);
-                        ShowToast("该你执行了");
-                        break;
-                    case 2:
-                        actionType = BearsPark_PlayerActionState.ChooseResource;
-                        toastView.SetActive(true);
-                        break;
-                }
-                if (needPutMap)
-                {
-                    // This needs at least one map in the local player's hand. The first one is
-                    // taken as the map to place.
-                    choosedMapType = players[meSeat].bean.maps[0].type;
-                    ShowMapsChooseSides(true);
-                    ShowToast("请贴地图块");
-                }
+                case 1:
+                    actionType = BearsPark_PlayerActionState.CanAction;
+                    soundPlayer.playSound(sound_yourTurn);
+                    ShowToast("该你执行了");
+                    break;
+                case 2:
+                    actionType = BearsPark_PlayerActionState.ChooseResource;
+                    toastView.SetActive(true);
+                    break;
             }
-            else
+            if (needPutMap)
             {
-                switch (recoverBean.actionType)
-                {
-                    case 1:
-                        ShowToast("等待" + (turnSeat + 1) + "号玩家执行");
-                        break;
-                    case 2:
-                        ShowToast("等待" + (turnSeat + 1) + "号玩家选取资源");
-                        break;
-                }
-                if (needPutMap)
-                {
-                    ShowToast("等待" + (turnSeat + 1) + "号玩家贴地图块");
-                }
+                // This needs at least one map in the local player's hand. The first one is
+                // taken as the map to place.
+                choosedMapType = players[meSeat].bean.maps[0].type;
+                ShowMapsChooseSides(true);
+                ShowToast("请贴地图块");
+            }
+        }
+        else
+        {
+            switch (recoverBean.actionType)
+            {
+                case 1:
+                    ShowToast("等待" + (turnSeat + 1) + "号玩家执行");
+                    break;
+                case 2:
+                    ShowToast("等待" + (turnSeat + 1) + "号玩家选取资源");
+                    break;
+            }
+            if (needPutMap)
+            {
+                ShowToast("等待" + (turnSeat + 1) + "号玩家贴地图块");
             }
         }
         #endregion
