@@ -314,7 +314,7 @@ public class MNL_GameGuide : MonoBehaviour {
                     p.seatnum = 2;
                     break;
                 case 7:
-                    p.flag = 21;
+                    p.flag = 22;
                     p.seatnum = 2;
                     break;
             }
