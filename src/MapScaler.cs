@@ -163,9 +163,10 @@ public class MapScaler : MonoBehaviour
 
     public void MoveToPosition(Vector3 toPosition)
     {
-        // Translate moves by an offset in the transform's local space, not to an absolute point,
-        // and skips the range clamp.
-        targetTransform.Translate(toPosition);
+        // The board is placed at the point, kept inside the same ranges as a pan.
+        toPosition.x = Mathf.Clamp(toPosition.x, xRange[0], xRange[1]);
+        toPosition.y = Mathf.Clamp(toPosition.y, yRange[0], yRange[1]);
+        targetTransform.position = toPosition;
     }
 
 }
