@@ -144,6 +144,8 @@ public class Uno_Data
             // are not in play.
             playerList[i].ClearCardInHeap(remainCardList);
         }
+        // The face-up card stays on the table, out of the new deck.
+        remainCardList.Remove(Uno_GameController.Instance().curRevealCardID);
 
         cardIDList.Clear();
         cardIDList = remainCardList;
@@ -215,6 +217,8 @@ public class Uno_Data
 		if (nIndex == cardIDList.Count - 1)
 		{
 			ShuffleCards();
+			// The card just drawn is not in a hand yet, so it leaves the new deck here.
+			cardIDList.Remove(nCardID);
 		}
 
         Uno_GameController.Instance().RefreshRemainCardCount(cardIDList.Count - nIndex - 1);
