@@ -82,8 +82,9 @@ namespace Tests
 
                 Assert.True(game.Find("/Game/panelGameOver").activeSelf);
                 Assert.Equal("Alice", Text(game, "/Game/panelGameOver/playerRankInfo0/TextNickname"));
-                Assert.Equal("94", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
-                Assert.Equal("65", Text(game, "/Game/panelGameOver/playerRankInfo1/TextGoldNum"));
+                // the first ship's cargo is shared by the three partners on its seats, one of each player
+                Assert.Equal("88", Text(game, "/Game/panelGameOver/playerRankInfo0/TextGoldNum"));
+                Assert.Equal("77", Text(game, "/Game/panelGameOver/playerRankInfo1/TextGoldNum"));
                 Assert.DoesNotContain(EngineHost.Exceptions, e => e.StackTrace.Contains("Manila") || e.StackTrace.Contains("MNL_"));
             }
         }

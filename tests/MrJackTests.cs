@@ -209,13 +209,13 @@ namespace Tests
                     game.Wait(5);
                     Assert.Contains("JackRole\n    JackCard\n      back", Player.Commands.Show(Map + "/Left_bar/JackCard"));
 
-                    // the day's cards; the detective plays Holmes, whose way the server sends
+                    // the day's cards; the detective plays Holmes and asks for his way
                     Push(game, "{\"action\":\"system_allocation_card\",\"userid\":\"0\",\"game_cards\":\"1,4,2,6,3,5,7,8\"}");
                     game.Wait(3);
                     Assert.Contains("Text [Text \"请选择本天的第一张角色卡\"]", Player.Commands.Show(Cards + "/RoleCardList/Title"));
                     Player.Commands.Click(Cards + "/RoleCardList/CardList/Sherlock_Holmes/front");
                     game.Wait(4);
-                    Push(game, "{\"action\":\"search_route\",\"userid\":\"" + alice + "\",\"move_chess\":1,\"route_form\":1,\"chess_kind\":\"person\"}");
+                    Assert.Single(Sent(game, sent, "search_route"), t => t.Contains("\\\"move_chess\\\":1,\\\"route_form\\\":1,\\\"chess_kind\\\":\\\"person\\\""));
                     game.Wait(1);
 
                     // John Smith stands on his way: the detective is asked first; a no sends nothing, a yes walks there and accuses him
@@ -392,7 +392,7 @@ namespace Tests
                 // Watson walks one step, the move is taken back, he walks to 76 and turns his lamp to 150 degrees
                 Player.Commands.Click(Cards + "/RoleCardList/CardList/John_H_Watson/front");
                 game.Wait(4);
-                Push(game, "{\"action\":\"search_route\",\"userid\":\"" + me + "\",\"move_chess\":2,\"route_form\":1,\"chess_kind\":\"person\"}");
+                Assert.Single(Sent(game, sent, "search_route"), t => t.Contains("\\\"move_chess\\\":2,\\\"route_form\\\":1,\\\"chess_kind\\\":\\\"person\\\""));
                 game.Wait(1);
                 Player.Commands.Click(Tiles + "77");
                 game.Wait(3);
