@@ -83,6 +83,31 @@ namespace Tests
         }
 
         [Fact]
+        public void SinglePlayerDrawingTheLastCardRebuildsTheDeckWithoutThatCardAndTheFaceUpOne()
+        {
+            using (var game = new Game(withServer: false))
+            {
+                Uno_GameController ctl = Start(game, RunMode.Single);
+                Player.Commands.Call("/Canvas/ChoosePlayerNum", "Uno_ChoosePlayerNumDlg.OnClick_Choose", "4");
+                WaitForMyTurn(game, ctl);
+
+                // the deck down to its last card, one no hand holds and not face-up
+                var hands = ctl.GetPlayerList().Select(p => p.cardIDList);
+                int last = Enumerable.Range(1, 12).First(c => c != ctl.curRevealCardID && !hands.Any(h => h.Contains(c)));
+                ctl.gameData.ClearCardIDList();
+                ctl.gameData.PushOneCardFromServer(last);
+                Player.Commands.Call(Controller, "Uno_GameController.OnClick_Draw");
+                Assert.Equal(last, MyHand(ctl).Last());
+
+                // the new deck holds the 108 cards but the hands and the face-up one: one copy of the drawn card is left
+                var deck = (List<int>)typeof(Uno_Data).GetField("cardIDList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ctl.gameData);
+                Assert.Equal(108, deck.Count + hands.Sum(h => h.Count) + 1);
+                Assert.Equal(1, deck.Count(c => c == last));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        [Fact]
         public void TutorialWalksItsTenStepsToTheWinAndRefusesWhatItDoesNotTeach()
         {
             using (var game = new Game(withServer: false))
