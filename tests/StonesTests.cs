@@ -337,7 +337,7 @@ namespace Tests
                 var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(5, 4));
                 var sync = new Stones.SynData
                 {
-                    game = table, userid = users[0], action = 8, timeout = 60, firstseat = 0,
+                    game = table, userid = users[0], action = 8, timeout = 60, firstseat = 2,
                     player = new Stones.PlayerBean { userid = users[0], seatnum = 0 },
                     players = Enumerable.Range(0, 3).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat }).ToList(),
                 };
@@ -346,9 +346,15 @@ namespace Tests
                 sync.players[0].white = new[] { 20, 25, 30, 35 }.Select(i => data.level1CardDatas[i]).ToList();
                 sync.players[0].blue = new[] { 21, 26, 31 }.Select(i => data.level1CardDatas[i]).ToList();
                 sync.players[0].green = new[] { 22, 27, 32, 37 }.Select(i => data.level1CardDatas[i]).ToList();
+                // the round began at seat 2, which has 15 points: the final round
+                sync.players[2].score = 15;
+                // the seats' covers start hidden, as in the panel
+                foreach (var seat in (GameObject[])Field(control, "players")) seat.transform.GetChild(3).gameObject.SetActive(false);
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
                 Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
                 var me = Seat(control, users[0]);
+                // seat 2 has played its last turn and the user plays his: both covered, seat 1 not yet
+                Assert.Equal(new[] { true, false, true }, ((GameObject[])Field(control, "players")).Select(p => p.transform.GetChild(3).gameObject.activeSelf));
 
                 foreach (int stone in new[] { 15, 16, 17 })
                 {
@@ -555,6 +561,7 @@ namespace Tests
                 var table = LitJson.JsonMapper.ToObject<Stones.GameData>(Deal(4, 3));
                 table.frontCard[9].fortresses = new System.Collections.Generic.List<int> { users[0], users[0], users[0] };
                 table.frontCard[10].fortresses = new System.Collections.Generic.List<int> { users[1] };
+                table.frontCard[0].fortresses = new System.Collections.Generic.List<int> { users[0] };
                 // the server's resync: the user's award round (17) with gems for any level 1 card
                 var sync = new Stones.SynData
                 {
@@ -563,6 +570,9 @@ namespace Tests
                     players = Enumerable.Range(0, 2).Select(seat => new Stones.PlayerData { userid = users[seat], seatnum = seat, fortresses = 3 }).ToList(),
                 };
                 sync.players[0].chips = new Stones.StonesBean { white = 2, blue = 2, green = 2, red = 2, brown = 2 };
+                // the other player holds a reserved white card and the gems for it
+                sync.players[1].book = new System.Collections.Generic.List<Stones.CardBean> { Stones.DataResources.instance().level1CardDatas[0] };
+                sync.players[1].chips = new Stones.StonesBean { white = 4, blue = 4, green = 4, red = 4, brown = 4 };
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
                 Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
                 Assert.Equal("请执行奖励回合", control.toast.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
@@ -584,6 +594,13 @@ namespace Tests
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[1] + ",\"action\":8,\"cardid\":4}"));
                 Assert.True(InRoom.WaitFor(game, () => ((GameObject[])Field(control, "showCards"))[4].GetComponent<Stones.Card>().bean.fortresses.Contains(users[1]), 10));
                 Assert.Equal(2, Seat(control, users[1]).bean.fortressNum);
+
+                // he buys his reserved card: the user's fortress on the card in slot 0 is not his
+                var them = Seat(control, users[1]);
+                game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_POST_PICKCARD, "{\"userid\":" + users[1] + ",\"action\":4,\"cardid\":0}"));
+                Assert.True(InRoom.WaitFor(game, () => them.bean.whiteCards.Count == 1, 10));
+                Assert.Single(((GameObject[])Field(control, "showCards"))[0].GetComponent<Stones.Card>().bean.fortresses);
+                Assert.Equal(2, them.bean.fortressNum);
                 Assert.Empty(EngineHost.Exceptions.Where(e => e.StackTrace.Contains("Stones")));
             }
         }
