@@ -349,12 +349,13 @@ namespace Tests
                 // the round began at seat 2, which has 15 points: the final round
                 sync.players[2].score = 15;
                 // the seats' covers start hidden, as in the panel
-                foreach (var seat in (GameObject[])Field(control, "players")) seat.transform.GetChild(3).gameObject.SetActive(false);
+                var seats = (GameObject[])Field(control, "players");
+                foreach (var seat in seats) seat.transform.GetChild(3).gameObject.SetActive(false);
                 game.Server.Push(room, Env((int)Stones.ReceiveMessageType.MessageType_DATASYN, LitJson.JsonMapper.ToJson(sync)));
                 Assert.True(InRoom.WaitFor(game, () => State(control) == "PlayerTurn", 10), State(control));
                 var me = Seat(control, users[0]);
                 // seat 2 has played its last turn and the user plays his: both covered, seat 1 not yet
-                Assert.Equal(new[] { true, false, true }, ((GameObject[])Field(control, "players")).Select(p => p.transform.GetChild(3).gameObject.activeSelf));
+                Assert.Equal(new[] { true, false, true }, seats.Select(p => p.transform.GetChild(3).gameObject.activeSelf));
 
                 foreach (int stone in new[] { 15, 16, 17 })
                 {
